@@ -1,0 +1,12 @@
+using System;
+using Beldevo.Brabetra.Util;
+using Beldevo.Brabetra.Jdf.Accessor;
+
+namespace Beldevo.Brabetra.Jdf {
+    [ElecrocExtension]
+    class JDFWrapperFinder {
+        static void ExtMain(Collections.IKeyedFactory<Type, object> hub) {
+            hub.Register<Collections.IKeyedPackager<int, JdfWrapper>>(new Collections.KeyedPackager<int, JdfWrapper>());
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Beldevo.Brabetra.Backup;
+using Beldevo.Brabetra.Client.Common;
+using Beldevo.Brabetra.Client;
+using System.IO;
+
+namespace Beldevo.Brabetra.Client.Handler
+{
+    /// <summary>
+    /// 删除资源文件的Handler
+    /// </summary>
+    [RequestType(typeof(NodeResInfo))]
+    class DeleteResFile : RequestHandler<NodeResInfo, BackupRet>
+    {
+        public override BackupRet Process(NodeResInfo job)
+        {
+            //删除相应的文件
+            File.Delete(job.ResFilePath);
+            return new BackupRet { Sucessed = true };
+        }
+    }
+}

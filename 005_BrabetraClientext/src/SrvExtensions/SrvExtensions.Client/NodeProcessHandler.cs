@@ -1,0 +1,31 @@
+using System.Linq;
+using Beldevo.Collections;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.Process;
+using ElecrocServer.Common;
+using Beldevo.Brabetra.JTP;
+
+namespace Beldevo.Brabetra.Client.Handler
+{
+    [RequestType(typeof(AbortNode))]
+    internal class NodeProcessHandler : RequestHandlerNR<AbortNode>
+    {
+        public override void Process(AbortNode msg)
+        {
+
+            using (var db = DBContext.Default())
+            {
+                INode node = db.LoadNode(msg.NodeID);
+                var nodeopers = node.Service<INodeOper>();
+                var jtpctrl = ExtPoint.Services.Find<IOperService>();
+                int[] abortJtpIDs;
+                if (msg.nAbortType == AbortType.NOTFINISH)
+                    abortJtpIDs = BatchNode.NotFinish(nodeopers).Select(p=>p.ProcessID).ToArray();
+                else
+                    abortJtpIDs = BatchNode.Running(nodeopers).Select(p=>p.ProcessID).ToArray();
+                foreach (int jtpid in abortJtpIDs)
+                    jtpctrl.AbortProcess(jtpid);
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using Beldevo.Workflow.Design;
+using Beldevo.Workflow.Execute;
+using Beldevo.Ghost;
+using Beldevo.Contexting;
+using Beldevo.PlatformServices;
+
+namespace Beldevo.Workflow.Process
+{
+    [Serializable]
+    public class ParamSet
+    {
+    }
+}

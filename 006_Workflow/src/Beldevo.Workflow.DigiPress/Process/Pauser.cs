@@ -1,0 +1,46 @@
+using System;
+using Beldevo.Ghost;
+using Beldevo.Workflow.Execute;
+
+namespace Beldevo.Workflow.Process
+{
+    /// <summary>
+    /// Customizing for pause related functions
+    /// </summary>
+    [Serializable]
+    public sealed class Pauser : IPluginInit
+    {
+        #region IPluginInit 成员
+        /// <summary>
+        /// nothing
+        /// </summary>
+        public void Uninstall(IPlugSite site)
+        {
+        }
+        #endregion
+    }
+    /// <summary>
+    /// Helper for pause management
+    /// </summary>
+    public static class PauseHelper
+    {
+        /// <summary>
+        /// Try to resume
+        /// </summary>
+        /// <param name="item">Work item that paused</param>
+        /// <returns>True if success, false if has been aborted</returns>
+        public static bool Resume(IWorkItem item)
+        {
+            var work = (IExecItem)item;
+            ((IWorkItem)work).Complete(ItemStatus.Initialized);
+            if (!WorkItem.IsAbort(work))
+            {
+                var exec = work.Step.Parent;
+                int[] succ = ExecHelper.Successor(work);
+                foreach (var inx in succ) ((IProcessQueue)exec[inx]).Submit(((IWorkItem)work).Origin);
+                return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using Microsoft.Win32;
+
+namespace Beldevo.Brabetra
+{
+    public class ConfigSet : MarshalByRefObject, IConfigSet
+    {
+        protected RegistryKey _key;
+
+        private ConfigSet()
+        {
+            _key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Beldevo\Elecroc");
+        }
+
+        public void Close()
+        {
+            _key.Close();
+            _key = null;
+        }
+
+        public bool HasName(string name)
+        {
+            return (_key.GetValue(name) != null);
+        }
+
+        public int GetInt32(string name, int defval)
+        {
+            return (int)_key.GetValue(name, defval);
+        }
+
+        public string GetString(string name, string defval)
+        {
+            return (string)_key.GetValue(name, defval);
+        }
+
+        protected static ConfigSet _inst = new ConfigSet();
+
+        public static ConfigSet Instance { get { return _inst; } }
+    }
+}

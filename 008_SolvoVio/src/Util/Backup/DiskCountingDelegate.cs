@@ -1,0 +1,7 @@
+using System;
+
+namespace Beldevo.Brabetra.Util.Backup
+{
+    [Serializable]
+    public delegate void DiskCountingDelegate(ResDirectory resDir);
+}

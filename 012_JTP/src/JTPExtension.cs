@@ -1,0 +1,9 @@
+namespace Beldevo.Brabetra.JTP.Progress
+{
+	using System;
+
+	[Serializable]
+	public class ProgressEvtArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,5 @@
+namespace Beldevo.Workflow.Process {
+	public interface IExecItem : IWorkItem {
+		IExecStep Step {get;}
+	}
+}

@@ -1,0 +1,13 @@
+#region Using directives
+
+
+#endregion
+
+namespace Beldevo.PlatformServices.Persist
+{
+    // Persistable interface
+    public interface IPersistable
+    {
+        IPersist Persist { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Beldevo.PlatformServices
+{
+    public interface IShutdownNotify
+    {
+        void Shutdown();
+    }
+}

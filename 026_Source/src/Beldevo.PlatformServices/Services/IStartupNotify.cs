@@ -1,0 +1,7 @@
+namespace Beldevo.PlatformServices
+{
+    public interface IStartupNotify
+    {
+        void Startup();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+namespace Beldevo.PlatformServices
+{
+	[Serializable]
+	public class StartupEventArgs:EventArgs
+	{}
+
+	[Serializable]
+	public class ShutdownEventArgs : EventArgs
+	{ }
+}

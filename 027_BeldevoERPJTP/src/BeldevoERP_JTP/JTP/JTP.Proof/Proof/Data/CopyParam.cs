@@ -1,0 +1,12 @@
+using System;
+
+namespace Beldevo.Brabetra.JTP.Proof.Print
+{
+    [Serializable]
+    public struct CopyParam
+    {
+        public float[] Gap;
+        public int Copies;        //打印份数
+        public bool bGanging;     //拼大版
+    }
+}

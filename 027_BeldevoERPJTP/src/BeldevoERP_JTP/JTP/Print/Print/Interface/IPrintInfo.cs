@@ -1,0 +1,16 @@
+using System;
+using Beldevo.Workflow.Data.ImageData;
+using System.Runtime.InteropServices;
+using Beldevo.Brabetra.JTP.Proof;
+
+namespace Beldevo.Brabetra.JTP.Print
+{
+    [Guid("8D9E67B4-BA63-4683-971D-7B9E6A072A34")]
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    interface IPrintInfo
+    {
+        [PreserveSig]
+        int ProofStatus();
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Beldevo.Workflow.Data.Value;
+
+namespace Beldevo.Brabetra.JTP.Print.Print
+{
+    [Serializable]
+    public struct OverlapParam
+    {
+        public float[] Gap;
+        public bool bEnable;
+        public bool bAutoSplit;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Beldevo.Brabetra.JTP.Print.Rip
+{
+    [Serializable]
+    public struct ScaleParam
+    {
+        public bool IsFit;
+        public float[] Scale;
+    }
+}

@@ -1,0 +1,95 @@
+using Acrobat;
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.IO;
+using ServiceStack.Text;
+
+namespace Brabetra.AdobeGenPreview
+{
+    class Program
+    {
+        [STAThread]
+        static void Main(string[] args)
+        {
+            var options = args[0].ToGenPreviewArgs();
+            var adobeGenPreview = new AdobeGenPreview();
+            var reuslt = adobeGenPreview.ConvertPdf2Image(options);
+            Console.WriteLine(reuslt.GenPreviewResultToJsv());
+        }
+    }
+
+    class AdobeGenPreview
+    {
+        public GenPreviewResult ConvertPdf2Image(GenPreviewArgs args, double zoom = 1.0)
+        {
+            CAcroPDDoc pdfDoc = null;
+            CAcroPDPage pdfPage = null;
+            CAcroRect rectangle = null;
+            CAcroPoint pageSize = null;
+
+            //initialized PDDoc
+            pdfDoc = (CAcroPDDoc)Activator.CreateInstance(Type.GetTypeFromProgID("AcroExch.PDDoc"));
+
+            if (!pdfDoc.Open(args.PdfFilePath))
+                return new GenPreviewResult() { Result = false };
+
+            int pages = pdfDoc.GetNumPages();
+
+            var result = new GenPreviewResult() { Result = true };
+
+            for (int i = 1; i <= pages; i++)
+            {
+                //get pdfPage
+                pdfPage = (CAcroPDPage)pdfDoc.AcquirePage(i - 1);
+                //get pageSize
+                pageSize = (CAcroPoint)pdfPage.GetSize();
+                rectangle = (CAcroRect)Activator.CreateInstance(Type.GetTypeFromProgID("AcroExch.Rect"));
+
+
+                int width = (int)(pageSize.x * zoom);
+                int height = (int)(pageSize.y * zoom);
+
+                rectangle.Left = 0;
+                rectangle.right = (short)width;
+                rectangle.Top = 0;
+                rectangle.bottom = (short)height;
+
+                object o_rect = (object)rectangle;
+                pdfPage.CopyToClipboard(o_rect, 0, 0, (short)(100 * zoom));
+
+                try
+                {
+                    IDataObject o_data = Clipboard.GetDataObject();
+                    if (o_data != null && o_data.GetDataPresent(DataFormats.Bitmap))
+                    {
+                        Bitmap o_bitmap = (Bitmap)o_data.GetData(DataFormats.Bitmap);
+                        o_bitmap.Save(Path.Combine(args.BasicPath, args.PreviewName[i - 1]), ImageFormat.Png);
+                        o_bitmap.Dispose();
+                    }
+                    else
+                    {
+                        throw new Exception("copy image fail");
+                    }
+
+                }
+                catch
+                {
+                    result.Result = false;
+                    break;
+                }
+            }
+            pdfDoc.Close();
+
+
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(rectangle);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(pageSize);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfPage);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfDoc);
+
+            return result;
+        }
+    }
+}

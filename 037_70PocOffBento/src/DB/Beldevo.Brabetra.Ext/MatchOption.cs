@@ -1,0 +1,12 @@
+namespace Beldevo.Brabetra.Ext
+{
+    public enum IntCompare
+    {
+        LessThan,
+        LessAndEquals,
+        EqualTo,
+        MoreThan,
+        MoreAndEquals,
+        Multiple
+    }
+}

@@ -1,0 +1,8 @@
+namespace Beldevo.Brabetra.Ext
+{
+    public enum TypeMatch
+    {
+        FieldName = 0,
+        PropertyName
+    }
+}

@@ -1,0 +1,15 @@
+namespace Beldevo.Brabetra
+{
+    public enum ErrorNo : int
+    {
+        ResourceMissing = 1000,
+        UnknownNodeType = 1500,
+        NodeMissing = 1501,
+        JTPMissing = 2000,
+        InvalidJTPRef = 2001,
+        UnknownJTPType = 2002,
+        FileMissing = 2100,
+        ProcessMissing = 2200,
+        Unexpected = 3000
+    }
+}

@@ -1,0 +1,10 @@
+namespace Beldevo.Brabetra
+{
+    public enum RestoreEnum
+    {
+        [StringValueAttribute("backup")]
+        BackUp,
+        [StringValueAttribute("doproof")]
+        DoProof
+    }
+}

@@ -1,0 +1,7 @@
+namespace Beldevo.Brabetra.Util
+{
+    public interface IDongleIDFetcher
+    {
+        int GetDongleID();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Beldevo.Workflow.Process
+{
+    public interface IDivideInput
+    {
+        IDividedInput Divide(IWorkItem item);
+    }
+}

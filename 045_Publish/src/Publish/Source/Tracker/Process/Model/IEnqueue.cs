@@ -1,0 +1,7 @@
+namespace Beldevo.Workflow.Process
+{
+    public interface IEnqueue
+    {
+        void Enqueue(IWorkItem item);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Beldevo.Workflow.Process
+{
+    public interface IComputing
+    {
+        void Start(Workflow.Resource.IResHold res, IWorkItem item);
+    }
+}

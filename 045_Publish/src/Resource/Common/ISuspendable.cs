@@ -1,0 +1,7 @@
+namespace Beldevo.Workflow.Resource
+{
+    public interface ISuspendable
+    {
+        bool Suspend { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Beldevo.Workflow.Resource
+{
+    public interface IResourceError
+    {
+        object LastError { get; }
+
+    }
+}

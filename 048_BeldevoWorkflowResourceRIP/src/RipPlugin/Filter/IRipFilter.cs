@@ -1,0 +1,103 @@
+using System;
+
+using System.IO;
+
+using Beldevo.Interop;
+using Beldevo.RIP;
+using Beldevo.Workflow.Resource.RIP;
+
+namespace Beldevo.Workflow.Process.RIP
+{
+	/// <summary>
+	/// RIP输出票据的参数
+	/// </summary>
+	namespace Ticket
+	{
+		public enum InkSaveKey
+		{
+			InkSave,
+			PureColorPrsv, // 纯色墨照片存储
+			DualColorPrsv, // 双色墨照片存储
+			ThreeColorPrsv, // 三色墨照片存储
+			SolidColorPrsv, // 实地色照片存储
+			ApplyToSpot, // 存储选择的专版色的照片
+			OnlyArtLine, // 是否存储所有艺术线的信息保存到客户端照片信息文件中
+			RgbBlackControl, // 使用RGB黑色控制墨量的存储
+		}
+
+		/// <summary>
+		/// RIP色彩模式
+		/// </summary>
+		public enum RipColorMode
+		{
+			DeviceGray = 0,
+			DeviceRGB,
+			DeviceCMYK,
+			DeviceN
+		}
+
+		/// <summary>
+		/// RIP最终传递信息所需字典项关键字。
+		/// </summary>
+		public enum RipDictKey
+		{
+			Device = 0,
+			HWResolution = 1,
+			BitsPerPixel = 2,
+			ProcessColorModel,
+			PageSize = 4,
+			SeparationOrder = 5,
+			SpotSeparation = 6,// 专版色
+			SpotSeparationControlTable = 7,
+
+			Calibration = 8,
+			Sheet = 9,
+			SheetBox = 10,
+			FileCount = 11,
+			bTransparencyJob = 12,
+			FileInfo = 13,
+
+			FileName = 14,
+			PageCount = 15,
+
+			CTM = 16,// 辅助参数
+			ClipBox = 17,
+			PageNumber = 18,
+
+			Rip = 19,
+			Rotation = 20,
+			Scale = 21,
+			Screen = 22,
+			Type = 23,
+			Frequency = 24,
+			Angle = 25,
+			HalftoneLevels = 26,
+			FmAmType = 27,
+			FMCellSize = 28,
+			Special = 29,
+			Separation = 30,
+			Beldevo = 31,
+			Trap = 32,
+			CMM = 33,
+			ICC = 34,
+			CaliWhite = 35,
+			Cyan = 36,
+			Magenta = 37,
+			Yellow = 38,
+			Black = 39,
+			Red = 40,
+			Green = 41,
+			Blue = 42,
+			Gray = 43,
+			Orange//橙色版
+		}
+
+		public static class RipStrKey
+		{
+			/// <summary>
+			/// Others spots name in job
+			/// </summary>
+			public const string OtherSpotsInJob = "(OtherSpotsInJob)";
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace Beldevo.Brabetra.Client
+{
+    [DataContract]
+    public class BuckupFault : ServerFault
+    {
+
+    }
+}

@@ -1,0 +1,23 @@
+using Beldevo.Collections;
+using System.IO;
+
+namespace Beldevo.Brabetra
+{
+    public static class SysPathExtension
+    {
+        public static string JobSubPath(this ISystemPath obj, int jobID, string subPath)
+        {
+            string path = Path.Combine(obj.JobPath(jobID), subPath);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+        public static string JobPagePath(this ISystemPath obj, int jobID)
+        {
+            return obj.JobSubPath(jobID, "Pages");
+        }
+        public static string JobLayoutPath(this ISystemPath obj, int jobID)
+        {
+            return obj.JobSubPath(jobID, "Surfaces");
+        }
+    }
+}

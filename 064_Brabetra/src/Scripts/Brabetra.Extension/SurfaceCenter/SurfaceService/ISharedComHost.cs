@@ -1,0 +1,15 @@
+using System;
+using Beldevo.Interop;
+
+namespace Beldevo.Brabetra
+{
+    public interface ISharedComHost :IDisposable
+    {
+        IComHost Host
+        {
+            get;
+        }
+
+        void Release();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Beldevo.Brabetra
+{
+    public interface ISurfaceService
+    {
+        string PreviewImage(int resID);
+    }
+}

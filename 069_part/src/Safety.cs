@@ -1,0 +1,7 @@
+namespace GalveNia
+{
+    public class Safety
+    {
+        public Safety() { }
+    }
+}

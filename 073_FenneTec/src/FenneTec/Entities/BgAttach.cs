@@ -1,0 +1,4 @@
+namespace FenneTec.Entities
+{
+    public class BgAttach : BasePdfMessage { }
+}

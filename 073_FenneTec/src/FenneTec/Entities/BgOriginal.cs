@@ -1,0 +1,6 @@
+namespace FenneTec.Entities
+{
+    public class BgOriginal : BasePdfMessage
+    {
+    }
+}

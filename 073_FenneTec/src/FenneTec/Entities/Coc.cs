@@ -1,0 +1,10 @@
+namespace FenneTec.Entities
+{
+    /// <summary>
+    /// Coc信息
+    /// </summary>
+    public class Coc : BasePdfMessage
+    {
+
+    }
+}

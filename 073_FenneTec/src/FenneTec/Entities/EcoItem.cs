@@ -1,0 +1,9 @@
+namespace FenneTec.Entities
+{
+    public class EcoItem
+    {
+        public string Path;
+        public bool IsPrinted;
+        public string DownloadDateTime;
+    }
+}
