@@ -53,6 +53,16 @@ namespace EventSys {
 				OnPush(this, new EventPushArgs(e));
 		}
 
+		public QueuedEvent[] Peek(int fromID) {
+			lock(SyncRoot) {
+				int start=Math.Max(fromID-_head, 0);
+				QueuedEvent[] peek=new QueuedEvent[Math.Max(_list.Count-start, 0)];
+				for(int i=0; i<peek.Length; i++)
+					peek[i]=new QueuedEvent(_head+start+i, (IEvent)_list[start+i]);
+				return peek;
+			}
+		}
+
 		public void Clear() {
 			lock(SyncRoot) {
 				_head+=_list.Count;

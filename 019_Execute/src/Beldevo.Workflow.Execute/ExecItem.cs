@@ -37,7 +37,7 @@ public static IExecItem WrapSave(IExecItem ghost)
 			new ExecItem_miniP(ghost)
 			);
 	ProxyInit.Init(ghost, skin);
-	skin.Persist.Update();
+	((PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)skin).Persist).Update();
 	return skin;
 }
 

@@ -37,7 +37,7 @@ public static IExecution WrapSave(IExecution ghost)
 			new Execution_miniP(ghost)
 			);
 	ProxyInit.Init(ghost, skin);
-	skin.Persist.Update();
+	((PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)skin).Persist).Update();
 	return skin;
 }
 

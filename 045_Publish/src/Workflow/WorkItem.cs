@@ -3,7 +3,6 @@ using System.Threading;
 using System.Collections.Generic;
 using Beldevo.Threading;
 
-using Beldevo.Platform;
 using System.Linq;
 
 namespace Beldevo.Workflow.Process
@@ -141,7 +140,7 @@ namespace Beldevo.Workflow.Process
 			return 0 == (status & ItemStatus.FlagRun);
 		}
 
-		public static bool IsAbort(ItemStatus status)
+		public static bool IsAbort(this ItemStatus status)
 		{
 			return 0 != (status & ItemStatus.Abort);
 		}
@@ -157,7 +156,7 @@ namespace Beldevo.Workflow.Process
 			return 0 != (status & ItemStatus.Completing);
 		}
 
-		public static bool IsCompleted(ItemStatus status)
+		public static bool IsCompleted(this ItemStatus status)
 		{
 			return 0 != (status & ItemStatus.Complete);
 		}

@@ -45,7 +45,7 @@ namespace FileUnZip
                     ZipEntry theEntry;
                     while ((theEntry = s.GetNextEntry()) != null)
                     {
-                        string directoryName = strOutputFile.Substring(0, strOutputFile.LastIndexOf('\\'));
+                        string directoryName = strOutputFile.Substring(0, strOutputFile.LastIndexOfAny(new[] { '\\', '/' }));
                         string fileName = Path.GetFileName(theEntry.Name);
 
 

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace FileZip
 {
@@ -45,7 +45,7 @@ namespace FileZip
             string strZipFilePath = "";
 
             Crc32 crc = new Crc32();
-            int nPos = strOutputFile.LastIndexOf('\\');
+            int nPos = strOutputFile.LastIndexOfAny(new[] { '\\', '/' });
             
             strPath = strOutputFile.Substring(0, nPos);
             strFileName = ExtractFileName(strOutputFile);

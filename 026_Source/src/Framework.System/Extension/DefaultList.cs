@@ -63,6 +63,8 @@ namespace System.Collections.Generic
     [Serializable]
     public class DefaultList<T>: List<T>, IList
     {
+        private T _def;
+
         public DefaultList(int capacity, T def)
             : base(capacity)
         {

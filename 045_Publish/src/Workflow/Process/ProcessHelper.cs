@@ -1,6 +1,4 @@
 using Beldevo.Collections;
-using Beldevo.Platform.Collections;
-using Beldevo.Platform;
 
 namespace Beldevo.Workflow.Process
 {

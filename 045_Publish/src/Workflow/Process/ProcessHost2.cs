@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Beldevo.Collections;
-using Beldevo.Platform.Collections;
 
 namespace Beldevo.Workflow.Process
 {

@@ -2,7 +2,6 @@ using System;
 
 using System.Threading;
 using Beldevo.Threading;
-using Beldevo.Runtime;
 
 namespace Beldevo.Workflow.Resource
 {

@@ -152,7 +152,7 @@ public IExecItem Submit(object input)
 	{
 		_item.Add(item);
 	}
-	if (IsAbort) item.Abort(); else Slave.Process(item);
+	if (IsAbort) item.Abort(); else ((IProcessing)Slave).Process(item);
 	// 提交时如果步骤已经终止，则新加入的对象都为终止状态
 	return item;
 }

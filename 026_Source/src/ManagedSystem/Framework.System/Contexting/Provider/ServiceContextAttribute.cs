@@ -5,7 +5,6 @@ using System.Runtime.Remoting.Activation;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
 
-using Beldevo.Contexting.Remoting;
 
 namespace Beldevo.Contexting
 {

@@ -4,7 +4,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Activation;
 using System.Runtime.Remoting.Contexts;
 
-using Beldevo.Configuration;
 using Beldevo.Ghost;
 using Beldevo.PlatformServices;
 using Beldevo.Reflection;

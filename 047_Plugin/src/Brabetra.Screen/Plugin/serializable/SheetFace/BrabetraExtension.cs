@@ -83,7 +83,7 @@ namespace Beldevo.Brabetra.JTP.Screen
 		public static CIPImages FindCIPImages(this IProperties tags)
 		{
 			object val		= null;
-			if (tags.Find( typeof(CIPImages), out val ))
+			if (tags.Find( typeof(CIPImages), ref val ))
 				return (CIPImages)val;
 			return null;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Beldevo.Ghost;
 using Beldevo.Ghost.Persist;
 using Beldevo.PlatformServices.Persist;
 

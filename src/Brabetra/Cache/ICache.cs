@@ -1,0 +1,9 @@
+namespace Brabetra.Cache
+{
+    /// <summary>
+    ///     What every cache kept by an <see cref="ICacheManager"/> is.
+    /// </summary>
+    public interface ICache
+    {
+    }
+}
