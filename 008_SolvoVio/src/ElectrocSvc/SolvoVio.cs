@@ -22,7 +22,6 @@ using Beldevo.Brabetra.JTP;
 using Beldevo.Threading;
 using System.Linq;
 using COORDINATORLib;
-using Beldevo.Brabetra.Dongle;
 using System.Security.Permissions;
 using Elecroc.DB;
 using Brabetra.Cache;

@@ -4,7 +4,6 @@ using System.Collections;
 
 using Beldevo;
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.Ripping;
 
 using Beldevo.Brabetra.Util;
 using ElecrocServer.Util;

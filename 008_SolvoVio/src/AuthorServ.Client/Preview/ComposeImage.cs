@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.IO;
 using Beldevo.Brabetra.JobSvc.TicketSvc;
-using Beldevo.Server.Extension;
 
 namespace Beldevo.Brabetra.Preview
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.DBService;
 using Beldevo.Brabetra.Util;
 using Beldevo.Interop;
 using Beldevo.MixCom;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.IO;
 
-using Beldevo.Brabetra.Contract;
 using Beldevo.Brabetra.Util;
 
 namespace Beldevo.Brabetra

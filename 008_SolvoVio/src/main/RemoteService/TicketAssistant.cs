@@ -9,12 +9,9 @@ using Microsoft.Win32;
 
 using Beldevo;
 using Beldevo.Collections;
-using Beldevo.IO;
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.Impose;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Ripping;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.Util;

@@ -1,4 +1,5 @@
 using System;
+using Beldevo.Utils;
 using System.IO;
 using System.Diagnostics;
 using System.Threading;

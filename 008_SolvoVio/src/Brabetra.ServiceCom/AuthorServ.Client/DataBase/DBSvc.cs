@@ -1,9 +1,7 @@
 using System;
 using System.Data;
-using Beldevo.Server.RIP;
 
 using WorkflowDB;
-using Beldevo.UOW.DBAccess;
 
 namespace Beldevo.Brabetra.DBSvc
 {

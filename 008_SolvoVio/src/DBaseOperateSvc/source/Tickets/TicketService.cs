@@ -1,12 +1,5 @@
 using System;
 using System.Collections;
-using Beldevo.Brabetra.DataModel;
-using Beldevo.Brabetra.Common;
-using Beldevo.Brabetra.DBService;
-using ElecrocServer.DataBase;
-using Beldevo.Common.Message;
-using Beldevo.Brabetra.Task;
-using Beldevo.Common.DBManager;
 using ElecrocServer.Util;
 
 namespace Beldevo.Brabetra.JobSvc.TicketSvc

@@ -1,15 +1,9 @@
 using System;
 using ElecrocServer.Util;
-using Beldevo.Brabetra.Common;
-using Beldevo.Brabetra.DataModel;
-using Beldevo.Brabetra.Task;
 using System.Threading;
 using Beldevo.Brabetra.Util;
 using SolvoVio;
-using Beldevo.Brabetra.DBService;
 using System.Xml.Serialization;
-using Beldevo.Common.Message;
-using ElecrocServer.DataBase;
 using Beldevo.MixCom;
 using Beldevo.Interop;
 

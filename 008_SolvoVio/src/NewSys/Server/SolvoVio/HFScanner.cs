@@ -6,11 +6,6 @@ using System.Diagnostics;
 
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.JobSvc;
-using Beldevo.Brabetra.ComponentSvc;
-using Beldevo.Brabetra.TaskSvc;
-using Beldevo.Brabetra.ProcessSvc;
-using Beldevo.Brabetra.WorkSvc;
-using Beldevo.Brabetra.FScript;
 
 namespace Beldevo.Brabetra
 {

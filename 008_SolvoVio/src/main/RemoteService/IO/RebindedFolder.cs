@@ -4,7 +4,6 @@ using wshShellClass = IWshRuntimeLibrary.WshShellClass;
 using IWshRuntimeLibrary;
 
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.GeneralUtil;
 
 using Beldevo.Brabetra.Util;
 using ArgumentException = System.ArgumentException;

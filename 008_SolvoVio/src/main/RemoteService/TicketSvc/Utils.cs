@@ -1,13 +1,11 @@
 using System;
 
 using Beldevo.Brabetra.Client;
-using UW = Beldevo.Brabetra.Util.BridgeManager.Util;
 
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Process.Data;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Client.Parameter;
 using Beldevo.Brabetra.Util;
 
 namespace Beldevo.Brabetra.JobSvc.TicketSvc

@@ -1,4 +1,5 @@
 using System;
+using Beldevo.Utils;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
 using Beldevo.MixCom;

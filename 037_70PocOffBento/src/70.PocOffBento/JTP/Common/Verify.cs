@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Net.NetworkInformation;
 using System.Threading;
-using Beldevo.Brabetra.Log;
 
 namespace Beldevo.Brabetra.Util
 {

@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using Beldevo.Brabetra.DB;
+
+namespace Beldevo.Brabetra
+{
+    /// <summary>
+    /// One unit of access to the Elecroc database: an ElecrocDataContext (.Context) on its own connection,
+    /// or on the connection and transaction of another DBContext. Inside DBTrans.AutoCommit/AutoSubmit the
+    /// running one is DBContext.Current, and Default() joins it.
+    /// </summary>
+    public class DBContext : IDisposable
+    {
+        [ThreadStatic]
+        private static DBContext _current;
+
+        private readonly ElecrocDataContext _context;
+        private readonly DbConnection _connection;
+
+        public DBContext(string connection)
+        {
+            _connection = new ElecrocConnection(connection);
+            _connection.Open();
+            _context = new ElecrocDataContext(_connection);
+        }
+
+        public DBContext(DBContext db)
+        {
+            _context = new ElecrocDataContext(db.Context.Connection);
+            _context.Transaction = db.Context.Transaction;
+        }
+
+        /// <summary>The database the setting ElecrocConnectionString names.</summary>
+        internal static string ConnectionString
+        {
+            get { return global::Beldevo.Brabetra.DB.Properties.Settings.Default.ElecrocConnectionString; }
+        }
+
+        public static DBContext Current
+        {
+            get { return _current; }
+            internal set { _current = value; }
+        }
+
+        public static ElecrocDataContext CurData
+        {
+            get { return _current == null ? null : _current.Context; }
+        }
+
+        public ElecrocDataContext Context
+        {
+            get { return _context; }
+        }
+
+        public static DBContext Default()
+        {
+            var db = Current;
+            return db != null ? new DBContext(db) : new DBContext(ConnectionString);
+        }
+
+        public static T AutoCommit<A, T>(A arg, Func<DBContext, A, T> func)
+        {
+            return new DBTrans().AutoCommit(arg, func);
+        }
+
+        internal DbTransaction BeginTransaction(IsolationLevel level)
+        {
+            _context.Transaction = _connection.BeginTransaction(level);
+            return _context.Transaction;
+        }
+
+        public void SubmitChanges()
+        {
+            _context.SubmitChanges();
+        }
+
+        public void Dispose()
+        {
+            _context.Dispose();
+            if (_connection != null)
+            {
+                _connection.Dispose();
+            }
+        }
+
+        #region Jobs, nodes, processes
+        public DB.Job JobFromID(int jobID)
+        {
+            return _context.Jobs.SingleOrDefault(o => o.JobID == jobID);
+        }
+
+        public IQueryable<DB.Node> NodesFromJob(int jobID)
+        {
+            return _context.Nodes.Where(o => o.JobID == jobID);
+        }
+
+        public IQueryable<int> NodeIDsFromJob(int jobID)
+        {
+            return NodesFromJob(jobID).Select(o => o.ID);
+        }
+
+        public DB.Node NodeFromID(int id)
+        {
+            return _context.Nodes.SingleOrDefault(o => o.ID == id);
+        }
+
+        public DB.Process ProcessFromID(int processID)
+        {
+            return _context.Processes.SingleOrDefault(o => o.ProcessID == processID);
+        }
+
+        public IQueryable<DB.Process> ProcessesFromParent(int parentProcID)
+        {
+            return _context.Processes.Where(o => o.ParentProcID == parentProcID);
+        }
+
+        public DB.JTP LoadJTP(int jtpID)
+        {
+            return _context.JTPs.SingleOrDefault(o => o.JTPID == jtpID);
+        }
+        #endregion
+
+        #region Resources and depends
+        public DB.Resource ResourceFromID(int id)
+        {
+            return _context.Resources.SingleOrDefault(o => o.ID == id);
+        }
+
+        public DB.Resource ResourceFromName(string name)
+        {
+            return _context.Resources.FirstOrDefault(o => o.Name == name);
+        }
+
+        public IQueryable<DB.Resource> ResourceFromType(byte type)
+        {
+            return _context.Resources.Where(o => o.Type == type);
+        }
+
+        public IQueryable<DB.Resource> ResourcesFromJob(int jobID)
+        {
+            return _context.Resources.Where(o => o.JobID == jobID);
+        }
+
+        /// <summary>IDs of the resources made from resource resID.</summary>
+        public IQueryable<int> ResourceDesFiles(int resID)
+        {
+            return _context.Depends.Where(o => o.Source == resID).Select(o => o.Destination);
+        }
+
+        /// <summary>IDs of the resources resource resID is made from.</summary>
+        public IQueryable<int> ResourceSourceFiles(int resID)
+        {
+            return _context.Depends.Where(o => o.Destination == resID).Select(o => o.Source);
+        }
+
+        public void AddDepend(int source, int destination, DateTime sourceStamp)
+        {
+            _context.Depends.InsertOnSubmit(new DB.Depend { Source = source, Destination = destination, SourceStamp = sourceStamp });
+        }
+
+        public void addOrUpdateDepend(int source, int destination, DateTime sourceStamp)
+        {
+            var depend = _context.Depends.FirstOrDefault(o => o.Source == source && o.Destination == destination);
+            if (depend == null)
+            {
+                AddDepend(source, destination, sourceStamp);
+            }
+            else
+            {
+                depend.SourceStamp = sourceStamp;
+            }
+        }
+
+        public void DeleteDependsFromDes(int destination)
+        {
+            _context.Depends.DeleteAllOnSubmit(_context.Depends.Where(o => o.Destination == destination));
+        }
+
+        public void DeleteResource(int id)
+        {
+            var res = ResourceFromID(id);
+            if (res != null)
+            {
+                _context.Resources.DeleteOnSubmit(res);
+            }
+        }
+        #endregion
+
+        #region Stores
+        public DB.Store FindStoreByID(int storeID)
+        {
+            return _context.Stores.SingleOrDefault(o => o.StoreID == storeID);
+        }
+
+        public DB.Store FindStoreByName(int jobID, string name)
+        {
+            return _context.Stores.FirstOrDefault(o => o.JobID == jobID && o.Name == name);
+        }
+
+        public DB.Store NewestStoreFromJob(int jobID)
+        {
+            return GetStoreList(jobID).OrderByDescending(o => o.CreateTime).FirstOrDefault();
+        }
+
+        public IQueryable<DB.Store> GetStoreList(int jobID)
+        {
+            return _context.Stores.Where(o => o.JobID == jobID);
+        }
+
+        public IQueryable<DB.Store> StoresFromJob(int jobID)
+        {
+            return GetStoreList(jobID);
+        }
+
+        public void AddStore(int jobID, string path, string name, string creator, DateTime createTime, string description, byte index)
+        {
+            _context.Stores.InsertOnSubmit(new DB.Store
+            {
+                JobID = jobID,
+                Path = path,
+                Name = name,
+                Creator = creator,
+                CreateTime = createTime,
+                Description = description,
+                Index = index
+            });
+        }
+
+        public void DeleteStore(int storeID)
+        {
+            var store = FindStoreByID(storeID);
+            if (store != null)
+            {
+                _context.Stores.DeleteOnSubmit(store);
+            }
+        }
+
+        public IQueryable<DB.StoreResource> ListStoreRes(int jobID, int storeID)
+        {
+            return _context.StoreResources.Where(o => o.JobID == jobID && o.StoreID == storeID);
+        }
+
+        public IQueryable<DB.StoreResource> StoreResFromJob(int jobID)
+        {
+            return _context.StoreResources.Where(o => o.JobID == jobID);
+        }
+
+        public DB.StoreResource FindStoreRes(int jobID, int storeID, int resID)
+        {
+            return ListStoreRes(jobID, storeID).FirstOrDefault(o => o.ResID == resID);
+        }
+
+        public void DeleteStoreRes(int jobID, int storeID, IEnumerable<int> resIDs)
+        {
+            var ids = resIDs.ToList();
+            _context.StoreResources.DeleteAllOnSubmit(ListStoreRes(jobID, storeID).Where(o => ids.Contains(o.ResID)));
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,163 @@
+// Stand-in for the native PDF page-info engine (Beldevo.PDF COM interop: DoPageInfoClass,
+// IDoPageInfo, IPageInfoObj(2)). It reads page count, boxes, sizes and spot colours with PDFsharp.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Advanced;
+using PdfSharp.Pdf.IO;
+
+namespace Beldevo.PDF
+{
+    public struct _t_rect_pdf
+    {
+        public float llx;
+        public float lly;
+        public float urx;
+        public float ury;
+    }
+
+    public interface IPageInfoObj
+    {
+        void GetFileSize(out int size);
+        // width and height in 1/1000 point
+        void GetMediaBox(out int width, out int height);
+        void GetSeparationCount(out int count);
+        void GetSeparationOrder(int index, ref string name);
+        void GetSpotsCount(out int count);
+        void GetSpotValue(int index, byte[] cmyk);
+        void GetSpotNameTable(int index, out string name);
+    }
+
+    public interface IPageInfoObj2 : IPageInfoObj
+    {
+        void GetCropBox(ref _t_rect_pdf rect);
+    }
+
+    public interface IDoPageInfo
+    {
+        void Open(string path);
+        void Close();
+        uint GetTotalPages();
+        IPageInfoObj GetPageInfo(int pageNo);
+    }
+
+    [ComVisible(true)]
+    [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C01")]
+    public class DoPageInfoClass : IDoPageInfo
+    {
+        private PdfDocument _doc;
+
+        public void Open(string path)
+        {
+            _doc = PdfReader.Open(path, PdfDocumentOpenMode.Import);
+        }
+
+        public void Close()
+        {
+            if (_doc != null)
+                _doc.Dispose();
+            _doc = null;
+        }
+
+        public uint GetTotalPages()
+        {
+            return (uint)_doc.PageCount;
+        }
+
+        // pages are counted from 1
+        public IPageInfoObj GetPageInfo(int pageNo)
+        {
+            return new PageInfoObj(_doc.Pages[pageNo - 1]);
+        }
+    }
+
+    internal class PageInfoObj : IPageInfoObj2
+    {
+        private readonly PdfPage _page;
+        private readonly List<KeyValuePair<string, byte[]>> _spots = new List<KeyValuePair<string, byte[]>>();
+
+        public PageInfoObj(PdfPage page)
+        {
+            _page = page;
+            PdfDictionary spaces = page.Resources.Elements.GetDictionary("/ColorSpace");
+            if (spaces == null)
+                return;
+            foreach (string key in spaces.Elements.Keys)
+            {
+                PdfArray cs = Resolve(spaces.Elements[key]) as PdfArray;
+                if (cs == null || cs.Elements.Count < 4 || cs.Elements.GetName(0) != "/Separation")
+                    continue;
+                _spots.Add(new KeyValuePair<string, byte[]>(cs.Elements.GetName(1).TrimStart('/'), Tint(Resolve(cs.Elements[3]) as PdfDictionary)));
+            }
+        }
+
+        private static PdfItem Resolve(PdfItem item)
+        {
+            PdfReference r = item as PdfReference;
+            return r != null ? r.Value : item;
+        }
+
+        // the full tint of a type 2 (exponential) function: its C1 values as CMYK bytes
+        private static byte[] Tint(PdfDictionary func)
+        {
+            byte[] cmyk = new byte[4];
+            PdfArray c1 = func == null ? null : func.Elements.GetArray("/C1");
+            for (int i = 0; c1 != null && i < 4 && i < c1.Elements.Count; i++)
+                cmyk[i] = (byte)Math.Round(255 * c1.Elements.GetReal(i));
+            return cmyk;
+        }
+
+        public void GetFileSize(out int size)
+        {
+            size = 0;
+            foreach (PdfItem item in _page.Contents.Elements)
+            {
+                PdfDictionary stream = Resolve(item) as PdfDictionary;
+                if (stream != null && stream.Stream != null)
+                    size += stream.Stream.Length;
+            }
+        }
+
+        public void GetMediaBox(out int width, out int height)
+        {
+            width = (int)(_page.MediaBox.Width * 1000);
+            height = (int)(_page.MediaBox.Height * 1000);
+        }
+
+        public void GetCropBox(ref _t_rect_pdf rect)
+        {
+            PdfRectangle box = _page.CropBox;
+            rect.llx = (float)box.X1;
+            rect.lly = (float)box.Y1;
+            rect.urx = (float)box.X2;
+            rect.ury = (float)box.Y2;
+        }
+
+        // separations of a pre-separated page: none that PDFsharp can tell
+        public void GetSeparationCount(out int count)
+        {
+            count = 0;
+        }
+
+        public void GetSeparationOrder(int index, ref string name)
+        {
+            throw new ArgumentOutOfRangeException("index");
+        }
+
+        public void GetSpotsCount(out int count)
+        {
+            count = _spots.Count;
+        }
+
+        public void GetSpotValue(int index, byte[] cmyk)
+        {
+            Array.Copy(_spots[index].Value, cmyk, 4);
+        }
+
+        public void GetSpotNameTable(int index, out string name)
+        {
+            name = _spots[index].Key;
+        }
+    }
+}
