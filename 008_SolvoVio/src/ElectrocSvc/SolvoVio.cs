@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EventSys;
 using Beldevo.Brabetra.Util;
+using Beldevo.Brabetra.Ext;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JobSvc;
 using Beldevo.Brabetra.EventSvc;
@@ -19,11 +20,11 @@ using System.Runtime.Remoting.Lifetime;
 using Beldevo.Collections;
 using System.Reflection;
 using Beldevo.Brabetra.JTP;
+using JTPClass = Beldevo.Brabetra.JTP.JTPClass;
 using Beldevo.Threading;
 using System.Linq;
 using COORDINATORLib;
 using System.Security.Permissions;
-using Elecroc.DB;
 using Brabetra.Cache;
 
 namespace Beldevo.Brabetra
@@ -270,7 +271,7 @@ namespace Beldevo.Brabetra
         static void LoadPlugins()
         {
             string dir = Assembly.GetExecutingAssembly().Location;
-            dir = dir.Substring(0, dir.LastIndexOf('\\'));
+            dir = Path.GetDirectoryName(dir);
             string dllPattern = "*.ext.dll";
             string[] files = Directory.GetFiles(dir, dllPattern);
             var assemblies = from file in files
@@ -553,7 +554,7 @@ namespace Beldevo.Brabetra
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(shell);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(shell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(shell);
             }
         }
 
@@ -568,7 +569,7 @@ namespace Beldevo.Brabetra
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(shell);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(shell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(shell);
             }
         }
     }

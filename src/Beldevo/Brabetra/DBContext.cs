@@ -179,6 +179,21 @@ namespace Beldevo.Brabetra
             _context.Depends.DeleteAllOnSubmit(_context.Depends.Where(o => o.Destination == destination));
         }
 
+        /// <summary>
+        /// ID of the PDF made from surface resID (a page in a PDF or a surface PDF; the one of node nodeID
+        /// first), -1 if there is none.
+        /// </summary>
+        public int PdfResourceID(int resID, int nodeID, int jobID)
+        {
+            byte page = (byte)Stock.StockType.PDFPage;
+            byte surfacePDF = (byte)Stock.StockType.SurfacePDF;
+            var pdf = _context.Depends.Where(o => o.Source == resID).Select(o => o.Resource_Child)
+                .Where(o => o.JobID == jobID && (o.Type == page || o.Type == surfacePDF))
+                .Select(o => new { o.ID, o.NodeID }).AsEnumerable()
+                .OrderByDescending(o => o.NodeID == nodeID).Select(o => o.ID).FirstOrDefault();
+            return pdf == 0 ? -1 : pdf;
+        }
+
         public void DeleteResource(int id)
         {
             var res = ResourceFromID(id);

@@ -6,7 +6,8 @@ namespace Beldevo.Brabetra
     /// <summary>
     /// A unit of work on the Elecroc database at one isolation level. AutoCommit runs the body in a
     /// transaction and commits it; AutoSubmit also submits the body's changes first. A body that throws
-    /// rolls the transaction back. Inside another unit of work on this thread, the body joins that one.
+    /// rolls the transaction back. Inside another unit of work on this thread, the body joins that one
+    /// (its joined DBContext is DBContext.Current while it runs).
     /// </summary>
     public class DBTrans
     {
@@ -79,12 +80,20 @@ namespace Beldevo.Brabetra
             {
                 using (var joined = new DBContext(outer))
                 {
-                    T result = func(joined);
-                    if (submit)
+                    DBContext.Current = joined;
+                    try
                     {
-                        joined.SubmitChanges();
+                        T result = func(joined);
+                        if (submit)
+                        {
+                            joined.SubmitChanges();
+                        }
+                        return result;
                     }
-                    return result;
+                    finally
+                    {
+                        DBContext.Current = outer;
+                    }
                 }
             }
 

@@ -13,7 +13,7 @@ namespace Beldevo.Brabetra.Util
         /// <param name="hub"></param>
         private static void ExtMain(Beldevo.Collections.IKeyedFactory<Type, object> hub)
         {
-            hub.Register<Elecroc.IWhitePointFetcher>(new WhitePointFetcher());
+            hub.Register<IWhitePointFetcher>(new WhitePointFetcher());
         }
 
         private enum ParamIndex
@@ -69,7 +69,7 @@ namespace Beldevo.Brabetra.Util
             finally
             {
                 comHost.Shutdown();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(comHost);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(comHost)) System.Runtime.InteropServices.Marshal.ReleaseComObject(comHost);
             }
 
             return whitePtVal;

@@ -1,4 +1,5 @@
 using System;
+using Beldevo.Text;
 
 namespace Beldevo.Brabetra.Stock
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using WorkflowDB;
 
 namespace Beldevo.Brabetra.DBSvc
 {

@@ -32,7 +32,7 @@ namespace Beldevo.Brabetra.JobSvc
             get
             {
                 if (_ticket == null)
-                    _ticket = SolvoVio.SolvoVio.Instance.JobLock(_jobID);
+                    _ticket = SolvoVio.Instance.JobLock(_jobID);
                 return _ticket;
             }
         }
@@ -79,7 +79,7 @@ namespace Beldevo.Brabetra.JobSvc
         {
             get
             {
-                return SolvoVio.SolvoVio.JobPath(_jobID);
+                return SolvoVio.JobPath(_jobID);
             }
         }
         public string PagePath

@@ -325,7 +325,7 @@ namespace Beldevo.Brabetra
             if (moved_list.Count == 0) return;
 
             JobService js = new JobService(e.JobID);
-            js.AcquireService(TicketSvc.LockLevel.Write,-1);
+            js.AcquireService(JobSvc.TicketSvc.LockLevel.Write,-1);
             try
             {
             }

@@ -4,7 +4,6 @@ using Beldevo.Brabetra.Client;
 
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.Process.Data;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Util;
 

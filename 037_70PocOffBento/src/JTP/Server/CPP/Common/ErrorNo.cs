@@ -10,6 +10,8 @@ namespace Beldevo.Brabetra
         UnknownJTPType = 2002,
         FileMissing = 2100,
         ProcessMissing = 2200,
-        Unexpected = 3000
+        Unexpected = 3000,
+        DB_TargetName_NotExsit,
+        JTPInfosNotFoundFromID
     }
 }

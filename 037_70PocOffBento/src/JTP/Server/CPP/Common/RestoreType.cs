@@ -2,9 +2,11 @@ namespace Beldevo.Brabetra
 {
     public enum RestoreEnum
     {
+        Ticket,
         [StringValueAttribute("backup")]
         BackUp,
         [StringValueAttribute("doproof")]
-        DoProof
+        DoProof,
+        ProofTicket
     }
 }

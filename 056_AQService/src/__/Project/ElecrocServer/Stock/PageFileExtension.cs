@@ -59,7 +59,7 @@ namespace Beldevo.Brabetra.Stock
             for (int i = 0; i < count; i++)
             {
                 string sn= ""; float c= 0F, m= 0F, y= 0F, k= 0F;
-                page.GetPageSpotInfo(i, ref sn, ref c, ref m, ref y, ref k);
+                page.GetPageSpotInfo(i, out sn, out c, out m, out y, out k);
                 r[sn] = new float[] { c, m, y, k };
             }
             return r;
@@ -79,7 +79,7 @@ namespace Beldevo.Brabetra.Stock
                 sepName = new string[] { };
 
             float cropBoxLeft=0, cropBoxBottom=0, cropBoxRight=0, cropBoxTop=0;
-            pageInfo.GetPageCropBBox(ref cropBoxLeft, ref cropBoxBottom, ref cropBoxRight, ref cropBoxTop);
+            pageInfo.GetPageCropBBox(out cropBoxLeft, out cropBoxBottom, out cropBoxRight, out cropBoxTop);
 
             return new PagePDFInfo
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Beldevo.Autonomicapp.INiuraCore.Interface;
 using System.Runtime.Serialization;
 
 namespace Beldevo.Brabetra.Stock

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Beldevo.Autonomicapp.INiuraCore.Interface;
 using System.Runtime.Serialization;
 using System.Globalization;
 

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Beldevo.Brabetra;
 using Beldevo.Collections;
+using Beldevo.Interop;
 
 namespace Beldevo.Brabetra.Util
 {

@@ -1,0 +1,45 @@
+using System;
+using System.Globalization;
+
+namespace Beldevo.Brabetra.Stock
+{
+    /// <summary>
+    /// 资源类型: Resources.Type 栏目的值(byte), 及其各个类型编号
+    /// </summary>
+    [Serializable]
+    public struct ResType
+    {
+        public const byte SourceFile = 1;
+        public const byte PageFile = 2;
+        /// <summary>单页PDF</summary>
+        public const byte PDF = 2;
+        public const byte PageInPDF = 3;
+        /// <summary>PDF中的页面, 预览图名为 name_p0001_Pre.jpg</summary>
+        public const byte Proof = 3;
+        public const byte PDFFile = 4;
+        public const byte SubPage = 5;
+        public const byte Compose = 6;
+        /// <summary>Inx 文件</summary>
+        public const byte SigNodeData = 7;
+        public const byte Surface = 8;
+        public const byte Temp = 9;
+        public const byte XPRESSO = 10;
+
+        private readonly byte _value;
+
+        public ResType(byte value)
+        {
+            _value = value;
+        }
+
+        public static implicit operator byte(ResType type)
+        {
+            return type._value;
+        }
+
+        public override string ToString()
+        {
+            return _value.ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}

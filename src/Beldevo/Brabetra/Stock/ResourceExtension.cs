@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Beldevo.Brabetra.DB;
+using Beldevo.Collections;
+
+namespace Beldevo.Brabetra.Stock
+{
+    /// <summary>
+    /// 资源的读取、创建、依赖关系与连锁删除
+    /// </summary>
+    public static class ResourceExtension
+    {
+        /// <summary>
+        /// 没有注册解析器的资源类型: 依赖可以断开, 删除时只删自己
+        /// </summary>
+        private class Unresolved : ResResolver, IResResolver
+        {
+            public IResource Wrap(Resource res)
+            {
+                throw new NotSupportedException(string.Format("No IResResolver for resource type {0}", res.Type));
+            }
+        }
+
+        private static readonly IResResolver _unresolved = new Unresolved();
+
+        internal static IResResolver Resolver(byte type)
+        {
+            var finder = ExtPoint.Services.Find<IResResolverFinder>();
+            var resolver = finder == null ? null : finder.MakeTry(type);
+            return resolver ?? _unresolved;
+        }
+
+        #region 读取与创建
+        public static IResource WrapRes(this Resource res)
+        {
+            return Resolver(res.Type).Wrap(res);
+        }
+
+        public static IResource Load(this DBContext db, int resID)
+        {
+            var res = TryLoad(db, resID);
+            if (res == null)
+            {
+                throw new KeyNotFoundException(string.Format("Resource {0} not found", resID));
+            }
+            return res;
+        }
+
+        public static IResource TryLoad(this DBContext db, int resID)
+        {
+            var row = db.ResourceFromID(resID);
+            return row == null ? null : row.WrapRes();
+        }
+
+        /// <summary>
+        /// 按类型与名称取得资源, 没有则新建一个(提交时插入)
+        /// </summary>
+        public static T LoadOrCreate<T>(this DBContext db, byte type, string name)
+            where T : IResource, new()
+        {
+            var row = db.Context.Resources.FirstOrDefault(o => o.Type == type && o.Name == name);
+            if (row != null)
+            {
+                return (T)Activator.CreateInstance(typeof(T), row);
+            }
+            var res = new T();
+            res.DBRow.Type = type;
+            res.DBRow.Name = name;
+            db.Context.Resources.InsertOnSubmit(res.DBRow);
+            return res;
+        }
+        #endregion
+
+        #region 资源的属性
+        public static DateTime Stamp(this IResource res)
+        {
+            return res.DBRow.LastUpdate ?? DateTime.MinValue;
+        }
+
+        public static int NodeID(this IResource res)
+        {
+            return res.DBRow.NodeID;
+        }
+
+        public static int JobID(this IResource res)
+        {
+            return res.DBRow.JobID;
+        }
+        #endregion
+
+        #region 依赖关系
+        /// <summary>
+        /// res 所依赖(由之生成)的资源
+        /// </summary>
+        public static IEnumerable<Resource> ResDependOn(this Resource res)
+        {
+            return res.Depend_Parents.Select(o => o.Resource_Parent);
+        }
+
+        /// <summary>
+        /// 依赖(由之生成) res 的资源
+        /// </summary>
+        public static IEnumerable<Resource> ResDependBy(this Resource res)
+        {
+            return res.Depend_Children.Select(o => o.Resource_Child);
+        }
+
+        /// <summary>
+        /// 记录 res 依赖 source 的 stamp 版本; 已有的依赖只更新版本
+        /// </summary>
+        public static Depend AddDependOn(this Resource res, Resource source, DateTime stamp)
+        {
+            var depend = res.Depend_Parents.FirstOrDefault(o => o.Resource_Parent == source);
+            if (depend == null)
+            {
+                depend = new Depend();
+                depend.Resource_Parent = source;
+                depend.Resource_Child = res;
+            }
+            depend.SourceStamp = stamp;
+            return depend;
+        }
+
+        /// <summary>
+        /// 去掉一条依赖(提交时删除)
+        /// </summary>
+        public static void RemoveDependOn(this Resource res, Depend depend)
+        {
+            depend.Resource_Parent = null;
+            res.Depend_Parents.Remove(depend);
+        }
+
+        /// <summary>
+        /// 把依赖 depend 改为依赖 value; depend 为 null 则新加, value 为 null 则去掉
+        /// </summary>
+        public static void UpdateDepend(this Resource res, Depend depend, IResource value)
+        {
+            if (value == null)
+            {
+                if (depend != null)
+                {
+                    res.RemoveDependOn(depend);
+                }
+                return;
+            }
+            if (depend == null)
+            {
+                res.AddDependOn(value.DBRow, value.Stamp());
+                return;
+            }
+            depend.Resource_Parent = value.DBRow;
+            depend.SourceStamp = value.Stamp();
+        }
+
+        public static void DefaultBreakDepend(this Resource res, Resource resDependOn)
+        {
+            foreach (var depend in res.Depend_Parents.Where(o => o.Resource_Parent == resDependOn).ToList())
+            {
+                res.RemoveDependOn(depend);
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// 经资源类型的解析器连锁删除 res(在当前的 DBTrans 之中), 然后执行解析器登记的文件清理
+        /// </summary>
+        public static void DeleteRow(this Resource res)
+        {
+            var data = DBContext.CurData;
+            if (data == null)
+            {
+                throw new InvalidOperationException("DeleteRow needs a DBTrans unit of work");
+            }
+            var ctx = new ResDeleteContext(data);
+            ctx.Delete(res);
+            ctx.Finish();
+        }
+    }
+}
