@@ -32,7 +32,7 @@ namespace Brabetra.Tests
         private static readonly Vanish _vanish = new Vanish();
 
         // the server's start: every extension of the assembly, then the init calls (once per process)
-        private static readonly Lazy<bool> _server = new Lazy<bool>(() =>
+        internal static readonly Lazy<bool> _server = new Lazy<bool>(() =>
         {
             ExtPoint.LoadPlugins(typeof(FindResResolver).Assembly);
             ExtPoint.Initial();

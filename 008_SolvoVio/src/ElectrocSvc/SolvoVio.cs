@@ -99,7 +99,7 @@ namespace Beldevo.Brabetra
         //Server root, maybe in form of UNC
         public string ServerRoot
         {
-            get { return string.Format(@"\\{0}\{1}", _key.GetString("Server", null), _key.GetString("NetShare", null)); }
+            get { return Path.Combine(string.Format(@"\\{0}", _key.GetString("Server", null)), _key.GetString("NetShare", null)); }
         }
 
         public string UploadRoot

@@ -50,9 +50,9 @@ namespace Beldevo.Brabetra.Process.Resolver
 
         private static void ExtMain(IKeyedFactory<Type, Object> hub)
         {
-            hub.Wrap(-128, (o, next) => new KeyedDelegate<int, INodeResolver>
+            hub.Wrap<IKeyedPackager<int, INodeResolver>>(-128, (o, next) => new KeyedDelegate<int, INodeResolver>
             {
-                Next = next(o),
+                Next = (IKeyedPackager<int, INodeResolver>)next(o),
                 FindCall = (hub2, typeID) =>
                 {
                     var call = hub2.Find(typeID);

@@ -3,7 +3,6 @@ using Beldevo.Brabetra.Backup.Template;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Util;
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.Messaging;
 
 namespace Beldevo.Brabetra.Process
 {

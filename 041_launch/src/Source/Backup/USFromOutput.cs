@@ -9,7 +9,7 @@ using Beldevo.Brabetra.Process;
 using System.Runtime.Serialization;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Backup.Template;
-using Beldevo.Brabetra.Messaging;
+using Beldevo.Brabetra.Util;
 
 namespace Beldevo.Brabetra.Process
 {

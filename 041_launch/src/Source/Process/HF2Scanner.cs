@@ -4,7 +4,6 @@ using System.Linq;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Backup.Template;
-using Beldevo.Brabetra.Messaging;
 using System.IO;
 using Beldevo.Brabetra.Util;
 using Beldevo.Brabetra.FileTypeManager;
@@ -14,7 +13,6 @@ using Beldevo.Collections;
 
 namespace Beldevo.Brabetra
 {
-    [ElecrocExtension]
     public class HF2Scanner
     {
         public static readonly StringComparer PathComparer = StringComparer.CurrentCultureIgnoreCase;

@@ -5,7 +5,7 @@ using System.Threading;
 namespace Beldevo.Brabetra.Process
 {
     /// <summary>
-    /// 节点的锁: 写节点输出的资源时, 同一节点一次只有一个线程
+    /// 节点的锁: 写节点输出的资源(或输入)时, 同一节点一次只有一个线程
     /// </summary>
     public static class NodeLocker
     {
@@ -30,18 +30,30 @@ namespace Beldevo.Brabetra.Process
         }
 
         private static readonly Dictionary<int, object> _outLocks = new Dictionary<int, object>();
+        private static readonly Dictionary<int, object> _inLocks = new Dictionary<int, object>();
 
-        public static IDisposable LockResOut(int nodeID)
+        private static IDisposable Lock(Dictionary<int, object> locks, int nodeID)
         {
             object obj;
-            lock (_outLocks)
+            lock (locks)
             {
-                if (!_outLocks.TryGetValue(nodeID, out obj))
+                if (!locks.TryGetValue(nodeID, out obj))
                 {
-                    _outLocks[nodeID] = obj = new object();
+                    locks[nodeID] = obj = new object();
                 }
             }
             return new Held(obj);
+        }
+
+        public static IDisposable LockResOut(int nodeID)
+        {
+            return Lock(_outLocks, nodeID);
+        }
+
+        /// <summary>写节点的输入(NodeResIn)时, 同一节点一次只有一个线程</summary>
+        public static IDisposable LockResIn(int nodeID)
+        {
+            return Lock(_inLocks, nodeID);
         }
     }
 }

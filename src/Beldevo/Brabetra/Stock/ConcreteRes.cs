@@ -65,6 +65,14 @@ namespace Beldevo.Brabetra.Stock
             set { _row.LastUpdate = value; }
         }
 
+        /// <summary>
+        /// 最后更新: 这里是版本; 文件资源的类以文件的修改时间另行实现
+        /// </summary>
+        public DateTime LastUpdate
+        {
+            get { return Version; }
+        }
+
         public virtual T CopyInfo()
         {
             if (_row.Tag == null)

@@ -15,5 +15,8 @@ namespace Beldevo.Brabetra.Stock
 
         /// <summary>数据行删除之后执行, 失败不报错</summary>
         void RegisterFlawAware(Action action);
+
+        /// <summary>数据行删除之后执行, 失败不报错(同 RegisterFlawAware, 023 的名称)</summary>
+        void RegisterDefered(Action action);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Beldevo.Brabetra.DB;
 
 namespace Beldevo.Brabetra.Stock
@@ -12,5 +13,8 @@ namespace Beldevo.Brabetra.Stock
         ResType ResType { get; }
 
         Resource DBRow { get; }
+
+        /// <summary>资源的最后更新(文件资源: 文件的修改时间)</summary>
+        DateTime LastUpdate { get; }
     }
 }

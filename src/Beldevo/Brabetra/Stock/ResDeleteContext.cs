@@ -65,6 +65,11 @@ namespace Beldevo.Brabetra.Stock
             _flawAware.Add(action);
         }
 
+        public void RegisterDefered(Action action)
+        {
+            _flawAware.Add(action);
+        }
+
         /// <summary>
         /// 执行登记的善后动作, 失败的不影响其他的
         /// </summary>

@@ -53,6 +53,32 @@ namespace Beldevo.Brabetra.Stock
             return row == null ? null : row.WrapRes();
         }
 
+        public static IQueryable<Resource> Resources(this DBContext db)
+        {
+            return db.Context.Resources;
+        }
+
+        /// <summary>
+        /// 按名称取得资源, 没有则为 null
+        /// </summary>
+        public static T TryLoadByName<T>(this DBContext db, string name)
+            where T : IResource
+        {
+            var row = db.ResourceFromName(name);
+            return row == null ? default(T) : (T)Activator.CreateInstance(typeof(T), row);
+        }
+
+        public static T LoadByName<T>(this DBContext db, string name)
+            where T : IResource
+        {
+            var res = TryLoadByName<T>(db, name);
+            if (res == null)
+            {
+                throw new KeyNotFoundException(string.Format("Resource {0} not found", name));
+            }
+            return res;
+        }
+
         /// <summary>
         /// 按类型与名称取得资源, 没有则新建一个(提交时插入)
         /// </summary>
@@ -86,6 +112,11 @@ namespace Beldevo.Brabetra.Stock
         public static int JobID(this IResource res)
         {
             return res.DBRow.JobID;
+        }
+
+        public static void SetJobID(this IResource res, int jobID)
+        {
+            res.DBRow.JobID = jobID;
         }
         #endregion
 

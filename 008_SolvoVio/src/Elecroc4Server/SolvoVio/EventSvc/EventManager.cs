@@ -13,8 +13,7 @@ namespace Beldevo.Brabetra.EventSvc
 		{
 			get
 			{
-				return string.Format("{0}\\Sysdata\\EventLog.sys",
-					SolvoVio.Instance.ServerRoot);
+				return Path.Combine(SolvoVio.Instance.ServerRoot, "SysData", "EventLog.sys");
 			}
 		}
 

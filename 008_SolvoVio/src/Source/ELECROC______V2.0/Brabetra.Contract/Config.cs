@@ -5,7 +5,8 @@ namespace Beldevo.Brabetra
 {
     public class ConfigSet : MarshalByRefObject, IConfigSet
     {
-        protected RegistryKey _key;
+        // opened at each use: under Mono, closing any other key on the same path drops a key held open
+        protected RegistryKey _key { get { return Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Beldevo\Elecroc"); } set { } }
 
         private ConfigSet()
         {

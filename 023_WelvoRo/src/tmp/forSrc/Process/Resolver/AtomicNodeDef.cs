@@ -4,7 +4,6 @@ using System.Linq;
 
 using Beldevo.Brabetra;
 using Beldevo.Collections;
-using Beldevo.ComponentModel;
 
 using Beldevo.Brabetra.DB;
 using Beldevo.Brabetra.Client;
@@ -70,7 +69,7 @@ namespace Beldevo.Brabetra.Process
         {
             using (var db = DBContext.Default())
             {
-                var opt = ExtPoint.Services.Atomic<AtomicDB, AtomicRes.Delete>();
+                var opt = ExtPoint.Services.Atomic<AtomicDB, Stock.AtomicRes.Delete>();
                 var preList=db.Context.Resources.Where(o=>o.NodeID==nodeID).Select(o=>o.ID).ToList();
                 foreach (var preID in preList)
                 {

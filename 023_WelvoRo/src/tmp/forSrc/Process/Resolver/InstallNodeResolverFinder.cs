@@ -2,7 +2,6 @@ using System;
 
 using Beldevo.Brabetra;
 using Beldevo.Collections;
-using Beldevo.ComponentModel;
 
 using Beldevo.Brabetra.Client;
 

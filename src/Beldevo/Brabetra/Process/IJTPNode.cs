@@ -1,0 +1,10 @@
+namespace Beldevo.Brabetra.Process
+{
+    /// <summary>
+    /// JTP 的节点: 节点类型即 JTP 类型, 参数是 JTP 的参数 JDF
+    /// </summary>
+    public interface IJTPNode : INode
+    {
+        int? JtpID { get; }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Xml;
+using System.Xml.Linq;
+using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.Stock;
+
+namespace Beldevo.Brabetra.Process
+{
+    /// <summary>
+    /// 节点的基类: 包装一行 Nodes; 详细信息 T 以 DataContract 的 XML 存于 Tag
+    /// </summary>
+    public class NodeBase<T> : INode
+        where T : NodeDetail
+    {
+        private readonly Node _row;
+
+        public NodeBase(Node node)
+        {
+            _row = node;
+        }
+
+        public Node DBRow
+        {
+            get { return _row; }
+        }
+
+        public int ID
+        {
+            get { return _row.ID; }
+        }
+
+        public int JobID
+        {
+            get { return _row.JobID; }
+            set { _row.JobID = value; }
+        }
+
+        public int JobNodeID
+        {
+            get { return _row.NodeID; }
+            set { _row.NodeID = value; }
+        }
+
+        public int NodeType
+        {
+            get { return _row.NodeType; }
+        }
+
+        public string Alias
+        {
+            get { return _row.Alias; }
+            set { _row.Alias = value; }
+        }
+
+        /// <summary>
+        /// BBox 存为 "左 下 右 上"
+        /// </summary>
+        public float[] BoundBox
+        {
+            get
+            {
+                return (_row.BBox ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(o => float.Parse(o, CultureInfo.InvariantCulture)).ToArray();
+            }
+            set
+            {
+                _row.BBox = string.Join(" ", value.Select(o => o.ToString(CultureInfo.InvariantCulture)));
+            }
+        }
+
+        /// <summary>
+        /// 只有 JTP 节点有参数(JTPNode)
+        /// </summary>
+        public virtual XmlElement Parameter
+        {
+            get { throw new NotSupportedException(string.Format("Node type {0} has no parameter", _row.NodeType)); }
+            set { throw new NotSupportedException(string.Format("Node type {0} has no parameter", _row.NodeType)); }
+        }
+
+        public virtual T CopyInfo()
+        {
+            if (_row.Tag == null)
+            {
+                return null;
+            }
+            using (var reader = _row.Tag.CreateReader())
+            {
+                return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
+            }
+        }
+
+        NodeDetail INode.CopyInfo()
+        {
+            return CopyInfo();
+        }
+
+        public void SetInfo<D>(D info)
+            where D : NodeDetail
+        {
+            if (info == null)
+            {
+                _row.Tag = null;
+                return;
+            }
+            var doc = new XDocument();
+            using (var writer = doc.CreateWriter())
+            {
+                new DataContractSerializer(typeof(D)).WriteObject(writer, info);
+            }
+            _row.Tag = doc.Root;
+        }
+
+        public void UpdateOutput(params IResource[] res)
+        {
+            foreach (var r in res)
+            {
+                if (r.DBRow.NodeID != _row.ID)
+                {
+                    r.DBRow.NodeID = _row.ID;
+                }
+                r.DBRow.JobID = _row.JobID;
+            }
+        }
+
+        public void MarkResIn(int resID, DateTime stamp)
+        {
+            var mark = _row.NodeResIns.FirstOrDefault(o => o.ResID == resID);
+            if (mark == null)
+            {
+                mark = new NodeResIn { ResID = resID, Inx = _row.NodeResIns.Count };
+                _row.NodeResIns.Add(mark);
+            }
+            mark.ResStamp = stamp;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
+using System.Xml;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
+using EventSys;
+using Xunit;
+
+namespace Brabetra.Tests
+{
+    // The built server (Brabetra.Server.exe) run under Mono in a folder of its own, as the README starts it.
+    public sealed class ServerProcess : IDisposable
+    {
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "brabetra-" + Guid.NewGuid().ToString("N"));
+        private readonly System.Diagnostics.Process _proc;
+
+        static ServerProcess()
+        {
+            ChannelServices.RegisterChannel(new TcpClientChannel(), false);
+        }
+
+        public ServerProcess(Action<string> prepare = null)
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            foreach (string file in Directory.GetFiles(bin, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".db")))
+            {
+                string dst = Path.Combine(Dir, file.Substring(bin.Length).TrimStart('/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                File.Copy(file, dst);
+            }
+            if (prepare != null)
+                prepare(Dir);
+            var start = new ProcessStartInfo("mono", "Brabetra.Server.exe")
+            {
+                WorkingDirectory = Dir,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            _proc = System.Diagnostics.Process.Start(start);
+            Assert.StartsWith("Brabetra server started", _proc.StandardOutput.ReadLine());
+            Server = Beldevo.Brabetra.SolvoVio.CreateClient();
+        }
+
+        public Beldevo.Brabetra.SolvoVio Server { get; private set; }
+
+        public string Share
+        {
+            get { return Path.Combine(Dir, "Elecroc"); }
+        }
+
+        public DBContext Database()
+        {
+            return new DBContext("Data Source=" + Path.Combine(Dir, "Elecroc.db"));
+        }
+
+        // ends standard input, as the README's start stops; returns the exit code
+        public int Stop()
+        {
+            _proc.StandardInput.Close();
+            Assert.True(_proc.WaitForExit(30000));
+            return _proc.ExitCode;
+        }
+
+        public void Dispose()
+        {
+            if (!_proc.HasExited)
+                Stop();
+        }
+    }
+
+    [CollectionDefinition("server", DisableParallelization = true)]
+    public class ServerCollection
+    {
+    }
+
+    [Serializable]
+    public class ServerEvent : Event
+    {
+    }
+
+    [Collection("server")]
+    public class ServerStartTests
+    {
+        [Fact]
+        public void StartsLoadsExtensionsAnswersAndStopsSavingTheEventLog()
+        {
+            using (var server = new ServerProcess())
+            {
+                Assert.Equal(9090, server.Server.ProbeServer());
+
+                // ServerStartupArgs: the start adds the FounderShare path to SysData\config.cfg
+                string cfg = Path.Combine(server.Share, "SysData", "config.cfg");
+                for (int i = 0; i < 100 && !File.ReadAllText(cfg).Contains("FounderShare"); i++)
+                    Thread.Sleep(100);
+                Assert.Contains("FounderShare", File.ReadAllText(cfg));
+
+                Assert.Empty(server.Server.FetchEvents(0));
+                Assert.Equal(0, server.Stop());
+                Assert.True(File.Exists(Path.Combine(server.Share, "SysData", "EventLog.sys")));
+            }
+        }
+
+        [Fact]
+        public void FetchEventsReturnsTheEventsQueuedSinceAnId()
+        {
+            Action<string> log = dir =>
+            {
+                var queue = new EventQueue();
+                queue.Push(new ServerEvent());
+                queue.Push(new ServerEvent());
+                Directory.CreateDirectory(Path.Combine(dir, "Elecroc", "SysData"));
+                using (var file = File.Create(Path.Combine(dir, "Elecroc", "SysData", "EventLog.sys")))
+                    new BinaryFormatter().Serialize(file, queue);
+            };
+            using (var server = new ServerProcess(log))
+            {
+                var events = server.Server.FetchEvents(1);
+                Assert.Equal(new[] { 1 }, events.Select(e => e.EventID));
+                Assert.IsType<ServerEvent>(events[0].Event);
+            }
+        }
+    }
+}
