@@ -129,4 +129,73 @@ namespace Brabetra.Tests
             }
         }
     }
+
+    [Collection("server")]
+    public class ServerJobTests
+    {
+        // a JTP in the JTPs table, with its parameter file
+        private static void NormJTP(string dir)
+        {
+            File.WriteAllText(Path.Combine(dir, "Norm.xml"), "<JDF Type=\"Norm\" />");
+            using (var db = new DBContext("Data Source=" + Path.Combine(dir, "Elecroc.db")))
+            {
+                db.Context.JTPs.InsertOnSubmit(new JTP
+                {
+                    JTPName = "Norm", JTPType = 100, JTPVersion = "1", MachineName = Environment.MachineName,
+                    XMLLoc = dir + "/", XMLName = "Norm.xml", UnitDes = "", Users = "", ErrDes = "",
+                });
+                db.Context.SubmitChanges();
+            }
+        }
+
+        [Fact]
+        public void JobsAreCreatedPrioritisedAbortedAndDeletedWithTheirNodes()
+        {
+            using (var server = new ServerProcess(NormJTP))
+            {
+                var s = server.Server;
+                int job = s.CreateJob("Daily", 1, "", "");
+                int node = s.JobLock(job).CreateNode(1);
+                string jdf = Path.Combine(server.Dir, "proc.jdf");
+                File.WriteAllText(jdf, "<JDF />");
+                int proc = s.CommitProcess(job, jdf, 10, "", 1);
+
+                Assert.Equal(0, s.ChangePriority(proc, 60));
+                Assert.Equal(0, s.AbortProcess(proc));
+                using (var db = server.Database())
+                {
+                    Assert.Equal("Daily", db.Context.Jobs.Single(o => o.JobID == job).JobName);
+                    var p = db.Context.Processes.Single(o => o.ProcessID == proc);
+                    Assert.Equal(new byte[] { 60, 1 }, new[] { p.Priority, p.CancelTag });
+                }
+                string param = Directory.GetFiles(server.Share, "Node*.xml", SearchOption.AllDirectories).Single();
+
+                Assert.Equal(0, s.DeleteJob(job));
+                using (var db = server.Database())
+                    Assert.False(db.Context.Jobs.Any(o => o.JobID == job) || db.Context.Nodes.Any(o => o.ID == node));
+                Assert.False(File.Exists(param));
+                var e = Assert.ThrowsAny<Exception>(() => s.DeleteJob(job));
+                Assert.Equal(unchecked((int)COORDINATORLib.CoordinatorError.NotFound).ToString(), e.Message);
+            }
+        }
+
+        [Fact]
+        public void TicketNodesAreWrittenForAJTPFromTheJTPsTableAndForAHotFolder()
+        {
+            using (var server = new ServerProcess(NormJTP))
+            {
+                var ticket = server.Server.JobLock(server.Server.CreateJob("Nodes", 1, "", ""));
+                int jtpNode = ticket.CreateNode(1);
+                int hotFolder = ticket.CreateHotFolder();
+
+                using (var db = server.Database())
+                {
+                    var n = db.Context.Nodes.Single(o => o.ID == jtpNode);
+                    Assert.Equal(new int?[] { 100, 1 }, new int?[] { n.NodeType, n.JtpID });
+                    Assert.Equal(-1, db.Context.Nodes.Single(o => o.ID == hotFolder).NodeType);
+                }
+                Assert.Equal(new[] { jtpNode, hotFolder }.OrderBy(o => o), ticket.NodeID().OrderBy(o => o));
+            }
+        }
+    }
 }
