@@ -19,7 +19,7 @@ namespace Brabetra.Tests
     public class NodeModelTests
     {
         // job folders (JTP node parameters) under the temp folder; records what JTP nodes submit
-        private class Server : ISystemPath, IOperService
+        internal class Server : ISystemPath, IOperService
         {
             public readonly string Root = Path.Combine(Path.GetTempPath(), "jobs-" + Guid.NewGuid().ToString("N"));
             public readonly List<Tuple<int, string, int>> Submitted = new List<Tuple<int, string, int>>();
@@ -46,7 +46,7 @@ namespace Brabetra.Tests
             public int AbortProcess(int procID) { return 0; }
         }
 
-        private static readonly Lazy<Server> _server = new Lazy<Server>(() =>
+        internal static readonly Lazy<Server> _server = new Lazy<Server>(() =>
         {
             Assert.True(StockTests._server.Value);
             var server = new Server();

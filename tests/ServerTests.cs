@@ -197,5 +197,26 @@ namespace Brabetra.Tests
                 Assert.Equal(new[] { jtpNode, hotFolder }.OrderBy(o => o), ticket.NodeID().OrderBy(o => o));
             }
         }
+
+        [Fact]
+        public void ATicketSavedFromOneJobLoadsIntoAnother()
+        {
+            using (var server = new ServerProcess(NormJTP))
+            {
+                var from = server.Server.JobLock(server.Server.CreateJob("From", 1, "", ""));
+                from.CreateNode(1);
+                from.CreateHotFolder();
+                var to = server.Server.JobLock(server.Server.CreateJob("To", 1, "", ""));
+
+                from.SaveTicket("daily", "tester", "2026-12-10");
+                to.LoadTicket("daily", 0, 0);
+
+                using (var db = server.Database())
+                {
+                    var types = db.Context.Nodes.Where(o => o.JobID == to.JobID).Select(o => o.NodeType);
+                    Assert.Equal(new[] { -1, 100 }, types.OrderBy(o => o));
+                }
+            }
+        }
     }
 }

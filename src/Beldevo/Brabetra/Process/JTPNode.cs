@@ -21,6 +21,11 @@ namespace Beldevo.Brabetra.Process
             get { return DBRow.JtpID; }
         }
 
+        public Beldevo.Brabetra.JTP.JTPClass JTP
+        {
+            get { return DBRow.JTP == null ? null : new Beldevo.Brabetra.JTP.JTPClass(DBRow.JTP); }
+        }
+
         public string ParamFile
         {
             get { return ExtPoint.Services.Find<ISystemPath>().JobPath(JobID) + string.Format("Node{0}.xml", JobNodeID); }

@@ -64,6 +64,14 @@ namespace Beldevo.Brabetra.Process
             return row.NodeResolver().Wrap(row);
         }
 
+        /// <summary>
+        /// 同 BoxWrap
+        /// </summary>
+        public static INode WrapNode(this Node row)
+        {
+            return row.BoxWrap();
+        }
+
         public static IQueryable<Node> Nodes(this DBContext db)
         {
             return db.Context.Nodes;

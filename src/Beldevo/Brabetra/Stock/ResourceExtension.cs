@@ -68,6 +68,24 @@ namespace Beldevo.Brabetra.Stock
             return row == null ? default(T) : (T)Activator.CreateInstance(typeof(T), row);
         }
 
+        /// <summary>
+        /// 按名称取得资源(经其类型的解析器), 没有则为 null
+        /// </summary>
+        public static IResource TryLoadByName(this DBContext db, string name)
+        {
+            var row = db.ResourceFromName(name);
+            return row == null ? null : row.WrapRes();
+        }
+
+        /// <summary>
+        /// ids 所指的资源(每个一次), 只包装数据行
+        /// </summary>
+        public static IEnumerable<IResource> JoinResource(this IEnumerable<int> ids, IQueryable<Resource> res)
+        {
+            var set = ids.Distinct().ToList();
+            return res.Where(o => set.Contains(o.ID)).AsEnumerable().Select(o => (IResource)new ConcreteRes<ResDetail>(o));
+        }
+
         public static T LoadByName<T>(this DBContext db, string name)
             where T : IResource
         {

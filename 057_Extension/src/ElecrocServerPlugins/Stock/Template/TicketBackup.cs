@@ -5,9 +5,7 @@ using Beldevo.Collections;
 using Beldevo.Brabetra.DB;
 using System.Runtime.Serialization;
 using System.IO;
-using Beldevo.Brabetra.JobManagement;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.JobManagement.FileSystem;
 
 namespace Beldevo.Brabetra.Backup.Template
 {

@@ -20,7 +20,7 @@ namespace Beldevo.Brabetra.Backup
         public IEnumerable<Type> KnownTypes()
         {
             Assembly self = Assembly.GetExecutingAssembly();
-            Assembly contract = Assembly.Load("Elecroc.Contract");
+            Assembly contract = self; // Elecroc.Contract (062) is built into this assembly
             var s1 = from o in self.GetTypes()
                             where Attribute.IsDefined(o, typeof(BackupContractAttribute))
                             select o;

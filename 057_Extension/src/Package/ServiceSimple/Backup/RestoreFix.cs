@@ -6,16 +6,8 @@ using Beldevo.Collections;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.DB;
 using System.IO;
-using Beldevo.Brabetra.JobManagement;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Brabetra.DAO.Workflow;
-using Beldevo.Brabetra.Document;
-using Beldevo.Brabetra.JobManagement.Access;
-using Beldevo.Brabetra.Workflow;
-using Beldevo.Brabetra.JobManagement.FileSystem;
-using Beldevo.Brabetra.Backup.FileBackup;
-using Beldevo.Brabetra.Remoting;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 

@@ -7,6 +7,7 @@ namespace Beldevo.Brabetra
         BackUp,
         [StringValueAttribute("doproof")]
         DoProof,
-        ProofTicket
+        ProofTicket,
+        CreateProof
     }
 }

@@ -7,7 +7,6 @@ using Beldevo.Collections;
 using System.Xml.Linq;
 using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.Backup.Template;
-using Beldevo.Brabetra.Backup.Restore50;
 using Beldevo.Brabetra.Process;
 
 namespace Beldevo.Brabetra.Backup.Restore46

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using Beldevo.Collections;
 using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.Backup.Template;
-using Beldevo.Brabetra.Backup.Restore50;
 
 namespace Beldevo.Brabetra.Backup.Restore46
 {

@@ -6,9 +6,8 @@ using System.Globalization;
 using System.IO;
 
 using Beldevo.Collections;
-using Beldevo.Brabetra.IO;
+using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.DZ;
 using Beldevo.Brabetra.DB;
 
 namespace Beldevo.Brabetra.Backup.Restore46

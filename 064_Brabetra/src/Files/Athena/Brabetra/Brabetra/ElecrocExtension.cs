@@ -72,7 +72,7 @@ namespace Beldevo.Brabetra
     #endregion
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public class ElecrocExtensionAttribute : Attribute { }
+    public partial class ElecrocExtensionAttribute : Attribute { }
 
     /// <summary>
     /// 扩展点

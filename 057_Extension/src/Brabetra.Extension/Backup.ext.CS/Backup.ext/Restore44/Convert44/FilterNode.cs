@@ -8,9 +8,7 @@ using System.Xml.Linq;
 using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.Process;
 using Beldevo.Collections;
-using Beldevo.Brabetra.DiskCacheServiceAssistant;
 using Beldevo.Brabetra.Backup.Template;
-using Beldevo.Brabetra.Backup.Restore50;
 
 namespace Beldevo.Brabetra.Backup.Restore46
 {

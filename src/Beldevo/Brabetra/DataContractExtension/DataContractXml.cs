@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+using System.Xml.Linq;
+
+namespace Beldevo.Brabetra.DataContractExtension
+{
+    /// <summary>
+    /// DataContract 对象与 XML 元素
+    /// </summary>
+    public static class DataContractXml
+    {
+        /// <summary>
+        /// 把 obj 以 DataContractSerializer 写入 doc, 返回写成的元素
+        /// </summary>
+        public static XElement WriteToXML<T>(this XDocument doc, T obj)
+        {
+            using (var writer = doc.CreateWriter())
+            {
+                new DataContractSerializer(typeof(T)).WriteObject(writer, obj);
+            }
+            return doc.Root;
+        }
+    }
+}
