@@ -42,6 +42,7 @@ namespace Beldevo.MixCom
     }
 
     [ComVisible(true)]
+    [Guid("3F2C8B1E-6D4A-4E2B-9C71-5A0D8E4B2F13")]
     public class CMixComObjClass : IMixComObj
     {
         public void BeldevoInkSaverMake(_t_InkSaverParameter param, ref int result)
