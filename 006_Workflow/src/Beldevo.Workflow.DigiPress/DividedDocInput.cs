@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Beldevo.Ghost;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.PlatformServices;
-using Beldevo.Platform.Execute;
 
 namespace Beldevo.Workflow.Process.Divide
 {

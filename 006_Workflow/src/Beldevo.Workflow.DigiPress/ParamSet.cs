@@ -1,6 +1,6 @@
 using System;
 using Beldevo.Workflow.Design;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Ghost;
 using Beldevo.Contexting;
 using Beldevo.PlatformServices;

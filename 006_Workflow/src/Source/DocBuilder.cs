@@ -2,8 +2,7 @@ using System;
 
 using Beldevo.Workflow.Document;
 using Beldevo.PlatformServices;
-using Beldevo.Workflow.Execute;
-using Beldevo.Platform.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Ghost;
 
 namespace Beldevo.Workflow.Process.Divide

@@ -3,7 +3,6 @@ using Beldevo.PlatformServices;
 
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Execute;
 using Beldevo.Ghost;
 
 namespace Beldevo.Workflow.Document

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Beldevo.Ghost;
-using Beldevo.Platform.Execute;
 using Beldevo.Contexting;
 using Beldevo.PlatformServices.Persist;
 

@@ -1,6 +1,5 @@
 using System;
 using Beldevo.Ghost;
-using Beldevo.Platform.Execute;
 using Beldevo.Contexting;
 using Beldevo.PlatformServices.Persist;
 

@@ -3,7 +3,6 @@ using Beldevo.Workflow.Document;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.Ghost;
 using Beldevo.PlatformServices;
-using Beldevo.Platform.Execute;
 using Beldevo.Contexting;
 
 namespace Beldevo.Workflow.Process

@@ -7,7 +7,6 @@ using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Resource.RIP;
 
 using Beldevo.Brabetra.Screen;
-using Beldevo.Platform.Log;
 using Beldevo.Brabetra;
 using Beldevo.Workflow;
 

@@ -1,7 +1,6 @@
 namespace Beldevo.Brabetra.JTP.Print.JDF {
     using Beldevo.Brabetra.JTP.Screen;
     using Beldevo.Workflow.Document;
-    using Beldevo.Workflow.Execute;
     using Beldevo.Workflow.Process;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ namespace Beldevo.Brabetra.JTP.Print.Print {
     using Beldevo.Color.IJP;
     using Beldevo.Brabetra;
     using Beldevo.Workflow;
-    using Beldevo.Workflow.Execute;
     using Beldevo.Workflow.Process;
     using Beldevo.Workflow.Process.IJP;
     using Beldevo.Workflow.Process.RIP;

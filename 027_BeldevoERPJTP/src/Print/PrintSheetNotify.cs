@@ -1,7 +1,6 @@
 namespace Beldevo.Brabetra.JTP.Print.Rip {
     using Beldevo.Brabetra.JTP.Screen.Plugin;
     using Beldevo.Workflow;
-    using Beldevo.Workflow.Execute;
     using Beldevo.Workflow.Process;
     using Beldevo.Workflow.Process.RIP;
     using Beldevo.Workflow.Process.RIP.Ticket;

@@ -1,6 +1,5 @@
 namespace Beldevo.Brabetra.JTP.Proof.Print {
     using Beldevo.Workflow.Document;
-    using Beldevo.Workflow.Execute;
     using Beldevo.Workflow.Process;
     using Beldevo.Workflow.Process.Divide;
     using System;

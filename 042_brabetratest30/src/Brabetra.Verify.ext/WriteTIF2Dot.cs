@@ -16,7 +16,6 @@ using Beldevo.Brabetra.Stock;
 using Beldevo.PDF;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP.Ticket;
 

@@ -2,7 +2,6 @@ using System;
 using Beldevo.RIP;
 using Beldevo.Workflow.Obsolete;
 using Beldevo.Collections;
-using Beldevo.Platform;
 using Beldevo.Contexting;
 
 namespace Beldevo.Workflow.Process.RIP

@@ -8,7 +8,6 @@ using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
 using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools.PDFTools;
 using System.Runtime.InteropServices;
 using Interop = Beldevo.Interop;
-using Beldevo.Platform;
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
 {
     public class PDFToolsJTP : SimpleJTP

@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Interop;
 using Beldevo.Workflow;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Resource;

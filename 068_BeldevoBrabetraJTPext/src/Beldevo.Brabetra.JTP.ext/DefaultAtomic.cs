@@ -1,5 +1,4 @@
 using Beldevo.Brabetra;
-using Beldevo.Platform;
 using Beldevo.Collections;
 using System.Linq;
 using Beldevo.Brabetra.JTP.SimpleJTP.Impose;

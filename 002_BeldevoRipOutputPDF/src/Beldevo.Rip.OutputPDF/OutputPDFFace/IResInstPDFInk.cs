@@ -1,4 +1,4 @@
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Interop;
 using Beldevo.PDFColor;
 using System;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Workflow.Document
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Ghost;
 
 namespace Beldevo.Workflow.Process

@@ -1,7 +1,7 @@
 using System;
 using Beldevo.Ghost;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Workflow.Process
 {

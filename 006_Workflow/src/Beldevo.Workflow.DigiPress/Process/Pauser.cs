@@ -1,6 +1,6 @@
 using System;
 using Beldevo.Ghost;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Workflow.Process
 {

@@ -8,7 +8,7 @@ using Beldevo.PlatformServices.Persist;
 using Beldevo.Ghost;
 using Beldevo.Ghost.MiniCloak;
 using Beldevo.Ghost.Persist;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 
 namespace Beldevo.Workflow.Process

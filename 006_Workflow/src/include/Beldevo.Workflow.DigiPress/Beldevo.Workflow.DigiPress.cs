@@ -4,7 +4,6 @@ using System.Threading;
 using Beldevo.Ghost;
 using Beldevo.Ghost.MiniCloak;
 using Beldevo.Ghost.Persist;
-using Beldevo.Platform.Persist;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;

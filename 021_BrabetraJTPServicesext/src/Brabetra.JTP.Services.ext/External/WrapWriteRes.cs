@@ -8,7 +8,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow;
 using Beldevo.Interop;
 using Beldevo.Brabetra.DBSvc;
-using Beldevo.Workflow.Execute;
 
 namespace Beldevo.Brabetra.JTP
 {

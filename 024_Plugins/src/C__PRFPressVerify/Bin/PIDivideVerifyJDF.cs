@@ -3,7 +3,6 @@ using System.Linq;
 using Beldevo.Brabetra.JTP.Screen.JDF;
 using Beldevo.Brabetra.JTP.Screen.Workflow;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Brabetra.JTP.DotVerify;
 using Beldevo.Brabetra.JTP.Screen;

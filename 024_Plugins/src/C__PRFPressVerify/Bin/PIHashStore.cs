@@ -6,7 +6,6 @@ using Beldevo.Brabetra.JTP.Core;
 using Beldevo.Brabetra.JTP.Screen;
 using Beldevo.Brabetra.JTP.Screen.Workflow;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Ext;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP;

@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Brabetra.JTP.Screen.Workflow;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Process.RIP.Ticket;

@@ -6,7 +6,6 @@ using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.ExtUI;
 using Beldevo.Brabetra.JTP.SimpleJTP.Exec;
-using Beldevo.Workflow.Execute;
 using Beldevo.Brabetra.JTP.SimpleJTP.Jdf;
 using System.Xml;
 using Beldevo.Workflow.Document;

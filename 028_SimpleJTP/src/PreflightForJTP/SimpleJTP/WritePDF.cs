@@ -7,9 +7,7 @@ using Beldevo.Brabetra.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using Beldevo.Brabetra.JTP.SimpleJTP.Preflight;
-using Beldevo.Platform.SysObject;
 using Beldevo.Brabetra.Domain;
-using Beldevo.Workflow.Execute;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {

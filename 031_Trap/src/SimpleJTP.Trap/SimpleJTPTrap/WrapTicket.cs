@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Workflow.Process;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Workflow.Execute;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
 {

@@ -1,4 +1,4 @@
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
 {

@@ -2,7 +2,7 @@ using System;
 using Beldevo.Workflow.Resource.Normalizer;
 using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.PDF.Creator;
 

@@ -6,7 +6,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Resource.Normalizer;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Flow;
 using Beldevo.Workflow.Definition;
 

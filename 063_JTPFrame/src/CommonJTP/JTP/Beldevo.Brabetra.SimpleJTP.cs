@@ -2,7 +2,6 @@ using System;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
 using Beldevo.Interop;
 using Beldevo.Workflow;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Resource;

@@ -1,6 +1,5 @@
 using System;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Document;
 using Beldevo.Brabetra;
 using Beldevo.Workflow.Resource;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Beldevo.Workflow.Document;
 using System.Linq.Expressions;
 using Beldevo.Ghost;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 #endregion
 
 namespace Beldevo.Workflow.Process.Divide

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Beldevo.Ghost;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Workflow.Process.Divide
 {

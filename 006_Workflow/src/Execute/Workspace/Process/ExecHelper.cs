@@ -6,7 +6,7 @@ using System.Threading;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Policies;
 using Beldevo.Workflow.Flow;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 namespace Beldevo.Workflow.Process
 {
     public static class ExecHelper

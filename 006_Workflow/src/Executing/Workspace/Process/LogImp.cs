@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Beldevo.Ghost;
 using Beldevo.Ghost.Persist;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Workflow.Process
 {

@@ -9,7 +9,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Brabetra;
 using Beldevo.Utils;
-using Beldevo.Platform.Progress;
 using Beldevo.Brabetra.JTP.Norm;
 
 

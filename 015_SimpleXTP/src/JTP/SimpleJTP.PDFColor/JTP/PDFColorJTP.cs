@@ -10,7 +10,6 @@ using Beldevo.Collections;
 using Beldevo.Interop;
 using Beldevo.Interop.Adapting;
 using Beldevo.Workflow;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Service;
 using Beldevo.Workflow.Process;

@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Collections;
 
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 
 using Beldevo.Brabetra;

@@ -3,7 +3,6 @@ namespace Beldevo.Brabetra.Client.PreviewSession
     using Beldevo.Brabetra;
     using Beldevo.Brabetra.Client.Xml;
     using Beldevo.Collections;
-    using Beldevo.Platform;
     using Beldevo.RIP.Local;
     using Beldevo.Util;
     using Beldevo.Brabetra.Client.Extension;

@@ -1,5 +1,4 @@
 using Beldevo.PDF.Creator;
-using Beldevo.Platform;
 using System.Diagnostics;
 using Beldevo.PDF;
 using Beldevo.Ghost;

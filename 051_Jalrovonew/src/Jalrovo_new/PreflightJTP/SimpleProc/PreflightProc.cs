@@ -1,5 +1,5 @@
 using System;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Resource;
 using System.IO;
 using System.Runtime.InteropServices;

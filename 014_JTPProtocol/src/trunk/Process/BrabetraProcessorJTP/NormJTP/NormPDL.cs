@@ -11,7 +11,6 @@ using Beldevo.PDF;
 using Beldevo.PDFColor;
 using Beldevo.Utils;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Resource;

@@ -2,16 +2,12 @@ using System;
 using System.Diagnostics;
 using Beldevo.Ghost;
 using Beldevo.Interop;
-using Beldevo.Platform.Service;
 using Beldevo.PlatformServices.Communication.Memory;
-using Beldevo.Platform.MetaLibrary;
 using Beldevo.Ghost.Persist;
 using System.Runtime.Serialization;
 using System.IO;
 using System.Threading;
-using Beldevo.Platform.Service.Dispatch;
 using System.Security;
-using Beldevo.Platform.Service.Cache;
 using System.Security.Cryptography;
 
 namespace Beldevo.Workflow.Resource

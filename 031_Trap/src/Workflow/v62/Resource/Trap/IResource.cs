@@ -1,5 +1,5 @@
 using System;
-using Beldevo.Workflow.Execute;
+using Beldevo.Workflow.Process;
 using Beldevo.Trap;
 
 namespace Beldevo.Workflow.Resource.Trap

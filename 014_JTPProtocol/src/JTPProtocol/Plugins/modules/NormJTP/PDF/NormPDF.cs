@@ -2,7 +2,6 @@ using System;
 
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
-using Beldevo.Workflow.Execute;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Resource.JobTicket;
 using Beldevo.Normalizer;

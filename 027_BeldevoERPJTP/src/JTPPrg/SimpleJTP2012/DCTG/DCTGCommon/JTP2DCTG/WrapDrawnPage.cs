@@ -7,7 +7,6 @@ using Beldevo.Workflow.Resource.Document;
 using Beldevo.Workflow.Basic;
 using Beldevo.Workflow.PackageFactory;
 using Beldevo.Workflow.MigratedFilters.RIP;
-using Beldevo.Workflow.Execute;
 using Beldevo.Brabetra.JTP.Proof.JDF;
 using Beldevo.Brabetra.JTP.Proof.ProofColor;
 using Beldevo.Brabetra.JTP.Proof.RDT;
