@@ -74,6 +74,7 @@ namespace Brabetra.Tests
         {
             if (!_proc.HasExited)
                 Stop();
+            Directory.Delete(Dir, true);
         }
     }
 
