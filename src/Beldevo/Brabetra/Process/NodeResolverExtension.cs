@@ -120,12 +120,7 @@ namespace Beldevo.Brabetra.Process
         /// </summary>
         public static void DeleteRow(this Node node)
         {
-            var data = DBContext.CurData;
-            if (data == null)
-            {
-                throw new InvalidOperationException("DeleteRow needs a DBTrans unit of work");
-            }
-            var ctx = new NodeDeleteContext(data);
+            var ctx = new NodeDeleteContext(NodeDeleteContext.UnitData());
             ctx.Delete(node);
             ctx.Finish();
         }

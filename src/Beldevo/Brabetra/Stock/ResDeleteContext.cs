@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Beldevo.Brabetra.DB;
@@ -9,30 +8,17 @@ using Beldevo.Collections;
 namespace Beldevo.Brabetra.Stock
 {
     /// <summary>
-    /// 一次连锁删除: 每个资源经其解析器删除一次, 文件在数据行删除之后才删
+    /// 一次连锁删除: 每个资源经其解析器删除一次, 登记的动作在数据行删除之后执行
     /// </summary>
-    internal class ResDeleteContext : IDeleteContext<Resource>
+    internal class ResDeleteContext : DeleteContext<Resource>
     {
-        private readonly ElecrocDataContext _data;
-        private readonly HashSet<Resource> _deleted = new HashSet<Resource>();
-        private readonly List<Action> _flawAware = new List<Action>();
-
         public ResDeleteContext(ElecrocDataContext data)
+            : base(data)
         {
-            _data = data;
         }
 
-        public bool Contains(Resource res)
+        protected override void DeleteOnce(Resource res)
         {
-            return _deleted.Contains(res);
-        }
-
-        public void Delete(Resource res)
-        {
-            if (res == null || !_deleted.Add(res))
-            {
-                return;
-            }
             ExtPoint.Services.Fire(new ResourcePreDeleteArgs { Resource = res });
             ResourceExtension.Resolver(res.Type).ChainDelete(res, this);
 
@@ -42,7 +28,7 @@ namespace Beldevo.Brabetra.Stock
             ExtPoint.Services.Fire(new ResourcePostDeleteArgs { Resource = res });
         }
 
-        public void DeleteFile(string path)
+        public override void DeleteFile(string path)
         {
             if (string.IsNullOrEmpty(path))
             {
@@ -58,34 +44,6 @@ namespace Beldevo.Brabetra.Stock
             catch (UnauthorizedAccessException)
             {
             }
-        }
-
-        public void RegisterFlawAware(Action action)
-        {
-            _flawAware.Add(action);
-        }
-
-        public void RegisterDefered(Action action)
-        {
-            _flawAware.Add(action);
-        }
-
-        /// <summary>
-        /// 执行登记的善后动作, 失败的不影响其他的
-        /// </summary>
-        public void Finish()
-        {
-            foreach (var action in _flawAware)
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception)
-                {
-                }
-            }
-            _flawAware.Clear();
         }
     }
 }

@@ -216,12 +216,7 @@ namespace Beldevo.Brabetra.Stock
         /// </summary>
         public static void DeleteRow(this Resource res)
         {
-            var data = DBContext.CurData;
-            if (data == null)
-            {
-                throw new InvalidOperationException("DeleteRow needs a DBTrans unit of work");
-            }
-            var ctx = new ResDeleteContext(data);
+            var ctx = new ResDeleteContext(ResDeleteContext.UnitData());
             ctx.Delete(res);
             ctx.Finish();
         }
