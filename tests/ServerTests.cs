@@ -12,6 +12,10 @@ using Beldevo.Brabetra.DB;
 using EventSys;
 using Xunit;
 
+// Mono's ConfigurationManager is not thread-safe on first use (DataContractSerializer reads its section):
+// test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Brabetra.Tests
 {
     // The built server (Brabetra.Server.exe) run under Mono in a folder of its own, as the README starts it.
