@@ -19,5 +19,16 @@ namespace Beldevo.Brabetra.DataContractExtension
             }
             return doc.Root;
         }
+
+        /// <summary>
+        /// 以 DataContractSerializer 读出 element 所写的对象
+        /// </summary>
+        public static T ReadFromXML<T>(this XElement element)
+        {
+            using (var reader = element.CreateReader())
+            {
+                return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
+            }
+        }
     }
 }

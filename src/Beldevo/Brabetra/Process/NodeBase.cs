@@ -1,9 +1,9 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Linq;
+using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.DB;
 using Beldevo.Brabetra.Stock;
 
@@ -82,14 +82,7 @@ namespace Beldevo.Brabetra.Process
 
         public virtual T CopyInfo()
         {
-            if (_row.Tag == null)
-            {
-                return null;
-            }
-            using (var reader = _row.Tag.CreateReader())
-            {
-                return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
-            }
+            return _row.Tag == null ? null : _row.Tag.ReadFromXML<T>();
         }
 
         NodeDetail INode.CopyInfo()
@@ -100,17 +93,7 @@ namespace Beldevo.Brabetra.Process
         public void SetInfo<D>(D info)
             where D : NodeDetail
         {
-            if (info == null)
-            {
-                _row.Tag = null;
-                return;
-            }
-            var doc = new XDocument();
-            using (var writer = doc.CreateWriter())
-            {
-                new DataContractSerializer(typeof(D)).WriteObject(writer, info);
-            }
-            _row.Tag = doc.Root;
+            _row.Tag = info == null ? null : new XDocument().WriteToXML(info);
         }
 
         public void UpdateOutput(params IResource[] res)

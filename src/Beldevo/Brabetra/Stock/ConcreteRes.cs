@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Xml.Linq;
+using Beldevo.Brabetra.DataContractExtension;
 using Beldevo.Brabetra.DB;
 
 namespace Beldevo.Brabetra.Stock
@@ -75,29 +75,12 @@ namespace Beldevo.Brabetra.Stock
 
         public virtual T CopyInfo()
         {
-            if (_row.Tag == null)
-            {
-                return null;
-            }
-            using (var reader = _row.Tag.CreateReader())
-            {
-                return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
-            }
+            return _row.Tag == null ? null : _row.Tag.ReadFromXML<T>();
         }
 
         public virtual void SetInfo(T info)
         {
-            if (info == null)
-            {
-                _row.Tag = null;
-                return;
-            }
-            var doc = new XDocument();
-            using (var writer = doc.CreateWriter())
-            {
-                new DataContractSerializer(typeof(T)).WriteObject(writer, info);
-            }
-            _row.Tag = doc.Root;
+            _row.Tag = info == null ? null : new XDocument().WriteToXML(info);
         }
 
         /// <summary>
