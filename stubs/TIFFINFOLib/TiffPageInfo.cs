@@ -45,7 +45,11 @@ namespace TIFFINFOLib
 
         public string get_GetBeldevoTiffTag(string fileName)
         {
-            Dictionary<ushort, object> tags = ReadTags(fileName);
+            return BeldevoTag(ReadTags(fileName));
+        }
+
+        private static string BeldevoTag(Dictionary<ushort, object> tags)
+        {
             if (tags == null)
                 return "";
             foreach (KeyValuePair<ushort, object> tag in tags)
@@ -73,7 +77,7 @@ namespace TIFFINFOLib
 
                 string jobName, separation;
                 int page = 0;
-                string beldevo = get_GetBeldevoTiffTag(file);
+                string beldevo = BeldevoTag(tags);
                 if (beldevo.Length != 0)
                 {
                     // JobID\JobName\PreSep\PageIndex\TotalPlates\PlateName\
