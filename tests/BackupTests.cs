@@ -20,9 +20,7 @@ namespace Brabetra.Tests
         {
             return new DBTrans().AutoCommit(db =>
             {
-                var job = new Job { JobName = Guid.NewGuid().ToString("N") };
-                db.Context.Jobs.InsertOnSubmit(job);
-                db.SubmitChanges();
+                var job = NodeModelTests.NewJob(db);
                 var hf = (NodeBase<NodeHFDetail>)db.CreateNode(-1, "in");
                 var jtp = db.CreateNode(9, "impose");
                 hf.JobID = jtp.JobID = job.JobID;
@@ -40,13 +38,7 @@ namespace Brabetra.Tests
 
         private static int NewJob()
         {
-            return new DBTrans().AutoCommit(db =>
-            {
-                var job = new Job { JobName = Guid.NewGuid().ToString("N") };
-                db.Context.Jobs.InsertOnSubmit(job);
-                db.SubmitChanges();
-                return job.JobID;
-            });
+            return new DBTrans().AutoCommit(db => NodeModelTests.NewJob(db).JobID);
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace Brabetra.Tests
             return node;
         }
 
-        private static Job NewJob(DBContext db)
+        internal static Job NewJob(DBContext db)
         {
             var job = new Job { JobName = Guid.NewGuid().ToString("N") };
             db.Context.Jobs.InsertOnSubmit(job);

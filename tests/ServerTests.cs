@@ -82,17 +82,11 @@ namespace Brabetra.Tests
         }
     }
 
-    [CollectionDefinition("server", DisableParallelization = true)]
-    public class ServerCollection
-    {
-    }
-
     [Serializable]
     public class ServerEvent : Event
     {
     }
 
-    [Collection("server")]
     public class ServerStartTests
     {
         [Fact]
@@ -135,7 +129,6 @@ namespace Brabetra.Tests
         }
     }
 
-    [Collection("server")]
     public class ServerJobTests
     {
         // a JTP in the JTPs table, with its parameter file
