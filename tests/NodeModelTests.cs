@@ -113,10 +113,10 @@ namespace Brabetra.Tests
             {
                 var job = NewJob(db);
                 var hf = NewNode(db, job, -1, 1);
-                var held = NewNode(db, job, 9, 2);
+                var held = NewNode(db, job, 49, 2);
                 held.Service<INodeProcess>().Hold = true;
-                var open = NewNode(db, job, 18, 3);
-                open.Parameter = new XmlDocument { InnerXml = "<JDF Type='Trapping'/>" }.DocumentElement;
+                var open = NewNode(db, job, 54, 3);
+                open.Parameter = new XmlDocument { InnerXml = "<JDF Type='PDFColor'/>" }.DocumentElement;
                 new NodeChain { Node_Parent = hf.DBRow, Node_Child = held.DBRow };
                 new NodeChain { Node_Parent = hf.DBRow, Node_Child = open.DBRow };
                 db.SubmitChanges();

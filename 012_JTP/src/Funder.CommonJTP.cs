@@ -154,7 +154,7 @@ namespace Beldevo.Brabetra.JTP
 
 		public static System.Collections.IDictionary StepParam(this Workflow.Process.IExecItem item)
 		{
-			return item.Step.Parameter;
+			return (System.Collections.IDictionary)item.Step.Parameter;
 		}
 		public static System.Collections.IDictionary StepParam(this Workflow.Process.IWorkItem item)
 		{
@@ -163,7 +163,7 @@ namespace Beldevo.Brabetra.JTP
 
 		public static Workflow.Process.ContextDict StepDict(this Workflow.Process.IExecItem item)
 		{
-			return new Workflow.Process.ContextDict(item.Step.Parameter);
+			return new Workflow.Process.ContextDict((System.Collections.Hashtable)item.Step.Parameter);
 		}
 		public static Workflow.Process.ContextDict StepDict(this Workflow.Process.IWorkItem item)
 		{

@@ -343,10 +343,10 @@ namespace Beldevo.Brabetra.JTP
 				{
 					return;  //kill thread
 				}
-				ask.RequestOp(_jtpID, ref jdf, ref op_ID);
+				ask.RequestOp(_jtpID, out jdf, out op_ID);
 				if (op_ID == 0 && _mainJtpID != 0) //main SlaveJTP ,slave JTP
 				{
-					ask.RequestOp(_mainJtpID, ref jdf, ref op_ID);
+					ask.RequestOp(_mainJtpID, out jdf, out op_ID);
 				}
 				ask = null;
 				if (op_ID == 0)
@@ -356,7 +356,7 @@ namespace Beldevo.Brabetra.JTP
 				else
 				{
 					IOper oper = (IOper)jdf;
-					oper.GetJDFDocPtr(ref jdf);
+					oper.GetJDFDocPtr(out jdf);
 					if (jdf == null)
 					{
 						oper.OpOver((uint)Beldevo.Workflow.Process.ErrorCode.JDFFileOpenFailed);

@@ -1,9 +1,7 @@
 using Beldevo.Collections;
 using Beldevo.Brabetra.Jdf.Accessor;
-using Beldevo.Brabetra.OutputServer;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Util;
-using Beldevo.Files;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Beldevo.Collections;
 using Beldevo.Brabetra.Jdf;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Util;
-using Beldevo.Files;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;

@@ -1,6 +1,5 @@
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Jdf.Accessor;
-using Beldevo.Files;
 using System;
 using System.Collections.Generic;
 using System.Xml;

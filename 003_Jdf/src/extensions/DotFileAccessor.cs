@@ -33,7 +33,7 @@ namespace Beldevo.Brabetra.Jdf.Accessor
 		{
 			public override void WriteJDF(XmlElement doc, IEnumerable<IResource> res)
 			{
-				Elecroc.Jdf.JdfXML jdf = new Elecroc.Jdf.JdfXML(doc);
+				JdfXML jdf = new JdfXML(doc);
 
 				int group = 0;
 				foreach(var sameDot in from o in res.Cast<DotFile>()

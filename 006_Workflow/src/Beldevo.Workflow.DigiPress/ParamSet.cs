@@ -1,5 +1,4 @@
 using System;
-using Beldevo.Workflow.Design;
 using Beldevo.Workflow.Process;
 using Beldevo.Ghost;
 using Beldevo.Contexting;

@@ -17,7 +17,7 @@ namespace Beldevo.Brabetra.JTP
             if (oper == null)
                 return null;
 
-            var doc = DefaultDocAdapterAct.Activate(string.Empty);
+            var doc = DefaultDocAdapterAct.Activate(string.Empty, null);
             var product = (IExecItem) item;
             item.StatusChanged += (o, a) =>
                 {

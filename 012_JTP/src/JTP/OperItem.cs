@@ -32,10 +32,10 @@ namespace Beldevo.Brabetra.JTP
         {
             Oper = oper;
             JtpID = jtpID;
-            oper.GetJobID(ref JobID);
-            oper.GetProcID(ref ProcID);
-            oper.GetOperID(ref OperID);
-            Oper2.GetJDFile(ref JDFile);
+            oper.GetJobID(out JobID);
+            oper.GetProcID(out ProcID);
+            oper.GetOperID(out OperID);
+            Oper2.GetJDFile(out JDFile);
             Jdf = new XmlDocument();
             Jdf.Load(JDFile);
             JobName = Root.GetAttribute("JobID");

@@ -48,7 +48,7 @@ namespace Beldevo.Brabetra.Process.Behavior
                 case 240:
                     r.Services.Wrap<OutList>(0,(o, next) =>
                     {
-                        var ret = next(o);
+                        var ret = (OutList)next(o);
                         return OutList(ret);
                     });
                     break;
@@ -74,7 +74,7 @@ namespace Beldevo.Brabetra.Process.Behavior
                 case 240:
                     r.Services.Wrap<InList>(0,(o, next) =>
                     {
-                        var prev=next(o);
+                        var prev=(InList)next(o);
                         return InList(prev);
                     });
                     break;

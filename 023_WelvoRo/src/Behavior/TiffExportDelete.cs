@@ -39,7 +39,7 @@ namespace Beldevo.Brabetra.Process.Behavior
             ret.Services.Wrap<INodeProcessJDF>(0,
                 (o, next) => new DeleteTiff
                 {
-                    Next = next(o)
+                    Next = (INodeProcessJDF)next(o)
                 });
             return ret;
         }

@@ -138,7 +138,7 @@ using System.Diagnostics;
         protected void PageInfo(IPageInfoObj pageinfo)
         {
 			int pgWidth = 0, pgHeight = 0;
-			pageinfo.GetMediaBox(ref pgWidth, ref pgHeight);
+			pageinfo.GetMediaBox(out pgWidth, out pgHeight);
             PageWidth = (float)(pgWidth)/1000;
             PageHeight = (float)(pgHeight)/1000;
 
@@ -151,21 +151,21 @@ using System.Diagnostics;
             //page cropbox格式：　[0 0 weight height]
             CropBox = new float[4] { 0, 0, crop.urx - crop.llx, crop.ury - crop.lly };
 
-            pageinfo.GetFileSize(ref (this.FileSize));
+            pageinfo.GetFileSize(out (this.FileSize));
 
 
 			#region 获取页面印刷用属性
 			#region 获取spot颜色信息
 			//电子版协议兼容老版本
 			int nSpots = 0;
-			pageinfo.GetSpotsCount(ref nSpots);
+			pageinfo.GetSpotsCount(out nSpots);
 			if (nSpots > 0)
 			{
 				SpotColorNames = new string[nSpots];
 				SpotColorValues = new byte[nSpots, 4];
 				for (int s = 0; s < nSpots; ++s)
 				{
-					pageinfo.GetSpotNameTable(s, ref SpotColorNames[s]);
+					pageinfo.GetSpotNameTable(s, out SpotColorNames[s]);
 					byte[] spotigc = new byte[4];
 					pageinfo.GetSpotValue(s, spotigc);
 					for (int g = 0; g < 4; ++g)
@@ -181,7 +181,7 @@ using System.Diagnostics;
 			//获取page和printlevel的printcolor/colorant数量
 			//主要判断基色是否存在
 			int nSeps = 0;
-			pageinfo.GetSeparationCount(ref nSeps);
+			pageinfo.GetSeparationCount(out nSeps);
 
 			if (nSeps > 0)
 			{

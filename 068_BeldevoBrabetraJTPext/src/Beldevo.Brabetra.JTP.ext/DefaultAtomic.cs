@@ -1,7 +1,6 @@
 using Beldevo.Brabetra;
 using Beldevo.Collections;
 using System.Linq;
-using Beldevo.Brabetra.JTP.SimpleJTP.Impose;
 
 namespace Beldevo.Brabetra.JTP
 {
@@ -71,8 +70,8 @@ namespace Beldevo.Brabetra.JTP
             object o = null;
             try
             {
-                var nmsp = System.Reflection.Assembly.Load(asm);
-                o = nmsp.CreateInstance(type);
+                var nmsp = typeof(CreateJTP).Assembly;     //JTP 都在本程序集, 名称为 Beldevo.Brabetra.JTP.*
+                o = nmsp.CreateInstance(type.Replace("Beldevo.Elecroc.", "Beldevo.Brabetra."));
             }
             catch (System.Exception e)
             {

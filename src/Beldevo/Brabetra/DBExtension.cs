@@ -6,6 +6,20 @@ namespace Beldevo.Brabetra
 {
     public static class DBExtension
     {
+        /// <summary>以 trans 的工作单元执行 action; db 只是入口, 用后释放</summary>
+        public static void AutoCommit(this DBContext db, DBTrans trans, Action<DBContext> action)
+        {
+            using (db)
+                trans.AutoCommit(action);
+        }
+
+        /// <summary>以 trans 的工作单元执行 action 并提交其改动; db 只是入口, 用后释放</summary>
+        public static void AutoSubmit(this DBContext db, DBTrans trans, Action<DBContext> action)
+        {
+            using (db)
+                trans.AutoSubmit(action);
+        }
+
         public static T AutoCommit<T>(this DBTrans trans, Func<DBContext, T> func)
         {
             return trans.AutoCommit(func);

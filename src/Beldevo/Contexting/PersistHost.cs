@@ -35,6 +35,14 @@ namespace Beldevo.Contexting
             set { _persist = value; }
         }
 
+        /// <summary>保存本对象的当前状态</summary>
+        protected void Update()
+        {
+            var persist = Persist as PersistService;
+            if (persist != null)
+                persist.Update();
+        }
+
         public void Initial(ServicePool pool)
         {
             _services = pool;

@@ -40,6 +40,8 @@ namespace Beldevo.PDF
         void Close();
         uint GetTotalPages();
         IPageInfoObj GetPageInfo(int pageNo);
+        // the name of the open file's security handler ("Standard", ...), empty when not encrypted
+        string EncryptType();
     }
 
     [ComVisible(true)]
@@ -48,9 +50,40 @@ namespace Beldevo.PDF
     {
         private PdfDocument _doc;
 
+        private string _encrypt;
+
         public void Open(string path)
         {
-            _doc = PdfReader.Open(path, PdfDocumentOpenMode.Import);
+            try
+            {
+                _doc = PdfReader.Open(path, PdfDocumentOpenMode.Import);
+                _encrypt = _doc.SecurityHandler.Elements.GetName("/Filter").TrimStart('/');
+            }
+            catch (Exception)
+            {
+                // a security handler PDFsharp can't open (the dongle's): tell its name, nothing more
+                _encrypt = ForeignSecurity(path);
+                if (_encrypt == null)
+                    throw;
+            }
+        }
+
+        public string EncryptType()
+        {
+            return _encrypt;
+        }
+
+        // the /Filter of the file's encryption dictionary, null when it has none
+        internal static string ForeignSecurity(string path)
+        {
+            string text = System.Text.Encoding.GetEncoding(28591).GetString(System.IO.File.ReadAllBytes(path));
+            var trailer = System.Text.RegularExpressions.Regex.Match(text, @"/Encrypt\s+(\d+)\s+(\d+)\s+R");
+            if (!trailer.Success)
+                return null;
+            var obj = System.Text.RegularExpressions.Regex.Match(text,
+                trailer.Groups[1].Value + @"\s+" + trailer.Groups[2].Value + @"\s+obj.*?/Filter\s*/(\w+)",
+                System.Text.RegularExpressions.RegexOptions.Singleline);
+            return obj.Success ? obj.Groups[1].Value : null;
         }
 
         public void Close()

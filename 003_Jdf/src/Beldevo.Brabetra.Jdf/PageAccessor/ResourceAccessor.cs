@@ -8,7 +8,7 @@ namespace Beldevo.Brabetra.Jdf.Accessor {
     [ElecrocExtension]
     public abstract class ResourceAccessor : IResourceJDFHandler {
         public abstract void WriteJDF(XmlElement doc, IEnumerable<Stock.IResource> res);
-        public abstract IEnumerable<Stock.IResource> ReadJDF(DBContext db, XmlElement doc);
+        public virtual IEnumerable<Stock.IResource> ReadJDF(DBContext db, XmlElement doc) { throw new NotSupportedException(); }
         static void ExtMain(Collections.IKeyedFactory<Type, object> hub) {
             hub.Register<Collections.IKeyedPackager<int, IResourceJDFHandler>>(new Collections.KeyedPackager<int, IResourceJDFHandler>());
         }

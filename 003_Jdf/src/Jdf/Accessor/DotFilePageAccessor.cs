@@ -1,7 +1,6 @@
 using Beldevo.Collections;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Files;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using Beldevo.Basic.Xml;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.Ghost;
 using Beldevo.Ghost.Persist;

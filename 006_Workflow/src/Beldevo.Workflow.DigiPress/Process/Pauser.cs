@@ -12,6 +12,13 @@ namespace Beldevo.Workflow.Process
     {
         #region IPluginInit 成员
         /// <summary>
+        /// wraps the host's input for pause
+        /// </summary>
+        public void Install(IPlugSite site)
+        {
+            WrapInput.Find(site).Add(new PauseWrapInput(), 0);
+        }
+        /// <summary>
         /// nothing
         /// </summary>
         public void Uninstall(IPlugSite site)
@@ -37,7 +44,7 @@ namespace Beldevo.Workflow.Process
             {
                 var exec = work.Step.Parent;
                 int[] succ = ExecHelper.Successor(work);
-                foreach (var inx in succ) ((IProcessQueue)exec[inx]).Submit(((IWorkItem)work).Origin);
+                foreach (var inx in succ) exec[inx].Submit(((IWorkItem)work).Origin);
                 return true;
             }
             return false;

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using Beldevo.PlatformServices.Enterprise;
-using Beldevo.Basic.Xml;
-using Beldevo.Basic.Log;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.Ghost;
 using Beldevo.Ghost.MiniCloak;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using Beldevo.Basic.Xml;
 using Beldevo.PlatformServices.Persist;
 using Beldevo.Ghost;
 using Beldevo.Ghost.Persist;

@@ -276,7 +276,7 @@ public class ExecLogAct
   {
 	IExecLog proxy = new Beldevo.Workflow.Process.Cloaks.ExecLog_persist(ghost);
 	Beldevo.Ghost.ProxyInit.Init(ghost, proxy);
-	proxy.Persist.Update();
+	((Beldevo.Ghost.Persist.PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)proxy).Persist).Update();
 	return proxy; 
   }
 
@@ -417,7 +417,7 @@ public class DefaultDocAdapterAct
   {
 	IDocAdapter2 proxy = new Beldevo.Workflow.Process.Cloaks.DefaultDocAdapter_persist(ghost);
 	Beldevo.Ghost.ProxyInit.Init(ghost, proxy);
-	proxy.Persist.Update();
+	((Beldevo.Ghost.Persist.PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)proxy).Persist).Update();
 	return proxy; 
   }
 
@@ -751,7 +751,7 @@ public class DividedDocInputAct
 	IDividedInput proxy = new Beldevo.Workflow.Process.Divide.Cloaks.DividedDocInput_persist(
 		new Beldevo.Workflow.Process.Divide.Cloaks.DividedDocInput_miniP(ghost));
 	Beldevo.Ghost.ProxyInit.Init(ghost, proxy);
-	proxy.Persist.Update();
+	((Beldevo.Ghost.Persist.PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)proxy).Persist).Update();
 	return proxy; 
   }
 
@@ -1141,7 +1141,7 @@ public class UnitedProductAct<T> where T:IProductWithDA
 	IUnitedProduct proxy = new Beldevo.Workflow.Process.Cloaks.UnitedProduct_persist<T>(
 		new Beldevo.Workflow.Process.Cloaks.UnitedProduct_miniP<T>(ghost));
 	Beldevo.Ghost.ProxyInit.Init(ghost, proxy);
-	proxy.Persist.Update();
+	((Beldevo.Ghost.Persist.PersistCloak)((Beldevo.PlatformServices.Persist.IPersistable)proxy).Persist).Update();
 	return proxy; 
   }
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Beldevo.Workflow.Process;
 using Beldevo.Brabetra.Jdf;
-using CommonJTP.TransferData;
-using Beldevo.Brabetra.LogSvc;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Workflow;
-using CommonJTP;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
 using System.Xml;
@@ -69,6 +66,18 @@ namespace Beldevo.Brabetra.JTP
         public override System.Xml.XmlElement CreateMinimal()
         {
             return _inner.CreateMinimal();
+        }
+
+        public override void PrepareCommit(XmlElement root, IEnumerable<IResource> res)
+        {
+            string[] para = GetSpotTablePara(root);
+            var jobSpots = new Dictionary<string, float[]>();
+            foreach (PageFile page in res.OfType<PageFile>())
+                foreach (KeyValuePair<string, float[]> kvp in page.CopyInfo().Spots ?? new Dictionary<string, float[]>())
+                    jobSpots[kvp.Key] = kvp.Value;
+            using (ExtPoint.Services.Find<LockShop>().LockWrite(SpotTableLock))
+                Write2SpotTable(jobSpots, para[0], string.Compare(para[1], "true", true) == 0);
+            _inner.PrepareCommit(root, res);
         }
 
         protected string[] GetSpotTablePara(XmlElement root)

@@ -20,6 +20,9 @@ namespace Beldevo.Brabetra.JTP
 
         #region IWrapInputV Members
 
+        public bool Acceptable(Type inputType)
+        { return Next.Acceptable(inputType); }
+
         public bool Wrap(Object input, IEnqueue call)
         {
             bool bCalled = Next.Wrap(input, call);

@@ -9,8 +9,6 @@ using Beldevo.Collections;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.ExtUI;
-using Beldevo.Brabetra.ExtPoint;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
 

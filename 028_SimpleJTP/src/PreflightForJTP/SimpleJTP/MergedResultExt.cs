@@ -2,8 +2,7 @@ using System;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Workflow.Loader;
-using Beldevo.Brabetra.ExtPoint;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {

@@ -3,8 +3,6 @@ using System.ComponentModel.Design;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Workflow.Loader;
-using Beldevo.Brabetra.ExtPoint;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {

@@ -4,13 +4,9 @@ using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.ExtUI;
-using Beldevo.Brabetra.JTP.SimpleJTP.Exec;
-using Beldevo.Brabetra.JTP.SimpleJTP.Jdf;
 using System.Xml;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
-using Beldevo.Brabetra.ExtPoint;
 using Beldevo.Brabetra.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
@@ -55,7 +51,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
                 var ir = db.Load(id);
                 if (ir.ResType == (byte)ResourceType.RESTYPE_PDF)
                 {
-                    PDFFile file = ir as PDFFile;
+                    Stock.PDFFile file = ir as Stock.PDFFile;
                     foreach (var i in file.Pages.ToArray())
                     {
                         if (colors!=null && colors.ContainsKey(i.Label.OrgPageNo - 1))
@@ -120,7 +116,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
 
         protected int WriteResultPDF(string result, int nodeID, int colorMode)
         {
-            return PDFFile.CreatePDF(result, nodeID, colorMode);
+            return PDFFileExtension.CreatePDFFile(result, nodeID, colorMode);
         }
 
         public void FlowOut(IList<int> res, int result)

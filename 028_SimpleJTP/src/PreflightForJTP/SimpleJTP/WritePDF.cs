@@ -7,7 +7,6 @@ using Beldevo.Brabetra.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using Beldevo.Brabetra.JTP.SimpleJTP.Preflight;
-using Beldevo.Brabetra.Domain;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {

@@ -3,7 +3,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Brabetra;
 using Beldevo.Workflow.Resource;
-using Beldevo.COMExtension;
 using System.Runtime.InteropServices;
 using System.Collections;
 using Beldevo.Collections;

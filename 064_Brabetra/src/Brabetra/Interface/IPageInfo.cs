@@ -59,6 +59,8 @@ namespace Beldevo.Brabetra
     {
         WithoutPageNum,
         WithPageNum,
+        DisplayNameTypeRegular = WithoutPageNum,
+        DisplayNameTypePageNumber = WithPageNum,
     }
 
     public struct DotDisplayName

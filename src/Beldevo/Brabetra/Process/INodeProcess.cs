@@ -19,5 +19,8 @@ namespace Beldevo.Brabetra.Process
 
         /// <summary>上游节点的输出流入本节点: 并入输入, 不暂停则提交; 返回工艺 ID, 没有提交为 -1</summary>
         int FlowIn(IEnumerable<IResource> res, int prior);
+
+        /// <summary>以资源 res 提交节点(extensions 交给 JTP); 返回工艺 ID</summary>
+        int Commit(IEnumerable<IResource> res, int prior, params string[] extensions);
     }
 }

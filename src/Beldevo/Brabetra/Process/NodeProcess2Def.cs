@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Beldevo.Brabetra.DB;
@@ -8,20 +9,26 @@ namespace Beldevo.Brabetra.Process
 {
     public class NodeProcess2Def : INodeProcess2, INodeService
     {
+        public IEnumerable<ResRefStamp> ResInStamp()
+        {
+            return DBRow.NodeResIns.Select(o => new ResRefStamp { ResID = o.ResID, Stamp = o.ResStamp }).ToList();
+        }
+
+        public void Mark(int resID, DateTime? stamp)
+        {
+            if (stamp.HasValue)
+                DBRow.BoxWrap().MarkResIn(resID, stamp.Value);
+        }
+
         public IEnumerable<ResRefStamp> ResInRef(IEnumerable<int> resID)
         {
             var ids = new HashSet<int>(resID);
-            return DBRow.NodeResIns.Where(o => ids.Contains(o.ResID))
-                .Select(o => new ResRefStamp { ResID = o.ResID, Stamp = o.ResStamp }).ToList();
+            return ResInStamp().Where(o => ids.Contains(o.ResID)).ToList();
         }
 
-        public void MarkLatest(IEnumerable<IResource> res)
+        public IEnumerable<ResRefBox> ResRef()
         {
-            var node = DBRow.BoxWrap();
-            foreach (var r in res)
-            {
-                node.MarkResIn(r.ID, r.Stamp());
-            }
+            return DBRow.NodeResIns.OrderBy(o => o.Inx).Select(o => new ResRefBox { DBRow = o }).ToList();
         }
 
         public Node DBRow { get; set; }

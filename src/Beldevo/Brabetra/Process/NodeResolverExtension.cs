@@ -49,6 +49,32 @@ namespace Beldevo.Brabetra.Process
         }
 
         /// <summary>
+        /// 节点数据行的服务 T(设定其 DBRow); 节点类型没有这个服务则为 null
+        /// </summary>
+        public static T FindService<T>(this Node row)
+        {
+            return row.BoxWrap().Service<T>();
+        }
+
+        /// <summary>
+        /// 在解析器的服务上映射节点服务接口 I 到实现 Impl
+        /// </summary>
+        public static void NodeSvcMap<I, Impl>(this INodeResolver r)
+            where Impl : I, INodeService, new()
+        {
+            r.Services.NodeSvcMap<I, Impl>();
+        }
+
+        /// <summary>
+        /// 包装节点解析器的集合(IKeyedPackager&lt;int, INodeResolver&gt;), 次序 order
+        /// </summary>
+        public static void Wrap(this IKeyedFactory<Type, object> hub, int order,
+            Func<IKeyedFactory<Type, object>, Func<IKeyedFactory<Type, object>, IKeyedPackager<int, INodeResolver>>, IKeyedPackager<int, INodeResolver>> func)
+        {
+            hub.Wrap<IKeyedPackager<int, INodeResolver>>(order, (o, next) => func(o, x => (IKeyedPackager<int, INodeResolver>)next(x)));
+        }
+
+        /// <summary>
         /// 把节点服务接口 I 映射到实现 Impl: 每次取服务时新建一个
         /// </summary>
         public static void NodeSvcMap<I, Impl>(this IKeyedFactory<Type, object> svc)

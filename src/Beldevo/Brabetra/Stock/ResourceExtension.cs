@@ -37,6 +37,14 @@ namespace Beldevo.Brabetra.Stock
             return Resolver(res.Type).Wrap(res);
         }
 
+        /// <summary>items 中其资源(id 取得资源 ID)仍在的</summary>
+        public static IEnumerable<T> ResExist<T>(this DBContext db, IEnumerable<T> items, Func<T, int> id)
+        {
+            var ids = items.Select(id).ToList();
+            var exist = new HashSet<int>(db.Context.Resources.Where(o => ids.Contains(o.ID)).Select(o => o.ID));
+            return items.Where(o => exist.Contains(id(o))).ToList();
+        }
+
         public static IResource Load(this DBContext db, int resID)
         {
             var res = TryLoad(db, resID);
@@ -45,6 +53,12 @@ namespace Beldevo.Brabetra.Stock
                 throw new KeyNotFoundException(string.Format("Resource {0} not found", resID));
             }
             return res;
+        }
+
+        /// <summary>资源 resID, 按其次序</summary>
+        public static IEnumerable<IResource> Load(this DBContext db, IEnumerable<int> resID)
+        {
+            return resID.Select(o => db.Load(o)).ToList();
         }
 
         public static IResource TryLoad(this DBContext db, int resID)

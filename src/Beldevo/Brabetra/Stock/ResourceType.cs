@@ -6,6 +6,10 @@ namespace Beldevo.Brabetra.Stock
     public enum ResourceType
     {
         Pdl = 1,
-        Page = 2
+        Page = 2,
+        PagePDF = 3,
+        RESTYPE_PDF = 4,
+        Dot = 13,
+        RESTYPE_PRIFlIGHT = 14,
     }
 }

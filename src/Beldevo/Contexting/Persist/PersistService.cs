@@ -119,6 +119,12 @@ namespace Beldevo.Contexting.Persist
         {
         }
 
+        /// <summary>保存所服务对象的当前状态</summary>
+        public void Update()
+        {
+            Owner.Save(this);
+        }
+
         public void Save(Stream s, IFormatter f)
         {
             Host.Save(s, f);

@@ -1,6 +1,7 @@
 using System;
 using Beldevo.Brabetra.Util;
 using Beldevo.Brabetra.Jdf.Accessor;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Jdf {
     [ElecrocExtension]

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using Beldevo.Collections;
-using Beldevo.Brabetra.Manager;
 using Beldevo.Brabetra.Util;
 using Beldevo.Brabetra.Jdf.Accessor;
 using System.IO;

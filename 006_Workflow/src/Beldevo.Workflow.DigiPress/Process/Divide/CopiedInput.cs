@@ -15,6 +15,7 @@ namespace Beldevo.Workflow.Process.Divide
     [Serializable]
     public class CopiedInput : DividedDocInput
     {
+        private const ItemStatus _CheckMask = ItemStatus.Completed | ItemStatus.Failed | ItemStatus.Aborted;
         #region IDividedActivator
         /// <summary>
         /// Activate an IDividedInput, whose work item hold an IDocAdapter.

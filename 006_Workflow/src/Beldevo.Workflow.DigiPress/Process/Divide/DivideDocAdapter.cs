@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Ghost;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.IO;
 
 namespace Beldevo.Workflow.Process.Divide
 {

@@ -13,6 +13,7 @@ namespace Beldevo.Workflow.Process.Divide
     [Serializable]
     public class DividedDocItem : DividedDocInput
     {
+        private const ItemStatus _CheckMask = ItemStatus.Completed | ItemStatus.Failed | ItemStatus.Aborted;
         #region IDividedActivator
         /// <summary>
         /// Activate an IDividedInput, whose work item hold an IDocAdapter.

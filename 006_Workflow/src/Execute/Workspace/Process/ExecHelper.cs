@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using Beldevo.Ghost;
-using Beldevo.Serialization;
 using System.Threading;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Policies;
-using Beldevo.Workflow.Flow;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Workspace;
 namespace Beldevo.Workflow.Process
 {
     public static class ExecHelper
@@ -63,7 +61,7 @@ namespace Beldevo.Workflow.Process
 
         public static IBound Bound(this IExecution exec)
         {
-            return (IBound)(exec.GetSlot(typeof(IBound)));
+            return (IBound)(((IMapLike)exec).GetSlot(typeof(IBound)));
         }
 
         #endregion
@@ -72,12 +70,12 @@ namespace Beldevo.Workflow.Process
 
         public static IExecLog Log(this IExecItem item)
         {
-            return item.SlotAs<IExecLog>();
+            return ((IMapLike)item).SlotAs<IExecLog>();
         }
 
         public static void SetLog(this IExecItem item, IExecLog log)
         {
-            item.SetSlotAs(log);
+            ((IMapLike)item).SetSlotAs(log);
         }
 
         #endregion
@@ -86,12 +84,12 @@ namespace Beldevo.Workflow.Process
 
         public static void SetProduct(this IExecItem item, object product)
         {
-            item.SetSlot(ExecItemKey.Product, product);
+            ((IMapLike)item).SetSlot(ExecItemKey.Product, product);
         }
 
         public static object Product(this IExecItem item)
         {
-            return item.GetSlot(ExecItemKey.Product);
+            return ((IMapLike)item).GetSlot(ExecItemKey.Product);
         }
 
         private enum ExecItemKey

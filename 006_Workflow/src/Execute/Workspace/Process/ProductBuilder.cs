@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Beldevo.Workflow.Document;
 using System.IO;
 using Beldevo.Workflow.Workspace;
+using Beldevo.Workflow.Process.Divide;
 
 namespace Beldevo.Workflow.Process
 {

@@ -9,7 +9,7 @@ using Beldevo.Workflow.Document;
 namespace Beldevo.Workflow.Document.Cloaks
 {
     [System.Diagnostics.DebuggerStepThrough]
-    public class ProductItem_load : LoadingCloak<IDocItem2>, IDocItem2
+    public class ProductItem_load : LoadingCloak<IDocItem2>, IDocItem2, IProperties
     {
         public ProductItem_load(IDocItem2 next)
         {

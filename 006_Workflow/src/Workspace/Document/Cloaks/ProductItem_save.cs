@@ -7,7 +7,7 @@ using Beldevo.Workflow.Document;
 namespace Beldevo.Workflow.Document.Cloaks
 {
     [System.Diagnostics.DebuggerStepThrough]
-    public class ProductItem_save : SavingCloak<IDocItem2>, IDocItem2
+    public class ProductItem_save : SavingCloak<IDocItem2>, IDocItem2, IProperties
     {
         public ProductItem_save(IDocItem2 next)
         {

@@ -8,6 +8,7 @@ using Beldevo.Brabetra.DB;
 using System.IO;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.JTP;
+using Resource = Beldevo.Brabetra.DB.Resource;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using Beldevo.Brabetra;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Jdf.Accessor
 {

@@ -26,7 +26,7 @@ namespace Beldevo.Brabetra.Services.DotHandler
             {
                 return base.Open(pathName, host);
             }
-            var fmp = host.FindOrCreate(o => (IFMPUtils)o.CreateCOM(ClsID));
+            var fmp = host.FindOrCreate(o => (IFMPUtils)o.CreateCOM(ClsID, 1));
             try
             {
                 var image = (IImageAccess2)fmp.LoadFile(pathName);

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using Beldevo.Ghost;
 using Beldevo.Interop;
-using Beldevo.PlatformServices.Communication.Memory;
 using Beldevo.Ghost.Persist;
 using System.Runtime.Serialization;
 using System.IO;

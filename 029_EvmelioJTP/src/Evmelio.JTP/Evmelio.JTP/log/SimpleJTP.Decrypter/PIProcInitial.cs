@@ -12,7 +12,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Decrypter
         {
             host.Starting += (o, a) =>
             {
-                FilterChain.Chain(PluginHelper.Filters(host), new InitialFilter());
+                FilterChain.Chain<IFilter>(PluginHelper.Filters(host), new InitialFilter());
             };
         }
 

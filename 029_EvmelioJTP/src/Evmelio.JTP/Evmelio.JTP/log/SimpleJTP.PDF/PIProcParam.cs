@@ -13,7 +13,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Decrypter
         {
             host.Starting += (o, a) =>
                 {
-                    FilterChain.Chain(PluginHelper.Filters(host), new ParamFilter());
+                    FilterChain.Chain<IFilter>(PluginHelper.Filters(host), new ParamFilter());
                 };
         }
 

@@ -16,7 +16,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.JDF
         {
             host.Starting += delegate(Object o, EventArgs a)//创建扩展过滤连
             {
-                IFilter filter = PluginHelper.Filters(host);
+                IFeatures filter = PluginHelper.Filters(host);
                 IDivideOper<IDocItem> oper = new JDF2MergeList();
                 PluginHelper.Feature(filter, oper);
             };

@@ -4,7 +4,7 @@ using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {
-    public enum MessageType { Normal, Warning, Error, Stress };
+    public enum MessageType { Normal, Warning, Error, Stress, Info = Normal };
 
     public interface IProcCB
     {

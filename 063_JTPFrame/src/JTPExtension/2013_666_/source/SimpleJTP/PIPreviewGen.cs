@@ -5,6 +5,7 @@ using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using System.IO;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {
@@ -196,7 +197,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
                     {
                         using (Graphics g = Graphics.FromImage(bitmap))
                         {
-                            Color bkColor = Color.FromName("White");
+                            System.Drawing.Color bkColor = System.Drawing.Color.FromName("White");
                             g.Clear(bkColor);
                             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                             g.DrawImage(imgTo, new Rectangle(0, 0, nThumWidth, nThumHeigh), new Rectangle(0, 0, imgTo.Width, imgTo.Height), GraphicsUnit.Pixel);

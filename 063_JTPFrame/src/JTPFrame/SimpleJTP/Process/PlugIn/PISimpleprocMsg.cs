@@ -68,7 +68,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         {
             host.Starting += delegate(Object o, EventArgs a)
             {                
-                FilterChain.Chain(PluginHelper.Filters(host), new MsgFilter());
+                FilterChain.Chain<IFilter>(PluginHelper.Filters(host), new MsgFilter());
             };
         }
 

@@ -28,8 +28,8 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         {
             host.Starting += delegate(Object o, EventArgs a)
             {
-                IFilter head = PluginHelper.Filters(host);
-                FilterChain.Chain(head, new WorkItemFilter());
+                IFeatures head = PluginHelper.Filters(host);
+                FilterChain.Chain<IFilter>(head, new WorkItemFilter());
             };
         }
 
