@@ -96,7 +96,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 FileName = bstrFile;
                 CipherHandle cipher = Host.HostCOM<CipherHandleClass>();
                 string key = string.Empty;
-                int iRes = cipher.FetchCipher2(FileName, ref key);
+                int iRes = cipher.FetchCipher2(FileName, out key);
                 if (iRes != 0)
                 {
                     Cipher = string.Empty;

@@ -73,14 +73,14 @@ namespace Beldevo.Interop
             return type.GUID;
         }
 
-        public static object HostCOM<T>(this IComHost host)
+        public static T HostCOM<T>(this IComHost host)
         {
-            return host.CreateCOM(CoClassID(typeof(T)), 1);
+            return (T)host.CreateCOM(CoClassID(typeof(T)), 1);
         }
 
-        public static object HostCOM<T>(this IComHost host, string name)
+        public static T HostCOM<T>(this IComHost host, string name)
         {
-            return HostCOM(host, name, typeof(T));
+            return (T)HostCOM(host, name, typeof(T));
         }
 
         public static object HostCOM(IComHost host, string name, Type type)

@@ -1,9 +1,10 @@
 // Stand-in for the maker's PDF engine objects (Beldevo.PDF COM interop): the crypter
-// (CrypterObjClass / ICrypterObj), which registers decrypters on another engine object, and the
-// page merger (PDFMergingClass / IPDFMerging, IMergedPage), which appends pages of PDF files to a
-// new file. They do the work with PDFsharp: a source under the standard security handler (RC4 or
-// AES, opened with its empty user password) is read only where a decrypter is registered; the
-// file written is not encrypted.
+// (CrypterObjClass / ICrypterObj), which registers decrypters on another engine object (the page
+// merger, the page-info engine), and the page merger (PDFMergingClass / IPDFMerging, IMergedPage),
+// which appends pages of PDF files to a new file. They do the work with PDFsharp: a source under
+// the standard security handler (RC4 or AES, opened with its empty user password) is read only
+// where its decrypter is registered; the maker's own handlers (Elecroc RC4, stream crypter) have no
+// decrypter here; the file written is not encrypted.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -16,6 +17,12 @@ namespace Beldevo.PDF
     {
         /// <summary>registers the RC4/AES (standard security) decrypter on an engine object</summary>
         void RegDecrypter_RC4([MarshalAs(UnmanagedType.IUnknown)] object plugin);
+        /// <summary>the same, with the user and owner passwords to try</summary>
+        void RegStdDecrypter([MarshalAs(UnmanagedType.IUnknown)] object plugin, string user, string owner);
+        void RegElecroc_RC4([MarshalAs(UnmanagedType.IUnknown)] object plugin);
+        void RegFZStmCrypter([MarshalAs(UnmanagedType.IUnknown)] object plugin);
+        /// <summary>removes the decrypters registered on an engine object</summary>
+        void UnRegPlugIn([MarshalAs(UnmanagedType.IUnknown)] object plugin);
     }
 
     public interface IMergedPage
@@ -43,6 +50,25 @@ namespace Beldevo.PDF
         public void RegDecrypter_RC4(object plugin)
         {
             ((IDecryptable)plugin).Decrypts = true;
+        }
+
+        public void RegStdDecrypter(object plugin, string user, string owner)
+        {
+            RegDecrypter_RC4(plugin);
+        }
+
+        // the maker's own security handlers: no decrypter for them here
+        public void RegElecroc_RC4(object plugin)
+        {
+        }
+
+        public void RegFZStmCrypter(object plugin)
+        {
+        }
+
+        public void UnRegPlugIn(object plugin)
+        {
+            ((IDecryptable)plugin).Decrypts = false;
         }
     }
 

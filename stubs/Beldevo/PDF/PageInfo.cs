@@ -42,11 +42,13 @@ namespace Beldevo.PDF
         IPageInfoObj GetPageInfo(int pageNo);
         // the name of the open file's security handler ("Standard", ...), empty when not encrypted
         string EncryptType();
+        // fails where the open file is encrypted and no decrypter for it is registered
+        void CheckPermission(ref int flag);
     }
 
     [ComVisible(true)]
     [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C01")]
-    public class DoPageInfoClass : IDoPageInfo
+    public class DoPageInfoClass : IDoPageInfo, IDecryptable
     {
         private PdfDocument _doc;
 
@@ -71,6 +73,15 @@ namespace Beldevo.PDF
         public string EncryptType()
         {
             return _encrypt;
+        }
+
+        public bool Decrypts { private get; set; }
+
+        public void CheckPermission(ref int flag)
+        {
+            if (_encrypt != "" && !(_encrypt == "Standard" && Decrypts))
+                throw new COMException("no permission: no decrypter for the " + _encrypt + " security handler");
+            flag = -1;
         }
 
         // the /Filter of the file's encryption dictionary, null when it has none
