@@ -29,8 +29,11 @@ namespace Beldevo.Brabetra.JTP
     }
 
     /// <summary>
-    /// JTP 的类型号, 以其功能的名称(028 的结果写入按之选择); 值同 DBSvc.JTPType 的常量。
-    /// 没有常量的功能(YC_* 等)取 250 以上, 本服务器没有这些类型号的 JTP
+    /// JTP 的类型号, 以其功能的名称(028 的结果写入按之选择), 值为 JTPs 表的 JTPType。
+    /// 功能名称与类型号的对照不在代码中: 预飞、双联输出、合并同Sig小版、色版输出、输出报表取 DBSvc.JTPType
+    /// 中同名功能的类型号; 写 PDF 结果的一组(ResultPDFExt 的 WritePDF)依次取本服务器逐个 PDF 出一个 PDF
+    /// 的 JTP: PDFDecrypt、PDFColor、PDFInk、PDFModify、DropResolution、PDFTools, 及 Normalizer;
+    /// 余下的取 250 以上, 本服务器没有这些类型号的 JTP
     /// </summary>
     public enum JTPType : byte
     {
@@ -38,15 +41,15 @@ namespace Beldevo.Brabetra.JTP
         双联输出 = 20,
         合并同Sig小版 = 42,
         色版输出 = 44,
-        TIFF转换 = 47,
-        PDF分离 = 49,
-        PDF规范化 = 100,
         输出报表 = 240,
-        PDF合并 = 250,
-        PS转换为PDF = 251,
-        页面拆分 = 252,
-        YC_分版转换 = 253,
-        YC_分版点阵化 = 254,
-        YC_分版合并 = 255,
+        PDF分离 = 49,
+        PDF合并 = 54,
+        PS转换为PDF = 34,
+        页面拆分 = 22,
+        TIFF转换 = 64,
+        YC_分版转换 = 19,
+        PDF规范化 = 100,
+        YC_分版点阵化 = 250,
+        YC_分版合并 = 251,
     }
 }
