@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
+using System.Xml.Linq;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
 using COORDINATORLib;
 using Microsoft.Win32;
 
@@ -11,16 +15,19 @@ namespace Brabetra.Server
     /// <summary>
     ///     The server's start, in the native server's place: it publishes the managed server
     ///     (SolvoVio) on the .NET Remoting TCP channel where its clients look, with the
-    ///     coordinator as its lord, runs until Ctrl+C or the end of standard input, then shuts
-    ///     it down.
+    ///     coordinator as its lord, has the coordinator start the JTPs of this machine, runs
+    ///     until Ctrl+C or the end of standard input, then shuts it down.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
             DefaultSettings();
+            DefaultJTPs();
             ChannelServices.RegisterChannel(new TcpChannel(9090), false);
-            Beldevo.Brabetra.SolvoVio.PublishServer(new SequEventClass());
+            var lord = new SequEventClass();
+            Beldevo.Brabetra.SolvoVio.PublishServer(lord);
+            lord.StartJTPs();
             Console.WriteLine("Brabetra server started on tcp://localhost:9090/SolvoVio");
 
             var stop = new ManualResetEvent(false);
@@ -61,6 +68,31 @@ namespace Brabetra.Server
                 Default(key, "HFInterval", 10);
                 key.Flush();
                 Directory.CreateDirectory((string)key.GetValue("JobPath"));
+            }
+        }
+
+        /// <summary>
+        ///     The JTPs of this server (Elecroc/JTPs/JTPs.xml beside the server, the rows its installer
+        ///     wrote): a JTPs row on this machine for each that has none, its parameter file in that folder.
+        /// </summary>
+        private static void DefaultJTPs()
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Elecroc", "JTPs");
+            using (var db = DBContext.Default())
+            {
+                foreach (var jtp in XDocument.Load(Path.Combine(dir, "JTPs.xml")).Root.Elements("JTP"))
+                {
+                    byte type = byte.Parse(jtp.Attribute("Type").Value);
+                    if (db.Context.JTPs.Any(o => o.JTPType == type && o.MachineName == Environment.MachineName))
+                        continue;
+                    db.Context.JTPs.InsertOnSubmit(new JTP
+                    {
+                        JTPName = jtp.Attribute("Name").Value, JTPType = type, JTPVersion = "1",
+                        MachineName = Environment.MachineName, XMLLoc = dir + Path.DirectorySeparatorChar,
+                        XMLName = jtp.Attribute("XMLName").Value, UnitDes = "", Users = "", ErrDes = "",
+                    });
+                }
+                db.Context.SubmitChanges();
             }
         }
 

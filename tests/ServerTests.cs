@@ -46,12 +46,40 @@ namespace Brabetra.Tests
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
             };
             start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             _proc = System.Diagnostics.Process.Start(start);
-            Assert.StartsWith("Brabetra server started", _proc.StandardOutput.ReadLine());
+            var started = new ManualResetEvent(false);
+            new Thread(() =>
+            {
+                string line;
+                while ((line = _proc.StandardOutput.ReadLine()) != null)
+                {
+                    lock (Output)
+                        Output.Add(line);
+                    if (line.StartsWith("Brabetra server started"))
+                        started.Set();
+                }
+                started.Set();
+            }) { IsBackground = true }.Start();
+            Assert.True(started.WaitOne(60000) && !_proc.HasExited, "the server did not start");
             Server = Beldevo.Brabetra.SolvoVio.CreateClient();
+        }
+
+        // the lines the server wrote
+        public readonly System.Collections.Generic.List<string> Output = new System.Collections.Generic.List<string>();
+
+        // waits until the condition holds (polling), at most a minute
+        public static void Until(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddMinutes(1);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(200);
+            }
         }
 
         public Beldevo.Brabetra.SolvoVio Server { get; private set; }
@@ -76,6 +104,10 @@ namespace Brabetra.Tests
 
         public void Dispose()
         {
+            if (!_proc.HasExited) { System.Diagnostics.Process.Start("kill", "-QUIT " + _proc.Id).WaitForExit(); Thread.Sleep(3000); }
+            else lock (Output) Output.Add("EXIT " + _proc.ExitCode + " " + _proc.StandardError.ReadToEnd());
+            lock (Output)
+                File.WriteAllLines("/tmp/t/server-output.txt", Output);
             if (!_proc.HasExited)
                 Stop();
             Directory.Delete(Dir, true);

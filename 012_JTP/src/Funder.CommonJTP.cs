@@ -158,7 +158,7 @@ namespace Beldevo.Brabetra.JTP
 		}
 		public static System.Collections.IDictionary StepParam(this Workflow.Process.IWorkItem item)
 		{
-			return item.Ancestor().StepParam();
+			return ((Workflow.Process.IExecItem)item.Ancestor()).StepParam();
 		}
 
 		public static Workflow.Process.ContextDict StepDict(this Workflow.Process.IExecItem item)
@@ -167,7 +167,7 @@ namespace Beldevo.Brabetra.JTP
 		}
 		public static Workflow.Process.ContextDict StepDict(this Workflow.Process.IWorkItem item)
 		{
-			return item.Ancestor().StepDict();
+			return ((Workflow.Process.IExecItem)item.Ancestor()).StepDict();
 		}
 
 		#endregion

@@ -1,17 +1,35 @@
 // Stand-in for the native Elecroc coordinator (COORDINATORLib COM interop: ShellForClientClass /
-// IClient, ShellForServerClass, ISequEvent). It keeps jobs and processes in the database with
-// their ids and answers as the coordinator does: 0 for success, an error code otherwise.
+// IClient, ShellForServerClass, ISequEvent), the native server that the managed server (SolvoVio)
+// runs in. It keeps jobs, processes and operations in the database with their ids and answers as
+// the coordinator does: 0 for success, an error code otherwise. It runs the JTPs of this machine:
+// it creates each through the JTP factory (068), initialises and connects it with its own
+// IJTPEvent, hands it the submitted operations it asks for (IOper), and records their progress and
+// end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag, EndTime), handing the end on
+// to the server (SolvoVio.OpOver), which writes the results and flows them on. Operation messages
+// (IOper.ReportOpInfo) go to the server's console.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.JTP;
+using Beldevo.Collections;
 
 namespace COORDINATORLib
 {
     public static class CoordinatorError
     {
         public const uint NotFound = 0x80040001;
+        /// <summary>the JTP can't be created or connected</summary>
+        public const uint JTPFailed = 0x80040002;
+    }
+
+    /// <summary>Oper.Status: where an operation stands.</summary>
+    public static class OperStatus
+    {
+        public const byte Waiting = 0, Running = 1, Finished = 2, Aborted = 3, Failed = 4;
     }
 
     /// <summary>The coordinator's notifications to the managed server it started.</summary>
@@ -56,18 +74,46 @@ namespace COORDINATORLib
             return 0;
         }
 
+        /// <summary>
+        /// Keeps the process and its JDF (the file jdf) as {JobRoot}\{id:x8}.jdf; the JDF of a JTP node
+        /// (root ID "Node{row}") becomes the operation of its JTP (JDF node ID "JTP{jtp}_{node}"), which
+        /// the server starts.
+        /// </summary>
         public uint SubmitProc(ref uint id, uint jobID, string jdf, byte priority, string comment, byte userID)
         {
+            var doc = new XmlDocFile();
+            doc.Load(jdf);
+            Node node;
             using (var db = DBContext.Default())
             {
                 if (!db.Context.Jobs.Any(o => o.JobID == (int)jobID))
                     return CoordinatorError.NotFound;
+                string root = doc.DocumentElement.GetAttribute("ID");
+                int row;
+                node = root.StartsWith("Node") && int.TryParse(root.Substring(4), out row)
+                    ? db.Context.Nodes.FirstOrDefault(o => o.ID == row) : null;
                 var now = DateTime.Now;
                 var proc = new Process() { JobID = (int)jobID, SubmitTime = now, UpdatePrioTime = now, Priority = priority, FromWhich = userID };
                 db.Context.Processes.InsertOnSubmit(proc);
                 db.Context.SubmitChanges();
                 id = (uint)proc.ProcessID;
+                if (node != null && node.JtpID != null)
+                {
+                    proc.OpsCount = 1;
+                    db.Context.Opers.InsertOnSubmit(new Oper
+                    {
+                        JobID = (int)jobID, ProcessID = proc.ProcessID, OperID = node.NodeID, JTPID = node.JtpID.Value,
+                        SubmitTime = now, UpdatePrioTime = now, Priority = priority, Status = OperStatus.Waiting,
+                    });
+                    db.Context.SubmitChanges();
+                    var jdfNode = (XmlElement)doc.DocumentElement.SelectSingleNode("JDF");
+                    if (jdfNode != null)
+                        jdfNode.SetAttribute("ID", string.Format("JTP{0}_{1}", node.JtpID, node.NodeID));
+                }
             }
+            doc.Save(Coordinator.JdfPath(id));
+            if (node != null && node.JtpID != null)
+                Beldevo.Brabetra.SolvoVio.Instance.StartProc((int)jobID, (int)id);
             return 0;
         }
 
@@ -91,38 +137,310 @@ namespace COORDINATORLib
 
         public uint CancelProc(uint procID)
         {
-            return UpdateProc(procID, o => o.CancelTag = 1);
+            uint result = UpdateProc(procID, o => o.CancelTag = 1);
+            if (result == 0)
+                Coordinator.Instance.Cancel(procID);
+            return result;
         }
     }
 
-    /// <summary>The coordinator's JTP control: which JTPs are started.</summary>
+    /// <summary>The coordinator's JTP control: which JTPs run.</summary>
     public class ShellForServerClass
     {
-        private static readonly HashSet<uint> _started = new HashSet<uint>();
-
         public void StartJTP(uint jtpID, out uint result)
         {
-            lock (_started)
-                _started.Add(jtpID);
-            result = 0;
+            result = Coordinator.Instance.Start(jtpID);
         }
 
         public void StopJTP(uint jtpID, out uint result)
         {
-            lock (_started)
-                result = _started.Remove(jtpID) ? 0 : CoordinatorError.NotFound;
+            result = Coordinator.Instance.Stop(jtpID);
         }
     }
 
-    /// <summary>The coordinator as the server's lord: it keeps the operations the server submits.</summary>
+    /// <summary>The coordinator as the server's lord: it keeps the operations the server submits for their JTPs.</summary>
     public class SequEventClass : ISequEvent
     {
-        private readonly List<uint[]> _ops = new List<uint[]>();
-
         public void SubmitOp(uint jobID, uint procID, uint operID, uint jtpID)
         {
-            lock (_ops)
-                _ops.Add(new uint[] { jobID, procID, operID, jtpID });
+            Coordinator.Instance.Enqueue(new OperClass(jobID, procID, operID, jtpID));
         }
+
+        /// <summary>Starts the JTPs of the JTPs table on this machine.</summary>
+        public void StartJTPs()
+        {
+            List<int> ids;
+            using (var db = DBContext.Default())
+                ids = db.Context.JTPs.Select(o => new { o.JTPID, o.MachineName }).AsEnumerable()
+                    .Where(o => string.Equals(o.MachineName.Trim(), Environment.MachineName, StringComparison.OrdinalIgnoreCase))
+                    .Select(o => o.JTPID).ToList();
+            foreach (int id in ids)
+            {
+                uint result = Coordinator.Instance.Start((uint)id);
+                if (result != 0)
+                    Console.WriteLine("JTP {0} not started, code=[{1:x8}]", id, result);
+            }
+        }
+    }
+
+    /// <summary>The runtime of the coordinator: the running JTPs and the operations for them.</summary>
+    internal class Coordinator : IJTPEvent
+    {
+        public static readonly Coordinator Instance = new Coordinator();
+
+        private readonly Dictionary<uint, IJTP> _jtps = new Dictionary<uint, IJTP>();
+        private readonly List<OperClass> _waiting = new List<OperClass>();
+        private readonly List<OperClass> _running = new List<OperClass>();
+
+        public static string JdfPath(uint procID)
+        {
+            return string.Format(@"{0}\{1:x8}.jdf", Beldevo.Brabetra.SolvoVio.Instance.JobRoot, procID);
+        }
+
+        /// <summary>Creates the JTP of the JTPs row jtpID through the JTP factory and connects it.</summary>
+        public uint Start(uint jtpID)
+        {
+            lock (this)
+            {
+                if (_jtps.ContainsKey(jtpID))
+                    return 0;
+            }
+            JTP row;
+            using (var db = DBContext.Default())
+                row = db.Context.JTPs.FirstOrDefault(o => o.JTPID == (int)jtpID);
+            if (row == null)
+                return CoordinatorError.NotFound;
+            try
+            {
+                var hub = ExtPoint.Services.Find<IKeyedPackager<int, JTPHub>>().Make(row.JTPType);
+                object created = hub.Services.Find<AtomicJTP.Create>()();
+                var jtp = (IJTP)created;
+                var managed = (IJTPManaged)created;
+                managed.Initialize(DongleID(), jtpID, 0);
+                managed.AddSlave(row.MachineName.Trim());
+                lock (this)
+                    _jtps[jtpID] = jtp;
+                jtp.Connect(this, jtpID);
+                return 0;
+            }
+            catch (Exception e)
+            {
+                lock (this)
+                    _jtps.Remove(jtpID);
+                Console.WriteLine("JTP {0} ({1}): {2}", jtpID, row.JTPType, e.Message);
+                return CoordinatorError.JTPFailed;
+            }
+        }
+
+        /// <summary>Disconnects the JTP; its operations wait until it starts again.</summary>
+        public uint Stop(uint jtpID)
+        {
+            IJTP jtp;
+            lock (this)
+            {
+                if (!_jtps.TryGetValue(jtpID, out jtp))
+                    return CoordinatorError.NotFound;
+                _jtps.Remove(jtpID);
+            }
+            jtp.DisConnect();
+            return 0;
+        }
+
+        // the dongle's id, which the JTPs hand to their engines; 0 where there is no dongle
+        private static uint DongleID()
+        {
+            var dongle = new DongleInfoCom.Interop.DongleOpClass();
+            return dongle.Initialize() == 0 ? (uint)dongle.GetSubDongleID() : 0;
+        }
+
+        public void Enqueue(OperClass oper)
+        {
+            lock (this)
+                _waiting.Add(oper);
+        }
+
+        /// <summary>An operation not yet handed out ends aborted; a running one is cancelled at its JTP.</summary>
+        public void Cancel(uint procID)
+        {
+            OperClass waiting, running;
+            IJTP jtp = null;
+            lock (this)
+            {
+                waiting = _waiting.FirstOrDefault(o => o.ProcID == procID);
+                if (waiting != null)
+                    _waiting.Remove(waiting);
+                running = _running.FirstOrDefault(o => o.ProcID == procID);
+                if (running != null)
+                    _jtps.TryGetValue(running.JTPID, out jtp);
+            }
+            if (waiting != null)
+                waiting.Over(1);
+            if (jtp != null)
+                jtp.CancelOp(running.ProcID, running.OperID);
+        }
+
+        #region IJTPEvent
+
+        public void RequestOp(uint dwJTPID, out object pIUnk, out uint pdwCount)
+        {
+            OperClass oper;
+            lock (this)
+            {
+                oper = _jtps.ContainsKey(dwJTPID)
+                    ? _waiting.Where(o => o.JTPID == dwJTPID).OrderByDescending(o => o.Priority).FirstOrDefault()
+                    : null;
+                if (oper != null)
+                {
+                    _waiting.Remove(oper);
+                    _running.Add(oper);
+                }
+            }
+            pIUnk = oper;
+            pdwCount = oper == null ? 0u : 1u;
+            if (oper != null)
+                oper.Update(o => o.Status = OperStatus.Running);
+        }
+
+        public void ReportJTPStatus(uint dwJTPID, byte nStatus, string bstrDes)
+        {
+            Console.WriteLine("JTP {0} status {1}: {2}", dwJTPID, nStatus, bstrDes);
+        }
+
+        #endregion
+
+        public void Finished(OperClass oper)
+        {
+            lock (this)
+                _running.Remove(oper);
+        }
+    }
+
+    /// <summary>An operation handed to a JTP: its ids, its JDF, and the reports of its progress and end.</summary>
+    internal class OperClass : IOper, IOper2
+    {
+        private uint _jobID, _procID, _operID, _jtpID;
+        private object _mussy;
+
+        public OperClass(uint jobID, uint procID, uint operID, uint jtpID)
+        {
+            _jobID = jobID;
+            _procID = procID;
+            _operID = operID;
+            _jtpID = jtpID;
+            using (var db = DBContext.Default())
+            {
+                var proc = db.Context.Processes.FirstOrDefault(o => o.ProcessID == (int)procID);
+                Priority = proc == null ? 0 : proc.Priority;
+            }
+        }
+
+        public uint ProcID { get { return _procID; } }
+        public uint OperID { get { return _operID; } }
+        public uint JTPID { get { return _jtpID; } }
+        public int Priority { get; private set; }
+
+        public void Update(Action<Oper> change)
+        {
+            using (var db = DBContext.Default())
+            {
+                var row = db.Context.Opers.FirstOrDefault(o => o.ProcessID == (int)_procID && o.OperID == (int)_operID);
+                if (row == null)
+                    return;
+                change(row);
+                db.Context.SubmitChanges();
+            }
+        }
+
+        /// <summary>The operation ended: 0 finished, 1 aborted, else failed.</summary>
+        public void Over(uint result)
+        {
+            try
+            {
+                Beldevo.Brabetra.SolvoVio.Instance.OpOver((int)_jobID, (int)_procID, (int)_operID, (int)result);
+            }
+            catch (Exception e)
+            {
+                ReportOpInfo("Server", e.Message, 2);
+                if (result == 0)
+                    result = 2;
+            }
+            var now = DateTime.Now;
+            Update(o =>
+            {
+                o.Status = result == 0 ? OperStatus.Finished : result == 1 ? OperStatus.Aborted : OperStatus.Failed;
+                o.OverTime = now;
+            });
+            using (var db = DBContext.Default())
+            {
+                var proc = db.Context.Processes.FirstOrDefault(o => o.ProcessID == (int)_procID);
+                if (proc != null)
+                {
+                    proc.FinishTag = 1;
+                    proc.ErrorTag = (byte)(result == 0 || result == 1 ? 0 : 1);
+                    proc.EndTime = now;
+                    db.Context.SubmitChanges();
+                }
+            }
+            Coordinator.Instance.Finished(this);
+        }
+
+        #region IOper
+
+        public void SetJobID(uint dwJobID) { _jobID = dwJobID; }
+        public void GetJobID(out uint pdwJobID) { pdwJobID = _jobID; }
+        public void SetProcID(uint dwProcID) { _procID = dwProcID; }
+        public void GetProcID(out uint pdwProcID) { pdwProcID = _procID; }
+        public void SetOperID(uint dwOperID) { _operID = dwOperID; }
+        public void GetOperID(out uint pdwOperID) { pdwOperID = _operID; }
+        public void SetJTPID(uint dwJTPID) { _jtpID = dwJTPID; }
+
+        public void GetJDFDocPtr(out object ppIUnk)
+        {
+            try
+            {
+                var doc = new XmlDocFile();
+                doc.Load(Coordinator.JdfPath(_procID));
+                ppIUnk = doc;
+            }
+            catch (Exception)
+            {
+                ppIUnk = null;
+            }
+        }
+
+        public void SetMussyPtr(object pIUnk) { _mussy = pIUnk; }
+
+        public void ReportPrg(string bstrPrg)
+        {
+            Update(o => o.Progress = bstrPrg);
+        }
+
+        public void ReportOpInfo(string bstrSubModule, string bstrOpInfo, byte nQuality)
+        {
+            Console.WriteLine("OpInfo job {0} proc {1} oper {2} [{3}] {4}: {5}", _jobID, _procID, _operID, bstrSubModule, nQuality, bstrOpInfo);
+        }
+
+        public void OpOver(uint dwResult)
+        {
+            Over(dwResult);
+        }
+
+        public void OpPageOver(uint dwResult)
+        {
+            Beldevo.Brabetra.SolvoVio.Instance.OpPageOver((int)_jobID, (int)_procID, (int)_operID, (int)dwResult);
+        }
+
+        #endregion
+
+        #region IOper2
+
+        public void GetJDFile(out string path)
+        {
+            path = Coordinator.JdfPath(_procID);
+        }
+
+        public void WriteRes(object res) { }
+
+        #endregion
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.Jdf;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Collections;
@@ -71,13 +72,19 @@ namespace Beldevo.Brabetra.Process
         }
 
         /// <summary>
-        /// 提交 JTP 节点: 其参数 JDF(根 ID 为 "Node" + 节点行号, 工艺结束时由此找回节点)交给 IOperService;
-        /// 输入资源写入 JDF 是各 JTP 类型的 JdfWrapper.PrepareCommit(003)的事
+        /// 提交 JTP 节点: 其参数 JDF(根 ID 为 "Node" + 节点行号, 工艺结束时由此找回节点)由其 JTP 类型的
+        /// JdfWrapper(003)写入输入资源, 交给 IOperService
         /// </summary>
         public static int CommitJTP(Node node, IEnumerable<IResource> res, int prior)
         {
             var jdf = node.BoxWrap().Parameter;
             jdf.SetAttribute("ID", "Node" + node.ID);
+            var wrappers = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
+            var wrapper = wrappers == null ? null : wrappers.MakeTry(node.NodeType);
+            if (wrapper != null)
+            {
+                wrapper.PrepareCommit(jdf, res);
+            }
             return ExtPoint.Services.Find<IOperService>().Submit(node.JobID, jdf, prior, string.Empty);
         }
 

@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.JTP;
+using Beldevo.Brabetra.Process;
+using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
+using Xunit;
+using StockPDF = Beldevo.Brabetra.Stock.PDFFile;
+
+namespace Brabetra.Tests
+{
+    // Commits PDF files to a node inside the server, as the client's NodeCommit does (CommitHelper.Commit)
+    [Serializable]
+    public class CommitPDFs : IServerService
+    {
+        public int NodeID;
+        public string[] Files;
+
+        public object Process()
+        {
+            var ids = Files.Select(f => DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var pdf = db.LoadOrCreate<StockPDF>(ResType.PDFFile, StockPDF.BuildName(f));
+                db.SubmitChanges();
+                return pdf.ID;
+            })).ToArray();
+            return CommitHelper.Commit(NodeID, ids, new string[0]);
+        }
+    }
+
+    // Stops or starts a JTP inside the server, as the client's ControlJTP does (IJTPControl)
+    [Serializable]
+    public class ControlJTP : IServerService
+    {
+        public int JTPID;
+        public bool Start;
+
+        public object Process()
+        {
+            var control = ExtPoint.Services.Find<IJTPControl>();
+            return Start ? control.StartJTP(JTPID) : control.StopJTP(JTPID);
+        }
+    }
+
+    public class JTPRuntimeTests
+    {
+        [Fact]
+        public void TheFactoryMakesTheJTPsOfTheBuildAndRefusesTypesItDoesNotKnow()
+        {
+            Assert.True(StockTests._server.Value);
+            var hubs = ExtPoint.Services.Find<IKeyedPackager<int, JTPHub>>();
+            Func<int, object> create = type => hubs.Make(type).Services.Find<AtomicJTP.Create>()();
+
+            Assert.IsAssignableFrom<IJTP>(create((int)JtpType.PDFDECRYPT));
+            Assert.Null(create((int)JtpType.PDFEXPORT));
+            Assert.Throws<COMException>(() => create(1));
+        }
+
+        internal static string MakePDF(string dir, string name, int pages, string ownerPassword)
+        {
+            string path = Path.Combine(dir, name + ".pdf");
+            using (var doc = new PdfDocument())
+            {
+                for (int i = 0; i < pages; i++)
+                {
+                    using (var g = XGraphics.FromPdfPage(doc.AddPage()))
+                        g.DrawRectangle(XBrushes.Cyan, 20, 20, 100 + i, 100);
+                }
+                if (ownerPassword != null)
+                {
+                    doc.SecuritySettings.OwnerPassword = ownerPassword;
+                    doc.SecurityHandler.SetEncryptionToV2With128Bits();
+                }
+                doc.Save(path);
+            }
+            return path;
+        }
+
+        internal static int JTPOf(ServerProcess server, byte type)
+        {
+            using (var db = server.Database())
+                return db.Context.JTPs.Single(o => o.JTPType == type && o.MachineName == Environment.MachineName).JTPID;
+        }
+
+        internal static Beldevo.Brabetra.DB.Process Process(ServerProcess server, int procID)
+        {
+            using (var db = server.Database())
+                return db.Context.Processes.Single(o => o.ProcessID == procID);
+        }
+
+        internal static Oper Oper(ServerProcess server, int procID)
+        {
+            using (var db = server.Database())
+                return db.Context.Opers.Single(o => o.ProcessID == procID);
+        }
+
+        internal static Node Node(ServerProcess server, int nodeID)
+        {
+            using (var db = server.Database())
+                return db.Context.Nodes.Single(o => o.ID == nodeID);
+        }
+
+        [Fact]
+        public void DecryptWritesEachPDFUnencryptedAsTheNodesOutputAndFlowsItOn()
+        {
+            using (var server = new ServerProcess())
+            {
+                var s = server.Server;
+                int job = s.CreateJob("Decrypt", 1, "", "");
+                int jtp = JTPOf(server, (byte)JtpType.PDFDECRYPT);
+                int node = s.JobLock(job).CreateNode(jtp), next = s.JobLock(job).CreateNode(jtp);
+                using (var db = server.Database())
+                {
+                    db.Context.NodeChains.InsertOnSubmit(new NodeChain { Parent = node, Child = next });
+                    db.Context.Nodes.Single(o => o.ID == next).Status |= 1;    // held: what flows in stays its input
+                    db.SubmitChanges();
+                }
+                string secret = MakePDF(server.Dir, "secret", 3, "owner"), plain = MakePDF(server.Dir, "plain", 2, null);
+
+                int proc = (int)s.ProcessService(new CommitPDFs { NodeID = node, Files = new[] { secret, plain } });
+                ServerProcess.Until(() => Process(server, proc).FinishTag == 1);
+
+                Assert.Equal(0, Process(server, proc).ErrorTag);
+                string pages = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages");
+                int no = Node(server, node).NodeID;
+                var outputs = new[] { Tuple.Create("secret", 3), Tuple.Create("plain", 2) }
+                    .Select(o => Tuple.Create(Path.Combine(pages, no + "_" + o.Item1 + "_Decrypt.pdf"), o.Item2)).ToList();
+                foreach (var output in outputs)
+                {
+                    using (var doc = PdfReader.Open(output.Item1, PdfDocumentOpenMode.Import))
+                    {
+                        Assert.Equal(output.Item2, doc.PageCount);
+                        Assert.Equal("", doc.SecurityHandler.Elements.GetName("/Filter"));
+                    }
+                }
+                using (var db = server.Database())
+                {
+                    var results = db.Context.Resources.Where(o => o.NodeID == node && o.Type == ResType.PDFFile).Select(o => o.ID).ToList();
+                    Assert.Equal(2, results.Count);
+                    Assert.Equal(results.OrderBy(o => o), db.Context.NodeResIns.Where(o => o.NodeID == next).Select(o => o.ResID).OrderBy(o => o));
+                }
+
+                // a file that is not a PDF: the operation fails with a message
+                File.WriteAllText(Path.Combine(server.Dir, "note.pdf"), "not a PDF");
+                int bad = (int)s.ProcessService(new CommitPDFs { NodeID = node, Files = new[] { Path.Combine(server.Dir, "note.pdf") } });
+                ServerProcess.Until(() => Process(server, bad).FinishTag == 1);
+                Assert.Equal(1, Process(server, bad).ErrorTag);
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, Oper(server, bad).Status);
+                lock (server.Output)
+                    Assert.Contains(server.Output, o => o.Contains("proc " + bad) && o.Contains("note.pdf"));
+            }
+        }
+    }
+}
