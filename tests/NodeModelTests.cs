@@ -90,7 +90,8 @@ namespace Brabetra.Tests
             using (var db = DBContext.Default())
             {
                 var jtp = db.LoadNode(ids[0]);
-                Assert.IsType<JTPNode>(jtp);
+                // type 9 (imposition) has its own resolver in 023: its node is an imposition JTP node
+                Assert.IsAssignableFrom<JTPNode<Beldevo.Brabetra.Process.Resolver.NodeDetailImpose>>(jtp);
                 Assert.Equal("Imposition", jtp.Parameter.GetAttribute("Type"));
                 Assert.False(jtp.Service<INodeProcess>().Hold);
                 var hf = Assert.IsType<NodeBase<NodeHFDetail>>(db.LoadNode(ids[1]));

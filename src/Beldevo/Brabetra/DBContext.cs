@@ -156,6 +156,13 @@ namespace Beldevo.Brabetra
             return _context.Depends.Where(o => o.Destination == resID).Select(o => o.Source);
         }
 
+        /// <summary>Resources resource resID is made from, with the versions it was made from.</summary>
+        public IEnumerable<Stock.SrcStamp> ResourceSrcStamp(int resID)
+        {
+            return _context.Depends.Where(o => o.Destination == resID).AsEnumerable()
+                .Select(o => new Stock.SrcStamp { Source = o.Source, Stamp = o.SourceStamp }).ToList();
+        }
+
         public void AddDepend(int source, int destination, DateTime sourceStamp)
         {
             _context.Depends.InsertOnSubmit(new DB.Depend { Source = source, Destination = destination, SourceStamp = sourceStamp });

@@ -8,6 +8,7 @@ namespace Beldevo.Brabetra.Jdf
 	using Beldevo.Brabetra.Stock;
 	using System.Collections;
 	using System.Collections.Generic;
+	using Beldevo.Collections;
 	using Beldevo.Brabetra;
     using Beldevo.Brabetra.Jdf.Accessor;
 

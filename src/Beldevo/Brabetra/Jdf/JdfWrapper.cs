@@ -23,6 +23,15 @@ namespace Beldevo.Brabetra.Jdf
             OceXmlPrintJdf = 172,
         }
 
+        /// <summary>分批输出的页面范围: 提交前设定, 写入 Inx 资源的 JDF</summary>
+        public static string PageRange { get; set; }
+
+        /// <summary>分批输出时每批的页数</summary>
+        public static int PageSplit { get; set; }
+
+        /// <summary>导出画报的页码</summary>
+        public static string ExportInx { get; set; }
+
         /// <summary>创建最小 JDF 文档</summary>
         public abstract XmlElement CreateMinimal();
 
@@ -73,8 +82,14 @@ namespace Beldevo.Brabetra.Jdf
             return (XmlElement)list[list.Count - 1];
         }
 
+        /// <summary>在 parent 下新建一个名为 name 的子节点</summary>
+        protected XmlElement CreateChildNode(XmlElement parent, string name)
+        {
+            return (XmlElement)parent.AppendChild(parent.OwnerDocument.CreateElement(name));
+        }
+
         /// <summary>INI 节的键值写为节点的属性</summary>
-        protected static void SaveAttributes(XmlElement node, Hashtable table)
+        protected void SaveAttributes(XmlElement node, Hashtable table)
         {
             if (node == null || table == null)
                 return;
@@ -82,8 +97,14 @@ namespace Beldevo.Brabetra.Jdf
                 node.SetAttribute((string)e.Key, Convert.ToString(e.Value));
         }
 
+        /// <summary>写一行 INI</summary>
+        protected void WriteLine(TextWriter writer, string line)
+        {
+            writer.WriteLine(line);
+        }
+
         /// <summary>节点的属性写为 INI 的键值行</summary>
-        protected static void WriteAttributes(TextWriter writer, XmlElement node)
+        protected void WriteAttributes(TextWriter writer, XmlElement node)
         {
             if (node == null)
                 return;
@@ -91,18 +112,143 @@ namespace Beldevo.Brabetra.Jdf
                 writer.WriteLine(att.LocalName + "=" + att.Value);
         }
 
+        /// <summary>节点的属性写为 INI 的一节: "[sectionName]" 及键值行</summary>
+        protected void WriteAttributes(TextWriter writer, XmlElement node, string sectionName)
+        {
+            writer.WriteLine("[" + sectionName + "]");
+            WriteAttributes(writer, node);
+        }
+
         /// <summary>节点集合写为 INI 的键值行: 个数, 及各节点以 '/' 连接的属性值</summary>
-        protected static void WriteNodeList(TextWriter writer, XmlNodeList nodeList)
+        protected void WriteNodeList(TextWriter writer, XmlNodeList nodeList)
         {
             writer.WriteLine("Number=" + nodeList.Count);
             for (int i = 0; i < nodeList.Count; i++)
             {
                 var node = (XmlElement)nodeList[i];
-                var values = new List<string>();
-                foreach (XmlAttribute att in node.Attributes)
-                    values.Add(att.Value);
-                writer.WriteLine(node.LocalName + i + "=" + string.Join("/", values.ToArray()));
+                writer.WriteLine(node.LocalName + i + "=" + GetAttrString(node, '/'));
             }
         }
+
+        /// <summary>节点的各属性值, 依次以 delimiter 连接</summary>
+        protected string GetAttrString(XmlElement node, string delimiter)
+        {
+            var values = new List<string>();
+            foreach (XmlAttribute att in node.Attributes)
+                values.Add(att.Value);
+            return string.Join(delimiter, values.ToArray());
+        }
+
+        /// <summary>节点的各属性值, 依次以 delimiter 连接</summary>
+        protected string GetAttrString(XmlElement node, char delimiter)
+        {
+            return GetAttrString(node, delimiter.ToString());
+        }
+
+        /// <summary>
+        /// 要 JTP 回应其可选值的参数名, 写为 INI 的一节 [ResponseParamList]: 个数及各参数名
+        /// </summary>
+        protected void responseParamList(TextWriter writer, IEnumerable names)
+        {
+            var list = new List<string>();
+            foreach (object name in names)
+                list.Add(Convert.ToString(name));
+            writer.WriteLine("[ResponseParamList]");
+            writer.WriteLine("Number=" + list.Count);
+            for (int i = 0; i < list.Count; i++)
+                writer.WriteLine("Param" + i + "=" + list[i]);
+        }
+
+        #region 页标
+        /// <summary>
+        /// 标准页标: INI 中以 ',' 分隔的各项依次存为 FZ_Mark 的属性 FZ_StdMark0, FZ_StdMark1...
+        /// (读回时以 GetAttrString(node, ',') 连接)
+        /// </summary>
+        protected void SaveStdMark(XmlElement node, string mark)
+        {
+            SaveMark(node, "FZ_StdMark", mark);
+        }
+
+        /// <summary>
+        /// 自定义页标: INI 中以 ',' 分隔的各项依次存为 FZ_Mark 的属性 FZ_CustomMark0, FZ_CustomMark1...
+        /// </summary>
+        protected void SaveCustomMark(XmlElement node, string mark)
+        {
+            SaveMark(node, "FZ_CustomMark", mark);
+        }
+
+        private static void SaveMark(XmlElement node, string prefix, string mark)
+        {
+            if (mark == null)
+                return;
+            string[] items = mark.Split(',');
+            for (int i = 0; i < items.Length; i++)
+                node.SetAttribute(prefix + i, items[i]);
+        }
+        #endregion
+
+        #region 曲线
+        /// <summary>
+        /// INI 的一节存入曲线集节点: 各分色曲线 "{曲线名}{i}=分色/曲线" 存为子节点(曲线名按曲线集的种类),
+        /// 其余键值存为曲线集的属性; Parent 种类的曲线集没有子曲线, 全部存为属性
+        /// </summary>
+        protected void SaveCurveNode(XmlElement curveSet, Hashtable table, CurveType type)
+        {
+            string curveName = CurveNodeName(type);
+            var curveKeys = new List<string>();
+            if (curveName != null)
+            {
+                for (int i = 0; table.ContainsKey(curveName + i); i++)
+                {
+                    string key = curveName + i;
+                    curveKeys.Add(key);
+                    string value = Convert.ToString(table[key]);
+                    int split = value.IndexOf('/');
+                    XmlElement curve = CreateChildNode(curveSet, curveName);
+                    curve.SetAttribute("Separation", split < 0 ? value : value.Substring(0, split));
+                    curve.SetAttribute("Curve", split < 0 ? string.Empty : value.Substring(split + 1));
+                }
+            }
+            foreach (DictionaryEntry e in table)
+            {
+                if (!curveKeys.Contains((string)e.Key))
+                    curveSet.SetAttribute((string)e.Key, Convert.ToString(e.Value));
+            }
+        }
+
+        /// <summary>曲线集的各分色曲线写为 INI 的键值行: "{曲线名}{i}=分色/曲线"</summary>
+        protected void WriteCurveNode(XmlElement curveSet, TextWriter writer)
+        {
+            if (curveSet == null)
+                return;
+            var count = new Dictionary<string, int>();
+            foreach (XmlNode child in curveSet.ChildNodes)
+            {
+                var curve = child as XmlElement;
+                if (curve == null)
+                    continue;
+                int i;
+                count.TryGetValue(curve.LocalName, out i);
+                count[curve.LocalName] = i + 1;
+                writer.WriteLine(curve.LocalName + i + "=" + GetAttrString(curve, '/'));
+            }
+        }
+
+        /// <summary>曲线集中分色曲线的节点名: 曲线集名去掉 "Set"; Parent 没有</summary>
+        private static string CurveNodeName(CurveType type)
+        {
+            switch (type)
+            {
+                case CurveType.TransferCurveSet:
+                    return "TransferCurve";
+                case CurveType.TuneCurveSet:
+                    return "TuneCurve";
+                case CurveType.IntendedCurveSet:
+                    return "IntendedCurve";
+                default:
+                    return null;
+            }
+        }
+        #endregion
     }
 }

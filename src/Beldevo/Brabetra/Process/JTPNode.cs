@@ -16,6 +16,14 @@ namespace Beldevo.Brabetra.Process
         {
         }
 
+        /// <summary>
+        /// 新的节点(尚未存入数据库)
+        /// </summary>
+        public JTPNode()
+            : base(new Node())
+        {
+        }
+
         public int? JtpID
         {
             get { return DBRow.JtpID; }

@@ -80,6 +80,14 @@ namespace Beldevo.Brabetra.Process
             set { throw new NotSupportedException(string.Format("Node type {0} has no parameter", _row.NodeType)); }
         }
 
+        /// <summary>
+        /// 没有存详细信息(Tag 为空)
+        /// </summary>
+        public bool NoTag()
+        {
+            return _row.Tag == null;
+        }
+
         public virtual T CopyInfo()
         {
             return _row.Tag == null ? null : _row.Tag.ReadFromXML<T>();

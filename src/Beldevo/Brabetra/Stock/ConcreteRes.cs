@@ -118,6 +118,14 @@ namespace Beldevo.Brabetra.Stock
             depend.SourceStamp = stamp;
         }
 
+        /// <summary>
+        /// 记录本资源依赖资源 res 的当前版本
+        /// </summary>
+        public void AddDependOn(IResource res)
+        {
+            _row.AddDependOn(res.DBRow, res.Stamp());
+        }
+
         protected static IEnumerable<Resource> ResDependOn(Resource res)
         {
             return res.ResDependOn();

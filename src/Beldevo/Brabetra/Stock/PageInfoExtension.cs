@@ -9,5 +9,13 @@ namespace Beldevo.Brabetra.Stock
         {
             return PageFileExtension.ConvertInfo(pageInfo, pageNo, 0);
         }
+
+        /// <summary>
+        /// 页面 pageNo 的信息, 彩色模式 colorMode
+        /// </summary>
+        public static PagePDFInfo ConvertInfo(this PageInfoClass pageInfo, int pageNo, int colorMode)
+        {
+            return PageFileExtension.ConvertInfo(pageInfo, pageNo, colorMode);
+        }
     }
 }

@@ -14,6 +14,8 @@ namespace Beldevo.Brabetra.Stock
         /// <summary>单页PDF</summary>
         public const byte PDF = 2;
         public const byte PageInPDF = 3;
+        /// <summary>PDF 文件中的页面</summary>
+        public const byte PagePDF = 3;
         /// <summary>PDF中的页面, 预览图名为 name_p0001_Pre.jpg</summary>
         public const byte Proof = 3;
         public const byte PDFFile = 4;
@@ -22,8 +24,16 @@ namespace Beldevo.Brabetra.Stock
         /// <summary>Inx 文件</summary>
         public const byte SigNodeData = 7;
         public const byte Surface = 8;
+        /// <summary>拼版的印张(面), 即 Surface</summary>
+        public const byte Sheet = 8;
         public const byte Temp = 9;
         public const byte XPRESSO = 10;
+        /// <summary>预飞报告</summary>
+        public const byte PreflyReport = 14;
+        /// <summary>按 PDF 文件输入 JDF 的印张文件; 代码未示其值, 取拼版面的 PDF(StockType.SurfacePDF)</summary>
+        public const byte PaperFile = 15;
+        /// <summary>由拼版 JDF 生成的工艺标记页(057 的恢复按 162 修正其路径)</summary>
+        public const byte JDFCorpID = 162;
 
         private readonly byte _value;
 

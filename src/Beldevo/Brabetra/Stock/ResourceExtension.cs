@@ -67,6 +67,12 @@ namespace Beldevo.Brabetra.Stock
             return row == null ? null : row.WrapRes();
         }
 
+        /// <summary>类型为 type 的全部资源(经其类型的解析器)</summary>
+        public static IEnumerable<IResource> LoadByType(this DBContext db, int type)
+        {
+            return db.Context.Resources.Where(o => o.Type == type).AsEnumerable().Select(o => o.WrapRes()).ToList();
+        }
+
         public static IQueryable<Resource> Resources(this DBContext db)
         {
             return db.Context.Resources;
@@ -214,6 +220,30 @@ namespace Beldevo.Brabetra.Stock
             }
             depend.Resource_Parent = value.DBRow;
             depend.SourceStamp = value.Stamp();
+        }
+
+        /// <summary>
+        /// 由 res 生成(依赖它)的资源
+        /// </summary>
+        public static IEnumerable<IResource> DependBy(this IResource res)
+        {
+            return res.DBRow.ResDependBy().Select(o => o.WrapRes()).ToList();
+        }
+
+        /// <summary>
+        /// res 直接与间接依赖的全部资源: 由近及远, 每个一次
+        /// </summary>
+        public static IEnumerable<IResource> DependOnTree(this IResource res)
+        {
+            var seen = new HashSet<Resource> { res.DBRow };
+            var ret = new List<IResource>();
+            var level = new List<Resource> { res.DBRow };
+            while (level.Count > 0)
+            {
+                level = level.SelectMany(o => o.ResDependOn()).Where(o => seen.Add(o)).ToList();
+                ret.AddRange(level.Select(o => o.WrapRes()));
+            }
+            return ret;
         }
 
         public static void DefaultBreakDepend(this Resource res, Resource resDependOn)

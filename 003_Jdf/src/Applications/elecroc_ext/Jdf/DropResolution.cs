@@ -1,5 +1,6 @@
 using Beldevo.Brabetra.Jdf.Accessor;
 using Beldevo.Brabetra.Util;
+using Beldevo.Collections;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using Beldevo.Brabetra.Stock;
 using System.Collections;
 using System.IO;
 using Beldevo.Brabetra.Jdf.Accessor;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Jdf {
     [ElecrocExtension]

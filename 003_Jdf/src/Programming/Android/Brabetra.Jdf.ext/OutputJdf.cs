@@ -47,19 +47,19 @@ namespace Beldevo.Brabetra.Jdf
                 xlOut = jdf.CreateLayout("in_Layout", "available", "input");
                 xlOut.SetAttribute("CombinedProcessType", "Imposition"); 
                 
-                handler = redKit.Make(Resourcekind.MarkFile);
+                handler = redKit.Make(ResourceKind.MarkFile);
                 handler.WriteJDF(jdf.Root, res);
             }
             else if (res.First() is InxFile)
             {
-                handler = redKit.Make(Resourcekind.InxFile);
+                handler = redKit.Make(ResourceKind.InxFile);
                 ((ResourceAccessor)handler).PageRange=JdfWrapper.PageRange;
                 ((ResourceAccessor)handler).PageSplit = JdfWrapper.PageSplit;
                 handler.WriteJDF(jdf.Root, res);
             }
             else
             {
-                handler = redKit.Make(Resourcekind.PrintFile);
+                handler = redKit.Make(ResourceKind.PrintFile);
                 handler.WriteJDF(jdf.Root, res);
 
                 //单独用于反拼的数据源没有对应布局
@@ -85,7 +85,7 @@ namespace Beldevo.Brabetra.Jdf
             {
                 PageFile page = pages[i];
                 string name = Path.ChangeExtension(page.FileName, null);
-                if (page.ResType == ResourceType.PagePDF)
+                if (page.ResType == (byte)ResourceType.PagePDF)
                 {
                     //加上页码后缀，避免多页每页都要合并文件
                     name = string.Format("{0}_p{1:D4}", name, page.Label.OrgPageNo);

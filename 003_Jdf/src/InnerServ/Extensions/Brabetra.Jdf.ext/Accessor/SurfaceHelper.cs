@@ -266,7 +266,7 @@ namespace Beldevo.Brabetra.Jdf.Accessor
                     {
                         v.SetCurPage(r);
                         float l = 0, d = 0, rr = 0, t = 0;
-                        v.GetPageCropBBox(ref l, ref d, ref rr, ref t);
+                        v.GetPageCropBBox(out l, out d, out rr, out t);
                         item.SetAttribute("ClipPath", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", l, d, rr, t));
                     }
                     finally

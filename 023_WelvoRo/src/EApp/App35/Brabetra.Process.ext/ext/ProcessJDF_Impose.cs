@@ -15,7 +15,7 @@ using Beldevo.Brabetra.Stock.ResRef;
 
 namespace Beldevo.Brabetra.Process.Resolver
 {
-    class ImposeProcessJDF : INodeProcessJDF 
+    class ImposeProcessJDF : INodeProcessJDF, INodeService
     {
         public IEnumerable<IResource> ReadOutput(DBContext db, OperResult op)
         {
@@ -40,7 +40,7 @@ namespace Beldevo.Brabetra.Process.Resolver
 
 
 
-    public class ImposeNodeProcess2 : INodeProcess2
+    public class ImposeNodeProcess2 : INodeProcess2, INodeService
     {
         public IEnumerable<ResRefStamp> ResInStamp()
         {

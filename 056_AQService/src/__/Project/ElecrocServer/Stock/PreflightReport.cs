@@ -30,7 +30,11 @@ namespace Beldevo.Brabetra.Stock
             /// <summary>
             /// 错的另外判断
             /// </summary>
-            Error = 2
+            Error = 2,
+            /// <summary>预飞通过, 同 Normal</summary>
+            Passed = Normal,
+            /// <summary>预飞未通过, 同 Error</summary>
+            Failed = Error
         }
 
         public PreflightReport(Beldevo.Brabetra.DB.Resource res)
