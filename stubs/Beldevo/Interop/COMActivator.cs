@@ -58,7 +58,7 @@ namespace Beldevo.Interop
             return CreateExeHost(Environment.MachineName);
         }
 
-        public static IComHost CreateExeHost(string machine)
+        public static IComHost CreateExeHost(this string machine)
         {
             return new ExeHostClass(machine);
         }
@@ -83,12 +83,12 @@ namespace Beldevo.Interop
             return (T)HostCOM(host, name, typeof(T));
         }
 
-        public static object HostCOM(IComHost host, string name, Type type)
+        public static object HostCOM(this IComHost host, string name, Type type)
         {
             return host.AdoptCOM(name, CoClassID(type), 1);
         }
 
-        public static IClrHost CLRHost(IComHost host)
+        public static IClrHost CLRHost(this IComHost host)
         {
             return CLRHost(host, "CLR");
         }

@@ -3,6 +3,7 @@ using System.ComponentModel.Design;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.JTP;
+using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {

@@ -44,6 +44,7 @@ namespace Beldevo.Workflow.Resource.Preflight {
     using System.Diagnostics;
     using System.Runtime.InteropServices;
     using Beldevo.Ghost;
+    using Beldevo.Interop;
     using Beldevo.Preflight;
     #region PreflightComWrapper
     [Serializable]
@@ -238,7 +239,6 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight {
     using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
     using Beldevo.Workflow;
     using Beldevo.Workflow.Document;
-    using Beldevo.Workflow.Data;
     using Beldevo.Workflow.Process;
 
     [Serializable]

@@ -118,6 +118,14 @@ namespace Beldevo.Brabetra.Stock
             depend.SourceStamp = stamp;
         }
 
+        /// <summary>
+        /// 记录本资源依赖 source 的当前版本
+        /// </summary>
+        public void AddDependOn(IResource source)
+        {
+            AddDependOn(source.ID, source.Stamp());
+        }
+
         protected static IEnumerable<Resource> ResDependOn(Resource res)
         {
             return res.ResDependOn();

@@ -21,7 +21,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
         public int Process()
         {
             Load(LoadDllType.Preflight);
-            PreflightItem item = param.Item;
+            PreflightItem item = ((PDFParam)param).Item;
             if (string.IsNullOrEmpty(item.file) || !File.Exists(item.file))
             {
                 ReportMsg(Resource.IDS_NOPATH, MessageType.Err);
@@ -36,7 +36,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
                 int iRet = (int)pf.Process(ref item);
                 if (iRet == 0)
                 {
-                    ParsePreflightXML.TranslatePreflightXML(param, item.XMLName);
+                    ParsePreflightXML.TranslatePreflightXML((PDFParam)param, item.XMLName);
                     sMsg = string.Format(Resource.Preflight_SUC, item.XMLName);
                     ReportMsg(sMsg, MessageType.highMsg);
                     sMsg = string.Format(Resource.DestinationFile, item.XMLName);

@@ -29,6 +29,8 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         public enum LoadDllType
         {
             Decrypter,
+            /// <summary>预飞(PDFPreflight.dll, 由资源加载; 此处只加载页面信息). 值未见于代码, 按声明次序</summary>
+            Preflight,
         }
 
         public const int NoErrorReturn = 0;

@@ -30,7 +30,9 @@ namespace Beldevo.Brabetra.Stock
             /// <summary>
             /// 错的另外判断
             /// </summary>
-            Error = 2
+            Error = 2,
+            Warn = Warning,
+            Successed = Normal
         }
 
         public PreflightReport(Beldevo.Brabetra.DB.Resource res)
