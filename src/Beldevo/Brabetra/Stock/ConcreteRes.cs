@@ -119,11 +119,11 @@ namespace Beldevo.Brabetra.Stock
         }
 
         /// <summary>
-        /// 记录本资源依赖资源 res 的当前版本
+        /// 记录本资源依赖 source 的当前版本
         /// </summary>
-        public void AddDependOn(IResource res)
+        public void AddDependOn(IResource source)
         {
-            _row.AddDependOn(res.DBRow, res.Stamp());
+            AddDependOn(source.ID, source.Stamp());
         }
 
         protected static IEnumerable<Resource> ResDependOn(Resource res)

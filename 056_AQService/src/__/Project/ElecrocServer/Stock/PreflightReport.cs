@@ -34,7 +34,9 @@ namespace Beldevo.Brabetra.Stock
             /// <summary>预飞通过, 同 Normal</summary>
             Passed = Normal,
             /// <summary>预飞未通过, 同 Error</summary>
-            Failed = Error
+            Failed = Error,
+            Warn = Warning,
+            Successed = Normal
         }
 
         public PreflightReport(Beldevo.Brabetra.DB.Resource res)
