@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using System.Xml;
 
 using MivaTix.Print.Forms.Class;
+using MivaTix.Monitor.GetPCInformation;
+using FenneTec;
 using MivaTix.Print.Services;
 using MivaTix.Print.Services.AntiPdfServiceReference;
 
@@ -285,7 +287,7 @@ namespace MivaTix.Print.Forms
                 else
                 {
                     string pCode = "";
-                    string url = "http://ws.printcheck.example/AntiPdfSvc.asmx";
+                    string url = System.Configuration.ConfigurationManager.AppSettings["PrinterCheckUrl"];
                     string checkPrint = "";
                     string driveName = PrintClass.GetPrinterDriverFromReg(item, ref pCode);
                     if (driveName.Length > 0)

@@ -44,7 +44,7 @@ namespace FenneTec
         {
             if (MsgBoxEx.Prompt.ContainsKey(m_key))
             {
-                    m_frm.webBrowser1.Document.Write(Prompt[m_key]);
+                    m_frm.webBrowser1.DocumentText = Prompt[m_key];
             }
             else
             {

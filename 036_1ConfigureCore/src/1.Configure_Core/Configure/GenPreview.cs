@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using ServiceStack.Text;
+using ServiceStack;
 
 namespace Brabetra.AdobeGenPreview
 {

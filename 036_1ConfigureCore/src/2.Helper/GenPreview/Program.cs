@@ -31,7 +31,7 @@ namespace Brabetra.AdobeGenPreview
             CAcroPoint pageSize = null;
 
             //initialized PDDoc
-            pdfDoc = (CAcroPDDoc)Activator.CreateInstance(Type.GetTypeFromProgID("AcroExch.PDDoc"));
+            pdfDoc = new AcroPDDocClass();
 
             if (!pdfDoc.Open(args.PdfFilePath))
                 return new GenPreviewResult() { Result = false };
@@ -46,7 +46,7 @@ namespace Brabetra.AdobeGenPreview
                 pdfPage = (CAcroPDPage)pdfDoc.AcquirePage(i - 1);
                 //get pageSize
                 pageSize = (CAcroPoint)pdfPage.GetSize();
-                rectangle = (CAcroRect)Activator.CreateInstance(Type.GetTypeFromProgID("AcroExch.Rect"));
+                rectangle = new AcroRectClass();
 
 
                 int width = (int)(pageSize.x * zoom);
@@ -62,7 +62,7 @@ namespace Brabetra.AdobeGenPreview
 
                 try
                 {
-                    IDataObject o_data = Clipboard.GetDataObject();
+                    IDataObject o_data = ((AcroPDPageClass)pdfPage).ClipboardData;
                     if (o_data != null && o_data.GetDataPresent(DataFormats.Bitmap))
                     {
                         Bitmap o_bitmap = (Bitmap)o_data.GetData(DataFormats.Bitmap);
@@ -84,10 +84,10 @@ namespace Brabetra.AdobeGenPreview
             pdfDoc.Close();
 
 
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rectangle);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pageSize);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfPage);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfDoc);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(rectangle)) System.Runtime.InteropServices.Marshal.ReleaseComObject(rectangle);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(pageSize)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pageSize);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(pdfPage)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfPage);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(pdfDoc)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pdfDoc);
 
             return result;
         }

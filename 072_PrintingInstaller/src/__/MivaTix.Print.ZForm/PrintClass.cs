@@ -11,6 +11,7 @@ using System.Drawing.Printing;
 using FastReport;
 using FastReport.Data;
 using Newtonsoft.Json;
+using FenneTec;
 
 namespace MivaTix.Print.Forms
 {

@@ -894,8 +894,7 @@ namespace MivaTix.Print.Forms
         [System.Runtime.InteropServices.DllImport("User32.dll", EntryPoint = "SendMessage")]
         private static extern int SendMessage(System.IntPtr wnd, int msg, System.IntPtr wP, System.IntPtr lP);
 
-        [System.Runtime.InteropServices.DllImport("winspool.drv", EntryPoint = "SetDefaultPrinter")]
-        public static extern bool SetDefaultPrinter(string Name);
+        public static bool SetDefaultPrinter(string Name) { return FenneTec.PrinterAPI.SetDefaultPrinter(Name); }
         #endregion
 
         private PrintingOptionsFrm printingOptionsFrm { get; set; }

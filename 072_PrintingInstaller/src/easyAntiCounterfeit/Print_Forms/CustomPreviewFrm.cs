@@ -10,8 +10,9 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using MivaTix.Monitor.ILog;
+using FenneTec;
 using MivaTix.Monitor.InstallComponent;
+using MivaTix.Monitor.GetPCInformation;
 using System.Timers;
 using Microsoft.Win32;
 using MsgBoxError;
@@ -179,9 +180,9 @@ namespace MivaTix.Print.Forms
                 if (!string.IsNullOrEmpty(PrintClass.PrintSrv))
                 {
                     zp.Url = PrintClass.PrintSrv.Replace("\r", "").Replace("\n", "");
-                    if (Class.ProxyService.ProxyEnable)
+                    if (ProxyService.ProxyEnable)
                     {
-                        zp.Proxy = Class.ProxyService.CurrentProxy;
+                        zp.Proxy = ProxyService.CurrentProxy;
                     }
                 }
                 else
@@ -355,9 +356,9 @@ namespace MivaTix.Print.Forms
                 {
                     AntiSvc.Timeout = 300 * 1000;
                     AntiSvc.Url = PrintClass.FDoAntiUrl;
-                    if (Class.ProxyService.ProxyEnable)
+                    if (ProxyService.ProxyEnable)
                     {
-                        AntiSvc.Proxy = Class.ProxyService.CurrentProxy;
+                        AntiSvc.Proxy = ProxyService.CurrentProxy;
                     }
                     AntiSvc.SetECOStamp(PrintClass.FCcpitCode, PrintClass.FCompCode, Int32.Parse(PrintClass.DocID.Trim()),
                         PrintClass.FeCoOwn, PrintClass.FPrintUser, (CB_PrintSignature.Checked ? "1" : "0"));                    
@@ -367,9 +368,9 @@ namespace MivaTix.Print.Forms
                 using (Services.ZForm2ServiceReference.ZForm2Service ZSvc = new Services.ZForm2ServiceReference.ZForm2Service())
                 {
                     ZSvc.Url = PrintClass.PrintSrv; ;
-                    if (Class.ProxyService.ProxyEnable)
+                    if (ProxyService.ProxyEnable)
                     {
-                        ZSvc.Proxy = Class.ProxyService.CurrentProxy;
+                        ZSvc.Proxy = ProxyService.CurrentProxy;
                     }
 
 
@@ -392,7 +393,7 @@ namespace MivaTix.Print.Forms
                         }
                         catch (Exception ex)
                         {
-                            MivaTix.Print.Forms.Class.LOG.WriteLog("eCOPrint -> CreateDirectory Err:" + ex.Message);
+                            LogOperate.WriteLog("eCOPrint -> CreateDirectory Err:" + ex.Message);
                         }
                         string EcoFile = tempfilePath + "temp_bp_" + System.DateTime.Now.ToString("yyyyMMddHHmmssfffffff") + ".xml";
                         string strEcoID = tempfilePath + "EcoId" + System.DateTime.Now.ToString("yyyyMMdd") + ".xml";
@@ -831,9 +832,9 @@ namespace MivaTix.Print.Forms
                                 using (MivaTix.Print.Services.AntiPdfServiceReference.AntiPdfSvc AntiSvc = new Services.AntiPdfServiceReference.AntiPdfSvc())
                                 {
                                     AntiSvc.Url = PrintClass.FDoAntiUrl;
-                                    if (Class.ProxyService.ProxyEnable)
+                                    if (ProxyService.ProxyEnable)
                                     {
-                                        AntiSvc.Proxy = Class.ProxyService.CurrentProxy;
+                                        AntiSvc.Proxy = ProxyService.CurrentProxy;
                                     }
                                     AntiSvc.SetECOStamp(PrintClass.FCcpitCode, PrintClass.FCompCode, Int32.Parse(PrintClass.DocID.Trim()),
                                         PrintClass.FeCoOwn, PrintClass.FPrintUser, (CB_PrintSignature.Checked ? "1" : "0"));
@@ -875,9 +876,9 @@ namespace MivaTix.Print.Forms
                             {
                                 //优惠打印
                                 AntiSvc.Url = PrintClass.DoAntiSrv;
-                                if (Class.ProxyService.ProxyEnable)
+                                if (ProxyService.ProxyEnable)
                                 {
-                                    AntiSvc.Proxy = Class.ProxyService.CurrentProxy;
+                                    AntiSvc.Proxy = ProxyService.CurrentProxy;
                                 }
                                 isReisRevoke = false;
                                 if (!string.IsNullOrEmpty(AntiSvc.GetPrintNo_FX_Preview(PrintClass.RecipientID, PrintClass.FCompCode, int.Parse(PrintClass.DocID))))
@@ -979,7 +980,7 @@ namespace MivaTix.Print.Forms
             }
             catch (Exception ex)
             {
-                MivaTix.Print.Forms.Class.LOG.WriteLog(ex.Message);
+                LogOperate.WriteLog(ex.Message);
             }
             this.Invoke(new MethodInvoker(() =>
             {
@@ -1019,7 +1020,7 @@ namespace MivaTix.Print.Forms
             }
             catch (Exception ex)
             {
-                MivaTix.Print.Forms.Class.LOG.WriteLog("其它证打印回调错误:" + ex.Message);
+                LogOperate.WriteLog("其它证打印回调错误:" + ex.Message);
             }
             finally
             {
@@ -1086,9 +1087,9 @@ namespace MivaTix.Print.Forms
                 report.Preview.Print();
                 AntiService = new Services.AntiPdfServiceReference.AntiPdfSvc();
                 AntiService.Url = PrintClass.DoAntiSrv;
-                if (Class.ProxyService.ProxyEnable)
+                if (ProxyService.ProxyEnable)
                 {
-                    AntiService.Proxy = Class.ProxyService.CurrentProxy;
+                    AntiService.Proxy = ProxyService.CurrentProxy;
                 }
                 string flag = AntiService.CompletePrintFX(PrintClass.RecipientID, PrintClass.FCompCode, Int32.Parse(PrintClass.DocID), PrintClass.FPrintUser, isReisRevoke, report.Preview.PageCount);
                 if (flag != "1")
@@ -1105,7 +1106,7 @@ namespace MivaTix.Print.Forms
             }
             catch (Exception ex)
             {
-                MivaTix.Print.Forms.Class.LOG.WriteLog("STT_Elapsed事件出错：" + ex.Message);
+                LogOperate.WriteLog("STT_Elapsed事件出错：" + ex.Message);
             }
             this.Invoke(new MethodInvoker(() =>
             {
@@ -1146,7 +1147,7 @@ namespace MivaTix.Print.Forms
             }
             catch (Exception ex)
             {
-                MivaTix.Print.Forms.Class.LOG.WriteLog("其它证打印回调错误:" + ex.Message);
+                LogOperate.WriteLog("其它证打印回调错误:" + ex.Message);
             }
             finally
             {

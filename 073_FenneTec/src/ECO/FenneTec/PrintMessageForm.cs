@@ -18,7 +18,7 @@ using System.Configuration;
 using System.Net.NetworkInformation;
 using System.Runtime.Remoting.Messaging;
 using FenneTec.Actions;
-using FenneTec.Class;
+using MivaTix.Print.Forms;
 using FenneTec.Entities;
 using MivaTix.Print.Services.net.zform.eco.ws;
 using MivaTix.Print.Services.ZForm2ServiceReference;
@@ -78,7 +78,7 @@ namespace FenneTec
         #region 方法
         private DialogResult DoSelectPrinter()
         {
-            PrinterSettingsFrm frm = new PrinterSettingsFrm();
+            PrinterSettingsFrm frm = new PrinterSettingsFrm(1);
             return frm.ShowDialog(); 
         }
         #region event
@@ -90,6 +90,7 @@ namespace FenneTec
             Form.CheckForIllegalCrossThreadCalls = false;
             string ct_Assets = Application.StartupPath + @"\Pics\xForm.ico";
             if (File.Exists(ct_Assets)) this.Icon = new Icon(ct_Assets);
+            LoadGrid();
             DeleteMergeFile();
         }
 

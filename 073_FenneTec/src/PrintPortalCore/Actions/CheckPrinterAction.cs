@@ -2,6 +2,7 @@ using System;
 using MivaTix.Print.Services.AntiPdfServiceReference;
 using System.Runtime.InteropServices;
 using FenneTec.Entities;
+using MivaTix.Monitor.GetPCInformation;
 
 namespace FenneTec.Actions
 {

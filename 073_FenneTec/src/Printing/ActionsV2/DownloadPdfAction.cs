@@ -9,6 +9,7 @@ using FenneTec.Entities;
 using System.Diagnostics;
 using FenneTec;
 using System.Net; 
+using MivaTix.Monitor.GetPCInformation;
 
 namespace FenneTec.Actions
 {

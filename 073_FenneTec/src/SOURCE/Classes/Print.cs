@@ -1,4 +1,3 @@
-using MsgBoxEx;
 
 using MivaTix.Print.Services;
 using System.Web.Services;
@@ -7,8 +6,6 @@ using System.Windows.Forms;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using FenneTec.Entities;
-using KFCINStore;
-using FenneTec.Utilities;
 
 namespace FenneTec
 {
@@ -43,6 +40,20 @@ namespace FenneTec
         {
             get { return _IsQATAR; }
             set { _IsQATAR = value; }
+        }
+
+        private string _CopyCount;
+        public string CopyCount
+        {
+            get { return _CopyCount; }
+            set { _CopyCount = value; }
+        }
+
+        private string _NewCopyCount;
+        public string NewCopyCount
+        {
+            get { return _NewCopyCount; }
+            set { _NewCopyCount = value; }
         }
 
     }

@@ -6,11 +6,8 @@ using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using System.Security.Principal;
 
-using FenneTec.Common;
-using FenneTec.Caching.Memory;
 using FenneTec.Entities;
 using System.Security.Cryptography.X509Certificates;
-using FenneTec.Constant;
 using System.Runtime.InteropServices;
 
 namespace FenneTec
@@ -71,8 +68,7 @@ namespace FenneTec
 
 
         #region 合并凡方 
-        [DllImport("fzpm.dll")]
-        public static extern int FZ_MergePDFs(string xml_stream, int xml_len, string key);
+        public static int FZ_MergePDFs(string xml_stream, int xml_len, string key) { return Fzpm.FZ_MergePDFs(xml_stream, xml_len, key); }
 
         #endregion
 

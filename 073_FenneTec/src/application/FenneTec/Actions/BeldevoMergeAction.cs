@@ -9,16 +9,9 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
 using FenneTec.Converters;
-using FenneTec.Text;
-using FenneTec.Extensions;
-using FenneTec.Caching.Memory;
-using FenneTec.DSBase;
-using FenneTec.Tools;
 using FenneTec.Entities;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using FenneTec.Common;
-using FenneTec.Constant;
 using FenneTec.Encryption;
 
 namespace FenneTec.Actions

@@ -6,6 +6,7 @@ using FenneTec.Converters;
 using System.Windows.Forms;
 using System.Web.Services.Protocols;
 using System.Net;
+using MivaTix.Monitor.GetPCInformation;
 
 namespace FenneTec.Actions
 {
@@ -41,11 +42,11 @@ namespace FenneTec.Actions
                         {
                             svc.Proxy = ProxyService.CurrentProxy;
                         }
-                        LogOperate.WriteLog("地址：" + svc.Url + "；参数：" + string.Format("{0},{1},{2},{3},{4},{5}", billPoolItem.BILL.CcpitCode, billPoolItem.BILL.CompCode, billPoolItem.BILL.Veldafen_Id, billPoolItem.BILL.eCOOwn, billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : "")));
+                        LogOperate.WriteLog("地址：" + svc.Url + "；参数：" + string.Format("{0},{1},{2},{3},{4},{5}", billPoolItem.BILL.CcpitCode, billPoolItem.BILL.CompCode, billPoolItem.BILL.Zform_Id, billPoolItem.BILL.eCOOwn, billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : "")));
                         if (billPoolItem.BILL.LossCopyPrint == "1")
                         {
                             doAntiResult = svc.DoAntiNoCopy(billPoolItem.BILL.CcpitCode, billPoolItem.BILL.CompCode
-                                                    , int.Parse(billPoolItem.BILL.Veldafen_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...  
+                                                    , int.Parse(billPoolItem.BILL.Zform_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...  
 
                         }
                         else
@@ -55,7 +56,7 @@ namespace FenneTec.Actions
                                 try
                                 {
                                     doAntiResult = svc.DoAntiCopy(billPoolItem.BILL.CcpitCode, billPoolItem.BILL.CompCode
-                                       , int.Parse(billPoolItem.BILL.Veldafen_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...                                   
+                                       , int.Parse(billPoolItem.BILL.Zform_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...                                   
                                 }
                                 catch (Exception DoAntiCopyex)
                                 {
@@ -74,7 +75,7 @@ namespace FenneTec.Actions
                                 try
                                 {
                                     doAntiResult = svc.DoAnti(billPoolItem.BILL.CcpitCode, billPoolItem.BILL.CompCode
-                                                   , int.Parse(billPoolItem.BILL.Veldafen_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...  
+                                                   , int.Parse(billPoolItem.BILL.Zform_Id), int.Parse(billPoolItem.BILL.eCOOwn), billPoolItem.BILL.PrintUser, this.PrinterModel + (Program.PrintEngine == "PDFC" ? Program.OSVersion : ""));//get the file ...  
                                 }
                                 catch (System.Net.WebException webex)
                                 {

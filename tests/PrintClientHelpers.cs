@@ -1,0 +1,164 @@
+extern alias PrintClient;
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Microsoft.Win32;
+using PrintClient::MivaTix.Print.Services;
+using Xunit;
+
+namespace Brabetra.Tests
+{
+    /// <summary>
+    /// What the print-client tests share: the stand-in web services on a free port of this machine, the two
+    /// CUPS queues with their drivers in Mono's registry, and the client's programs run as child processes
+    /// </summary>
+    internal static class PrintClientHelpers
+    {
+        public const string WhitelistedQueue = "MivaTix_M251";
+        public const string WhitelistedDriver = "HP LaserJet 200 color M251 PCL 6";
+        public const string OtherQueue = "MivaTix_Office";
+        public const string OtherDriver = "Generic Office Laser PCL 5";
+
+        public static string BinDir
+        {
+            get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'); }
+        }
+
+        public static ServiceStandIn StartStandIn()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return new ServiceStandIn(port);
+        }
+
+        /// <summary>
+        /// The two printers: CUPS queues (lpadmin) and their drivers in the registry
+        /// </summary>
+        public static void EnsureQueues()
+        {
+            foreach (string[] queue in new[] { new[] { WhitelistedQueue, WhitelistedDriver }, new[] { OtherQueue, OtherDriver } })
+            {
+                Run("lpadmin", "-p " + queue[0] + " -E -v socket://127.0.0.1:9", null, 20000);
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"System\CurrentControlSet\Control\Print\Printers\" + queue[0]))
+                {
+                    key.SetValue("Printer Driver", queue[1]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// PS.xml (the client's printers) in the programs' folder
+        /// </summary>
+        public static void WritePrinters(string coPrinter, string ecoPrinter, string ecoDriver)
+        {
+            File.WriteAllText(Path.Combine(BinDir, "PS.xml"), string.Format(
+                "<?xml version=\"1.0\" encoding=\"utf-8\" standalone=\"yes\"?><PSConfig><Default PN=\"\" PD=\"\" /><CO PN=\"{0}\" PD=\"\" /><ECO PN=\"{1}\" PD=\"{2}\" /></PSConfig>",
+                coPrinter, ecoPrinter, ecoDriver));
+        }
+
+        public static string NewTempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "printclient-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// The spooled jobs of a printer under a temp folder
+        /// </summary>
+        public static string[] Jobs(string tempDir, string printer)
+        {
+            string dir = Path.Combine(tempDir, "MivaTixSpool", printer);
+            return Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f).ToArray() : new string[0];
+        }
+
+        /// <summary>
+        /// Starts one of the client's programs in the programs' folder, as the README does (MONO_IOMAP=all,
+        /// the display of this process), with its own temp folder
+        /// </summary>
+        public static Process StartProgram(string exe, string tempDir, params string[] args)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(BinDir, exe) + "\" " + string.Join(" ", args.Select(Quote)));
+            info.WorkingDirectory = BinDir;
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["TMPDIR"] = tempDir;
+            return Process.Start(info);
+        }
+
+        /// <summary>
+        /// Waits until the condition holds (true) or the time is out (false)
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Thread.Sleep(200);
+            }
+            return condition();
+        }
+
+        public static string Run(string file, string args, string workDir, int milliseconds)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (workDir != null)
+            {
+                info.WorkingDirectory = workDir;
+            }
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                if (!process.WaitForExit(milliseconds))
+                {
+                    process.Kill();
+                }
+                return output;
+            }
+        }
+
+        /// <summary>
+        /// The zForm client's print commands for one document, as the web page passes them
+        /// </summary>
+        public static string Commands(ServiceStandIn service, string dataType, string ver, string docId, bool eco)
+        {
+            return "[{\"DataType\":\"" + dataType + "\",\"Ver\":\"" + ver + "\",\"DocID\":\"" + docId
+                + "\",\"Host\":\"" + service.BaseUrl + "document?type=" + dataType + "&docId=" + docId + (eco ? "&isEco=1" : "")
+                + "\",\"PrintType\":\"zcoas_print\",\"DoAntiSrv\":\"" + service.AntiPdfUrl + "\",\"PrintSrv\":\"" + service.ZForm2Url
+                + "\",\"ECO\":\"" + (eco ? "1" : "0") + "\",\"CompanyID\":\"C1\",\"UserID\":\"U1\",\"CompAddPrint\":\"0\"}]";
+        }
+
+        /// <summary>
+        /// Runs the zForm client under the test driver (tests/PrintDriver): the lines of what its windows showed
+        /// </summary>
+        public static string Drive(string tempDir, string commands, string actions, string answer)
+        {
+            using (Process driver = StartProgram("PrintDriver.exe", tempDir, commands, "4242", actions, answer))
+            {
+                string output = driver.StandardOutput.ReadToEnd();
+                driver.WaitForExit(120000);
+                Assert.True(driver.HasExited && driver.ExitCode == 0, output + driver.StandardError.ReadToEnd());
+                return output;
+            }
+        }
+
+        private static string Quote(string arg)
+        {
+            return "\"" + arg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+        }
+    }
+}

@@ -1,0 +1,142 @@
+extern alias PrintClient;
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Xml;
+using Brabetra.AdobeGenPreview;
+using PdfSharp.Pdf;
+using PrintClient::MivaTix.Monitor.Common;
+using PrintClient::MivaTix.Monitor.GetPCInformation;
+using PrintClient::MivaTix.Print.Services;
+using Xunit;
+
+namespace Brabetra.Tests
+{
+    /// <summary>
+    /// The print client (001, 071, 072, 073) and 036's Acrobat preview helper, job by job
+    /// </summary>
+    public class PrintClientTests
+    {
+        [Fact]
+        public void ZFormStart_PreviewsTheDocumentsTables_AndRefusesATypeWithoutTemplate()
+        {
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                string temp = PrintClientHelpers.NewTempDir();
+
+                string output = PrintClientHelpers.Drive(temp, PrintClientHelpers.Commands(service, "CO", "01", "123", false), "", "OK");
+
+                Assert.Contains("preview CO01", output);
+                Assert.Contains("data dtDocument 1", output);
+                Assert.Contains("data dtCommodity 2", output);
+                Assert.Contains("data dtMark 1", output);
+                Assert.Contains(service.Calls, c => c.Service == "document" && c.Args[1] == "123");
+
+                output = PrintClientHelpers.Drive(temp, PrintClientHelpers.Commands(service, "CO", "99", "124", false), "", "OK");
+
+                Assert.Contains("您的功能组件不是最新版本", output);
+                Assert.DoesNotContain("preview", output);
+                Assert.DoesNotContain(service.Calls, c => c.Service == "document" && c.Args[1] == "124");
+            }
+        }
+
+        [Fact]
+        public void FXPrint_PrintsOnTheCOPrinterAndTriesTheFee_ButNotAgainWhenTheUserDeclinesTheReprint()
+        {
+            PrintClientHelpers.EnsureQueues();
+            PrintClientHelpers.WritePrinters(PrintClientHelpers.WhitelistedQueue, "", "");
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                string temp = PrintClientHelpers.NewTempDir();
+                string commands = PrintClientHelpers.Commands(service, "FX", "15", "200", false);
+
+                string output = PrintClientHelpers.Drive(temp, commands, "print", "Yes");
+
+                Assert.Contains("confirm 000101", output);
+                string job = Assert.Single(PrintClientHelpers.Jobs(temp, PrintClientHelpers.WhitelistedQueue));
+                Assert.Contains("Goods 1 of 200", File.ReadAllText(job));
+                Assert.Equal(11, service.Calls.Count(c => c.Method == "CompletePrintFX" && c.Args[2] == "200" && c.Result == "0"));
+
+                output = PrintClientHelpers.Drive(temp, commands, "print", "No");
+
+                Assert.Contains("message 此单据已打印,是否重新打印?", output);
+                Assert.DoesNotContain("confirm", output);
+                Assert.Single(PrintClientHelpers.Jobs(temp, PrintClientHelpers.WhitelistedQueue));
+                Assert.Equal(11, service.Calls.Count(c => c.Method == "CompletePrintFX"));
+            }
+        }
+
+        [Fact]
+        public void PrinterSettings_KeepTheWhitelistedEcoPrinter_AndRefuseTheOther()
+        {
+            PrintClientHelpers.EnsureQueues();
+            PrintClientHelpers.WritePrinters("", "", "");
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                string actions = "select:" + PrintClientHelpers.WhitelistedQueue + ",select:" + PrintClientHelpers.OtherQueue;
+
+                string output = PrintClientHelpers.Drive(PrintClientHelpers.NewTempDir(), PrintClientHelpers.Commands(service, "CO", "07", "300", true), actions, "OK");
+
+                Assert.Contains(PrintClientHelpers.OtherQueue, output.Split('\n').First(l => l.StartsWith("printers ")));
+                Assert.Contains("message 打印机设置成功！", output);
+                Assert.True(output.IndexOf("msgboxex") > output.IndexOf("action select:" + PrintClientHelpers.OtherQueue));
+                Assert.Equal(new[] { "PCV-M251", "" }, service.Calls.Where(c => c.Method == "PrinterCheckValue").Select(c => c.Result));
+                XmlDocument printers = new XmlDocument();
+                printers.Load(Path.Combine(PrintClientHelpers.BinDir, "PS.xml"));
+                XmlNode eco = printers.SelectSingleNode("/PSConfig/ECO");
+                Assert.Equal(PrintClientHelpers.WhitelistedQueue, eco.Attributes["PN"].Value);
+                Assert.Equal(PrintClientHelpers.WhitelistedDriver, eco.Attributes["PD"].Value);
+            }
+        }
+
+        [Fact]
+        public void CheckMac_SendsTheMacAndVersion_AndNothingWithThreeArguments()
+        {
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                IMethodInvoke plugin = new MethodInvoke();
+
+                plugin.Excute("CheckMac", new object[] { "JT001", service.ZForm2Url, "CN", "0001" });
+
+                ServiceCall call = Assert.Single(service.Calls);
+                Assert.Equal("LoginCheckMac", call.Method);
+                Assert.Equal(new[] { "LoginCheckMac", "JT001", NetworkInterface.GetAllNetworkInterfaces()[0].GetPhysicalAddress().ToString(), "CN", "0001" }, call.Args.Take(5));
+                Assert.Equal(FileVersionInfo.GetVersionInfo(Path.Combine(PrintClientHelpers.BinDir, "MivaTix.Print.ZForm.exe")).FileVersion, call.Args[5]);
+
+                plugin.Excute("CheckMac", new object[] { "JT001", service.ZForm2Url, "CN" });
+
+                Assert.Single(service.Calls);
+            }
+        }
+
+        [Fact]
+        public void GenPreview_MakesAPngPerPage_AndFailsOnAMissingPdf()
+        {
+            string dir = PrintClientHelpers.NewTempDir();
+            string pdf = Path.Combine(dir, "two.pdf");
+            using (PdfDocument doc = new PdfDocument())
+            {
+                doc.AddPage();
+                doc.AddPage().Width = PdfSharp.Drawing.XUnit.FromPoint(400);
+                doc.Save(pdf);
+            }
+            List<string> names = new List<string> { "page1.png", "page2.png" };
+
+            Assert.True(new GenPreview().ConvertPdf2Image(pdf, dir, names));
+
+            using (Image first = Image.FromFile(Path.Combine(dir, "page1.png")))
+            using (Image second = Image.FromFile(Path.Combine(dir, "page2.png")))
+            {
+                Assert.Equal(new Size(595, 842), first.Size);
+                Assert.Equal(400, second.Width);
+            }
+            Assert.False(new GenPreview().ConvertPdf2Image(Path.Combine(dir, "missing.pdf"), dir, new List<string> { "none.png" }));
+            Assert.False(File.Exists(Path.Combine(dir, "none.png")));
+        }
+    }
+}
