@@ -8,8 +8,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Xml;
 using Microsoft.Win32;
 using PrintClient::MivaTix.Print.Services;
+using PrintClient::MivaTix.Print.Services.ZForm2ServiceReference;
 using Xunit;
 
 namespace Brabetra.Tests
@@ -153,6 +155,53 @@ namespace Brabetra.Tests
                 driver.WaitForExit(120000);
                 Assert.True(driver.HasExited && driver.ExitCode == 0, output + driver.StandardError.ReadToEnd());
                 return output;
+            }
+        }
+
+        /// <summary>
+        /// The eCO files as the zForm client's eCOPrint leaves them in %TEMP%\eCOPrint: the bills (the answer of
+        /// GetBill2) in temp_bp_*.xml and the day's list EcoId&lt;yyyyMMdd&gt;.xml naming that file
+        /// </summary>
+        public static void WriteEcoBills(string tempDir, XmlDocument bills)
+        {
+            string dir = Path.Combine(tempDir, "eCOPrint");
+            Directory.CreateDirectory(dir);
+            string billFile = Path.Combine(dir, "temp_bp_" + DateTime.Now.ToString("yyyyMMddHHmmssfffffff") + ".xml");
+            bills.Save(billFile);
+            File.WriteAllText(Path.Combine(dir, "EcoId" + DateTime.Now.ToString("yyyyMMdd") + ".xml"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?> \n<EcoDoc> <EcoList> <EcoItem> \n<Path>" + billFile + "</Path><IsPrinted>false</IsPrinted> \n<DownloadDateTime>"
+                + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "</DownloadDateTime></EcoItem></EcoList> </EcoDoc>");
+        }
+
+        /// <summary>
+        /// A bill issued by the stand-in (GetBill2, as eCOPrint asks for it)
+        /// </summary>
+        public static XmlDocument IssueBill(ServiceStandIn service, string docId)
+        {
+            using (ZForm2Service zform = new ZForm2Service { Url = service.ZForm2Url })
+            {
+                XmlDocument bills = new XmlDocument();
+                bills.LoadXml(zform.GetBill2(docId, "C1", "U1", "FX", "0"));
+                return bills;
+            }
+        }
+
+        /// <summary>
+        /// Runs the eCO program on the bills until the condition holds, then ends it
+        /// </summary>
+        public static void RunEco(string tempDir, Func<bool> until)
+        {
+            using (Process eco = StartProgram("MivaTix.Print.ECO.exe", tempDir, "True", "PDFC", "0"))
+            {
+                try
+                {
+                    Assert.True(WaitFor(until, 120000), "eCO did not finish");
+                }
+                finally
+                {
+                    eco.Kill();
+                    eco.WaitForExit(10000);
+                }
             }
         }
 

@@ -6,10 +6,12 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Net.NetworkInformation;
 using System.Xml;
 using Brabetra.AdobeGenPreview;
 using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
 using PrintClient::MivaTix.Monitor.Common;
 using PrintClient::MivaTix.Monitor.GetPCInformation;
 using PrintClient::MivaTix.Print.Services;
@@ -91,6 +93,46 @@ namespace Brabetra.Tests
                 XmlNode eco = printers.SelectSingleNode("/PSConfig/ECO");
                 Assert.Equal(PrintClientHelpers.WhitelistedQueue, eco.Attributes["PN"].Value);
                 Assert.Equal(PrintClientHelpers.WhitelistedDriver, eco.Attributes["PD"].Value);
+            }
+        }
+
+        [Fact]
+        public void EcoPrint_MergesLocksAndPrintsTheIssuedBill_FailsTheOtherAlone_AndPrintsNothingOnAPrinterOffTheList()
+        {
+            PrintClientHelpers.EnsureQueues();
+            PrintClientHelpers.WritePrinters("", PrintClientHelpers.WhitelistedQueue, PrintClientHelpers.WhitelistedDriver);
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                string temp = PrintClientHelpers.NewTempDir();
+                XmlDocument bills = PrintClientHelpers.IssueBill(service, "401");
+                XmlNode other = bills.DocumentElement.AppendChild(bills.DocumentElement.FirstChild.CloneNode(true));
+                foreach (string field in new[] { "SerialNo", "CoID", "Zform_Id" })
+                {
+                    other[field].InnerText = "402";
+                }
+                other["InvoiceNo"].InnerText = "FX00000402";
+                PrintClientHelpers.WriteEcoBills(temp, bills);
+
+                PrintClientHelpers.RunEco(temp, () => PrintClientHelpers.Jobs(temp, PrintClientHelpers.WhitelistedQueue).Length > 0
+                    && service.Calls.Any(c => c.Method == "DoAnti" && c.Args[2] == "402"));
+
+                string job = Assert.Single(PrintClientHelpers.Jobs(temp, PrintClientHelpers.WhitelistedQueue));
+                Assert.EndsWith("_FX00000401.pdf", job);
+                Assert.Equal(2, PdfReader.Open(job, PdfDocumentOpenMode.Import).PageCount);
+                string merged = Path.Combine(temp, "eCOPrint", "MergePDF", "ECO401_000401.pdf");
+                Assert.Throws<PdfReaderException>(() => PdfReader.Open(merged, PdfDocumentOpenMode.Import));
+                Assert.Equal(3, PdfReader.Open(merged, "ZOOM000401", PdfDocumentOpenMode.Import).PageCount);
+                Assert.StartsWith("fault", service.Calls.Single(c => c.Method == "DoAnti" && c.Args[2] == "402").Result);
+
+                PrintClientHelpers.WritePrinters("", PrintClientHelpers.OtherQueue, PrintClientHelpers.OtherDriver);
+                temp = PrintClientHelpers.NewTempDir();
+                PrintClientHelpers.WriteEcoBills(temp, PrintClientHelpers.IssueBill(service, "403"));
+
+                PrintClientHelpers.RunEco(temp, () => service.Calls.Any(c => c.Method == "PrinterCheckValue" && c.Args[0] == PrintClientHelpers.OtherDriver.Replace(" ", "_")));
+
+                Thread.Sleep(3000);
+                Assert.Empty(PrintClientHelpers.Jobs(temp, PrintClientHelpers.OtherQueue));
+                Assert.DoesNotContain(service.Calls, c => c.Method == "DoAnti" && c.Args[2] == "403");
             }
         }
 

@@ -116,7 +116,7 @@ namespace FenneTec
                     PrintEngine = node.InnerText.Trim();
                 }
             }
-            SystemVar.CreateDir(SystemVar.TempPath);
+            SystemVar.CreateDir(MergePDFPath);
             printMsgForm = new PrintMessageForm();
             context = new WindowsFormsSynchronizationContext();
             printMsgForm.Shown += (sender, e) => new Thread(CheckBills) { IsBackground = true, Name = "CheckBills" }.Start();
