@@ -17,8 +17,8 @@ using Xunit;
 namespace Brabetra.Tests
 {
     /// <summary>
-    /// What the print-client tests share: the stand-in web services on a free port of this machine, the two
-    /// CUPS queues with their drivers in Mono's registry, and the client's programs run as child processes
+    /// What the print-client tests share: the stand-in web services on a free port of this machine, the CUPS
+    /// queues with their drivers in Mono's registry, and the client's programs run as child processes
     /// </summary>
     internal static class PrintClientHelpers
     {
@@ -26,6 +26,8 @@ namespace Brabetra.Tests
         public const string WhitelistedDriver = "HP LaserJet 200 color M251 PCL 6";
         public const string OtherQueue = "MivaTix_Office";
         public const string OtherDriver = "Generic Office Laser PCL 5";
+        public const string SamsungQueue = "MivaTix_C1810";
+        public const string SamsungDriver = "Samsung C1810 Series";
 
         public static string BinDir
         {
@@ -42,11 +44,11 @@ namespace Brabetra.Tests
         }
 
         /// <summary>
-        /// The two printers: CUPS queues (lpadmin) and their drivers in the registry
+        /// The printers: CUPS queues (lpadmin) and their drivers in the registry
         /// </summary>
         public static void EnsureQueues()
         {
-            foreach (string[] queue in new[] { new[] { WhitelistedQueue, WhitelistedDriver }, new[] { OtherQueue, OtherDriver } })
+            foreach (string[] queue in new[] { new[] { WhitelistedQueue, WhitelistedDriver }, new[] { OtherQueue, OtherDriver }, new[] { SamsungQueue, SamsungDriver } })
             {
                 Run("lpadmin", "-p " + queue[0] + " -E -v socket://127.0.0.1:9", null, 20000);
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"System\CurrentControlSet\Control\Print\Printers\" + queue[0]))

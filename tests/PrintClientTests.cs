@@ -13,6 +13,8 @@ using Brabetra.AdobeGenPreview;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using PrintClient::MivaTix.Monitor.Common;
+using PrintClient::FenneTec.Actions;
+using PrintClient::FenneTec.Entities;
 using PrintClient::MivaTix.Monitor.GetPCInformation;
 using PrintClient::MivaTix.Print.Services;
 using Xunit;
@@ -94,6 +96,45 @@ namespace Brabetra.Tests
                 Assert.Equal(PrintClientHelpers.WhitelistedQueue, eco.Attributes["PN"].Value);
                 Assert.Equal(PrintClientHelpers.WhitelistedDriver, eco.Attributes["PD"].Value);
             }
+        }
+
+        [Fact]
+        public void PrinterSettings_RefuseASamsungC1810WhoseDriverCannotBeVerified_BeforeAskingTheWhitelist()
+        {
+            PrintClientHelpers.EnsureQueues();
+            PrintClientHelpers.WritePrinters("", "", "");
+            using (ServiceStandIn service = PrintClientHelpers.StartStandIn())
+            {
+                string output = PrintClientHelpers.Drive(PrintClientHelpers.NewTempDir(), PrintClientHelpers.Commands(service, "CO", "07", "301", true), "select:" + PrintClientHelpers.SamsungQueue, "OK");
+
+                Assert.Contains("msgboxex", output);
+                Assert.Contains("settings open", output);
+                Assert.DoesNotContain(service.Calls, c => c.Method == "PrinterCheckValue");
+                Assert.Contains("<ECO PN=\"\"", File.ReadAllText(Path.Combine(PrintClientHelpers.BinDir, "PS.xml")));
+            }
+        }
+
+        [Fact]
+        public void MergeRule_ACopyCountAboveTwoRepeatsTheLastCopyPages()
+        {
+            PMConfigs rule = new PMConfigs { Output = new Output { Name = "ECO1_000001.pdf" } };
+            foreach (string background in new[] { "bgoriginal.pdf", "bgcopy.pdf", "bgcopy.pdf" })
+            {
+                OutputPage page = new OutputPage { index = rule.PageList.Count + 1 };
+                page.FileList.Add(new PMFile { Name = background, PageIndex = 1 });
+                page.FileList.Add(new PMFile { Name = "anti_1.pdf", PageIndex = 1 });
+                rule.PageList.Add(page);
+            }
+            BeldevoMergeAction merge = new BeldevoMergeAction();
+
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml(merge.generalNewBeldevoRuleXml(rule, 4));
+
+            XmlNodeList pages = xml.SelectNodes("/PMConfigs/PageList/OutputPage");
+            Assert.Equal(5, merge.MergeFilePageCount);
+            Assert.Equal(new[] { "1", "2", "3", "4", "5" }, pages.Cast<XmlNode>().Select(p => p.Attributes["index"].Value));
+            Assert.Equal("bgcopy.pdf", pages[4].SelectSingleNode("FileList/File").Attributes["Name"].Value);
+            Assert.Equal("ECO1_000001.pdf", xml.SelectSingleNode("/PMConfigs/Output").Attributes["Name"].Value);
         }
 
         [Fact]

@@ -126,7 +126,15 @@ namespace PrintDriver
                 ComboBox printers = Field<ComboBox>(form, "cmbPrinters");
                 Say("printers " + string.Join(";", printers.Items.Cast<object>()));
                 printers.SelectedItem = _queue;
-                Later(form, Field<Button>(form, "btnAdd").PerformClick);
+                Later(form, () =>
+                {
+                    Field<Button>(form, "btnAdd").PerformClick();
+                    if (form.DialogResult == DialogResult.None)
+                    {
+                        Say("settings open");
+                        form.Close();
+                    }
+                });
             }
             else if (form is MsgBoxEx)
             {

@@ -65,6 +65,10 @@ namespace MivaTix.Print.Services
             {
                 return null;
             }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return null;
+            }
         }
 
         public int Port { get; private set; }
@@ -224,8 +228,9 @@ namespace MivaTix.Print.Services
                     result = GetBill2(args[0], args[1], args[2], args[3], args[4]);
                     break;
                 case "LoginCheckMac":
-                    response = "<hasMac>" + (args.Length > 2 && args[2].Length > 0 ? "true" : "false") + "</hasMac><isLogin>true</isLogin>";
-                    return "hasMac";
+                    result = args.Length > 2 && args[2].Length > 0 ? "true" : "false";
+                    response = "<hasMac>" + result + "</hasMac><isLogin>true</isLogin>";
+                    return result;
                 case "SetECOStamp":
                 case "SetCCOIC_Stamp":
                 case "UpdatePrintStatue":

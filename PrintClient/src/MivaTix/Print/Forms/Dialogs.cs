@@ -56,17 +56,17 @@ namespace MivaTix.Print.Forms
     }
 
     /// <summary>
-    /// Number of copies of a supplementary print
+    /// Asks for a number of copies (1 to 10)
     /// </summary>
-    public class FrmCopyPage : Form
+    public class CountFrm : Form
     {
         private readonly NumericUpDown _count = new NumericUpDown { Minimum = 1, Maximum = 10, Value = 1, Dock = DockStyle.Top };
 
         public int count = 0;
 
-        public FrmCopyPage()
+        public CountFrm(string aTitle)
         {
-            Text = "请输入打印份数";
+            Text = aTitle;
             Button ok = new Button { Text = "确定", Dock = DockStyle.Bottom };
             ok.Click += (s, e) => { count = (int)_count.Value; DialogResult = DialogResult.OK; };
             Controls.Add(_count);
@@ -76,22 +76,24 @@ namespace MivaTix.Print.Forms
     }
 
     /// <summary>
+    /// Number of copies of a supplementary print
+    /// </summary>
+    public class FrmCopyPage : CountFrm
+    {
+        public FrmCopyPage()
+            : base("请输入打印份数")
+        {
+        }
+    }
+
+    /// <summary>
     /// Number of copies of an ASEAN back page (DM.pdf)
     /// </summary>
-    public class PrintDMcount : Form
+    public class PrintDMcount : CountFrm
     {
-        private readonly NumericUpDown _count = new NumericUpDown { Minimum = 1, Maximum = 10, Value = 1, Dock = DockStyle.Top };
-
-        public int count = 0;
-
         public PrintDMcount()
+            : base("请输入背页打印份数")
         {
-            Text = "请输入背页打印份数";
-            Button ok = new Button { Text = "确定", Dock = DockStyle.Bottom };
-            ok.Click += (s, e) => { count = (int)_count.Value; DialogResult = DialogResult.OK; };
-            Controls.Add(_count);
-            Controls.Add(ok);
-            Size = new Size(240, 110);
         }
     }
 
