@@ -68,11 +68,26 @@ namespace Brabetra.Tests
                 coPrinter, ecoPrinter, ecoDriver));
         }
 
+        private static readonly string _tempRoot = CleanTempRoot();
+
+        /// <summary>
+        /// A temp folder of a test's own, under one root that the next run empties
+        /// </summary>
         public static string NewTempDir()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "printclient-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(_tempRoot, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        private static string CleanTempRoot()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "printclient-tests");
+            if (Directory.Exists(root))
+            {
+                Directory.Delete(root, true);
+            }
+            return root;
         }
 
         /// <summary>
