@@ -59,6 +59,7 @@ namespace Brabetra.Tests
             Func<int, object> create = type => hubs.Make(type).Services.Find<AtomicJTP.Create>()();
 
             Assert.IsAssignableFrom<IJTP>(create((int)JtpType.PDFDECRYPT));
+            Assert.IsAssignableFrom<IJTP>(create((int)JtpType.PREFLIGHT));
             Assert.Null(create((int)JtpType.PDFEXPORT));
             Assert.Throws<COMException>(() => create(1));
         }
@@ -155,6 +156,51 @@ namespace Brabetra.Tests
                 Assert.Equal(COORDINATORLib.OperStatus.Failed, Oper(server, bad).Status);
                 lock (server.Output)
                     Assert.Contains(server.Output, o => o.Contains("proc " + bad) && o.Contains("note.pdf"));
+            }
+        }
+
+        private static int NewDecryptNode(ServerProcess server, out int job)
+        {
+            job = server.Server.CreateJob("Decrypt", 1, "", "");
+            return server.Server.JobLock(job).CreateNode(JTPOf(server, (byte)JtpType.PDFDECRYPT));
+        }
+
+        [Fact]
+        public void AbortingARunningOperationCancelsItAtItsJTP()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, node = NewDecryptNode(server, out job);
+                var files = Enumerable.Range(0, 6).Select(i => MakePDF(server.Dir, "big" + i, 1500, "owner")).ToArray();
+
+                int proc = (int)server.Server.ProcessService(new CommitPDFs { NodeID = node, Files = files });
+                ServerProcess.Until(() => Oper(server, proc).Status == COORDINATORLib.OperStatus.Running);
+                Assert.Equal(0, server.Server.AbortProcess(proc));
+                ServerProcess.Until(() => Process(server, proc).FinishTag == 1);
+
+                Assert.Equal(COORDINATORLib.OperStatus.Aborted, Oper(server, proc).Status);
+                Assert.Equal(new byte[] { 1, 0 }, new[] { Process(server, proc).CancelTag, Process(server, proc).ErrorTag });
+                string pages = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages");
+                Assert.True(Directory.GetFiles(pages, "*_Decrypt.pdf").Length < files.Length);
+            }
+        }
+
+        [Fact]
+        public void OperationsWaitWhileTheirJTPIsStoppedAndRunWhenItStarts()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, node = NewDecryptNode(server, out job);
+                int jtp = JTPOf(server, (byte)JtpType.PDFDECRYPT);
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = false }));
+
+                int proc = (int)server.Server.ProcessService(new CommitPDFs { NodeID = node, Files = new[] { MakePDF(server.Dir, "plain", 1, null) } });
+                System.Threading.Thread.Sleep(6000);    // longer than a JTP waits between asking for work
+                Assert.Equal(COORDINATORLib.OperStatus.Waiting, Oper(server, proc).Status);
+
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = true }));
+                ServerProcess.Until(() => Process(server, proc).FinishTag == 1);
+                Assert.Equal(COORDINATORLib.OperStatus.Finished, Oper(server, proc).Status);
             }
         }
     }

@@ -117,7 +117,7 @@ namespace Brabetra.Tests
                 var held = NewNode(db, job, 49, 2);
                 held.Service<INodeProcess>().Hold = true;
                 var open = NewNode(db, job, 54, 3);
-                open.Parameter = new XmlDocument { InnerXml = "<JDF Type='PDFColor'/>" }.DocumentElement;
+                open.Parameter = ExtPoint.Services.Find<IKeyedPackager<int, Beldevo.Brabetra.Jdf.JdfWrapper>>().Make(54).CreateMinimal();
                 new NodeChain { Node_Parent = hf.DBRow, Node_Child = held.DBRow };
                 new NodeChain { Node_Parent = hf.DBRow, Node_Child = open.DBRow };
                 db.SubmitChanges();

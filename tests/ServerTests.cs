@@ -46,7 +46,6 @@ namespace Brabetra.Tests
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
-                RedirectStandardError = true,
             };
             start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Dir, "registry");
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
@@ -104,10 +103,6 @@ namespace Brabetra.Tests
 
         public void Dispose()
         {
-            if (!_proc.HasExited) { System.Diagnostics.Process.Start("kill", "-QUIT " + _proc.Id).WaitForExit(); Thread.Sleep(3000); }
-            else lock (Output) Output.Add("EXIT " + _proc.ExitCode + " " + _proc.StandardError.ReadToEnd());
-            lock (Output)
-                File.WriteAllLines("/tmp/t/server-output.txt", Output);
             if (!_proc.HasExited)
                 Stop();
             Directory.Delete(Dir, true);
