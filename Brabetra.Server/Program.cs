@@ -24,11 +24,11 @@ namespace Brabetra.Server
         {
             DefaultSettings();
             DefaultJTPs();
-            ChannelServices.RegisterChannel(new TcpChannel(9090), false);
+            int port = RegisterChannel();
             var lord = new SequEventClass();
             Beldevo.Brabetra.SolvoVio.PublishServer(lord);
             lord.StartJTPs();
-            Console.WriteLine("Brabetra server started on tcp://localhost:9090/SolvoVio");
+            Console.WriteLine("Brabetra server started on tcp://localhost:{0}/SolvoVio", port);
 
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (o, e) =>
@@ -48,6 +48,26 @@ namespace Brabetra.Server
             Beldevo.Brabetra.SolvoVio.Instance.Shutdown();
             Console.WriteLine("Brabetra server stopped");
             return 0;
+        }
+
+        /// <summary>
+        ///     The server's channel: the first free port of 9090 to 9099, where its clients look for it.
+        /// </summary>
+        private static int RegisterChannel()
+        {
+            for (int port = 9090; ; port++)
+            {
+                try
+                {
+                    ChannelServices.RegisterChannel(new TcpChannel(port), false);
+                    return port;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    if (port == 9099)
+                        throw;
+                }
+            }
         }
 
         /// <summary>

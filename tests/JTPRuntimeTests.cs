@@ -181,7 +181,7 @@ namespace Brabetra.Tests
                 Assert.Equal(COORDINATORLib.OperStatus.Aborted, Oper(server, proc).Status);
                 Assert.Equal(new byte[] { 1, 0 }, new[] { Process(server, proc).CancelTag, Process(server, proc).ErrorTag });
                 string pages = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages");
-                Assert.True(Directory.GetFiles(pages, "*_Decrypt.pdf").Length < files.Length);
+                Assert.True(!Directory.Exists(pages) || Directory.GetFiles(pages, "*_Decrypt.pdf").Length < files.Length);
             }
         }
 

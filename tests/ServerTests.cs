@@ -51,6 +51,7 @@ namespace Brabetra.Tests
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             _proc = System.Diagnostics.Process.Start(start);
             var started = new ManualResetEvent(false);
+            string url = null;
             new Thread(() =>
             {
                 string line;
@@ -58,13 +59,17 @@ namespace Brabetra.Tests
                 {
                     lock (Output)
                         Output.Add(line);
-                    if (line.StartsWith("Brabetra server started"))
+                    if (line.StartsWith("Brabetra server started on "))
+                    {
+                        url = line.Substring("Brabetra server started on ".Length);
                         started.Set();
+                    }
                 }
                 started.Set();
             }) { IsBackground = true }.Start();
-            Assert.True(started.WaitOne(60000) && !_proc.HasExited, "the server did not start");
-            Server = Beldevo.Brabetra.SolvoVio.CreateClient();
+            Assert.True(started.WaitOne(60000) && url != null, "the server did not start");
+            // this server, not another one on the ports its clients look at
+            Server = (Beldevo.Brabetra.SolvoVio)System.Runtime.Remoting.RemotingServices.Connect(typeof(Beldevo.Brabetra.SolvoVio), url);
         }
 
         // the lines the server wrote
