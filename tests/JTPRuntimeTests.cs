@@ -148,14 +148,20 @@ namespace Brabetra.Tests
                     Assert.Equal(results.OrderBy(o => o), db.Context.NodeResIns.Where(o => o.NodeID == next).Select(o => o.ResID).OrderBy(o => o));
                 }
 
-                // a file that is not a PDF: the operation fails with a message
+                // a file that is not a PDF, a PDF locked to a dongle (another security handler): the operation fails with a message
                 File.WriteAllText(Path.Combine(server.Dir, "note.pdf"), "not a PDF");
-                int bad = (int)s.ProcessService(new CommitPDFs { NodeID = node, Files = new[] { Path.Combine(server.Dir, "note.pdf") } });
-                ServerProcess.Until(() => Process(server, bad).FinishTag == 1);
-                Assert.Equal(1, Process(server, bad).ErrorTag);
-                Assert.Equal(COORDINATORLib.OperStatus.Failed, Oper(server, bad).Status);
-                lock (server.Output)
-                    Assert.Contains(server.Output, o => o.Contains("proc " + bad) && o.Contains("note.pdf"));
+                File.WriteAllText(Path.Combine(server.Dir, "dog.pdf"), "%PDF-1.4\n1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n" +
+                    "2 0 obj << /Type /Pages /Kids [] /Count 0 >> endobj\n4 0 obj << /Filter /FZDog /V 1 >> endobj\n" +
+                    "trailer << /Root 1 0 R /Size 5 /Encrypt 4 0 R >>\n%%EOF\n");
+                foreach (var file in new[] { Tuple.Create("note.pdf", "不是可读取的PDF文件"), Tuple.Create("dog.pdf", "文件格式或不支持") })
+                {
+                    int bad = (int)s.ProcessService(new CommitPDFs { NodeID = node, Files = new[] { Path.Combine(server.Dir, file.Item1) } });
+                    ServerProcess.Until(() => Process(server, bad).FinishTag == 1);
+                    Assert.Equal(1, Process(server, bad).ErrorTag);
+                    Assert.Equal(COORDINATORLib.OperStatus.Failed, Oper(server, bad).Status);
+                    lock (server.Output)
+                        Assert.Contains(server.Output, o => o.Contains("proc " + bad) && o.Contains(file.Item2));
+                }
             }
         }
 

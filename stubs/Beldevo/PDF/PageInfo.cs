@@ -67,6 +67,7 @@ namespace Beldevo.PDF
                 _encrypt = ForeignSecurity(path);
                 if (_encrypt == null)
                     throw;
+                _foreignPages = ForeignPageCount(path);
             }
         }
 
@@ -82,6 +83,16 @@ namespace Beldevo.PDF
             if (_encrypt != "" && !(_encrypt == "Standard" && Decrypts))
                 throw new COMException("no permission: no decrypter for the " + _encrypt + " security handler");
             flag = -1;
+        }
+
+        private uint _foreignPages;
+
+        // the page count of a file PDFsharp can't open: the /Count of its page tree's root
+        private static uint ForeignPageCount(string path)
+        {
+            string text = System.Text.Encoding.GetEncoding(28591).GetString(System.IO.File.ReadAllBytes(path));
+            var count = System.Text.RegularExpressions.Regex.Match(text, @"/Type\s*/Pages\b[^>]*?/Count\s+(\d+)");
+            return count.Success ? uint.Parse(count.Groups[1].Value) : 0;
         }
 
         // the /Filter of the file's encryption dictionary, null when it has none
@@ -106,7 +117,7 @@ namespace Beldevo.PDF
 
         public uint GetTotalPages()
         {
-            return (uint)_doc.PageCount;
+            return _doc == null ? _foreignPages : (uint)_doc.PageCount;
         }
 
         // pages are counted from 1
