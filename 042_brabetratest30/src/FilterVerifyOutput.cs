@@ -4,7 +4,6 @@ using Beldevo.Brabetra;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Managements;
 
 namespace Beldevo.Brabetra.JTP.DotVerify
 {

@@ -6,10 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Beldevo.Collections;
-using Beldevo.Drive;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP.Screen;
-using Beldevo.Brabetra.JTP.Services.Ext;
 using Beldevo.Brabetra.JTP.Verify;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
@@ -381,7 +379,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                         string strVerifyPath = string.Empty;
                         string nPath = string.Empty;
                         var pathService = ExtPoint.Services.Find<ISystemPath>();
-                        _oper.Oper.GetPagesLoc(ref nPath);
+                        _oper.JobRes.GetPagesLoc(out nPath);
                         strVerifyPath = Path.Combine(pathService.JobPagePath((int)_oper.JobID), Path.GetFileName(strPathName));
 
                         strVerifyPath = Extension.GenVerifyPDFPath(strVerifyPath, jobid);
@@ -397,7 +395,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 
                             writeEmbInfo.EndAPage();
 
-                            _oper.Report("DotVerify", string.Format(Resource.EmbedSuccess_VerifyCode, strPathName, nPageNo), Info_Level.Debug);
+                            _oper.Report("DotVerify", string.Format(Verify.Resource.EmbedSuccess_VerifyCode, strPathName, nPageNo), Info_Level.Debug);
                         }
                         writeEmbInfo.EndJob(true);
 
@@ -503,11 +501,11 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                             pdfPageInfo.ClosePDF();
                         }
                         _outRes.Add(resID);
-                        _oper.Report("DotVerify", string.Format(Resource.GenPDF_EmbedCode, strVerifyPath), Info_Level.Debug);
+                        _oper.Report("DotVerify", string.Format(Verify.Resource.GenPDF_EmbedCode, strVerifyPath), Info_Level.Debug);
                     }
                     catch (Exception)
                     {
-                        _oper.Report("DotVerify", string.Format(Resource.Internal_Error, strPathName), Info_Level.Error);
+                        _oper.Report("DotVerify", string.Format(Verify.Resource.Internal_Error, strPathName), Info_Level.Error);
                         verified = false;
                     }
                 }
@@ -557,7 +555,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                     {
                         string hexStr = null;
                         strkey = "RIPDICT_" + i.ToString();
-                        write2pdf.GetPageDotVerifyInfo(nPageNo, strkey, ref hexStr, true);
+                        write2pdf.GetPageDotVerifyInfo(nPageNo, strkey, out hexStr, true);
                         if (_hashStore.IsDotVerify)                                                         // 是校验版 则从文件中获取字典
                         {
                             _dict = _Allinfo[strPathName].GetRIPDict(nPageNo,item.Key);
@@ -568,15 +566,15 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                         }
                         if (DictCompare(_dict.RawDict, InfoHexConvert.ConvertHexStr2Info(hexStr).RipParam.RawDict))
                         {
-                            _oper.Report("DotVerify", string.Format(Resource.PageEmbed_VerifyCode, strPathName, nPageNo), Info_Level.Debug);
+                            _oper.Report("DotVerify", string.Format(Verify.Resource.PageEmbed_VerifyCode, strPathName, nPageNo), Info_Level.Debug);
                             if (_hashStore.IsRegen)
                             {
-                                _oper.Report("DotVerify", string.Format(Resource.VerifyCode_Override, strPathName, nPageNo), Info_Level.Debug);
+                                _oper.Report("DotVerify", string.Format(Verify.Resource.VerifyCode_Override, strPathName, nPageNo), Info_Level.Debug);
                                 break;
                             }
                             else
                             {
-                                _oper.Report("DotVerify", string.Format(Resource.VerifyCode_NotOverride, strPathName, nPageNo), Info_Level.Debug);
+                                _oper.Report("DotVerify", string.Format(Verify.Resource.VerifyCode_NotOverride, strPathName, nPageNo), Info_Level.Debug);
                                 haveExist = true;
                                 break;
                             }
@@ -607,10 +605,10 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                 }
                 write2pdf.AddDotVerifyInfo2Page(nPageNo, strkey, InfoHexConvert.ConvertInfo2HexStr(info), _strTiffPath, true, colorStart);
 
-                string report = string.Format(Resource.EmbedSuccess_Param, strPathName, i + 1);
+                string report = string.Format(Verify.Resource.EmbedSuccess_Param, strPathName, i + 1);
                 if (_hashStore.IsDotVerify)
                 {
-                    report = string.Format(Resource.EmbedSuccess_Param, strPathName, item.Key);
+                    report = string.Format(Verify.Resource.EmbedSuccess_Param, strPathName, item.Key);
                 }
                 _oper.Report("DotVerify", report, Info_Level.Debug);
 

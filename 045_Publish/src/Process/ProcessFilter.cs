@@ -93,6 +93,11 @@ namespace Beldevo.Workflow.Process
             }
         }
 
+        public static void Chain<T>(this IFeatures feat, IChainedFilter<T> plugin) where T : class, IChainedFilter<T>
+        {
+            Chain(feat, (T)plugin);
+        }
+
         public static void Unchain<T>(this IFeatures feat, T plugin) where T : class, IChainedFilter<T>
         {
             lock (feat) {

@@ -1,6 +1,5 @@
 using System;
 using Beldevo.RIP;
-using Beldevo.Workflow.Obsolete;
 using Beldevo.Collections;
 using Beldevo.Contexting;
 
@@ -28,7 +27,7 @@ namespace Beldevo.Workflow.Process.RIP.Cloaks
         public RipCallbackGen_platform(Beldevo.RIP.IRipCallback next)
         {
             _inner = next;
-            Routine = Host.Entry;
+            Routine = Platform.Host.Entry;
         }
 
         public int AutoRotate(System.Single width, System.Single height)

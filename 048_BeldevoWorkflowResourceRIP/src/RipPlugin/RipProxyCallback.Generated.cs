@@ -1,6 +1,5 @@
 using System;
 using Beldevo.RIP;
-using Beldevo.Workflow.Obsolete;
 using Beldevo.Collections;
 using Beldevo.Contexting;
 
@@ -28,7 +27,7 @@ namespace Beldevo.Workflow.Process.RIP.Cloaks
         public RipProxyCallBackGen_platform(Beldevo.RIP.IRipProxyCallBack next)
         {
             _inner = next;
-            Routine = Host.Entry;
+            Routine = Platform.Host.Entry;
         }
 
         public void AfterProcess(System.Int32 result)

@@ -8,7 +8,7 @@ namespace Beldevo.Brabetra.JTP
     {
         public static object HostSvc(this IClrHost host, string method, params object[] args)
         {
-            return host.InvokeStatic("FmpPolicy", "Beldevo.Elecroc.JTP.RipHostSvc", method, args);
+            return host.InvokeStatic("FmpPolicy", "Beldevo.Brabetra.JTP.RipHostSvc", method, args);
         }
 
         public static T HostSvc<T>(this IClrHost host, string method, params object[] args)

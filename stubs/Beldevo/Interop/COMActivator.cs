@@ -104,7 +104,7 @@ namespace Beldevo.Interop
             return clr;
         }
 
-        public static T Create<T>(IClrHost host, params object[] args)
+        public static T Create<T>(this IClrHost host, params object[] args)
         {
             return (T)Activator.CreateInstance(typeof(T), args);
         }
@@ -128,6 +128,16 @@ namespace Beldevo.Interop
         }
 
         public IComHost Host { get; private set; }
+
+        public static void TimedKill(IComHost host, int milliseconds)
+        {
+            COMActivator.TimedKill(host, milliseconds);
+        }
+
+        public static void TimedNow(IComHost host)
+        {
+            COMActivator.TimedNow(host);
+        }
 
         public object Find(string name)
         {

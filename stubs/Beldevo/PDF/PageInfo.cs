@@ -38,7 +38,7 @@ namespace Beldevo.PDF
     {
         void Open(string path);
         void Close();
-        uint GetTotalPages();
+        int GetTotalPages();
         IPageInfoObj GetPageInfo(int pageNo);
         // the name of the open file's security handler ("Standard", ...), empty when not encrypted
         string EncryptType();
@@ -104,9 +104,9 @@ namespace Beldevo.PDF
             _doc = null;
         }
 
-        public uint GetTotalPages()
+        public int GetTotalPages()
         {
-            return (uint)_doc.PageCount;
+            return _doc.PageCount;
         }
 
         // pages are counted from 1

@@ -92,7 +92,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             bool o = false;
             for (int i = 0; i < r.Length; i++)
             {
-                s.get_next(ref k.SpotName, ref k.C, ref k.M, ref k.Y, ref k.K, ref a, ref o);
+                s.get_next(out k.SpotName, out k.C, out k.M, out k.Y, out k.K, out a, out o);
                 r[i] = k;
             }
             return r;

@@ -7,13 +7,8 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Process.RIP.Ticket;
 using Beldevo.Workflow.Resource;
-using Beldevo.JTP.LibCommon.Core;
-using Beldevo.JTP.LibCommon.Util;
-using Beldevo.Brabetra.JTP.Core;
-using Beldevo.Workflow.RIP;
 using Beldevo.Brabetra.JTP.Screen;
 using Beldevo.Brabetra.JTP.Screen.Workflow;
-using Beldevo.Workflow.Ext;
 
 namespace Beldevo.Brabetra.JTP.DotVerify
 {

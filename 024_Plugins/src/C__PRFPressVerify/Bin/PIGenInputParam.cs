@@ -7,9 +7,7 @@ using Beldevo.Brabetra.JTP.Screen.Workflow;
 using Beldevo.Workflow.Process.RIP.Ticket;
 using Beldevo.Brabetra.JTP.Screen;
 using System.Xml;
-using Beldevo.JTP.LibCommon.Core;
 using System.Collections;
-using Beldevo.Brabetra.JTP.Core;
 
 namespace Beldevo.Brabetra.JTP.DotVerify
 {
@@ -45,7 +43,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             TicketJDF.FillBeldevoDict(doc, device);
 
             #region StepParam
-            Hashtable param2 = item.StepParam();
+            Hashtable param2 = (Hashtable)item.StepParam();
             param2.Add(typeof(RipDict), device);
 
             param2.Add(typeof(ScreenInfo), TicketJDF.AllScreenInfo(doc));

@@ -4,11 +4,8 @@ using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Process.RIP.Ticket;
-using Beldevo.Brabetra.JTP.Core;
 
-using Beldevo.PDFDotVerify.Interop;
 
-using Brabetra.Common.Extension;
 
 using Beldevo.Brabetra.JTP.Screen;
 

@@ -1,4 +1,3 @@
-using Beldevo.Brabetra.ExtPoint_Def;
 using Beldevo.Workflow.Resource.RIP;
 using Beldevo.Workflow.Process;
 using Beldevo.Collections;
@@ -10,7 +9,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("6ACFE0F2-53B7-43a7-A022-1D78EE093703")]
-    public class VerifyGenJTP : Beldevo.Brabetra.JTP.Screen.PlatformedJTP
+    public class VerifyGenJTP : Beldevo.Brabetra.JTP.PlatformedJTP
     {
         /// <summary>
         /// 处理引擎
@@ -125,7 +124,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             var RipHost = Beldevo.Interop.COMActivator.CreateExeHost(host);
             var clr = Beldevo.Interop.COMActivator.CLRHost(RipHost);
 
-            layoutDir = (string)clr.HostSvc("GetElecrocParam", new object[] { null, "PrinterJtp_SetupDir" });
+            layoutDir = (string)clr.HostSvc("GetBrabetraParam", new object[] { null, "PrinterJtp_SetupDir" });
 
             RipHost.Shutdown();
 
@@ -168,7 +167,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
         {
             var pool = PluginHelper.Find<Beldevo.Workflow.Resource.IResCluster>(site);
 
-            foreach (var inst in pool.Items)
+            foreach (Beldevo.Workflow.Resource.IResInst inst in pool.Items)
             {
                 var hold = Beldevo.Workflow.Resource.SyncAcquire.Acquire(inst.Resource);
 
@@ -193,7 +192,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 
             var idleDect = new IdleMonitor(this);
 
-            foreach (var inst in pool.Items)
+            foreach (Beldevo.Workflow.Resource.IResInst inst in pool.Items)
             {
                 inst.Resource.Register(idleDect);
             }

@@ -28,7 +28,7 @@ namespace Beldevo.Ghost
             return Host == Platform.Host;
         }
         
-        protected object[] Enter()
+        protected object[] Enter(params object[] args)
         {
             return _routine.Enter();
         }

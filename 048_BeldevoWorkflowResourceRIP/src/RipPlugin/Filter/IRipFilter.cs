@@ -89,7 +89,17 @@ namespace Beldevo.Workflow.Process.RIP
 			Green = 41,
 			Blue = 42,
 			Gray = 43,
-			Orange//橙色版
+			Orange,//橙色版
+			// 以下各项的值未见于代码, 按声明次序
+			DeviceCurves,
+			RenderObject,
+			ColorantNames,
+			PageColors,
+			Raster,
+			InkLimit,
+			DotShape,
+			Host,
+			Colorant,
 		}
 
 		public static class RipStrKey

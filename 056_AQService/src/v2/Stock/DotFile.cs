@@ -78,6 +78,20 @@ namespace Beldevo.Brabetra.Stock
             Version = LastUpdate;
         }
 
+        /// <summary>
+        /// 点文件所出自的 PDF 文件: 其工艺 JDF 输入中名称见于点文件名的那个(否则第一个)
+        /// </summary>
+        public string PdfFileNameInfo
+        {
+            get
+            {
+                var jdf = new XmlDocument();
+                jdf.Load(string.Format(@"{0}\{1:x8}.jdf", SolvoVio.Instance.JobRoot, CopyInfo().ProcID));
+                var files = jdf.SelectNodes(".//RunList[@ID='in_Page']//FileSpec").Cast<XmlElement>().Select(o => o.GetAttribute("FileName")).ToList();
+                return files.FirstOrDefault(o => FileName.Contains(Path.GetFileNameWithoutExtension(o))) ?? files.FirstOrDefault();
+            }
+        }
+
         public string ResPrefix { get { return DotPageResName(); } }
 
         public string DotPageResName()

@@ -126,6 +126,40 @@ namespace Beldevo.Brabetra.Stock
             AddDependOn(source.ID, source.Stamp());
         }
 
+        /// <summary>
+        /// 设定本资源依赖 source(其当前版本)
+        /// </summary>
+        public void SetDependOn(IResource source)
+        {
+            AddDependOn(source);
+        }
+
+        /// <summary>
+        /// 加网时所用设备曲线的反曲线, 存于详细信息
+        /// </summary>
+        public string AntiCureStr
+        {
+            get
+            {
+                T info = CopyInfo();
+                return info == null ? null : info.AntiCureStr;
+            }
+            set
+            {
+                T info = CopyInfo() ?? Activator.CreateInstance<T>();
+                info.AntiCureStr = value;
+                SetInfo(info);
+            }
+        }
+
+        /// <summary>
+        /// 提交本资源所在工作单元(DBContext.Current)的修改
+        /// </summary>
+        public void SubmitChanges()
+        {
+            DBContext.Current.SubmitChanges();
+        }
+
         protected static IEnumerable<Resource> ResDependOn(Resource res)
         {
             return res.ResDependOn();

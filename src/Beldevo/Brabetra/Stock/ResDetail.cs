@@ -8,5 +8,8 @@ namespace Beldevo.Brabetra.Stock
     [DataContract]
     public class ResDetail
     {
+        /// <summary>加网时所用设备曲线的反曲线(文本), 记于 PDF 文件</summary>
+        [DataMember(EmitDefaultValue = false)]
+        public string AntiCureStr { get; set; }
     }
 }

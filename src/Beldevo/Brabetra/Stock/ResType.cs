@@ -34,6 +34,16 @@ namespace Beldevo.Brabetra.Stock
         public const byte PaperFile = 15;
         /// <summary>由拼版 JDF 生成的工艺标记页(057 的恢复按 162 修正其路径)</summary>
         public const byte JDFCorpID = 162;
+        /// <summary>点文件(ResTypes.DotFile)</summary>
+        public const byte DotFile = 13;
+        /// <summary>可存取的文件: 点文件(042: "13:ResType.FileAccess")</summary>
+        public const byte FileAccess = 13;
+        /// <summary>042: "4:ResType.WorkFlow", 即 PDF 文件</summary>
+        public const byte WorkFlow = 4;
+        /// <summary>042: "3:ResType.Ticket", 即 PDF 文件中的页面</summary>
+        public const byte Ticket = 3;
+        /// <summary>位图: 值未见于代码, 取点文件页(ResTypes.DotFilePage)</summary>
+        public const byte Bitmap = 12;
 
         private readonly byte _value;
 

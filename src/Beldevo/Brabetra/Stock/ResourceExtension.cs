@@ -106,6 +106,19 @@ namespace Beldevo.Brabetra.Stock
             return res.Where(o => set.Contains(o.ID)).AsEnumerable().Select(o => (IResource)new ConcreteRes<ResDetail>(o));
         }
 
+        /// <summary>
+        /// 按名称取得资源(经其类型的解析器), 没有则抛出
+        /// </summary>
+        public static IResource LoadByName(this DBContext db, string name)
+        {
+            var res = TryLoadByName(db, name);
+            if (res == null)
+            {
+                throw new KeyNotFoundException(string.Format("Resource {0} not found", name));
+            }
+            return res;
+        }
+
         public static T LoadByName<T>(this DBContext db, string name)
             where T : IResource
         {

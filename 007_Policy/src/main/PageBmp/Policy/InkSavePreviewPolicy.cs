@@ -61,8 +61,8 @@ namespace Beldevo.RIP.Local
 
         public void InitPage(ref PageBmpInfo info)
         {
-            _bitPC = info.BitPC;
-            _pageNo = info.LogicPage;
+            _bitPC = (int)info.BitPC;
+            _pageNo = (int)info.LogicPage;
             _next.InitPage(ref info);
         }
 

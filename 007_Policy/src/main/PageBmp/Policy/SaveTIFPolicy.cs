@@ -55,8 +55,8 @@ namespace Beldevo.RIP.Local
 
         public void InitPage(ref PageBmpInfo info)
         {
-            _pageNo = info.LogicPage;
-            _bitPC = info.BitPC;
+            _pageNo = (int)info.LogicPage;
+            _bitPC = (int)info.BitPC;
             if (_next != null) 
             {
                 _next.InitPage(ref info);

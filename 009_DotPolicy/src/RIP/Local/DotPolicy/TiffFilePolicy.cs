@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using PageDot;
 using System.Drawing.Imaging;
 
 namespace Beldevo.RIP.Local

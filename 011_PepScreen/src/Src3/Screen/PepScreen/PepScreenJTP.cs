@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Primitive;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Workflow.Resource.RIP;
 using Beldevo.Interop;

@@ -8,8 +8,6 @@ using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Brabetra.JTP.Screen;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Contract;
-using Beldevo.Brabetra.Execute;
 
 namespace Beldevo.Brabetra.JTP.Screen
 {

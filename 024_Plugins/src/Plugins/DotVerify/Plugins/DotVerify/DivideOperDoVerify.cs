@@ -18,7 +18,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
         {
             IDividedWorkItem divided = e.Work as IDividedWorkItem;
             //get the corresponding divided result
-            int ordinal = divided.DivideIndex;
+            int ordinal = (int)divided.DivideIndex;
 
             IExecItem parent = (IExecItem)DivideHelper.Ancestor(divided);
             IDocAdapter2 adapter = (IDocAdapter2)ExecHelper.Product(parent);

@@ -4,7 +4,6 @@ using System.IO;
 
 using Beldevo.Interop;
 using Beldevo.RIP;
-using RipCOM;
 
 namespace Beldevo.Workflow.Resource.RIP
 {
@@ -116,7 +115,8 @@ namespace Beldevo.Workflow.Resource.RIP
 				finally
 				{
 					COMActivator.TimedNow(host);
-					Marshal.ReleaseComObject(ripface);
+					if (Marshal.IsComObject(ripface))
+						Marshal.ReleaseComObject(ripface);
 				}
 			}
 		}

@@ -1,12 +1,6 @@
 using System;
-using Beldevo.Workflow.JTP;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Resource.RIP;
-using DotVerify;
-using Beldevo.Foeu.Screen;
-using Beldevo.Common.Model.Channel;
-using Beldevo.Foeu.Screen.Parameter;
-using Beldevo.OutputDevice.Common;
 
 namespace Beldevo.Brabetra.JTP.DotVerify
 {

@@ -9,6 +9,7 @@ namespace Beldevo.Workflow.Process
         Empty = 0,
         Initialized = Empty,
         Success = Empty,
+        Succeed = Empty,
         EndOkEmpty = Empty,
         Waiting = 0x1,
         Running = 0x2,
@@ -22,13 +23,18 @@ namespace Beldevo.Workflow.Process
         Error = Fail,
         Broken = Fail,
         Exception = Fail,
+        Faulted = Fail,
         Aborted = 0x400,
         EndAbort = Aborted,
+        // 值未见于代码: 未能运行(被阻止)的项按中止计
+        Blocked = Aborted,
         Starting = 0x10000,
         Completing = 0x20000,
         FlagRun = 0x100000,
         CompleteOrAbort = 0x180,
         CompleteMask = 0x680,
+        // 终结状态的掩码(完成、失败、中止)
+        Final = CompleteMask,
         Overwrite = Fail | Aborted,
     }
 }
