@@ -24,6 +24,7 @@ namespace Brabetra.Server
         {
             DefaultSettings();
             DefaultJTPs();
+            DefaultJTPSettings();
             int port = RegisterChannel();
             var lord = new SequEventClass();
             Beldevo.Brabetra.SolvoVio.PublishServer(lord);
@@ -113,6 +114,26 @@ namespace Brabetra.Server
                     });
                 }
                 db.Context.SubmitChanges();
+            }
+        }
+
+        /// <summary>
+        ///     The settings the JTPs read (HKLM\SOFTWARE\Beldevo\Brabetra), where they are missing: the
+        ///     setup folder of the JTPs (this server's) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
+        ///     Elecroc/Dots/{id:x4} beside the server).
+        /// </summary>
+        private static void DefaultJTPSettings()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Beldevo\Brabetra"))
+            using (var db = DBContext.Default())
+            {
+                Default(key, "PrinterJtp_SetupDir", AppDomain.CurrentDomain.BaseDirectory);
+                foreach (int id in db.Context.JTPs.Where(o => o.MachineName == Environment.MachineName).Select(o => o.JTPID).ToList())
+                {
+                    using (RegistryKey jtp = key.CreateSubKey(string.Format("PJTP-{0:x4}", id)))
+                        Default(jtp, "BmpPath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Elecroc", "Dots", id.ToString("x4")));
+                }
+                key.Flush();
             }
         }
 

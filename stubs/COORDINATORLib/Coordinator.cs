@@ -316,7 +316,7 @@ namespace COORDINATORLib
     }
 
     /// <summary>An operation handed to a JTP: its ids, its JDF, and the reports of its progress and end.</summary>
-    internal class OperClass : IOper, IOper2
+    internal class OperClass : IOper, IOper2, IJobRes
     {
         private uint _jobID, _procID, _operID, _jtpID;
         private object _mussy;
@@ -442,5 +442,107 @@ namespace COORDINATORLib
         public void WriteRes(object res) { }
 
         #endregion
+
+        #region IJobRes
+
+        public void GetPagesLoc(out string pbstrPagesLoc)
+        {
+            pbstrPagesLoc = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)_jobID);
+        }
+
+        // the job's pages are written by the server (the normaliser's protocol), not through the operation
+        public void WritePage(string bstrPDLFile, uint dwPageNo, string bstrPDFFile, uint dwPDFFileSize, float fX0, float fY0, float fX1, float fY1, string bstrSeparateColor, out int pPageID)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void WritePageSet(string bstrPS)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void GetLayout(out string pbstrLayout)
+        {
+            pbstrLayout = string.Empty;
+        }
+
+        public void AddSpecialColor(string bstrSpecialColorName, int dwPageID, float flCyan, float flMagenta, float flYellow, float flBlack)
+        {
+            throw new NotSupportedException();
+        }
+
+        public string inkPath
+        {
+            get { return string.Empty; }
+        }
+
+        /// <summary>The spot colours of the PDF files named (separated by '|'), as the page-info engine reads them.</summary>
+        public ISpotList get_spotList(string bstrName)
+        {
+            var spots = new Dictionary<string, float[]>();
+            foreach (string file in bstrName.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var info = new Beldevo.PDF.DoPageInfoClass();
+                info.Open(file);
+                try
+                {
+                    for (int page = 1; page <= info.GetTotalPages(); page++)
+                    {
+                        var obj = info.GetPageInfo(page);
+                        int count;
+                        obj.GetSpotsCount(out count);
+                        for (int i = 0; i < count; i++)
+                        {
+                            string name;
+                            var cmyk = new byte[4];
+                            obj.GetSpotNameTable(i, out name);
+                            obj.GetSpotValue(i, cmyk);
+                            spots[name] = cmyk.Select(o => o / 255f).ToArray();
+                        }
+                    }
+                }
+                finally
+                {
+                    info.Close();
+                }
+            }
+            return new SpotList(spots.ToList());
+        }
+
+        #endregion
+    }
+
+    /// <summary>A list of spot colours (name, CMYK 0-1), read one after the other.</summary>
+    internal class SpotList : ISpotList
+    {
+        private readonly List<KeyValuePair<string, float[]>> _spots;
+        private int _next;
+
+        public SpotList(List<KeyValuePair<string, float[]>> spots)
+        {
+            _spots = spots;
+        }
+
+        public int count
+        {
+            get { return _spots.Count; }
+        }
+
+        public void get_next(out string pbstrName, out float fC, out float fM, out float fY, out float fK, out float fAngle, out bool pisOutput)
+        {
+            var spot = _spots[_next++ % _spots.Count];
+            pbstrName = spot.Key;
+            fC = spot.Value[0];
+            fM = spot.Value[1];
+            fY = spot.Value[2];
+            fK = spot.Value[3];
+            fAngle = 0;
+            pisOutput = true;
+        }
+
+        public void reset()
+        {
+            _next = 0;
+        }
     }
 }

@@ -171,7 +171,7 @@ namespace Beldevo.PDF
 
         public void GetCropBox(ref _t_rect_pdf rect)
         {
-            PdfRectangle box = _page.CropBox;
+            PdfRectangle box = _page.Elements.ContainsKey("/CropBox") ? _page.CropBox : _page.MediaBox;
             rect.llx = (float)box.X1;
             rect.lly = (float)box.Y1;
             rect.urx = (float)box.X2;

@@ -208,8 +208,9 @@ namespace Beldevo.RIP
                 using (var doc = PdfReader.Open(source.File, PdfDocumentOpenMode.Import))
                 {
                     PdfPage pdf = doc.Pages[source.PageNo - 1];
+                    PdfRectangle crop = pdf.Elements.ContainsKey("/CropBox") ? pdf.CropBox : pdf.MediaBox;
                     if (box == null)
-                        box = new[] { pdf.CropBox.X1, pdf.CropBox.Y1, pdf.CropBox.X2, pdf.CropBox.Y2 };
+                        box = new[] { crop.X1, crop.Y1, crop.X2, crop.Y2 };
                     // page space -> device pixels: the source's CTM, then the box flipped to rows from the top
                     double[] device = Multiply(source.CTM, new[] { sx, 0, 0, -sy, -box[0] * sx, box[3] * sy });
                     Interpret(pdf, device);

@@ -29,7 +29,6 @@ namespace Beldevo.RIP.Local
         string PathName { get; set; }
     }
 
-    [CoClass(typeof(TiffSaveClass))]
     public interface TiffSave : ITiffSave
     {
     }
