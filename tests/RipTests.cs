@@ -1,12 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
 using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.JTP.DotVerify;
+using Beldevo.Brabetra.Process;
+using Beldevo.Brabetra.Stock;
 using Beldevo.Collections;
 using Beldevo.Workflow.Process;
 using PdfSharp.Pdf;
 using Xunit;
+using StockPDF = Beldevo.Brabetra.Stock.PDFFile;
 
 namespace Brabetra.Tests
 {
@@ -29,6 +36,67 @@ namespace Brabetra.Tests
             while (!work.IsCompleted() && DateTime.Now < end)
                 System.Threading.Thread.Sleep(100);
             return work.Status;
+        }
+    }
+
+    // Commits the pages of a PDF file to a node inside the server (the PDF's resource and its pages made
+    // as a normaliser's output is), as the client's NodeCommit does
+    [Serializable]
+    public class CommitPages : IServerService
+    {
+        public int NodeID;
+        public string File;
+
+        public object Process()
+        {
+            int pdf = StockPDF.CreatePDF(File, 0);
+            int[] pages = DBTrans.Snapshot().AutoSubmit(db => ((StockPDF)db.Load(pdf)).Pages.Select(o => o.ID).ToArray());
+            return CommitHelper.Commit(NodeID, pages, new string[0]);
+        }
+    }
+
+    // Sets a node's parameters (its JDF), as the client's parameter dialog does: attributes and children
+    // of the elements found by XPath
+    [Serializable]
+    public class SetNodeParam : IServerService
+    {
+        public int NodeID;
+        public string[] Attributes = new string[0];  // XPath, name, value, ...
+        public string[] Children = new string[0];    // XPath, XML, ...
+
+        public object Process()
+        {
+            DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var node = db.LoadNode(NodeID);
+                XmlElement jdf = node.Parameter;
+                for (int i = 0; i < Attributes.Length; i += 3)
+                    ((XmlElement)jdf.SelectSingleNode(Attributes[i])).SetAttribute(Attributes[i + 1], Attributes[i + 2]);
+                for (int i = 0; i < Children.Length; i += 2)
+                {
+                    var fragment = jdf.OwnerDocument.CreateDocumentFragment();
+                    fragment.InnerXml = Children[i + 1];
+                    jdf.SelectSingleNode(Children[i]).AppendChild(fragment);
+                }
+                node.Parameter = jdf;
+            });
+            return 0;
+        }
+    }
+
+    // The verify codes of a PDF inside the server (InfoFromPDF): page -> the colours of its first code,
+    // null where the PDF has none; the count of codes of page 1
+    [Serializable]
+    public class ReadVerifyCodes : IServerService
+    {
+        public string PathName;
+
+        public object Process()
+        {
+            var info = new InfoFromPDF().GenInfo(PathName);
+            if (info == null)
+                return null;
+            return info.GetAllInfos().ToDictionary(o => o.Key, o => o.Value.Count + ":" + string.Join(",", o.Value[1].GetColorMD5s().Keys.OrderBy(c => c)));
         }
     }
 
@@ -63,6 +131,81 @@ namespace Brabetra.Tests
                 doc.Save(path);
             }
             return path;
+        }
+
+        internal static int Node(ServerProcess server, int job, byte type)
+        {
+            return server.Server.JobLock(job).CreateNode(JTPRuntimeTests.JTPOf(server, type));
+        }
+
+        // a node held after the node: what flows in stays its input
+        internal static int HeldNext(ServerProcess server, int job, int node)
+        {
+            int next = Node(server, job, 49);
+            using (var db = server.Database())
+            {
+                db.Context.NodeChains.InsertOnSubmit(new NodeChain { Parent = node, Child = next });
+                db.Context.Nodes.Single(o => o.ID == next).Status |= 1;
+                db.SubmitChanges();
+            }
+            return next;
+        }
+
+        // the resources of a type, of a node (all where node is 0)
+        internal static int[] Resources(ServerProcess server, int node, byte type)
+        {
+            using (var db = server.Database())
+                return db.Context.Resources.Where(o => (node == 0 || o.NodeID == node) && o.Type == type).Select(o => o.ID).ToArray();
+        }
+
+        internal static int[] InputOf(ServerProcess server, int node)
+        {
+            using (var db = server.Database())
+                return db.Context.NodeResIns.Where(o => o.NodeID == node).Select(o => o.ResID).ToArray();
+        }
+
+        // runs the pages of a PDF on a node; the process
+        internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, int node, string pdf)
+        {
+            int proc = (int)server.Server.ProcessService(new CommitPages { NodeID = node, File = pdf });
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            return JTPRuntimeTests.Process(server, proc);
+        }
+
+        // the screening parameters the dot files and their rows need
+        internal static SetNodeParam ScreenParams(int node)
+        {
+            return new SetNodeParam
+            {
+                NodeID = node,
+                Attributes = new[] { "FZ_overrideJobDotType", "FZ_overrideJobFreq", "FZ_overrideJobAngle", "FZ_OutputAfterPage" }
+                    .SelectMany(o => new[] { ".//ScreeningParams", o, o == "FZ_OutputAfterPage" ? "false" : "true" }).ToArray(),
+                Children = new[] { ".//ScreeningParams", "<ScreenSelector Separation=\"\" ScreeningFamily=\"Round\" Frequency=\"150\" Angle=\"45\" FZ_GrayscaleLevel=\"256\" />" },
+            };
+        }
+
+        [Fact]
+        public void VerifyGenWritesTheVerifyPDFWithAnMD5PerColourAndPageItsDotFilesAndFlowsItOn()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Verify", 1, "", "");
+                int node = Node(server, job, 45), next = HeldNext(server, job, node);
+                server.Server.ProcessService(ScreenParams(node));
+                var proc = Run(server, node, MakeTwoPDF(server.Dir));
+
+                Assert.Equal(0, proc.ErrorTag);
+                string verify = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", JTPRuntimeTests.Node(server, node).NodeID + "_two.pdf");
+                var codes = (Dictionary<int, string>)server.Server.ProcessService(new ReadVerifyCodes { PathName = verify });
+                Assert.Equal("1:Black,Cyan,Magenta,Yellow", codes[1]);
+                Assert.Equal("1:Black,Cyan,Magenta,PANTONE 185 C,Yellow", codes[2]);
+                Assert.Equal(9, Resources(server, 0, ResType.DotFile).Length);
+                int[] pdf = Resources(server, node, ResType.PDFFile);
+                Assert.Single(pdf);
+                using (var db = server.Database())
+                    Assert.Equal(2, db.Context.Resources.Count(o => o.Type == ResType.PagePDF && o.Name.StartsWith(verify)));
+                Assert.Equal(pdf, InputOf(server, next));
+            }
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace Beldevo.Brabetra.Process
             {
                 var node = db.LoadNode(nodeID);
                 var res = resID.Select(o => db.Load(o)).ToList();
-                var proc = (NodeProcessDef)node.Service<INodeProcess>();
+                var proc = node.Service<INodeProcess>();
                 proc.Merge(res);
                 return proc.Commit(res, 50, extensions);
             });

@@ -107,11 +107,11 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             }
             catch (Exception)
             {
-                Marshal.ReleaseComObject(pInHost);
+                if (Marshal.IsComObject(pInHost)) Marshal.ReleaseComObject(pInHost);
                 return 0;
             }
             GetPageInfo.Close();
-            Marshal.ReleaseComObject(pInHost); 
+            if (Marshal.IsComObject(pInHost)) Marshal.ReleaseComObject(pInHost); 
             return Pagecount;
         }
     }
