@@ -205,6 +205,43 @@ namespace Brabetra.Tests
                 using (var db = server.Database())
                     Assert.Equal(2, db.Context.Resources.Count(o => o.Type == ResType.PagePDF && o.Name.StartsWith(verify)));
                 Assert.Equal(pdf, InputOf(server, next));
+
+                // a rerun on the verify PDF without FZ_RegenChecksum keeps its code: no second one
+                Assert.Equal(0, Run(server, node, verify).ErrorTag);
+                string again = Path.Combine(Path.GetDirectoryName(verify), JTPRuntimeTests.Node(server, node).NodeID + "_" + Path.GetFileName(verify));
+                codes = (Dictionary<int, string>)server.Server.ProcessService(new ReadVerifyCodes { PathName = again });
+                Assert.Equal(new[] { "1", "1" }, codes.Values.Select(o => o.Split(':')[0]));
+            }
+        }
+
+        [Fact]
+        public void DoVerifyMatchesTheCodesOfAVerifyPDFAndFailsAPDFWithout()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Verify", 1, "", "");
+                int gen = Node(server, job, 45), check = Node(server, job, 46);
+                server.Server.ProcessService(ScreenParams(gen));
+                server.Server.ProcessService(ScreenParams(check));
+                string two = MakeTwoPDF(server.Dir);
+                Assert.Equal(0, Run(server, gen, two).ErrorTag);
+                string verify = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", JTPRuntimeTests.Node(server, gen).NodeID + "_two.pdf");
+
+                var proc = Run(server, check, verify);
+                Assert.Equal(0, proc.ErrorTag);
+                lock (server.Output)
+                {
+                    var matched = server.Output.Where(o => o.Contains("proc " + proc.ProcessID) && o.Contains("校验码一致")).ToList();
+                    Assert.Equal(2, matched.Count);
+                }
+                string dots = Path.Combine(server.Share, "Dots", JTPRuntimeTests.JTPOf(server, 46).ToString("x4"));
+                Assert.Empty(Directory.GetFiles(dots, "*", SearchOption.AllDirectories));
+
+                // a PDF without codes: none to verify, the operation fails
+                proc = Run(server, check, two);
+                Assert.Equal(1, proc.ErrorTag);
+                lock (server.Output)
+                    Assert.Contains(server.Output, o => o.Contains("proc " + proc.ProcessID) && o.Contains("文件没有校验码"));
             }
         }
 

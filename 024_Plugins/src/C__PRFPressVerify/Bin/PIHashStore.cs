@@ -255,7 +255,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             SheetFace face = new SheetFace();
             SheetPage[] aa = new SheetPage[1]; aa[0] = page;
             String strPathName = page.PathName;
-            int nfIndex = strPathName.LastIndexOf('\\');
+            int nfIndex = strPathName.LastIndexOfAny(new[] { '\\', '/' });
             String strFileName1 = strPathName.Substring(nfIndex + 1);
             String strFace = strFileName1;
             int nIndex = strFileName1.LastIndexOf('.');
