@@ -100,6 +100,79 @@ namespace Brabetra.Tests
         }
     }
 
+    // Sets IEMPFormat.UseEMP inside the server (the dot-file format a dongle's language gives)
+    [Serializable]
+    public class SetEMPFormat : IServerService
+    {
+        public bool UseEMP;
+
+        public object Process()
+        {
+            ExtPoint.Services.Find<IEMPFormat>().UseEMP = UseEMP;
+            return 0;
+        }
+    }
+
+    // The dot files of a process (DotFile rows): path, colour, spot CMYK, screen
+    [Serializable]
+    public class ReadDotFiles : IServerService
+    {
+        public int ProcID;
+
+        public object Process()
+        {
+            return DBTrans.Snapshot().AutoCommit(db => db.LoadByType(ResType.DotFile).Cast<DotFile>()
+                .Select(o => new { Dot = o, Info = o.CopyInfo() }).Where(o => o.Info.ProcID == ProcID)
+                .Select(o => string.Format("{0}|{1}|{2}|{3} {4} {5}", o.Dot.PathName, o.Dot.Color,
+                    o.Info.SpotVal == null ? "" : o.Info.SpotCMYK, o.Info.Screen.ScreeningFamily, o.Info.Screen.Frequency, o.Info.Screen.Angle))
+                .ToArray());
+        }
+    }
+
+    // A node of a type inside the server, held (what flows in stays its input) after a node, as the
+    // client's workflow editor links them
+    [Serializable]
+    public class HeldNode : IServerService
+    {
+        public int JobID;
+        public int Type;
+        public int Parent;
+
+        public object Process()
+        {
+            return DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var node = db.CreateNode(Type, "Held");
+                node.JobID = JobID;
+                node.DBRow.Status |= 1;
+                db.SubmitChanges();
+                db.Context.NodeChains.InsertOnSubmit(new NodeChain { Parent = Parent, Child = node.ID });
+                return node.ID;
+            });
+        }
+    }
+
+    // A PDF file and a dot file (of it) flowing from a node to its next nodes (CommitHelper.FlowNext)
+    [Serializable]
+    public class FlowPDFAndDot : IServerService
+    {
+        public int NodeID;
+        public string File;
+
+        public object Process()
+        {
+            int pdf = StockPDF.CreatePDF(File, 0);
+            int dot = DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var res = db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(File + ".0001.00", "Cyan"));
+                db.SubmitChanges();
+                return res.ID;
+            });
+            CommitHelper.FlowNext(NodeID, new[] { pdf, dot }, 50).ToList();
+            return new[] { pdf, dot };
+        }
+    }
+
     public class RipTests
     {
         internal const string Spot = "PANTONE 185 C";
@@ -138,17 +211,9 @@ namespace Brabetra.Tests
             return server.Server.JobLock(job).CreateNode(JTPRuntimeTests.JTPOf(server, type));
         }
 
-        // a node held after the node: what flows in stays its input
-        internal static int HeldNext(ServerProcess server, int job, int node)
+        internal static int HeldNext(ServerProcess server, int job, int node, int type)
         {
-            int next = Node(server, job, 49);
-            using (var db = server.Database())
-            {
-                db.Context.NodeChains.InsertOnSubmit(new NodeChain { Parent = node, Child = next });
-                db.Context.Nodes.Single(o => o.ID == next).Status |= 1;
-                db.SubmitChanges();
-            }
-            return next;
+            return (int)server.Server.ProcessService(new HeldNode { JobID = job, Type = type, Parent = node });
         }
 
         // the resources of a type, of a node (all where node is 0)
@@ -168,7 +233,7 @@ namespace Brabetra.Tests
         internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, int node, string pdf)
         {
             int proc = (int)server.Server.ProcessService(new CommitPages { NodeID = node, File = pdf });
-            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); } catch (Exception) { throw new Exception(string.Join("\n", server.Output)); }
             return JTPRuntimeTests.Process(server, proc);
         }
 
@@ -185,12 +250,64 @@ namespace Brabetra.Tests
         }
 
         [Fact]
+        public void ScreeningWritesADotFilePerPageAndColourAndFlowsThemOn()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Screen", 1, "", "");
+                int pep = Node(server, job, 163), next = HeldNext(server, job, pep, 165);
+                server.Server.ProcessService(ScreenParams(pep));
+                server.Server.ProcessService(new SetNodeParam
+                {
+                    NodeID = pep,
+                    Children = new[] { "IntendedCurveSet", "TuneCurveSet", "TransferCurveSet", "DotGainCurveSet" }
+                        .SelectMany(o => new[] { ".//TransferCurvePool", "<" + o + " Path=\"\" />" }).ToArray(),
+                });
+                string two = MakeTwoPDF(server.Dir);
+                var proc = Run(server, pep, two);
+
+                Assert.Equal(0, proc.ErrorTag);
+                var dots = (string[])server.Server.ProcessService(new ReadDotFiles { ProcID = proc.ProcessID });
+                Assert.Equal(9, dots.Length);
+                Assert.All(dots, o => Assert.True(File.Exists(o.Split('|')[0]) && o.Split('|')[0].EndsWith(".fmp") && o.EndsWith("Round 150 45")));
+                Assert.Contains(dots, o => o.Contains("|" + Spot + "|0 0.9098039 0.7607843 0|"));
+                Assert.Equal(Resources(server, 0, ResType.DotFile).OrderBy(o => o), InputOf(server, next).OrderBy(o => o));
+
+                // the screening JTP with TIFF dot files; a page whose file is gone fails, no dot file for it
+                server.Server.ProcessService(new SetEMPFormat { UseEMP = false });
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = JTPRuntimeTests.JTPOf(server, 162), Start = false }));
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = JTPRuntimeTests.JTPOf(server, 162), Start = true }));
+                int screen = Node(server, job, 162);
+                server.Server.ProcessService(ScreenParams(screen));
+                server.Server.ProcessService(new SetNodeParam
+                {
+                    NodeID = screen,
+                    Children = new[] { "IntendedCurveSet", "TuneCurveSet", "TransferCurveSet", "DotGainCurveSet" }
+                        .SelectMany(o => new[] { ".//TransferCurvePool", "<" + o + " Path=\"\" />" }).ToArray(),
+                });
+                string copy = Path.Combine(server.Dir, "gone.pdf");
+                File.Copy(two, copy);
+                int commit = (int)server.Server.ProcessService(new CommitPages { NodeID = screen, File = copy });
+                File.Delete(copy);
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, commit).FinishTag == 1);
+                Assert.Equal(1, JTPRuntimeTests.Process(server, commit).ErrorTag);
+                Assert.Empty((string[])server.Server.ProcessService(new ReadDotFiles { ProcID = commit }));
+
+                proc = Run(server, screen, two);
+                Assert.Equal(0, proc.ErrorTag);
+                dots = (string[])server.Server.ProcessService(new ReadDotFiles { ProcID = proc.ProcessID });
+                Assert.Equal(9, dots.Length);
+                Assert.All(dots, o => Assert.True(File.Exists(o.Split('|')[0]) && o.Split('|')[0].EndsWith(".tif")));
+            }
+        }
+
+        [Fact]
         public void VerifyGenWritesTheVerifyPDFWithAnMD5PerColourAndPageItsDotFilesAndFlowsItOn()
         {
             using (var server = new ServerProcess())
             {
                 int job = server.Server.CreateJob("Verify", 1, "", "");
-                int node = Node(server, job, 45), next = HeldNext(server, job, node);
+                int node = Node(server, job, 45), next = HeldNext(server, job, node, 49);
                 server.Server.ProcessService(ScreenParams(node));
                 var proc = Run(server, node, MakeTwoPDF(server.Dir));
 
@@ -242,6 +359,28 @@ namespace Brabetra.Tests
                 Assert.Equal(1, proc.ErrorTag);
                 lock (server.Output)
                     Assert.Contains(server.Output, o => o.Contains("proc " + proc.ProcessID) && o.Contains("文件没有校验码"));
+            }
+        }
+
+        [Fact]
+        public void FilterVerifyOutputLetsIntoAVerifyNodeOnlyPDFsAndIntoADotNodeOnlyDotFiles()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Flow", 1, "", "");
+                int node = Node(server, job, 49), verify = Node(server, job, 45), dots = HeldNext(server, job, node, 165);
+                using (var db = server.Database())
+                {
+                    db.Context.NodeChains.InsertOnSubmit(new NodeChain { Parent = node, Child = verify });
+                    db.Context.Nodes.Single(o => o.ID == verify).Status |= 1;
+                    db.SubmitChanges();
+                }
+                var res = (int[])server.Server.ProcessService(new FlowPDFAndDot { NodeID = node, File = MakeTwoPDF(server.Dir) });
+
+                // the PDF (as its pages) and not the dot file; the dot file alone
+                using (var db = server.Database())
+                    Assert.Equal(db.Context.Resources.Where(o => o.Type == ResType.PagePDF).Select(o => o.ID).OrderBy(o => o), InputOf(server, verify).OrderBy(o => o));
+                Assert.Equal(new[] { res[1] }, InputOf(server, dots));
             }
         }
 

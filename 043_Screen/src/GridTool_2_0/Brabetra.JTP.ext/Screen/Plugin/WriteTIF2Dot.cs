@@ -123,6 +123,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 					var name = DotFile.BuildName(pathName, color);
 					var res = db.LoadOrCreate<DotFile>((byte)ResType.DotFile, name);
 					res.SetInfo(dotInfo[i]);
+					db.SubmitChanges();
 
 					_dotRes.Add(res.ID);
 					this._dotPageRes.Add(res.ID);
