@@ -233,7 +233,7 @@ namespace Brabetra.Tests
         internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, int node, string pdf)
         {
             int proc = (int)server.Server.ProcessService(new CommitPages { NodeID = node, File = pdf });
-            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); } catch (Exception) { throw new Exception(string.Join("\n", server.Output)); }
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
             return JTPRuntimeTests.Process(server, proc);
         }
 

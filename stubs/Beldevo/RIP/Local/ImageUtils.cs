@@ -52,8 +52,11 @@ namespace Beldevo.RIP.Local
         {
             return new RowFilter((IRipDotSave)dst, (info, row, outRow) =>
             {
-                for (int x = 0; x < info.Width; x++)
-                    outRow[x] = (byte)(RowFilter.Get(row, 1, x) != 0 ? 255 : 0);
+                if (info.BitPC != 1)
+                    Array.Copy(row, outRow, outRow.Length);
+                else
+                    for (int x = 0; x < info.Width; x++)
+                        outRow[x] = (byte)(RowFilter.Get(row, 1, x) != 0 ? 255 : 0);
             }) { OutBits = o => o == 1 ? 8u : o };
         }
 
