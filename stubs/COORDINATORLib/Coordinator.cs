@@ -6,7 +6,8 @@
 // IJTPEvent, hands it the submitted operations it asks for (IOper), and records their progress and
 // end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag, EndTime), handing the end on
 // to the server (SolvoVio.OpOver), which writes the results and flows them on. Operation messages
-// (IOper.ReportOpInfo) go to the server's console.
+// (IOper.ReportOpInfo) go to the server's console. An operation answers IJobRes too: the job's pages
+// folder and the spot colours of PDF files.
 using System;
 using System.Collections.Generic;
 using System.IO;
