@@ -38,7 +38,7 @@ namespace Beldevo.PDF
     {
         void Open(string path);
         void Close();
-        uint GetTotalPages();
+        int GetTotalPages();
         IPageInfoObj GetPageInfo(int pageNo);
         // the name of the open file's security handler ("Standard", ...), empty when not encrypted
         string EncryptType();
@@ -85,14 +85,14 @@ namespace Beldevo.PDF
             flag = -1;
         }
 
-        private uint _foreignPages;
+        private int _foreignPages;
 
         // the page count of a file PDFsharp can't open: the /Count of its page tree's root
-        private static uint ForeignPageCount(string path)
+        private static int ForeignPageCount(string path)
         {
             string text = System.Text.Encoding.GetEncoding(28591).GetString(System.IO.File.ReadAllBytes(path));
             var count = System.Text.RegularExpressions.Regex.Match(text, @"/Type\s*/Pages\b[^>]*?/Count\s+(\d+)");
-            return count.Success ? uint.Parse(count.Groups[1].Value) : 0;
+            return count.Success ? int.Parse(count.Groups[1].Value) : 0;
         }
 
         // the /Filter of the file's encryption dictionary, null when it has none
@@ -115,9 +115,9 @@ namespace Beldevo.PDF
             _doc = null;
         }
 
-        public uint GetTotalPages()
+        public int GetTotalPages()
         {
-            return _doc == null ? _foreignPages : (uint)_doc.PageCount;
+            return _doc == null ? _foreignPages : _doc.PageCount;
         }
 
         // pages are counted from 1
@@ -182,7 +182,7 @@ namespace Beldevo.PDF
 
         public void GetCropBox(ref _t_rect_pdf rect)
         {
-            PdfRectangle box = _page.CropBox;
+            PdfRectangle box = _page.Elements.ContainsKey("/CropBox") ? _page.CropBox : _page.MediaBox;
             rect.llx = (float)box.X1;
             rect.lly = (float)box.Y1;
             rect.urx = (float)box.X2;
