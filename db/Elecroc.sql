@@ -142,6 +142,17 @@ BEGIN
     UPDATE Fonts SET FontID = (SELECT IFNULL(MAX(FontID), 0) + 1 FROM Fonts) WHERE rowid = NEW.rowid;
 END;
 
+-- The fonts a normaliser found missing (IFontEvent.AddLackFont), oldest first, and how many of them are
+-- kept (LackFontSetup.MaxNum; 021's LimitAbsentFont deletes the oldest beyond it). Read with plain SQL.
+CREATE TABLE LackFonts (
+    LackFont INTEGER PRIMARY KEY AUTOINCREMENT,
+    LackFontName NCHAR(128) COLLATE NOCASE NOT NULL
+);
+CREATE TABLE LackFontSetup (
+    MaxNum INT NOT NULL
+);
+INSERT INTO LackFontSetup (MaxNum) VALUES (1000);
+
 CREATE TABLE Store (
     StoreID INTEGER PRIMARY KEY AUTOINCREMENT,
     JobID INT NOT NULL,

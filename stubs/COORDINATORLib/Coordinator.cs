@@ -7,7 +7,8 @@
 // end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag, EndTime), handing the end on
 // to the server (SolvoVio.OpOver), which writes the results and flows them on. Operation messages
 // (IOper.ReportOpInfo) go to the server's console. An operation answers IJobRes too: the job's pages
-// folder and the spot colours of PDF files.
+// folder, the pages written (handed to SolvoVio.WritePage/AddSpot and reported on the console) and the
+// spot colours of PDF files. The JTPs' font events (IFontEvent) keep the fonts found missing (LackFonts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -185,7 +186,7 @@ namespace COORDINATORLib
     }
 
     /// <summary>The runtime of the coordinator: the running JTPs and the operations for them.</summary>
-    internal class Coordinator : IJTPEvent
+    internal class Coordinator : IJTPEvent, IFontEvent
     {
         public static readonly Coordinator Instance = new Coordinator();
 
@@ -305,6 +306,52 @@ namespace COORDINATORLib
         public void ReportJTPStatus(uint dwJTPID, byte nStatus, string bstrDes)
         {
             Console.WriteLine("JTP {0} status {1}: {2}", dwJTPID, nStatus, bstrDes);
+        }
+
+        #endregion
+
+        #region IFontEvent
+
+        // the fonts of the JTPs: not kept by this coordinator
+        public void AddFont(uint dwJTPID, string bstrKV, out uint pdwRes)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void DelFont(uint dwJTPID, string bstrKV, out uint pdwRes)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void GetAllFontID(uint dwJTPID, out string pbstrIDs, out uint pdwRes)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void GetFontInfo(uint dwFontID, out string pbstrName, out string pbstrType, out uint pdwRes)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>Keeps the fonts found missing (names separated by ';' or line ends) that are not kept yet.</summary>
+        public void AddLackFont(string bstrKV, out uint pdwRes)
+        {
+            var names = (bstrKV ?? string.Empty).Split(new[] { ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(o => o.Trim()).Where(o => o.Length > 0).Distinct().ToList();
+            var db = Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance();
+            foreach (string name in names)
+            {
+                string quoted = "N'" + name.Replace("'", "''") + "'";
+                if (Convert.ToInt32(db.ExecuteScalar("SELECT COUNT(*) FROM LackFonts WHERE LackFontName = " + quoted)) == 0)
+                    db.Execute("INSERT INTO LackFonts (LackFontName) VALUES (" + quoted + ")");
+            }
+            pdwRes = 0;
+        }
+
+        public void ResetLackFont(out uint pdwRes)
+        {
+            Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance().Execute("DELETE FROM LackFonts");
+            pdwRes = 0;
         }
 
         #endregion
@@ -446,15 +493,26 @@ namespace COORDINATORLib
 
         #region IJobRes
 
+        /// <summary>The job's pages folder, with its separator at the end (names are appended to it).</summary>
         public void GetPagesLoc(out string pbstrPagesLoc)
         {
-            pbstrPagesLoc = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)_jobID);
+            pbstrPagesLoc = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)_jobID) + Path.DirectorySeparatorChar;
         }
 
-        // the job's pages are written by the server (the normaliser's protocol), not through the operation
+        // the pages written by this operation, by their ids (from 1)
+        private readonly List<string> _pages = new List<string>();
+
+        /// <summary>A page of the operation's output (its PDF file, the page's crop box and colours) to the server.</summary>
         public void WritePage(string bstrPDLFile, uint dwPageNo, string bstrPDFFile, uint dwPDFFileSize, float fX0, float fY0, float fX1, float fY1, string bstrSeparateColor, out int pPageID)
         {
-            throw new NotSupportedException();
+            Beldevo.Brabetra.SolvoVio.Instance.WritePage((int)_jobID, (int)_procID, (int)_operID, bstrPDLFile, (int)dwPageNo,
+                bstrPDFFile, (int)dwPDFFileSize, fX0, fY0, fX1, fY1, bstrSeparateColor);
+            lock (_pages)
+            {
+                _pages.Add(bstrPDFFile);
+                pPageID = _pages.Count;
+            }
+            Console.WriteLine("Page job {0} proc {1} oper {2} [{3}]: {4} page {5} {6}", _jobID, _procID, _operID, pPageID, bstrPDFFile, dwPageNo, bstrSeparateColor);
         }
 
         public void WritePageSet(string bstrPS)
@@ -467,9 +525,14 @@ namespace COORDINATORLib
             pbstrLayout = string.Empty;
         }
 
+        /// <summary>A spot colour of a page written (its id) to the server.</summary>
         public void AddSpecialColor(string bstrSpecialColorName, int dwPageID, float flCyan, float flMagenta, float flYellow, float flBlack)
         {
-            throw new NotSupportedException();
+            string pdf;
+            lock (_pages)
+                pdf = _pages[dwPageID - 1];
+            Beldevo.Brabetra.SolvoVio.Instance.AddSpot((int)_jobID, pdf, bstrSpecialColorName, flCyan, flMagenta, flYellow, flBlack);
+            Console.WriteLine("Spot job {0} proc {1} oper {2} [{3}]: {4}", _jobID, _procID, _operID, dwPageID, bstrSpecialColorName);
         }
 
         public string inkPath

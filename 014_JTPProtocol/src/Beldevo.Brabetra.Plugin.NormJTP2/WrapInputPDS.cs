@@ -4,6 +4,7 @@ namespace Beldevo.Brabetra.JTP.Norm
     using Beldevo.Workflow;
     using Beldevo.Workflow.Document;
     using Beldevo.Workflow.Process;
+    using Beldevo.Workflow.Process.Divide;
     using System;
     using System.Globalization;
 

@@ -379,13 +379,13 @@ namespace Beldevo.Brabetra.JTP.Norm
 
         public static string GenPDFPath(string strPDLPath, IOper iOper)
         {
-            int index = strPDLPath.LastIndexOf('\\');
+            int index = strPDLPath.LastIndexOfAny(new[] { '\\', '/' });
            
             uint nID = 0;
             iOper.GetOperID(out nID);
             
             String pdfDir = "";
-            iOper.GetPagesLoc(out pdfDir);
+            ((IJobRes)iOper).GetPagesLoc(out pdfDir);
             
             string name = strPDLPath.Substring(index + 1, strPDLPath.Length - index - 1);
             name = string.Format("{0:D}_{1}", nID, name);

@@ -6,7 +6,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Resource.RIP;
 
-using Beldevo.Brabetra.Screen;
 using Beldevo.Brabetra;
 using Beldevo.Workflow;
 
@@ -43,6 +42,11 @@ namespace Beldevo.Brabetra.JTP.Norm
             }
         }
 
+
+        public bool Acceptable(Type inputType)
+        {
+            return Next.Acceptable(inputType);
+        }
 
         public bool Wrap(object input, IEnqueue call)
         {

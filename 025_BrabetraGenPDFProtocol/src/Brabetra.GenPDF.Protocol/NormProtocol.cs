@@ -31,7 +31,10 @@ using System.Diagnostics;
     public enum PageFileType
     {
         SINGLEPAGE = 1, //页级PDF
-        MULTIPAGE = 2   //版级PDF
+        MULTIPAGE = 2,  //版级PDF
+        // the names callers give these values: a single-page file, a page of a multi-page file
+        SeparatedPDF = SINGLEPAGE, Body = SINGLEPAGE, kFlat = SINGLEPAGE, ThinPDFSinglePage = SINGLEPAGE,
+        UnitePDF = MULTIPAGE, kImposition = MULTIPAGE, PDFPageFile = MULTIPAGE, ThinPDFMultiPage = MULTIPAGE,
     };
 
 	[Serializable]

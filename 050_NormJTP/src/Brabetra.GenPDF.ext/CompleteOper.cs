@@ -1,10 +1,10 @@
 using System.Xml;
-using PageInfo;
+using PageInfo = Beldevo.Brabetra.JTP.Norm;
 using Beldevo.Brabetra;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {
-    public static class CompleteOper
+    public static partial class CompleteOper
     {
         //写JDF
         public static void WriteJDF(XmlDocument doc, PageInfo.PDFPage page, int colorMode)

@@ -6,10 +6,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Beldevo.Interop;
+using Beldevo.Collections;
 using System.Runtime.InteropServices;
 using System.Xml.XPath;
 using System.Xml;
-using Beldevo.Commons;
+using PageInfo = Beldevo.Brabetra.JTP.Norm;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {
@@ -249,7 +250,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             {
                 PageFile page;
                 string name;
-                if (pdf.FileType == Beldevo.PageInfo.PageFileType.ThinPDFMultiPage)
+                if (pdf.FileType == PageInfo.PageFileType.ThinPDFMultiPage)
                 {
                     name = PageFile.BuildName(pdf.PDFPath, pdf.PageNo);
 
@@ -438,6 +439,8 @@ namespace Beldevo.Brabetra.JTP.Norm
         }
     }
 
+    // Resource: its strings joined Beldevo.Brabetra.JTP.Resource (014), which it hid in this namespace
+#if DUPLICATE_NORM_RESOURCE
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
@@ -536,6 +539,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         }
 
     }
+#endif
     [ElecrocExtension]
     public class NormExt : INormProtocol
     {

@@ -13,7 +13,7 @@ using PdfSharp.Pdf.IO;
 
 namespace Beldevo.PDF
 {
-    public interface ICrypterObj
+    public partial interface ICrypterObj
     {
         /// <summary>registers the RC4/AES (standard security) decrypter on an engine object</summary>
         void RegDecrypter_RC4([MarshalAs(UnmanagedType.IUnknown)] object plugin);
@@ -25,7 +25,7 @@ namespace Beldevo.PDF
         void UnRegPlugIn([MarshalAs(UnmanagedType.IUnknown)] object plugin);
     }
 
-    public interface IMergedPage
+    public partial interface IMergedPage
     {
     }
 
@@ -45,7 +45,7 @@ namespace Beldevo.PDF
 
     [ComVisible(true)]
     [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C02")]
-    public class CrypterObjClass : ICrypterObj
+    public partial class CrypterObjClass : ICrypterObj
     {
         public void RegDecrypter_RC4(object plugin)
         {
@@ -55,6 +55,8 @@ namespace Beldevo.PDF
         public void RegStdDecrypter(object plugin, string user, string owner)
         {
             RegDecrypter_RC4(plugin);
+            if (plugin is DoPageInfoClass)
+                ((DoPageInfoClass)plugin).Passwords = new[] { user, owner };
         }
 
         // the maker's own security handlers: no decrypter for them here
@@ -72,7 +74,7 @@ namespace Beldevo.PDF
         }
     }
 
-    internal class MergedPage : IMergedPage
+    internal partial class MergedPage : IMergedPage
     {
         public PdfPage Page;
     }
@@ -109,7 +111,7 @@ namespace Beldevo.PDF
 
         public void FinishAppend(ref IMergedPage page)
         {
-            _doc.AddPage(((MergedPage)page).Page);
+            ((MergedPage)page).Apply(_doc.AddPage(((MergedPage)page).Page));
             page = null;
         }
 

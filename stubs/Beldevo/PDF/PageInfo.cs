@@ -34,7 +34,7 @@ namespace Beldevo.PDF
         void GetCropBox(ref _t_rect_pdf rect);
     }
 
-    public interface IDoPageInfo
+    public partial interface IDoPageInfo
     {
         void Open(string path);
         void Close();
@@ -48,7 +48,7 @@ namespace Beldevo.PDF
 
     [ComVisible(true)]
     [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C01")]
-    public class DoPageInfoClass : IDoPageInfo, IDecryptable
+    public partial class DoPageInfoClass : IDoPageInfo, IDecryptable
     {
         private PdfDocument _doc;
 
@@ -56,6 +56,7 @@ namespace Beldevo.PDF
 
         public void Open(string path)
         {
+            _path = path;
             try
             {
                 _doc = PdfReader.Open(path, PdfDocumentOpenMode.Import);
@@ -80,7 +81,7 @@ namespace Beldevo.PDF
 
         public void CheckPermission(ref int flag)
         {
-            if (_encrypt != "" && !(_encrypt == "Standard" && Decrypts))
+            if (_encrypt != "" && !(_encrypt == "Standard" && Decrypts && Opens()))
                 throw new COMException("no permission: no decrypter for the " + _encrypt + " security handler");
             flag = -1;
         }

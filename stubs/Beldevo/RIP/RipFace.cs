@@ -69,6 +69,10 @@ namespace Beldevo.RIP
         public object pageBitmap;
         public IRipCallback callBack;
         public IRipAbortAsync abort;
+        /// <summary>the font map, flags, and a stream to read instead of the file: none used here</summary>
+        public object fontMap;
+        public uint flags;
+        public object streamIn;
     }
 
     /// <summary>How a spot colour is output: replaced by another, or its CMYK.</summary>

@@ -1,9 +1,6 @@
 using Beldevo.Workflow.Resource.Normalizer;
 using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Flow;
-using Beldevo.Workflow.Definition;
-using Beldevo.Workflow.URI;
 using Beldevo.PDF.Creator;
 
 namespace Beldevo.Workflow.Process.Normalizer

@@ -1,13 +1,10 @@
 using System;
 
-using Beldevo.ZZTextConv;
 
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Resource.Normalizer;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Flow;
-using Beldevo.Workflow.Definition;
 
 using Beldevo.PDF.Creator;
 using Beldevo.PDF;

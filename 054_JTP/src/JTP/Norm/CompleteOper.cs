@@ -3,7 +3,7 @@ using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {
-    public static class CompleteOper
+    public static partial class CompleteOper
     {
         public static void OpOver(ItemStatus status, IOperNorm operNorm)
         {

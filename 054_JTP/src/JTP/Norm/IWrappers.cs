@@ -2,20 +2,15 @@ using System;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using Beldevo.Brabetra;
-using Beldevo.Workflow.Job;
-using Beldevo.Workflow.Execution;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Parameters;
 using Beldevo.RIP;
 using Beldevo.PDF;
 using Beldevo.Brabetra.PDFPreview;
 using Beldevo.Interop;
-using EXTENSION;
-using RIPCOM;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {

@@ -1,5 +1,4 @@
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Execution;
 using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.Norm

@@ -6,14 +6,12 @@ using Beldevo.Workflow.Process;
 using Beldevo.Interop;
 using Beldevo.PDF;
 using Beldevo.Brabetra.PDFPreview;
-using Beldevo.Workflow.Parameters;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.RIP;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
-using EXTENSION;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {

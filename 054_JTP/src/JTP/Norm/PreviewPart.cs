@@ -3,7 +3,6 @@ using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Parameters;
 using Beldevo.Interop;
 using Beldevo.RIP;
 using Beldevo.Brabetra.PDFPreview;
@@ -11,7 +10,6 @@ using Beldevo.PDF;
 using Beldevo.Brabetra.JTP.Norm;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
-using EXTENSION;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
@@ -369,7 +367,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                     {
                         using (Graphics g = Graphics.FromImage(bmp))
                         {
-                            Color color = Color.FromName("White");
+                            System.Drawing.Color color = System.Drawing.Color.FromName("White");
                             g.Clear(color);
                             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                             g.DrawImage(image, new Rectangle(0, 0, nThumWidth, nThumHeigh), new Rectangle(0, 0, image.Width, image.Height), GraphicsUnit.Pixel);

@@ -1,10 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Beldevo.Brabetra.JTP.FileOpenImpose;
-using Beldevo.GenPDF;
-using Beldevo.GenPDF.IO;
-using GenPreview.Common;
-using Beldevo.FileFormat.Postscript;
 
 
 namespace Beldevo.Brabetra.JTP.Norm

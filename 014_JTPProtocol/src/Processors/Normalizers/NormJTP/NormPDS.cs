@@ -6,6 +6,7 @@ using Beldevo.Collections;
 
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Brabetra;
 using Beldevo.Utils;
@@ -139,7 +140,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             if (m_Param.JTPEvent != null)
             {
                 uint id = 0;
-                m_Param.JTPEvent.AddLackFont(listLackFonts, ref id);
+                ((IFontEvent)m_Param.JTPEvent).AddLackFont(listLackFonts, out id);
             }
         }
 
@@ -168,7 +169,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             ExecProduct proditem;
             proditem.Product = m_Doc;
             proditem.Log = null;
-            prods[div.DivideIndex] = proditem;
+            prods[(int)div.DivideIndex] = proditem;
 
             m_Param = exec.Step.Parameter as NormParam;
 

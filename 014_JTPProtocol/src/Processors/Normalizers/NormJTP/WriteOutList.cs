@@ -49,7 +49,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 IExecItem exec = item as IExecItem;
                 if (exec == null)
                     return doc;
-                exec.Monitor(new WriteOutList());
+                UniteMonitor.Monitor(exec, new WriteOutList());
                 exec.SetProduct(UnitedProductAct<ExecProduct>.Activate(exec));
             }
             return doc;

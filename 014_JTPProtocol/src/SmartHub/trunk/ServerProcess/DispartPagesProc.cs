@@ -10,7 +10,6 @@ using Beldevo.Utils;
 using System.Diagnostics;
 using Beldevo.PDFColor;
 using System.Threading;
-using Beldevo.PDF.Analysis;
 
 namespace Beldevo.Brabetra.JTP.Norm
 {

@@ -344,5 +344,84 @@ namespace Beldevo.Brabetra.JTP
                 return ResourceManager.GetString("VerifyCode_NotMatch", resourceCulture);
             }
         }
+        
+        // the strings of 054's and 021's copies of this class and of 050's Norm.Resource, joined here
+        internal static string ComTicket {
+            get {
+                return ResourceManager.GetString("ComTicket", resourceCulture);
+            }
+        }
+        
+        internal static string FinishAPage {
+            get {
+                return ResourceManager.GetString("FinishAPage", resourceCulture);
+            }
+        }
+        
+        internal static string JTP_Name {
+            get {
+                return ResourceManager.GetString("JTP_Name", resourceCulture);
+            }
+        }
+        
+        internal static string Preview_Fail {
+            get {
+                return ResourceManager.GetString("Preview_Fail", resourceCulture);
+            }
+        }
+        
+        internal static string SaveJDF_Fail {
+            get {
+                return ResourceManager.GetString("SaveJDF_Fail", resourceCulture);
+            }
+        }
+        
+        internal static string SendPage_Fail {
+            get {
+                return ResourceManager.GetString("SendPage_Fail", resourceCulture);
+            }
+        }
+        
+        internal static string SepTicket {
+            get {
+                return ResourceManager.GetString("SepTicket", resourceCulture);
+            }
+        }
+        
+        internal static string DeleteAbsentFontCompleted {
+            get {
+                return ResourceManager.GetString("DeleteAbsentFontCompleted", resourceCulture);
+            }
+        }
+        
+        internal static string DeletedAbsentFontName {
+            get {
+                return ResourceManager.GetString("DeletedAbsentFontName", resourceCulture);
+            }
+        }
+        
+        internal static string DeletedFontNum {
+            get {
+                return ResourceManager.GetString("DeletedFontNum", resourceCulture);
+            }
+        }
+        
+        internal static string CONTAINSPOT {
+            get {
+                return ResourceManager.GetString("CONTAINSPOT", resourceCulture);
+            }
+        }
+        
+        internal static string SAMESPOTEXIST {
+            get {
+                return ResourceManager.GetString("SAMESPOTEXIST", resourceCulture);
+            }
+        }
+        
+        internal static string SPOTSEXIST {
+            get {
+                return ResourceManager.GetString("SPOTSEXIST", resourceCulture);
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using Beldevo.Brabetra;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Utils;
 using Beldevo.Workflow.Process.RIP.Ticket;
 using System.IO;

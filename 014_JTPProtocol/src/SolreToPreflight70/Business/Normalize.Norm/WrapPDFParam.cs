@@ -4,7 +4,6 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 using System.Xml;
 using Beldevo.Workflow.Process.RIP.Ticket;
-using Beldevo.Brabetra.JTP.JDF;
 using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Brabetra.JTP.Screen;
 using Beldevo.Brabetra.JTP.DotVerify;

@@ -2,7 +2,6 @@ using System;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Process.Divide;
 using Beldevo.PDF.Creator;
-using Beldevo.Workflow.Flow;
 using Beldevo.Interop;
 using Beldevo.PDF;
 using Beldevo.Workflow;

@@ -143,8 +143,8 @@ namespace Beldevo.Workflow.Resource.Normalizer
 			finally
 			{
 				Beldevo.Interop.COMHost.TimedNow( host );
-                Marshal.ReleaseComObject(nrm);
-                Marshal.ReleaseComObject(emf);
+                if (Marshal.IsComObject(nrm)) Marshal.ReleaseComObject(nrm);
+                if (Marshal.IsComObject(emf)) Marshal.ReleaseComObject(emf);
 			}
 		}
 

@@ -1,4 +1,3 @@
-using AddUGBIllSize;
 
 
 namespace Beldevo.Brabetra.JTP.Norm

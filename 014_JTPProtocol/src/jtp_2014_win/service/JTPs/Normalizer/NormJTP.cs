@@ -11,6 +11,7 @@ using Beldevo.Threading;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Resource;
@@ -88,7 +89,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             WrapInput.Find(_slave).Add(new WrapInputPDL(), 10);
 
             // general
-            _slave.Install(new DivideWrapper(new NormDivideRunlist()));
+            _slave.Install(new DivideWrapper(new NormDivideRunlist(), 0));
             _slave.Install(new Normalizing());
 
             // 合拼器协议
@@ -104,7 +105,7 @@ namespace Beldevo.Brabetra.JTP.Norm
 
 
 
-            _preview.Install(new DivideWrapper(new PreviewDivide()));
+            _preview.Install(new DivideWrapper(new PreviewDivide(), 0));
             _preview.Install(new Ripping());
             #endregion
         }
@@ -119,7 +120,7 @@ namespace Beldevo.Brabetra.JTP.Norm
 
             comHost.Shutdown();
 
-            string rip = binDir + @"\PepRip\bin\PDFRIP.dll";
+            string rip = Path.Combine(binDir, "PepRip", "bin", "PDFRIP.dll");
             if (File.Exists(rip))
             {
                 IResCluster res = _dotVerify.Find<IResCluster>();
@@ -128,7 +129,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 r.Host = host;
                 r.DongleID = DongleID;
                 r.ModuleName = rip;
-                r.ActiveCMS = Beldevo.Workflow.Resource.RIP.CMSModule.ALL;
+                r.ActiveCMS = Beldevo.Workflow.Resource.RIP.CMSModule.All;
                 if (r.Load())
                 {
                     res.Add(r);
@@ -266,12 +267,12 @@ namespace Beldevo.Brabetra.JTP.Norm
 
             int verifyID = -1;
             
-            int normID = flowTree.Add(_slave);
-            int prevID = flowTree.Add(_preview);
+            int normID = flowTree.Add(_slave, null);
+            int prevID = flowTree.Add(_preview, null);
 
             if (pepfilelist.Count > 0)
             {
-                verifyID = flowTree.Add(_dotVerify);
+                verifyID = flowTree.Add(_dotVerify, null);
                 flowTree.Chain(verifyID, normID);
                 flowTree.Chain(normID, prevID);
             }

@@ -12,6 +12,7 @@ using Beldevo.PDFColor;
 using Beldevo.Utils;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Resource;
 using Beldevo.PDF.Creator;
@@ -528,7 +529,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 ExecProduct execProduct;
                 execProduct.Product = _doc;
                 execProduct.Log = null;
-                product[div.DivideIndex] = execProduct;
+                product[(int)div.DivideIndex] = execProduct;
 
                 return true;
             }
@@ -676,7 +677,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                         IPageInfoObj iPageInfoObj = pageinfo.Instance.GetPageInfo(page.PageNo);
 
                         int spotCount = 0;
-                        iPageInfoObj.GetSpotsCount(ref spotCount);
+                        iPageInfoObj.GetSpotsCount(out spotCount);
 
                         for (int i = 0; i < page.SpotColorNmber; i++)
                         {
@@ -687,7 +688,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                                     string spotName = null;
                                     for (int j = 0; j < spotCount; j++)
                                     {
-                                        iPageInfoObj.GetSpotNameTable(j, ref spotName);
+                                        iPageInfoObj.GetSpotNameTable(j, out spotName);
                                         if (String.Equals(page.SpotColorNames[i], spotName))
                                         {
                                             byte[] spotRGBA = new byte[4];
@@ -741,7 +742,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 if (_param.JTPEvent != null && !String.IsNullOrEmpty(listLackFonts))
                 {
                     uint t = 0;
-                    ((IFontEvent)_param.JTPEvent).AddLackFont(listLackFonts, ref t);
+                    ((IFontEvent)_param.JTPEvent).AddLackFont(listLackFonts, out t);
                 }
 
             }

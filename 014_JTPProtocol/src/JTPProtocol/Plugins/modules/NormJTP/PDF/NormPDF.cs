@@ -1,14 +1,14 @@
 using System;
 
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Process.Normalizer;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Resource.JobTicket;
-using Beldevo.Normalizer;
 using Beldevo.Workflow.Document;
 using Beldevo.PDF.Creator;
 using Beldevo.Utils;
 using Beldevo.PDFColor;
+using Beldevo.Interop;
 namespace Beldevo.Brabetra.JTP.Norm
 {
     public class NormPDF : INormConsumer
@@ -162,7 +162,7 @@ namespace Beldevo.Brabetra.JTP.Norm
 
         public void FinishAPage(
             string pdlPath, string pdfPath,
-            int pageNumber, int sepNO, PageFileType fileType, PDF.IPageInfoObj pageinfo)
+            int pageNumber, int sepNO, PageFileType fileType, Beldevo.PDF.IPageInfoObj pageinfo)
         {
             PDFPage nPage = new PDFPage(pdlPath, pdfPath, pageNumber, sepNO, fileType, pageinfo);
             int inx = m_Doc.Count;
@@ -179,7 +179,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             if (m_Param.JTPEvent != null)
             {
                 uint ID = 0;
-                m_Param.JTPEvent.AddLackFont(listLackFonts, out ID);
+                ((IFontEvent)m_Param.JTPEvent).AddLackFont(listLackFonts, out ID);
             }
         }
 
@@ -208,11 +208,11 @@ namespace Beldevo.Brabetra.JTP.Norm
         {
             IDividedWorkItem div = item as IDividedWorkItem;
             IExecItem root = div.Ancestor() as IExecItem;
-            IMultiProduct<ExecProduct> products = root.Product();
+            IMultiProduct<ExecProduct> products = (IMultiProduct<ExecProduct>)root.Product();
             ExecProduct product;
             product.Product = m_Doc;
             product.Log = null;
-            products[div.DivideIndex] = product;
+            products[(int)div.DivideIndex] = product;
             m_Param = (NormParam)root.Step.Parameter;
             string nTicket = m_Param.Ticket;
 

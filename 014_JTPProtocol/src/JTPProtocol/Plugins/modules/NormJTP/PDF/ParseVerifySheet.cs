@@ -83,10 +83,10 @@ namespace Beldevo.Brabetra.JTP.Norm
                             int page = inx + 1;
                             int hasSep = 0;
                             Beldevo.PDF.IPageInfoObj pageinfoObj = hosted.Instance.GetPageInfo(page);
-                            hosted.Instance.IsSepPDF(page, out hasSep);
+                            hosted.Instance.IsSepPDF(page, ref hasSep);
 
                             Beldevo.PDF._t_rect_pdf rect = new Beldevo.PDF._t_rect_pdf();
-                            ((Beldevo.PDF.IPageInfoObj2)pageinfoObj).GetCropBox(out rect);
+                            ((Beldevo.PDF.IPageInfoObj2)pageinfoObj).GetCropBox(ref rect);
                             float[] BBox = new float[] { 0, 0, rect.urx - rect.llx, rect.ury - rect.lly };
                             // 创建一个SheetPage对象
                             SheetPage sheetPage = new SheetPage()

@@ -1,10 +1,10 @@
 using System;
 using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
 using Beldevo.Workflow.Document;
 using Beldevo.Brabetra.JTP;
 using Beldevo;
 using Beldevo.Utils;
-using Beldevo.Workflow.Resource.JobTicket;
 
 
 namespace Beldevo.Brabetra.JTP.Norm

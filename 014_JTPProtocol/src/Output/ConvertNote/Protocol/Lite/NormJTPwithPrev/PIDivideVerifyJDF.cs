@@ -11,6 +11,7 @@ namespace Beldevo.Brabetra.JTP.Norm
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using Resource = Beldevo.Brabetra.JTP.Resource;
 
     [Serializable]
     public class DivideDict : WrapDivideV

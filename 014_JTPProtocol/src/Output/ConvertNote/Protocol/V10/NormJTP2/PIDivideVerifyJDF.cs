@@ -10,6 +10,7 @@ namespace Beldevo.Brabetra.JTP.Norm
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Resource = Beldevo.Brabetra.JTP.Resource;
 
     [Serializable]
     public class PIDivideVerifyJDF : IPlugin, IPluginInit
@@ -18,7 +19,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         {
             host.Starting += delegate(object o, EventArgs a)
             {
-                IEnumerable<IDocFilter> obj1 = Beldevo.Workflow.Process.PluginHelper.Filters(host);
+                IFeatures obj1 = Beldevo.Workflow.Process.PluginHelper.Filters(host);
                 PIDivideVerifyJDF.Layout2FaceList obj2 = new PIDivideVerifyJDF.Layout2FaceList(host);
                 Beldevo.Workflow.Process.PluginHelper.Feature<IDivideOper<IDocItem>>(obj1, (IDivideOper<IDocItem>)obj2);
             };

@@ -33,6 +33,20 @@ namespace Beldevo.Workflow.Process
         FlagRun = 0x100000,
         CompleteOrAbort = 0x180,
         CompleteMask = 0x680,
+        // 以下各值未见于代码: 按其调用者的意义
+        // 完成, 但有错(如无可校验的版面)
+        CompletedWithError = Complete | Fail,
+        // 完成, 有疑问(校验不符, 由消息报告, 文件已被剔除)
+        CompletedWithQuery = Complete,
+        // 不必运行而结束(如不生成预览)
+        Unstart = Complete,
+        // 被拒绝(无权处理)
+        Rejected = Fail,
+        // 被取消
+        Canceled = Aborted,
+        // 操作的严重错误, 操作的输入都被剔除
+        JP_OP_SEVERE_ERROR = Fail,
+        JP_OP_EXCEED_ERROR = Fail,
         // 终结状态的掩码(完成、失败、中止)
         Final = CompleteMask,
         Overwrite = Fail | Aborted,
