@@ -10,7 +10,7 @@ namespace Beldevo.Workflow.Process.Cloaks
 	[Serializable]
 	[DebuggerStepThrough]
 	public class DividedWork_persist : Beldevo.Ghost.Persist.PersistCloak<IDividedWorkItem>, 
-									IDividedWorkItem
+									IDividedWorkItem, ILoadFiring<IWorkItem>
 	{
 
 		#region Cloak infrastructures

@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.JTP.Norm;
+using Beldevo.Brabetra.Process;
+using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
+using Beldevo.PDF;
+using Xunit;
+
+namespace Brabetra.Tests
+{
+    // Commits files to a node inside the server as sources (SrcFile), as a hot folder does
+    [Serializable]
+    public class CommitSources : IServerService
+    {
+        public int NodeID;
+        public string[] Files;
+
+        public object Process()
+        {
+            var ids = Files.Select(f => DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var src = db.LoadOrCreate<SrcFile>((int)ResTypes.SrcFile, f);
+                db.SubmitChanges();
+                return src.ID;
+            })).ToArray();
+            return CommitHelper.Commit(NodeID, ids, new string[0]);
+        }
+    }
+
+    // Joins the normaliser's protocol (INormProtocol, 050) to an operation of a process inside the server, as the
+    // Norm JTP does, hands it pages made already (source, page PDF, page number, whether the PDF holds more
+    // pages) and completes it with a code
+    [Serializable]
+    public class NormPages : IServerService
+    {
+        public int JobID, ProcID, NodeNo, JTPID, Code;
+        public string[][] Pages;
+
+        public object Process()
+        {
+            var oper = new COORDINATORLib.OperClass((uint)JobID, (uint)ProcID, (uint)NodeNo, (uint)JTPID);
+            var norm = ExtPoint.Services.Find<INormProtocol>().Create();
+            norm.Init(oper, null);
+            var info = new DoPageInfoClass();
+            for (int i = 0; i < Pages.Length; i++)
+            {
+                info.Open(Pages[i][1]);
+                int no = int.Parse(Pages[i][2]);
+                norm.PageReady(i, new PDFPage(Pages[i][0], Pages[i][1], no, no, Pages[i][3] == "more" ? PageFileType.kImposition : PageFileType.kFlat, info.GetPageInfo(no)));
+                info.Close();
+            }
+            norm.Complete(Code);
+            return 0;
+        }
+    }
+
+    public class NormTests
+    {
+        // page no of a PDF as a PDF of its own
+        internal static string PagePDF(string pdf, int no, string path)
+        {
+            using (var src = PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            using (var doc = new PdfSharp.Pdf.PdfDocument())
+            {
+                doc.AddPage(src.Pages[no - 1]);
+                doc.Save(path);
+            }
+            return path;
+        }
+
+        // a PostScript file of the pages given (points)
+        internal static string MakePS(string dir, string name, params int[][] sizes)
+        {
+            string path = Path.Combine(dir, name + ".ps");
+            File.WriteAllLines(path, new[] { "%!PS-Adobe-3.0", "%%Pages: " + sizes.Length }
+                .Concat(sizes.SelectMany((s, i) => new[] { "%%Page: " + (i + 1) + " " + (i + 1), "%%BoundingBox: 0 0 " + s[0] + " " + s[1], "showpage" }))
+                .Concat(new[] { "%%EOF" }));
+            return path;
+        }
+
+        // the normaliser's registry settings (Normalizer Center) in the server's registry
+        internal static Action<string> NormCount(int count)
+        {
+            return dir =>
+            {
+                string key = Path.Combine(dir, "registry", "LocalMachine", "software", "beldevo", "brabetra", "normalizer center", "normalizer");
+                Directory.CreateDirectory(key);
+                File.WriteAllText(Path.Combine(key, "values.xml"), "<values>\n<value name=\"Count\"\ntype=\"int\">" + count + "</value>\n</values>\n");
+            };
+        }
+
+        internal static bool Said(ServerProcess server, int proc, string text)
+        {
+            lock (server.Output)
+                return server.Output.Any(o => o.Contains("proc " + proc + " ") && o.Contains(text));
+        }
+
+        [Fact]
+        public void TheNormJTPConnectsWithItsNormalisersAndRefusesToWithoutAny()
+        {
+            using (var server = new ServerProcess(NormCount(2)))
+            {
+                int jtp = JTPRuntimeTests.JTPOf(server, 100);
+                lock (server.Output)
+                    Assert.DoesNotContain(server.Output, o => o.StartsWith("JTP " + jtp + " "));
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = false }));
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = true }));
+            }
+            using (var server = new ServerProcess(NormCount(0)))
+            {
+                int jtp = JTPRuntimeTests.JTPOf(server, 100);
+                lock (server.Output)
+                    Assert.Contains(server.Output, o => o.StartsWith("JTP " + jtp + " (100): ") && o.Contains("External component"));
+                Assert.NotEqual(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = true }));
+            }
+        }
+
+        [Fact]
+        public void EachInputStopsAtItsPermissionCheckOrBeforeAndTheOperationFails()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Norm", 1, "", "");
+                int node = RipTests.Node(server, job, 100), next = RipTests.HeldNext(server, job, node, 100);
+                string pdf = RipTests.MakeTwoPDF(server.Dir), ps = MakePS(server.Dir, "two", new[] { 200, 150 }, new[] { 200, 150 });
+                string gone = JTPRuntimeTests.MakePDF(server.Dir, "gone", 1, null), damaged = Path.Combine(server.Dir, "damaged.pdf");
+                File.WriteAllText(damaged, "%PDF-1.4 not a PDF");
+
+                int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { pdf, ps, gone, damaged } });
+                File.Delete(gone);
+                try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
+                finally { lock (server.Output) File.WriteAllLines("/tmp/norm_out.txt", server.Output); }
+
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc).Status);
+                Assert.True(Said(server, proc, "没有规范化 PDF 文件的权限") && Said(server, proc, "没有规范化 PS/PDL 文件的权限"));
+                Assert.True(Said(server, proc, "文件不存在或解压失败") && Said(server, proc, "PDF 文件已损坏"));
+                lock (server.Output)
+                    Assert.Equal(1, server.Output.Count(o => o.Contains("proc " + proc + " ") && o.Contains("没有规范化 PDF")));
+                var jdf = new XmlDocument();
+                jdf.Load(Path.Combine(server.Share, "Jobs", string.Format("{0:x8}.jdf", proc)));
+                Assert.Equal("available", ((XmlElement)jdf.SelectSingleNode("//RunList[@ID='out_Page']")).GetAttribute("Status"));
+                Assert.Empty(RipTests.InputOf(server, next));
+            }
+        }
+
+        [Fact]
+        public void APDSIsUnzippedToTheJobsPagesRefusedThereAndRemovedADamagedOneFails()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Norm", 1, "", "");
+                int node = RipTests.Node(server, job, 100);
+                string two = RipTests.MakeTwoPDF(server.Dir);
+                Assert.Equal(0, new FileZip.Zip().ExecCompress(two, two, ""));
+                string damaged = Path.Combine(server.Dir, "damaged.pds");
+                File.WriteAllText(damaged, "not a package");
+
+                int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { Path.ChangeExtension(two, ".pds"), damaged } });
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+
+                string name = JTPRuntimeTests.Node(server, node).NodeID + "_two_pds_p0001.pdf";
+                Assert.True(Said(server, proc, "解压成功: ") && Said(server, proc, name) && Said(server, proc, "没有规范化 PDF 文件的权限"));
+                Assert.False(File.Exists(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", name)));
+                Assert.True(Said(server, proc, "规范化内部错误") && Said(server, proc, "规范化失败: " + damaged));
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc).Status);
+            }
+        }
+
+        [Fact]
+        public void PageInfoOpensAPlainPDFThroughTheNormalisersOpenerAndRefusesAUserPasswordOne()
+        {
+            Assert.True(StockTests._server.Value);
+            string dir = Path.Combine(Path.GetTempPath(), "norm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string locked = Path.Combine(dir, "locked.pdf");
+            using (var doc = new PdfSharp.Pdf.PdfDocument())
+            {
+                doc.AddPage();
+                doc.SecuritySettings.UserPassword = "user";
+                doc.SecuritySettings.OwnerPassword = "owner";
+                doc.Save(locked);
+            }
+
+            var info = new PageInfoClass();
+            info.OpenPDF(JTPRuntimeTests.MakePDF(dir, "plain", 3, null));
+            Assert.Equal(3, info.GetPageCount());
+            info.ClosePDF();
+            Assert.Throws<NotSupportedException>(() => new PageInfoClass().OpenPDF(locked));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void TheProtocolWritesThePagesOfAnOperationAsResourcesAndFlowsThemOnButRefusesASpotWhereItIsChecked()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Norm", 1, "", "");
+                int node = RipTests.Node(server, job, 100), next = RipTests.HeldNext(server, job, node, 100), jtp = JTPRuntimeTests.JTPOf(server, 100);
+                Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = false }));
+                string two = RipTests.MakeTwoPDF(server.Dir), one = JTPRuntimeTests.MakePDF(server.Dir, "one", 1, null);
+                int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { one, two } });
+                int no = JTPRuntimeTests.Node(server, node).NodeID;
+                string page = PagePDF(one, 1, Path.Combine(server.Dir, "one_p0001.pdf"));
+
+                server.Server.ProcessService(new NormPages
+                {
+                    JobID = job, ProcID = proc, NodeNo = no, JTPID = jtp,
+                    Pages = new[] { new[] { one, page, "1", "one" }, new[] { two, two, "1", "more" }, new[] { two, two, "2", "more" } },
+                });
+
+                var oper = JTPRuntimeTests.Oper(server, proc);
+                Assert.Equal(COORDINATORLib.OperStatus.Finished, oper.Status);
+                lock (server.Output)
+                    Assert.Equal(3, server.Output.Count(o => o.StartsWith("Page job " + job + " proc " + proc + " ")));
+                Assert.True(Said(server, proc, "[1]: " + page) && Said(server, proc, "[3]: " + two + " page 2"));
+                using (var db = server.Database())
+                {
+                    var outputs = db.Context.Resources.Where(o => o.NodeID == node && o.Type != 1).ToList();
+                    var single = outputs.Single(o => o.Type == 2);
+                    var file = outputs.Single(o => o.Type == 4);
+                    Assert.Equal(one, db.Context.Resources.Single(r => r.ID == db.Context.Depends.Single(d => d.Destination == single.ID).Source).Name.Trim());
+                    Assert.Equal(2, db.Context.Depends.Count(d => d.Source == file.ID && db.Context.Resources.Any(r => r.ID == d.Destination && r.Type == 3)));
+                    Assert.Equal(new[] { single.ID, file.ID }.OrderBy(o => o), RipTests.InputOf(server, next).OrderBy(o => o));
+                }
+                var jdf = new XmlDocument();
+                jdf.Load(Path.Combine(server.Share, "Jobs", string.Format("{0:x8}.jdf", proc)));
+                Assert.Equal("available", ((XmlElement)jdf.SelectSingleNode("//RunList[@ID='out_Page']")).GetAttribute("Status"));
+
+                // a page with a spot colour where the node checks spots: reported, its PDF deleted, the operation fails
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//AdvancedParams", "FZ_CheckSpotColor", "1" } });
+                int spotProc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { two } });
+                string spot = PagePDF(two, 2, Path.Combine(server.Dir, "two_p0002.pdf"));
+                server.Server.ProcessService(new NormPages
+                {
+                    JobID = job, ProcID = spotProc, NodeNo = no, JTPID = jtp, Pages = new[] { new[] { two, spot, "1", "one" } },
+                });
+                Assert.True(Said(server, spotProc, "页面含有专色, 不输出: " + two) && Said(server, spotProc, RipTests.Spot));
+                Assert.False(File.Exists(spot));
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, spotProc).Status);
+            }
+        }
+    }
+}
