@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.DB;
@@ -8,6 +11,14 @@ using Beldevo.Brabetra.JTP.Norm;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Collections;
+using Beldevo.Interop;
+using Beldevo.PDF.Creator;
+using Beldevo.Utils;
+using Beldevo.Workflow.Document;
+using Beldevo.Workflow.Process;
+using Beldevo.Workflow.Process.Divide;
+using Beldevo.Workflow.Process.Normalizer;
+using Beldevo.Workflow.Resource;
 using Beldevo.PDF;
 using Xunit;
 
@@ -56,6 +67,126 @@ namespace Brabetra.Tests
             }
             norm.Complete(Code);
             return 0;
+        }
+    }
+
+    // Puts the normaliser's work behind its licence check into the Norm JTP running in the server: an input
+    // wrapper before the JTP's own begins each PDF and PostScript source at the step after PreNormByType (which
+    // refuses here), as a licensed server goes on; the rest is the JTP's own
+    [Serializable]
+    public class BehindTheLicence : IServerService
+    {
+        public int JTPID;
+
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        internal static object Call(object obj, string method, params object[] args)
+        {
+            return obj.GetType().GetMethod(method, Private).Invoke(obj, args);
+        }
+
+        public object Process()
+        {
+            var jtps = (IDictionary)typeof(COORDINATORLib.Coordinator).GetField("_jtps", Private).GetValue(COORDINATORLib.Coordinator.Instance);
+            var slave = (IProcessHost)typeof(NormJTP).GetField("_slave", Private).GetValue(jtps[(uint)JTPID]);
+            WrapInput.Find(slave).Add(new AfterCheckWrap(), -1);
+            return 0;
+        }
+
+        [Serializable]
+        class AfterCheckWrap : IWrapInput
+        {
+            public bool Acceptable(Type inputType)
+            {
+                return false;
+            }
+
+            public bool Wrap(object input, IEnqueue call)
+            {
+                var item = (IWorkItem)input;
+                var doc = item.Origin as IDocItem;
+                var pdl = doc == null ? null : doc.ItemData as PdlFile;
+                if (pdl == null)
+                    return false;
+                var build = new ChaosBuilder(new UnitedDocBuilder(null));
+                item.Input = pdl.PathName.EndsWith(".pdf") ? (INormConsumer)new PDFAfterCheck(new NormPDF(build)) : new PSAfterCheck(new NormPDL(build));
+                call.Enqueue(item);
+                return true;
+            }
+        }
+
+        // NormPDF's consumption with the rest of PDFOper.Cryptor after its check (the opener registers the decrypters)
+        [Serializable]
+        class PDFAfterCheck : INormConsumer
+        {
+            private readonly NormPDF _pdf;
+
+            public PDFAfterCheck(NormPDF pdf)
+            {
+                _pdf = pdf;
+            }
+
+            class Proc : PDFProc
+            {
+                public Proc(NormPDF norm, INIFileAccessor ini) : base(norm, ini)
+                {
+                }
+
+                public int Next(string file)
+                {
+                    m_EmbedFont = m_NormPDF.m_NormHold.EmbedFont;
+                    m_PDFMerge = m_NormPDF.m_NormHold.ComHost.HostCOM<PDFMergingClass>();
+                    m_PageInfo = ExtPoint.Services.Find<IPDFOpen>().Open(m_NormPDF.m_NormHold.ComHost, file);
+                    return PDFNextprocess();
+                }
+            }
+
+            public bool Consume(IResHold res, NormHold norm, IWorkItem item)
+            {
+                if (!_pdf.PreNorm(norm, item))
+                    return false;
+                var args = new object[] { item, null };
+                Call(_pdf, "GenParam", args);
+                _pdf._Param().OperNorm.PreProcess(item);
+                Call(_pdf, "Load", norm.ComHost);
+                _pdf.m_NormHold = norm;
+                _pdf.PostNorm(norm, item, new Proc(_pdf, (INIFileAccessor)args[1]).Next(((PdlFile)item.Origin).PathName));
+                res.Release();
+                return true;
+            }
+
+            public bool PreNorm(NormHold norm, IWorkItem item) { return _pdf.PreNorm(norm, item); }
+            public void FillParam(NormHold norm, IWorkItem item, out NormItem param) { _pdf.FillParam(norm, item, out param); }
+            public void PostNorm(NormHold norm, IWorkItem item, int result) { _pdf.PostNorm(norm, item, result); }
+            public void Broken(NormHold norm, IWorkItem item, Exception e) { _pdf.Broken(norm, item, e); }
+        }
+
+        // NormPDL's consumption up to its check: the normalising (Normalizing.Run) goes on with the PDF Creator
+        [Serializable]
+        class PSAfterCheck : INormConsumer
+        {
+            private readonly NormPDL _ps;
+
+            public PSAfterCheck(NormPDL ps)
+            {
+                _ps = ps;
+            }
+
+            public bool Consume(IResHold res, NormHold norm, IWorkItem item)
+            {
+                var param = (NormParam)((IExecItem)((IDividedWorkItem)item).Ancestor()).Step.Parameter;
+                typeof(NormPDL).GetField("_param", Private).SetValue(_ps, param);
+                _ps.m_ini = new INIFileAccessor(param.Ticket);
+                Call(_ps, "Load", norm.ComHost);
+                _ps.m_NormHold = norm;
+                _ps.m_PDFMerge = norm.ComHost.HostCOM<PDFMergingClass>();
+                return false;
+            }
+
+            public bool PreNorm(NormHold norm, IWorkItem item) { return _ps.PreNorm(norm, item); }
+            public void FillParam(NormHold norm, IWorkItem item, out NormItem param) { _ps.FillParam(norm, item, out param); }
+            public void PostNorm(NormHold norm, IWorkItem item, int result) { _ps.PostNorm(norm, item, result); }
+            public void Broken(NormHold norm, IWorkItem item, Exception e) { _ps.Broken(norm, item, e); }
         }
     }
 
@@ -133,8 +264,7 @@ namespace Brabetra.Tests
 
                 int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { pdf, ps, gone, damaged } });
                 File.Delete(gone);
-                try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
-                finally { lock (server.Output) File.WriteAllLines("/tmp/norm_out.txt", server.Output); }
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
 
                 Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc).Status);
                 Assert.True(Said(server, proc, "没有规范化 PDF 文件的权限") && Said(server, proc, "没有规范化 PS/PDL 文件的权限"));
@@ -242,6 +372,57 @@ namespace Brabetra.Tests
                 Assert.True(Said(server, spotProc, "页面含有专色, 不输出: " + two) && Said(server, spotProc, RipTests.Spot));
                 Assert.False(File.Exists(spot));
                 Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, spotProc).Status);
+            }
+        }
+
+        [Fact]
+        public void WithAPEPFileTheVerifyStepRunsFirstAndTheNormTakesTheFilesItDidNotReject()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Norm", 1, "", "");
+                int gen = RipTests.Node(server, job, 45), node = RipTests.Node(server, job, 100);
+                server.Server.ProcessService(RipTests.ScreenParams(gen));
+                Assert.Equal(0, RipTests.Run(server, gen, RipTests.MakeTwoPDF(server.Dir)).ErrorTag);
+                string codes = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", JTPRuntimeTests.Node(server, gen).NodeID + "_two.pdf");
+                string plain = JTPRuntimeTests.MakePDF(server.Dir, "plain", 1, null), pep = Path.Combine(server.Dir, "pep.pdf");
+                File.WriteAllText(pep, "%PDF-1.4\n1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n2 0 obj << /Type /Pages /Kids [] /Count 0 >> endobj\n" +
+                    "4 0 obj << /Filter /FNRC_PEP /V 1 >> endobj\ntrailer << /Root 1 0 R /Size 5 /Encrypt 4 0 R >>\n%%EOF\n");
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ThinPDFParams", "FilePerPage", "false" } });
+
+                int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { pep, codes, plain } });
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+
+                List<string> lines;
+                lock (server.Output)
+                    lines = server.Output.Where(o => o.Contains("proc " + proc + " ")).ToList();
+                int rejected = lines.FindIndex(o => o.Contains("没有 PEP RIP, 不能校验: " + codes));
+                Assert.True(rejected >= 0 && rejected < lines.FindIndex(o => o.Contains("没有规范化 PDF 文件的权限")));
+                Assert.True(Said(server, proc, "规范化失败: " + pep) && Said(server, proc, "规范化失败: " + plain));
+                Assert.False(Said(server, proc, "规范化失败: " + codes));
+            }
+        }
+
+        [Fact]
+        public void BehindTheLicenceThePagesOfAPDFAndAPostScriptBecomePagePDFsWithPreviewsWrittenAsPages()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Norm", 1, "", "");
+                int node = RipTests.Node(server, job, 100), jtp = JTPRuntimeTests.JTPOf(server, 100);
+                server.Server.ProcessService(new BehindTheLicence { JTPID = jtp });
+                string pdf = RipTests.MakeTwoPDF(server.Dir), ps = MakePS(server.Dir, "two", new[] { 200, 150 }, new[] { 300, 200 });
+
+                int proc = (int)server.Server.ProcessService(new CommitSources { NodeID = node, Files = new[] { pdf, ps } });
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+
+                Assert.Equal(COORDINATORLib.OperStatus.Finished, JTPRuntimeTests.Oper(server, proc).Status);
+                string pages = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages"), no = JTPRuntimeTests.Node(server, node).NodeID.ToString();
+                foreach (string name in new[] { "_two_pdf_p0001", "_two_pdf_p0002", "_two_ps_p0001", "_two_ps_p0002" })
+                {
+                    Assert.True(File.Exists(Path.Combine(pages, no + name + "_Pre.jpg")), name);
+                    Assert.True(Said(server, proc, no + name + ".pdf page 1 "), name);
+                }
             }
         }
     }

@@ -362,7 +362,7 @@ namespace Beldevo.Brabetra.JTP
 						oper.OpOver((uint)Beldevo.Workflow.Process.ErrorCode.JDFFileOpenFailed);
 						continue;
 					}
-					try { this.RunOP(oper); } catch (Exception dbg) { Console.WriteLine("DBG " + dbg); throw; }
+					this.RunOP(oper);
 
 					//move to (ResourceIdle/request) another product
 					MonitorLoad();

@@ -493,10 +493,11 @@ namespace COORDINATORLib
 
         #region IJobRes
 
-        /// <summary>The job's pages folder, with its separator at the end (names are appended to it).</summary>
+        /// <summary>The job's pages folder, a path of this system with its separator at the end (names are appended to it).</summary>
         public void GetPagesLoc(out string pbstrPagesLoc)
         {
-            pbstrPagesLoc = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)_jobID) + Path.DirectorySeparatorChar;
+            string path = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)_jobID);
+            pbstrPagesLoc = path.Replace('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         }
 
         // the pages written by this operation, by their ids (from 1)

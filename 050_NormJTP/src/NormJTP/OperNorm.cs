@@ -138,7 +138,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         }
         [ComImport, Guid("200071ED-A18D-403A-A8AE-15E7F629CC33")]
         [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-        interface IColorModeJudge
+        internal interface IColorModeJudge
         {
             [DispId(1)]
             void SetNext([In, MarshalAs(UnmanagedType.IUnknown)] Object pNext);

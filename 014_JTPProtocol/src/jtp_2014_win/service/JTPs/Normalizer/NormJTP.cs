@@ -226,6 +226,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 throw new COMException();
             }
 
+            _dotVerify.Initiate();
             _slave.Initiate();
             _preview.Initiate();
             base.Connect(pIUnk, dwJTPID);
