@@ -190,6 +190,39 @@ namespace Brabetra.Tests
         }
     }
 
+    // Keeps the fonts named as found missing (through the coordinator's IFontEvent), keeps at most maxNum
+    // (LackFontSetup) and completes an operation's protocol through 021's LimitAbsentFont; the fonts kept
+    [Serializable]
+    public class LimitLackFonts : IServerService
+    {
+        public string Fonts;
+        public int MaxNum;
+
+        class Next : IOperNorm
+        {
+            public int Code = -1;
+            public void Init(IOper oper, IProcessHost host) { }
+            public void PageGen(int inx, IDocItem page) { }
+            public void PageReady(int inx, IDocItem page) { }
+            public void Complete(int code) { Code = code; }
+            public void PostPreviewGen(IDocItem page, string jpgPath) { }
+            public void PreProcess(IWorkItem item) { }
+            public object WrapBmpGen(IDocItem page, IComHost host, object bmpGen) { return bmpGen; }
+        }
+
+        public object Process()
+        {
+            uint result;
+            ((IFontEvent)COORDINATORLib.Coordinator.Instance).AddLackFont(Fonts, out result);
+            var db = Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance();
+            db.Execute("UPDATE LackFontSetup SET MaxNum = " + MaxNum);
+            var next = new Next();
+            new OperLimitAbsentFont { Next = next, Oper = new COORDINATORLib.OperClass(0, 0, 0, 0) }.Complete(2);
+            var kept = db.CreateTable("Fonts", "SELECT LackFontName FROM LackFonts ORDER BY LackFont").Rows.Cast<System.Data.DataRow>();
+            return next.Code + ":" + string.Join(",", kept.Select(o => o[0].ToString().Trim()));
+        }
+    }
+
     public class NormTests
     {
         // page no of a PDF as a PDF of its own
@@ -423,6 +456,72 @@ namespace Brabetra.Tests
                     Assert.True(File.Exists(Path.Combine(pages, no + name + "_Pre.jpg")), name);
                     Assert.True(Said(server, proc, no + name + ".pdf page 1 "), name);
                 }
+            }
+        }
+
+        class Protocol : IOperNorm
+        {
+            public int Code = -1;
+            public void Init(IOper oper, IProcessHost host) { }
+            public void PageGen(int inx, IDocItem page) { }
+            public void PageReady(int inx, IDocItem page) { }
+            public void Complete(int code) { Code = code; }
+            public void PostPreviewGen(IDocItem page, string jpgPath) { }
+            public void PreProcess(IWorkItem item) { }
+            public object WrapBmpGen(IDocItem page, IComHost host, object bmpGen) { return bmpGen; }
+        }
+
+        [Fact]
+        public void TheOperationEndsFailedWithARejectedOrErringItemAbortedWithAnAbortedOneElseDone()
+        {
+            Func<ItemStatus, int> over = status =>
+            {
+                var protocol = new Protocol();
+                CompleteOper.OpOver(status, protocol);
+                return protocol.Code;
+            };
+            Assert.Equal(new[] { 2, 2, 2, 1, 0, 0 }, new[] { ItemStatus.Rejected, ItemStatus.CompletedWithError | ItemStatus.Abort,
+                ItemStatus.JP_OP_SEVERE_ERROR, ItemStatus.Abort | ItemStatus.Canceled, ItemStatus.Unstart, ItemStatus.CompletedWithQuery }.Select(over));
+        }
+
+        [Fact]
+        public void TheTicketTakesTheNodesParameters()
+        {
+            var doc = new XmlDocument();
+            doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Elecroc", "JTPs", "Norm.xml"));
+            var thin = (XmlElement)doc.SelectSingleNode("//ThinPDFParams");
+            thin.SetAttribute("FilePerPage", "false");
+            thin.SetAttribute("ColorImageCompressionMode", "JPEG75");
+            ((XmlElement)doc.SelectSingleNode("//AdvancedParams")).SetAttribute("FZ_Box", "TrimBox");
+            ((XmlElement)doc.SelectSingleNode("//PSToPDFConversionParams")).SetAttribute("FZ_DefaultPageSize", "200 150.5");
+
+            var ticket = new INIFileAccessor(new BasicNormJobTicket(null, doc).Ticket);
+            Assert.Equal(new[] { "0", "11", "75", "2", "2", "200.00 150.50", "All", "SimSun" },
+                new[] { ticket["7", "FP"], ticket["5", "CCM"], ticket["5", "CJQ"], ticket["5", "GCM"], ticket["4", "B"], ticket["1", "PS"], ticket["0", "PR"], ticket["3", "DFS"] });
+        }
+
+        [Fact]
+        public void ClippedPagesAreOrderedAsTheBindingSaysAndPagesSelectedByRanges()
+        {
+            Func<ClipType, string> order = type => string.Join(" ", ClipPdfHelper.BuildPageOrder(3, type, "f")
+                .OrderBy(o => o.DestPageNo).Select(o => o.OrignPageNo + (o.IsClip ? (o.LeftOrRight == 0 ? "L" : "R") : "")));
+            Assert.Equal("1L 1R 2L 2R 3L 3R", order(ClipType.LeftNormal));
+            Assert.Equal("1 2L 2R 3", order(ClipType.LeftFirstNoClip));
+            Assert.Equal("1R 1L 2R 2L 3R 3L", order(ClipType.RightNormal));
+
+            var selector = new Selector("2-3,5", 4);
+            Assert.Equal(new object[] { 2, 3 }, selector.getSelectedPages().ToArray());
+            Assert.True(!selector.SelectedAll && new Selector("All", 4).SelectedAll);
+        }
+
+        [Fact]
+        public void TheMissingFontsKeptAreTheNewestUpToTheirLimit()
+        {
+            using (var server = new ServerProcess())
+            {
+                Assert.Equal("2:Song,Hei,Kai", (string)server.Server.ProcessService(new LimitLackFonts { Fonts = "Song;Hei\nSong;Kai", MaxNum = 5 }));
+                Assert.Equal("2:Kai,Fang", (string)server.Server.ProcessService(new LimitLackFonts { Fonts = "Fang", MaxNum = 2 }));
+                Assert.True(Said(server, 0, "共删除 2 个字体"));
             }
         }
     }

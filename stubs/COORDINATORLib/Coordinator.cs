@@ -341,7 +341,7 @@ namespace COORDINATORLib
             var db = Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance();
             foreach (string name in names)
             {
-                string quoted = "N'" + name.Replace("'", "''") + "'";
+                string quoted = "'" + name.Replace("'", "''") + "'";
                 if (Convert.ToInt32(db.ExecuteScalar("SELECT COUNT(*) FROM LackFonts WHERE LackFontName = " + quoted)) == 0)
                     db.Execute("INSERT INTO LackFonts (LackFontName) VALUES (" + quoted + ")");
             }
