@@ -85,10 +85,16 @@ namespace Brabetra.Tests
             return obj.GetType().GetMethod(method, Private).Invoke(obj, args);
         }
 
-        public object Process()
+        // the JTP the coordinator runs
+        internal static object Running(int jtpID)
         {
             var jtps = (IDictionary)typeof(COORDINATORLib.Coordinator).GetField("_jtps", Private).GetValue(COORDINATORLib.Coordinator.Instance);
-            var slave = (IProcessHost)typeof(NormJTP).GetField("_slave", Private).GetValue(jtps[(uint)JTPID]);
+            return jtps[(uint)jtpID];
+        }
+
+        public object Process()
+        {
+            var slave = (IProcessHost)typeof(NormJTP).GetField("_slave", Private).GetValue(Running(JTPID));
             WrapInput.Find(slave).Add(new AfterCheckWrap(), -1);
             return 0;
         }
@@ -223,6 +229,18 @@ namespace Brabetra.Tests
         }
     }
 
+    // The normalisers a running Norm JTP has loaded (INormInfo)
+    [Serializable]
+    public class NormStatus : IServerService
+    {
+        public int JTPID;
+
+        public object Process()
+        {
+            return ((INormInfo)BehindTheLicence.Running(JTPID)).NormStatus();
+        }
+    }
+
     public class NormTests
     {
         // page no of a PDF as a PDF of its own
@@ -270,8 +288,7 @@ namespace Brabetra.Tests
             using (var server = new ServerProcess(NormCount(2)))
             {
                 int jtp = JTPRuntimeTests.JTPOf(server, 100);
-                lock (server.Output)
-                    Assert.DoesNotContain(server.Output, o => o.StartsWith("JTP " + jtp + " "));
+                Assert.Equal(2, (int)server.Server.ProcessService(new NormStatus { JTPID = jtp }));
                 Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = false }));
                 Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = jtp, Start = true }));
             }
