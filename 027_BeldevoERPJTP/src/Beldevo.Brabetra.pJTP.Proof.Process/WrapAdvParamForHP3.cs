@@ -20,7 +20,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
             {
                 return false;
             }
-            IContext dict = item.StepDict();
+            ContextDict dict = item.StepDict();
             var peek = dict.Find<OperItem>();
             string advType = PostProofJDF.GetAdvParamType(peek.Jdf).ToLower();
             if(string.Compare(advType , "hp3" ,true) != 0)

@@ -16,7 +16,6 @@ using Beldevo.Brabetra.JTP.Proof;
 using Beldevo.Brabetra.JTP.Proof.Rip;
 using Beldevo.Brabetra.JTP.Proof.Print;
 using Beldevo.Interop;
-using Beldevo.Workflow.IJP;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.IJP;
 using Beldevo.Workflow.Process.RIP;
@@ -72,7 +71,7 @@ namespace Beldevo.Brabetra.JTP.Print
             FilterChain.InstallFilter<IWrapInputV>(SlaveRIP, new WrapChainOrdered(-1));
 
             SlaveRIP.Install(new PIOverMedia());
-            SlaveRIP.Install(new PICheckProofLine());
+            SlaveRIP.Install(new RIP.PICheckProofLine());
 
 
             SlaveRIP.Install(new PIPIRReady());
@@ -81,7 +80,7 @@ namespace Beldevo.Brabetra.JTP.Print
             SlaveRIP.Install(new PITraceProvider("Elecroc.GrayPrint"));
 
 
-            FilterChain.InstallFilter<IWrapInputV, WrapProgress>(SlaveRIP);
+            FilterChain.InstallFilter<IWrapInputV, Proof.Rip.WrapProgress>(SlaveRIP);
             #endregion
 
             #region IJP-slave 1
@@ -150,7 +149,7 @@ namespace Beldevo.Brabetra.JTP.Print
             IComHost maker = COMActivator.CreateExeHost(host);
             IClrHost center = maker.CLRHost();
 
-            string guiPath = (string)center.HostSvc("GetElecrocParam", new object[] { null, "PrinterJtp_SetupDir" });
+            string guiPath = (string)center.HostSvc("GetBrabetraParam", new object[] { null, "PrinterJtp_SetupDir" });
             maker.Shutdown();
 
             //RIPInstance:
@@ -289,7 +288,7 @@ namespace Beldevo.Brabetra.JTP.Print
                 MinWaits = 30,
                 MaxWaits = 60,
             };
-            foreach (var at in ripInsts.Items)
+            foreach (IResInst at in ripInsts.Items)
             {
                 at.Resource.Register(wait);
             }

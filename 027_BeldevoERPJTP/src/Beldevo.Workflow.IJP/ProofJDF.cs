@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using Beldevo.Color;
 using Beldevo.Brabetra.JTP.Proof.Print;
-using Beldevo.Brabetra.Screen.FMScreen;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.ProofColor;

@@ -10,7 +10,7 @@ namespace Beldevo.Brabetra.JTP.Print.JDF
 		{
 			_HostName = machineName;
 
-			_deviceName = com.ComHost.CLRHost().HostSvc<string>(
+			_deviceName = Beldevo.Interop.COMActivator.CLRHost(com.ComHost).HostSvc<string>(
 				"GetDeviceParam",
 				jtpID, "DeviceName"
 				);

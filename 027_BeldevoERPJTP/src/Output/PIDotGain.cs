@@ -3,8 +3,6 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
 	using System;
 	using Beldevo.Workflow.Document;
 	using Beldevo.Workflow.Process;
-	using Beldevo.Workflow.Process.RIP.AA;
-	using Beldevo.Workflow.Process.RIP.AA.RipMin;
 	using Beldevo.Workflow.Process.IJP;
 
 	[Serializable]

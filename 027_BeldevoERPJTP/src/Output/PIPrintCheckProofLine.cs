@@ -2,7 +2,6 @@ namespace Beldevo.Brabetra.JTP.Print.Print
 {
 	using System;
 	using Beldevo.Workflow.Document;
-	using Beldevo.Workflow.Path;
 	using Beldevo.Workflow.Process;
 	using Beldevo.Workflow.Process.IJP;
 	using Beldevo.Color;

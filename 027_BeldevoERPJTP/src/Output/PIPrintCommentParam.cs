@@ -1,7 +1,6 @@
 namespace Beldevo.Brabetra.JTP.Proof.Print
 {
 	using Beldevo.Workflow.Process;
-	using Beldevo.Workflow.Process.JTP;
 	using Beldevo.Brabetra.JTP.Proof.JDF;
 
 	class WrapCommentParam : WrapInputV

@@ -2,10 +2,8 @@ namespace Beldevo.Brabetra.JTP.Print.Print
 {
 	using System;
 	using Beldevo.Workflow.Document;
-	using Beldevo.Workflow.Path;
 	using Beldevo.Workflow.Process;
 	using Beldevo.Color;
-	using Beldevo.Workflow.Process.IJP.Rips;
 	using Beldevo.Workflow.Process.RIP.Ticket;
 	using Beldevo.Brabetra.JTP.Print.Rip;
 	using Beldevo.Brabetra.JTP.Print.Print;

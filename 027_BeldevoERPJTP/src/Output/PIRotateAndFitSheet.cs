@@ -5,16 +5,6 @@ namespace Beldevo.Brabetra.JTP.Print.Rip
 	using Beldevo.Workflow.Process;
 	using Beldevo.Workflow.Process.RIP;
 	using Beldevo.Workflow.Process.RIP.Ticket;
-	using Beldevo.Workflow.Process.IJP.Rips;
-	using Beldevo.Workflow.Process.RIP.AA;
-	using Beldevo.Workflow.Process.RIP.AA.RipMin;
-	using Beldevo.Workflow.Process.RIP.AA.Dots;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.LineScreen;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.Mask;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.PostClip;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Default;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Can;
     using Beldevo.Brabetra.JTP.Screen.Plugin;
 
 	[Serializable]
@@ -64,7 +54,7 @@ namespace Beldevo.Brabetra.JTP.Print.Rip
 				var dict = context.RipDict();
 				var inputDict = dict[RipDictKey.InputDict] as IDictionary;
 				var paramDict = dict[RipDictKey.ParamDict] as IDictionary;
-				var inputDevice = dict.DeviceDict() as IDictionary;
+				var inputDevice = dict[RipDictKey.Device] as IDictionary;
 				var deviceParam = item.StepDict().Find<RipDotParam>();
 				var dotParam = item.StepDict().Find<ScaleParam>();
 				

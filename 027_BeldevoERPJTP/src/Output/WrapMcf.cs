@@ -3,7 +3,6 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
 	using System;
 	using Beldevo.Workflow.Document;
 	using Beldevo.Workflow.Process;
-	using Beldevo.Workflow.Process.CFE;
 	using Beldevo.Workflow.Process.IJP;
 	using Beldevo.Brabetra.JTP.Proof.ProofColor;
 

@@ -1,7 +1,6 @@
 namespace Beldevo.Brabetra.JTP.Print.Rip {
     using Beldevo.Brabetra;
     using Beldevo.Brabetra.JTP.Proof.Rip;
-    using Beldevo.Brabetra.Rip;
     using System;
 
     public abstract class PrintLimitSize {

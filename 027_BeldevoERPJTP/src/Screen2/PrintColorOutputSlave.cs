@@ -3,15 +3,6 @@ namespace Beldevo.Brabetra.JTP.Proof
 	using Beldevo.Workflow.Process;
 	using Beldevo.Workflow.Process.ProofColor;
 	using Beldevo.Brabetra.JTP.Proof.ProofColor;
-	using Beldevo.Workflow.Process.RIP.AA;
-	using Beldevo.Workflow.Process.RIP.AA.RipMin;
-	using Beldevo.Workflow.Process.RIP.AA.Dots;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.LineScreen;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.Mask;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Basic.PostClip;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Default;
-	using Beldevo.Workflow.Process.RIP.AA.Dots.Can;
 
 	public class ProofColorSlave
 	{

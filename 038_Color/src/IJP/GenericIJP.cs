@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Beldevo.Workflow;
 using Beldevo.Interop;
-using Beldevo.Relax;
 using Beldevo.Color.IJP;
 using Beldevo.FeedDot;
 using Beldevo.Brabetra.JTP;

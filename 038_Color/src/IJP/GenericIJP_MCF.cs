@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Beldevo.Workflow;
 using Beldevo.Interop;
-using Beldevo.Relax;
 using Beldevo.Color.IJP;
 using Beldevo.FeedDot;
 using Beldevo.Color.ProofColor;

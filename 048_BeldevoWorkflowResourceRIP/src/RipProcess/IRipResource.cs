@@ -25,6 +25,8 @@ namespace Beldevo.Workflow.Resource.RIP
 		All = MS | Kodak | Konica,
 		// 以下各位的值未见于代码
 		TYWF = 1 << 5, PDFInfo = 1 << 6, PDFDocVerify = 1 << 7,
+		// 打样(RIPProof)与灰度打印(GrayPrint)的色彩管理, 值未见于代码
+		RIP = 1 << 8, Gray = 1 << 9,
 	}
 
 }

@@ -110,11 +110,11 @@ namespace Beldevo.Interop
         }
 
         // the native helper kills a host that hangs past the time given; nothing hangs here
-        public static void TimedKill(IComHost host, int milliseconds)
+        public static void TimedKill(this IComHost host, int milliseconds)
         {
         }
 
-        public static void TimedNow(IComHost host)
+        public static void TimedNow(this IComHost host)
         {
         }
     }

@@ -1,12 +1,9 @@
 using System;
 using Beldevo.Color.ProofColor;
-using Beldevo.ColorCore;
 using Beldevo.Brabetra.JTP.Proof.JDF;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Document.ImageData;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.ProofColor;
-using Beldevo.Workflow.Document.DigiPress;
 
 namespace Beldevo.Brabetra.JTP.Proof.ProofColor
 {

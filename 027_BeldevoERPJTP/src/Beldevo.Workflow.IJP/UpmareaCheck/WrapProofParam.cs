@@ -1,8 +1,6 @@
 using Beldevo.Color.ProofColor;
-using Beldevo.ColorCore;
 using Beldevo.Brabetra.JTP.Proof.JDF;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Document.ImageData;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.ProofColor;
 

@@ -13,7 +13,7 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF
             XmlDocument jdf = oper.Jdf;
             var list = jdf.SelectNodes(".//RunList[@ID='in_Pdl']//FileSpec");
             IEnumerable<XmlElement> lst = list.Cast<XmlElement>();
-            return lst.Select(e => new ColorDataFile(e.GetAttribute("FileName")).Activate());
+            return lst.Select(e => ProductItemAct.Activate(new ColorDataFile(e.GetAttribute("FileName"))));
         }
 
     }

@@ -5,11 +5,9 @@ using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Process.RIP.Ticket;
 using Beldevo.Workflow.Process.RIP;
-using Beldevo.Workflow.Operation;
 using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Brabetra.JTP.Print.Print;
 using Beldevo.Brabetra.JTP.Screen;
-using Beldevo.Brabetra.JTP.Print.Plugin;
 using System.Linq;
 
 namespace Beldevo.Brabetra.JTP.Print.Rip
@@ -18,7 +16,7 @@ namespace Beldevo.Brabetra.JTP.Print.Rip
     /// 灰度打印预分色
     /// </summary>
     [Serializable]
-    public class DivideGrayPrintPresep : WrapDivideV, IPlugin, IPluginInit
+    public class DivideGrayPrintPresep : DividePresep, IPlugin, IPluginInit
     {
         public override int Ordinal { get { return 16; } }
 

@@ -76,7 +76,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
                 IDividedWorkItem div = item as IDividedWorkItem;
                 if (div.DivideIndex is CopyIndex)
                 {
-                    CopyIndex copy = div.DivideIndex as CopyIndex;
+                    CopyIndex copy = (CopyIndex)div.DivideIndex;
                     oper.Report("Proof", string.Format(Resource.ReplicateCopy, item.Caption, copy.CopyNo + 1, copy.TotalCopy), 0);
                 }
                 oper.Report("Proof", string.Format(Resource.PrintStart, item.Caption), 0);

@@ -8,7 +8,6 @@ using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Resource.RDT;
 using Beldevo.Workflow.Resource.ProofColor;
 using Beldevo.Workflow.Resource.IJP;
-using Beldevo.Color.RDT;
 using Beldevo.Workflow.Process.IJP;
 using System.Xml;
 using Beldevo.Brabetra.JTP.Progress;
@@ -42,7 +41,7 @@ namespace Beldevo.Brabetra.JTP.Proof
             SlaveRDT.Install(new PIDstImage());
             FilterChain.InstallFilter<IWrapInputV, WrapRDTParam>(SlaveRDT);
             SlaveRDT.Install(new PIRDTParam());
-            FilterChain.InstallFilter<IWrapInputV, WrapProgress>(SlaveRDT);
+            FilterChain.InstallFilter<IWrapInputV, RDT.WrapProgress>(SlaveRDT);
 
             SlaveRDT.Install(new PITraceProvider("Elecroc.RDTProof")); //trace
             SlaveRDT.Install(new PITraceRDT());

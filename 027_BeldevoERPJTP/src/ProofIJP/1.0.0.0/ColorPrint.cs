@@ -76,7 +76,7 @@ namespace Beldevo.Brabetra.JTP.Print
             SlaveRIP.Install(new PITraceDef());
             SlaveRIP.Install(new PITraceProvider("Brabetra.ColorPrint"));
             
-            FilterChain.InstallFilter<IWrapInputV, WrapProgress>(SlaveRIP);
+            FilterChain.InstallFilter<IWrapInputV, Proof.Rip.WrapProgress>(SlaveRIP);
 
             SlaveIJP = ProcessingExAct.Activate();
             Processing.ResourceBasedV(SlaveIJP);
@@ -216,7 +216,7 @@ namespace Beldevo.Brabetra.JTP.Print
                 MinWaits = 30,
                 MaxWaits = 60,
             };
-            foreach (var ri in rc.Items)
+            foreach (IResInst ri in rc.Items)
                 ri.Resource.Register(im);
         }
             

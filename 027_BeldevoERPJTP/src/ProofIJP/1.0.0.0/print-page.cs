@@ -7,7 +7,6 @@ using Beldevo.Workflow.Resource.RIP;
 using Beldevo.Workflow.Process.RIP;
 
 using Beldevo.Brabetra;
-using Beldevo.Brabetra.JDF.Proof;
 using Beldevo.Brabetra.JTP.Print.JDF;
 using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Brabetra.JTP.Print.Rip;

@@ -278,7 +278,7 @@ namespace Beldevo.Brabetra.JTP.Print.JDF
 					skey = string.Format("({0})", seps[n]);
 				}
 				scr[n].Recalc();
-				scr[n].RipTicket(Incr, ref lists);
+				scr[n].RipTicket(Incr, out lists);
 				lists[lists.Count - 1] = 100;
 				dictRet[skey] = lists.ToArray();
 			}

@@ -1,14 +1,9 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Beldevo.Brabetra.JTP.Radial;
-using Beldevo.Brabetra.JTP.Ripper;
-using Beldevo.Brabetra.JTP.Ripper.Wrapper;
 using Beldevo.Brabetra.JTP.Print.Print;
-using Beldevo.Workflow.Code;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Util;
 
 namespace Beldevo.Brabetra.JTP.Proof.Print
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using Beldevo.Brabetra.JTP.Ripper;
 using Beldevo.Brabetra.JTP.Proof.JDF;
-using Beldevo.Workflow.Code;
 using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.Proof.Print

@@ -1,5 +1,4 @@
 using System;
-using Beldevo.Color.DotEffect;
 using Beldevo.RIP.Local;
 using System.Diagnostics;
 using Beldevo.Color.IJP;

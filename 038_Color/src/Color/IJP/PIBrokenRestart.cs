@@ -1,5 +1,4 @@
 using System;
-using Beldevo.Color.DotEffect;
 using Beldevo.Workflow.Resource;
 using Beldevo.Color.IJP;
 
@@ -28,7 +27,7 @@ namespace Beldevo.Workflow.Process.IJP
             public override void Broken(IWorkItem item, ContextDict ctx, Exception exp)
             {
                 base.Broken(item, ctx, exp);
-                ctx.Find<IJPHold>().IJP.Reload();
+                ((Beldevo.Workflow.Resource.IResInst)ctx.Find<IJPHold>().IJP).Reload();
             }
         }
         #endregion

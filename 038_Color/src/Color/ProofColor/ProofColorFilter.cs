@@ -1,6 +1,5 @@
 using System;
 using Beldevo.Color.ProofColor;
-using Beldevo.Color.DotEffect;
 using System.Diagnostics;
 
 namespace Beldevo.Workflow.Process.ProofColor

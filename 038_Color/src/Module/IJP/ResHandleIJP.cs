@@ -1,6 +1,5 @@
 using Beldevo.Color.IJP;
 using Beldevo.Interop;
-using Beldevo.Workflow.Module.Resource;
 using System;
 using System.Linq;
 

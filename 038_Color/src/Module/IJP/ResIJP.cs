@@ -1,7 +1,6 @@
 using Beldevo.Color.IJP;
 using Beldevo.Contexting;
 using Beldevo.Interop;
-using Beldevo.Workflow.Module.Resource;
 using Beldevo.Workflow.Resource;
 using System;
 
@@ -136,7 +135,7 @@ namespace Beldevo.Workflow.Resource.IJP
         {
             if (DoLoad())
             {
-                Idle.Attach(Resource);
+                Idle.Attach((IResource2)Resource);
                 return true;
             }
 
@@ -146,7 +145,7 @@ namespace Beldevo.Workflow.Resource.IJP
         public override void Unload()
         {
             DoUnload();
-            Idle.Detach(Resource);
+            Idle.Detach((IResource2)Resource);
         }
 
         protected override IResource CreateImp()

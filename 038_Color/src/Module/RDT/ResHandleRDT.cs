@@ -1,6 +1,5 @@
 using Beldevo.Color;
 using Beldevo.Interop;
-using Beldevo.Workflow.Module.Resource;
 using Beldevo.Workflow.Resource;
 using System;
 using System.IO;
@@ -147,7 +146,7 @@ namespace Beldevo.Workflow.Resource.RDT
                 try
                 {
                     // Ignore any 
-                    host.ForceExit(0);
+                    ((IComHostRun)host).ForceExit(0);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(rdt);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(host);
                 }

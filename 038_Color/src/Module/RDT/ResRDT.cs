@@ -1,7 +1,6 @@
 using Beldevo.Color;
 using Beldevo.Contexting;
 using Beldevo.Interop;
-using Beldevo.Workflow.Module.Resource;
 using Beldevo.Workflow.Resource;
 using System;
 using System.IO;
@@ -141,7 +140,7 @@ namespace Beldevo.Workflow.Resource.RDT
                 try
                 {
                     // Ignore any 
-                    host.ForceExit(0);
+                    ((IComHostRun)host).ForceExit(0);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(rdt);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(host);
                 }

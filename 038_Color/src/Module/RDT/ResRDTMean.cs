@@ -1,5 +1,4 @@
 using Beldevo.Color;
-using Beldevo.Workflow.Module.Resource;
 using Beldevo.Workflow.Resource;
 using System;
 

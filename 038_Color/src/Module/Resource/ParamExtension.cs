@@ -1,5 +1,4 @@
 using Beldevo.Color.IJP;
-using Beldevo.Workflow.Module.Resource;
 using System.Text;
 
 namespace Beldevo.Workflow.Resource.IJP
@@ -29,9 +28,9 @@ namespace Beldevo.Workflow.Resource.IJP
             obj.SetString((uint)index, val);
         }
 
-        public static void GetString(this IParamAccess obj, ParamIndex index)
+        public static string GetString(this IParamAccess obj, ParamIndex index)
         {
-            obj.GetString((uint)index);
+            return obj.GetString((uint)index);
         }
 
         public static void SetFloatList(this IParamAccess obj, ParamIndex index, float[] val)

@@ -33,7 +33,13 @@ namespace Beldevo.Workflow.Process.RIP
 			DeviceGray = 0,
 			DeviceRGB,
 			DeviceCMYK,
-			DeviceN
+			DeviceN,
+			// 027 的名称: 灰度、RGB 即设备的; 按设备(UseDevice)即 CMYK; Lab 与分色(Sperator)的值未见于代码
+			Gray = DeviceGray,
+			RGB = DeviceRGB,
+			UseDevice = DeviceCMYK,
+			Lab = DeviceN + 1,
+			Sperator,
 		}
 
 		/// <summary>
@@ -100,6 +106,42 @@ namespace Beldevo.Workflow.Process.RIP
 			DotShape,
 			Host,
 			Colorant,
+			// 027(打样、打印)的项: RIP 的 PostScript 信息即 19(PISheetNotify 以 (RipDictKey)19 取之), 其余的值未见于代码
+			rip_postscript = Rip,
+			BitDepth = Colorant + 1,
+			BitFrameBuffer,
+			BmpRes,
+			BmpSize,
+			ColorMode,
+			Curves,
+			ExtensionScale,
+			InkAutoLayout,
+			InktableColorants,
+			InputDeviceMedia,
+			InputDeviceScale,
+			InputDict,
+			InputMeasureMedia,
+			Media,
+			PageBBox,
+			PageDits,
+			ParamDict,
+			RIPCPUNum,
+			ScaleDict,
+			ScreenAngles,
+			ScreenDict,
+			ScreenFrequency,
+			Size,
+			SizeDict,
+			doc_bbox,
+			doc_info,
+			doc_offset,
+			rip_black,
+			rip_colortype,
+			rip_cyan,
+			rip_depth,
+			rip_magenta,
+			rip_sepnames,
+			rip_yellow,
 		}
 
 		public static class RipStrKey

@@ -1,8 +1,12 @@
 // Stand-in for Beldevo.Color.IJP, the COM printer manager of the inkjet proof printers
-// (PrintManClass / IPrintMan over PrintManager.dll). No printer drivers are installed here: it loads
-// nothing, lists no drivers or devices, and hands out parameter sets that keep what is set on them.
+// (PrintManClass / IPrintMan over PrintManager.dll / Printer.dll). One driver with two stand-in
+// devices (Devices below): parameter sets keep what is set on them; a print (Print/Print2) is a page
+// whose separations are fed to it (PrintJob.cs) and written as TIFFs under Printed/<device>/ beside
+// the program; PrintSimpleJob copies the colour data file there. An unknown device fails.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace Beldevo.Color.IJP
@@ -39,43 +43,161 @@ namespace Beldevo.Color.IJP
         uint[] DeviceIDs(uint driverID);
         string DeviceName(uint deviceID);
         IParamAccess CreateParamSet(uint deviceID);
+        IParamAccess CreateParamSet2(uint getDef, bool pageStart);
+        PrnParam DevicePrnParam(string deviceName);
+        IFeedIJP Print(ref PrintItem item);
+        IFeedIJP Print2(ref PrintItem item, bool isStart, ref int err);
+        void EndPrint(IFeedIJP feed);
+        void EndPrint2(IFeedIJP feed, bool isEnd);
+        void PrintFeedPaperAdjust(ref PrintItem item, ref FeedPaperAdjustParam param);
+        void PrintSimpleJob(ref PrintItem item, string pathName);
+        void Terminate();
     }
 
     [ComVisible(true)]
     [Guid("8C1D4E27-5F3A-4B69-9D02-7E6B3A1C4F58")]
     public class PrintManClass : IPrintMan
     {
+        /// <summary>The driver's devices: id, name, resolution (dpi) and print area (mm).</summary>
+        internal static readonly PrnDevice[] Devices =
+        {
+            new PrnDevice { ID = 1, Name = "Beldevo IJP A4", Res = new PrnParam { ResX = 144, ResY = 144, PrintAreaX = 210, PrintAreaY = 297 } },
+            new PrnDevice { ID = 2, Name = "Beldevo IJP A3", Res = new PrnParam { ResX = 144, ResY = 144, PrintAreaX = 297, PrintAreaY = 420 } },
+        };
+
+        internal const uint DriverID = 1;
+
+        private readonly List<PrintJob> _printing = new List<PrintJob>();
+
         public void Load(string module)
         {
         }
 
         public void Unload()
         {
+            Terminate();
         }
 
         public uint[] DriverIDs()
         {
-            return new uint[0];
+            return new[] { DriverID };
         }
 
         public uint[] DeviceIDs(uint driverID)
         {
-            return new uint[0];
+            return driverID == DriverID ? Devices.Select(o => o.ID).ToArray() : new uint[0];
         }
 
         public string DeviceName(uint deviceID)
         {
-            return "";
+            var device = Devices.FirstOrDefault(o => o.ID == deviceID);
+            return device == null ? "" : device.Name;
         }
 
         public IParamAccess CreateParamSet(uint deviceID)
         {
+            return new ParamSet { Device = Devices.FirstOrDefault(o => o.ID == deviceID) };
+        }
+
+        /// <summary>A parameter set of no device yet (getDef: the driver's defaults); the device is named in it.</summary>
+        public IParamAccess CreateParamSet2(uint getDef, bool pageStart)
+        {
             return new ParamSet();
         }
 
-        // a parameter set without a device: it answers what was set on it, else the defaults
-        private class ParamSet : IParamAccess
+        public PrnParam DevicePrnParam(string deviceName)
         {
+            return Find(deviceName).Res;
+        }
+
+        public IFeedIJP Print(ref PrintItem item)
+        {
+            var job = new PrintJob(Device((ParamSet)item.param), item);
+            lock (_printing)
+                _printing.Add(job);
+            return job;
+        }
+
+        public IFeedIJP Print2(ref PrintItem item, bool isStart, ref int err)
+        {
+            err = 0;
+            return Print(ref item);
+        }
+
+        public void EndPrint(IFeedIJP feed)
+        {
+            var job = (PrintJob)feed;
+            lock (_printing)
+                _printing.Remove(job);
+            job.End();
+        }
+
+        public void EndPrint2(IFeedIJP feed, bool isEnd)
+        {
+            EndPrint(feed);
+        }
+
+        /// <summary>The feed-adjustment page: a record of its blocks and range.</summary>
+        public void PrintFeedPaperAdjust(ref PrintItem item, ref FeedPaperAdjustParam param)
+        {
+            string dir = PrintJob.Folder(Device((ParamSet)item.param));
+            File.WriteAllText(Path.Combine(dir, PrintJob.NextName("FeedAdjust") + ".txt"),
+                string.Format("{0} {1} {2}", param.PrintBlockNum, param.PrintMinimum, param.PrintMaximum));
+        }
+
+        /// <summary>A colour data file printed as it is: it is copied to the device's folder.</summary>
+        public void PrintSimpleJob(ref PrintItem item, string pathName)
+        {
+            if (!File.Exists(pathName))
+                throw new COMException("No such file: " + pathName, unchecked((int)0x80070002));
+            string dir = PrintJob.Folder(Device((ParamSet)item.param));
+            File.Copy(pathName, Path.Combine(dir, PrintJob.NextName(Path.GetFileName(pathName))));
+        }
+
+        /// <summary>Ends the prints in progress; what they had fed is not printed.</summary>
+        public void Terminate()
+        {
+            PrintJob[] jobs;
+            lock (_printing)
+            {
+                jobs = _printing.ToArray();
+                _printing.Clear();
+            }
+            foreach (var job in jobs)
+            {
+                job.Abort();
+                job.End();
+            }
+        }
+
+        internal static PrnDevice Find(string name)
+        {
+            var device = Devices.FirstOrDefault(o => string.Compare(o.Name, name, true) == 0);
+            if (device == null)
+                throw new COMException("No such device: " + name, unchecked((int)0x80070057));
+            return device;
+        }
+
+        // the device of a print: the parameter set's, else the one named in it (DEVICE_PARAM_INDEX_DeviceName)
+        private static PrnDevice Device(ParamSet param)
+        {
+            return param.Device ?? Find(param.GetString(DeviceNameIndex));
+        }
+
+        internal const uint DeviceNameIndex = 65;
+
+        internal class PrnDevice
+        {
+            public uint ID;
+            public string Name;
+            public PrnParam Res;
+        }
+
+        // a parameter set without a device: it answers what was set on it, else the defaults
+        internal class ParamSet : IParamAccess
+        {
+            public PrnDevice Device;
+
             private readonly Dictionary<uint, object[]> _values = new Dictionary<uint, object[]>();
 
             private T Get<T>(uint index, int at)

@@ -17,6 +17,9 @@ namespace Beldevo.RIP.Local
         object Image32b28b(object dst);
         TiffSave CreateTIF(string pathName, CompressMode mode);
         object DotReader2Proxy(object reader);
+        object ScaleUp8bReader(int srcX, int srcY, object reader, float scaleX, float scaleY, out int dstX, out int dstY);
+        object Tune8bDotSave(object dst, byte[] curve);
+        object TextReader2(int width, int height, string text, int bitPC, int fontHeight, int fontWidth);
     }
 
     [ComVisible(true)]
@@ -85,6 +88,65 @@ namespace Beldevo.RIP.Local
         public object DotReader2Proxy(object reader)
         {
             return reader;
+        }
+
+        /// <summary>
+        /// The rows of a reader (byte[][], 8-bit; srcX, srcY its size, 0: the rows') scaled by the nearest
+        /// pixel; dstX, dstY the size of the result.
+        /// </summary>
+        public object ScaleUp8bReader(int srcX, int srcY, object reader, float scaleX, float scaleY, out int dstX, out int dstY)
+        {
+            var rows = (byte[][])reader;
+            if (srcY <= 0)
+                srcY = rows.Length;
+            if (srcX <= 0)
+                srcX = rows.Length == 0 ? 0 : rows[0].Length;
+            dstX = (int)(srcX * scaleX + .5f);
+            dstY = (int)(srcY * scaleY + .5f);
+            var result = new byte[dstY][];
+            for (int y = 0; y < dstY; y++)
+            {
+                byte[] src = rows[Math.Min(srcY - 1, (int)(y / scaleY))];
+                result[y] = new byte[dstX];
+                for (int x = 0; x < dstX; x++)
+                    result[y][x] = src[Math.Min(src.Length - 1, (int)(x / scaleX))];
+            }
+            return result;
+        }
+
+        /// <summary>8-bit rows through a tone curve (256 values) before the next sink.</summary>
+        public object Tune8bDotSave(object dst, byte[] curve)
+        {
+            return new RowFilter((IRipDotSave)dst, (info, row, outRow) =>
+            {
+                for (int i = 0; i < row.Length; i++)
+                    outRow[i] = info.BitPC == 8 ? curve[row[i]] : row[i];
+            });
+        }
+
+        /// <summary>A line of text as the rows of a reader (width x height, 1 or 8 bits, ink where the text is).</summary>
+        public object TextReader2(int width, int height, string text, int bitPC, int fontHeight, int fontWidth)
+        {
+            var rows = new byte[height][];
+            using (var bmp = new System.Drawing.Bitmap(Math.Max(1, width), Math.Max(1, height)))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, Math.Max(1, fontHeight), System.Drawing.GraphicsUnit.Pixel))
+                {
+                    g.Clear(System.Drawing.Color.White);
+                    g.DrawString(text, font, System.Drawing.Brushes.Black, 0, 0);
+                }
+                for (int y = 0; y < height; y++)
+                {
+                    rows[y] = new byte[bitPC == 1 ? (width + 7) / 8 : width];
+                    for (int x = 0; x < width; x++)
+                    {
+                        if (bmp.GetPixel(x, y).GetBrightness() < .5f)
+                            RowFilter.Set(rows[y], (uint)bitPC, x, bitPC == 1 ? 1 : 255);
+                    }
+                }
+            }
+            return rows;
         }
     }
 

@@ -20,6 +20,8 @@ namespace Beldevo.RIP.Local
         LZW = 5,
         /// <summary>009's name of LZW</summary>
         CompressLZW = 5,
+        /// <summary>027's name of None</summary>
+        UnCompressed = 1,
     }
 
     public interface ITiffSave

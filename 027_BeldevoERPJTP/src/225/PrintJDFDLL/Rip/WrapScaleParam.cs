@@ -1,12 +1,8 @@
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow;
-using Beldevo.Workflow.IJP;
-using Beldevo.Workflow.RIP;
 using Beldevo.Workflow.Resource.RIP;
-using Beldevo.Workflow.Basic;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.RIP.Ticket;
 
 namespace Beldevo.Brabetra.JTP.Print.Rip
 {

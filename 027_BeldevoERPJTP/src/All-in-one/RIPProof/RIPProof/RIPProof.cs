@@ -18,7 +18,6 @@ using Beldevo.Brabetra.JTP.Screen;
 using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Brabetra.JTP.Proof.Rip;
 using Beldevo.Brabetra.JTP.Proof.Print;
-using Beldevo.Brabetra.JTP.Proof.PDCheck;
 using Beldevo.Brabetra.JTP.Progress;
 
 namespace Beldevo.Brabetra.JTP.Proof
@@ -46,9 +45,9 @@ namespace Beldevo.Brabetra.JTP.Proof
 			SlaveRIP.Install(new PIReport());
 			SlaveRIP.Install(new PIRemoveCheckLine());
 			SlaveRIP.InstallFilter<IWrapInputV, WrapProofLineSpotPolicy>();
-			SlaveRIP.Install(new PISheetNotify());
+			SlaveRIP.Install(new Rip.PISheetNotify());
 			SlaveRIP.Install(new PIForcedAbort());
-			SlaveRIP.Install(new PIDivideOperSimple());
+			SlaveRIP.Install(new Beldevo.Brabetra.JTP.Print.JDF.PIDivideOperSimple());
 			SlaveRIP.Install(new PIDivideLayout());
 			SlaveRIP.Install(new PIDeleteOnFail());
 			SlaveRIP.Install(new DividePresep());
@@ -63,7 +62,7 @@ namespace Beldevo.Brabetra.JTP.Proof
 			SlaveRIP.Install(new PIAdjustSep());
 			SlaveRIP.Install(new PITraceDef());
 			SlaveRIP.Install(new PITraceProvider("Brabetra.RIPProof"));
-			SlaveRIP.InstallFilter<IWrapInputV, WrapProgress>();
+			SlaveRIP.InstallFilter<IWrapInputV, Rip.WrapProgress>();
 
 			SlaveIJP = ProcessingExAct.Activate();
 			SlaveIJP.ResourceBasedV();
@@ -281,7 +280,7 @@ namespace Beldevo.Brabetra.JTP.Proof
             string FZ_ColorCorrectio;
             if (isProof)
             {
-                procRipID = workflow.Add(SlaveProof);
+                procRipID = workflow.Add(SlaveProof, null);
             }
             else
             {
@@ -296,9 +295,9 @@ namespace Beldevo.Brabetra.JTP.Proof
                         return;
                     }
                 }
-                procRipID = workflow.Add(SlaveRIP);
+                procRipID = workflow.Add(SlaveRIP, null);
 			}
-			int procIjpID = workflow.Add(SlaveIJP);
+			int procIjpID = workflow.Add(SlaveIJP, null);
 			workflow.Chain(procRipID, procIjpID);
 			Map(item.ProcID, execution);
 			try

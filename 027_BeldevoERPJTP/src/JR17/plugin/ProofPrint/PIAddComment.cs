@@ -104,7 +104,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
                 var stepparam = (item as IWorkItem).StepDict();//找SystemTask传的参数列表
 
                 OperItem oper = stepparam.Find<OperItem>() as OperItem;
-                CommentParam param = stepparam.Find<CommentParam>() as CommentParam;
+                CommentParam param = stepparam.Find<CommentParam>();
 
                 int nComentNum = 0;
                 string strComment = ConstrucComment(param, item, out nComentNum);

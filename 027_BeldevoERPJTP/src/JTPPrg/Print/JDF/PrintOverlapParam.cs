@@ -1,13 +1,9 @@
 using System;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow;
-using Beldevo.Workflow.IJP;
-using Beldevo.Workflow.RIP;
 using Beldevo.Brabetra.JTP.Print.JDF;
 using Beldevo.Workflow.Resource.RIP;
-using Beldevo.Workflow.Basic;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.RIP.Ticket;
 
 namespace Beldevo.Brabetra.JTP.Print.Print
 {

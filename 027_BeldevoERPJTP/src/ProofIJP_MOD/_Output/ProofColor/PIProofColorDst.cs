@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using Beldevo.Color.ProofColor;
-using Beldevo.Brabetra.Screen.ColorMix;
-using Beldevo.Workflow.Code;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Document.Description;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.ProofColor;
 

@@ -1,9 +1,6 @@
 using System;
 using Beldevo.Color.ProofColor;
-using Beldevo.Brabetra.Screen.ColorMix;
-using Beldevo.Workflow.Code;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Document.Description;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.ProofColor;
 using Beldevo.Workflow.Resource;
@@ -57,7 +54,7 @@ namespace Beldevo.Brabetra.JTP.Proof.ProofColor
             {
                 base.Finish(item, ctx, result);
                 if( result == 0 )
-                    item.Complete();
+                    item.Complete(ItemStatus.Success);
                 else
                     item.Complete(ItemStatus.Error);
             }

@@ -7,7 +7,6 @@ using Beldevo.Brabetra.JTP.Proof.JDF;
 using Beldevo.RIP;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Process.JDF;
 using Beldevo.Workflow.Process.ProofColor;
 using Beldevo.Workflow.Process.RDT;
 using Beldevo.Workflow.Process.RIP;

@@ -111,6 +111,29 @@ namespace Beldevo.Brabetra.JTP.Screen
             }));
         }
 
+        /// <summary>
+        /// 复制处理引擎的 RIP: 按本 JTP 的 Center\Amount 设置, 在同一机器上共有这么多个 RIP
+        /// </summary>
+        public static void CopySlave(IProcessHost slave, uint jtpID)
+        {
+            var cluster = PluginHelper.Request<IResCluster>(slave);
+            var first = cluster.Items.Cast<RipInstIA>().First();
+            int amount = (int)COMActivator.CLRHost(first.Inner.COMHost).HostSvc("CenterAmount", jtpID);
+            for (int i = 1; i < amount; i++)
+            {
+                var rip = new RipInstIA
+                {
+                    Host = first.Host, DongleID = first.DongleID, ModuleName = first.ModuleName,
+                    ActiveCMS = first.ActiveCMS, IdleTime = first.IdleTime,
+                };
+                if (!rip.Load())
+                {
+                    throw new COMException();
+                }
+                cluster.Add(rip);
+            }
+        }
+
         protected override void Connect(object pIUnk, uint dwJTPID)
         {
             _slave.Initiate();

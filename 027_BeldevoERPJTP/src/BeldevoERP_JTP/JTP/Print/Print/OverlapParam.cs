@@ -1,5 +1,4 @@
 using System;
-using Beldevo.Workflow.Data.Value;
 
 namespace Beldevo.Brabetra.JTP.Print.Print
 {

@@ -1,14 +1,10 @@
 using System;
 using Beldevo.Workflow.Document;
-using Beldevo.Workflow.Location;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.IJP;
 using Beldevo.Color.IJP;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Resource.Document;
 using Beldevo.Workflow.Resource.IJP;
-using Beldevo.Workflow.Name;
-using Beldevo.Workflow.Basic;
 using Beldevo.Brabetra.JTP.Proof.JDF;
 
 namespace Beldevo.Brabetra.JTP.Print.Print

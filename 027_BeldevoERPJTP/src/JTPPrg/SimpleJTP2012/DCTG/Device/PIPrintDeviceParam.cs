@@ -2,11 +2,8 @@ using System;
 using Beldevo.Workflow.Process.IJP;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Resource.IJP;
-using Beldevo.Workflow.Resource.Document;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Location;
-using Beldevo.Workflow.Name;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Resource.RIP;
 

@@ -4,7 +4,6 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
     using Beldevo.Workflow.Process;
     using Beldevo.Workflow.Process.RDT;
     using Beldevo.Workflow.Document;
-    using Beldevo.Color.RDT;
 
     [Serializable]
     public class WrapTIFColor : WrapInputV

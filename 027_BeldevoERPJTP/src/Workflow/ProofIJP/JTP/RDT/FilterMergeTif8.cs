@@ -4,7 +4,6 @@ using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RDT;
 using System;
-using Beldevo.Workflow.Process.Notify;
 using Beldevo.Brabetra.JTP.Screen;
 
 namespace Beldevo.Brabetra.JTP.Proof.RDT

@@ -3,7 +3,6 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
     using Beldevo.Interop;
     using Beldevo.Workflow.Document;
     using Beldevo.Workflow.Process;
-    using Beldevo.Workflow.Process.Plugins;
     using Beldevo.Workflow.Resource;
     using System;
     using System.Collections.Generic;
@@ -38,7 +37,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
                 {
                     if (status == ItemStatus.Success)
                     {
-                        IDocItem2 avatar1 = ProductItemAct.Activate(tiff);
+                        IDocItem2 avatar1 = ProductItemAct.Activate((IDocData)tiff);
                         ITiffPage page2 = ExecHelper.DocItemData<ITiffPage>(item);
                         tiff.SourceFile = page2.SourceFile;
                         base.Host.Signal.Raise<Product121Args>(new Product121Args

@@ -5,10 +5,8 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
     using Beldevo.Brabetra.JTP.Screen;
     using Beldevo.Interop;
     using Beldevo.RIP.Local;
-    using Beldevo.Task;
     using Beldevo.Workflow.Document;
     using Beldevo.Workflow.Process;
-    using Beldevo.Workflow.Process.Plugins;
     using Beldevo.Workflow.Process.RDT;
     using System;
     using System.IO;

@@ -1,5 +1,4 @@
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Process.Plugins;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Process.RIP.Ticket;
 using System;
@@ -50,7 +49,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Rip
         {
             public override IRipParticipant Init(RipHold rip, IWorkItem item, ContextDict context)
             {
-                IRipFace2 face = (IRipFace2)rip.Rip.COM_RipFace;
+                Beldevo.RIP.IRipFace2 face = (Beldevo.RIP.IRipFace2)rip.Rip.COM_RipFace;
                 var guid = context.Find<Guid>();
                 context[SaveTIFPlugin.ParamKey()] = Path.Combine(face.TempDir, guid.ToString());
 

@@ -1,9 +1,7 @@
 using Beldevo.Collections;
 using Beldevo.RIP;
-using Beldevo.Task;
 using Beldevo.Workflow.Document;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Process.Plugins;
 using Beldevo.Workflow.Process.RIP;
 using Beldevo.Workflow.Resource.RIP;
 using System;

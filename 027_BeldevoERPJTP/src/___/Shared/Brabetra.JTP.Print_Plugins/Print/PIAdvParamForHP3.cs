@@ -8,7 +8,6 @@ using Beldevo.Workflow.Resource;
 using Beldevo.Color.IJP;
 using Beldevo.Workflow.Document;
 
-using Beldevo.Brabetra.JTP.Print.XmlData;
 using Beldevo.Utils;
 
 using Beldevo.Workflow.Process.IJP;

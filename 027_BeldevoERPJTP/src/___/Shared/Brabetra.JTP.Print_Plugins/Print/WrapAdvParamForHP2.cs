@@ -9,7 +9,6 @@ using System.Collections;
 using Beldevo.Color.IJP;
 using Beldevo.Workflow.Document;
 
-using Beldevo.Brabetra.JTP.Print.XmlData;
 using Beldevo.Utils;
 
 using Beldevo.Workflow.Process.IJP;

@@ -7,9 +7,7 @@ using Beldevo.Workflow.Process.RDT;
 using Beldevo.Workflow.Document;
 using Beldevo.Collections;
 using Beldevo.Workflow.Resource.RDT;
-using Beldevo.Workflow.Process.RDT.Ticket;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Process.PluginNotify;
 
 
 namespace Beldevo.Brabetra.JTP.Proof.RDT

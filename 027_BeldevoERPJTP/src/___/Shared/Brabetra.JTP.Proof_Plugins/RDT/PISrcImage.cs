@@ -4,8 +4,6 @@ using Beldevo.Collections;
 using Beldevo.Color;
 using Beldevo.Workflow.Process;
 using Beldevo.Workflow.Process.RDT;
-using Beldevo.Workflow.Process.Handler.DotFile;
-using Beldevo.Workflow.Process.PluginNotify;
 using Beldevo.Workflow.Document;
 
 namespace Beldevo.Brabetra.JTP.Proof.RDT

@@ -11,12 +11,8 @@ using Beldevo.Brabetra.JTP.Screen.Plugin;
 using Beldevo.Workflow.Document;
 using Beldevo.Brabetra.JTP.Proof.JDF;
 using Beldevo.Brabetra.JTP.Proof.Print;
-using Beldevo.Brabetra.DotFile;
-using Beldevo.Workflow.Process.PluginNotify;
 using Beldevo.Collections;
-using Beldevo.Workflow.Process.RIP.Context;
 using Beldevo.Utils;
-using WfVariableMgr = Beldevo.Workflow.Process.VariableMgr;
 
 namespace Beldevo.Brabetra.JTP.Proof.Rip
 {

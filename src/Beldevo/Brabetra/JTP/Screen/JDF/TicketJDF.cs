@@ -36,6 +36,12 @@ namespace Beldevo.Brabetra.JTP.Screen.JDF
             return e != null && e.JDFBool(name);
         }
 
+        /// <summary>元素的整数属性; 没有元素或属性时为 0</summary>
+        public static int PropInt(XmlElement e, string name)
+        {
+            return e == null ? 0 : e.JDFInt(name, 0);
+        }
+
         /// <summary>
         /// 设备: 分辨率(RenderingResolution, 缺省 72), 位深(ColorantDepth, 缺省 1), 颜色模式与分色次序
         /// (ColorantControl), 输出专色

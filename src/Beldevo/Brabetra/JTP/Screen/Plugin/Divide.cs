@@ -74,7 +74,6 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new DivideOper121<IDocItem>(WrapOrder.DivLayout));
         }
 
         public void Uninstall(IPlugSite site)
@@ -84,7 +83,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 
     /// <summary>
     /// 放版: JDF 有版式(Layout 的 Surface)时按版式切分, 一个 Surface 一个版面, 其 ContentObject 按 Ord
-    /// 放置 in_Page 的页; 否则按页切分(PIDivideOperJDF)
+    /// 放置 in_Page 的页; 否则按页切分(已有的切分: PIDivideOperJDF 等); 安装工艺的切分(DivideOper121)
     /// </summary>
     [Serializable]
     public class PIDivideLayout : IPlugin, IPluginInit
@@ -128,6 +127,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
+            ((IProcessHost)site).Install(new DivideOper121<IDocItem>(WrapOrder.DivLayout));
         }
 
         public void Uninstall(IPlugSite site)

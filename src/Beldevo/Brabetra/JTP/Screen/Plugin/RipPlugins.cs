@@ -21,6 +21,15 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         IWorkItem Work { get; }
         OperItem Oper { get; }
         ISheetFace Face { get; }
+
+        /// <summary>工作项(Work)</summary>
+        IWorkItem Item { get; }
+
+        /// <summary>版面(Face)</summary>
+        ISheetFace Sheet { get; }
+
+        /// <summary>是否预分色版面的一个分色(DividePresep 切分而来: 序号为分色名)</summary>
+        bool isPresep { get; }
     }
 
     public class RipWorkInfo : IRipWorkInfo
@@ -36,6 +45,25 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public IWorkItem Work { get; private set; }
         public OperItem Oper { get; private set; }
         public ISheetFace Face { get; private set; }
+
+        public IWorkItem Item
+        {
+            get { return Work; }
+        }
+
+        public ISheetFace Sheet
+        {
+            get { return Face; }
+        }
+
+        public bool isPresep
+        {
+            get
+            {
+                var div = Work as IDividedWorkItem;
+                return div != null && div.DivideIndex is string;
+            }
+        }
     }
 
     /// <summary>
@@ -144,43 +172,76 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
     /// RIP 初始化: 工作信息与 RIP 参数(工艺参数的副本)入上下文; 加网结束即完成工作项, 失败则重新加载 RIP
     /// </summary>
     [Serializable]
-    public class PIRipInitial : RipPlugin
+    public class PIRipInitial : IPlugin, IPluginInit
     {
-        protected override int FilterOrdinal
+        public void Initiate(IProcessHost host)
         {
-            get { return -128; }
+            host.Starting += (o, a) => FilterChain.Chain(host.Filters(), (IRipFilter)new Filter());
         }
 
-        public override void Install(IPlugSite site)
+        public void Shutdown(IProcessHost host)
         {
-            base.Install(site);
+        }
+
+        public void Install(IPlugSite site)
+        {
+            site.RegisterActSink(this);
             ((IProcessHost)site).Install(new PIBrokenWatch());
         }
 
-        protected override void Prepare(RipHold rip, IWorkItem item, ContextDict context)
+        public void Uninstall(IPlugSite site)
         {
-            context[typeof(IRipWorkInfo)] = new RipWorkInfo(item);
-            context[typeof(Guid)] = Guid.NewGuid();
-            context[typeof(RipDict)] = DictString.CloneDict(item.RipParam().RawDict);
         }
 
-        protected override IRipParticipant Participant(RipHold rip, IWorkItem item, ContextDict context)
+        [Serializable]
+        class Filter : RipFilter
         {
-            return new Step
+            public override int Ordinal
             {
-                Order = -128,
-                Post = (ctx, result) =>
-                {
-                    item.Complete(result);
-                    if (result != 0)
-                        rip.Rip.Reload();
-                },
-                Fail = (ctx, e) =>
-                {
-                    item.Complete(-1);
-                    rip.Rip.Reload();
-                },
-            };
+                get { return -128; }
+            }
+
+            public override IRipParticipant Init(RipHold rip, IWorkItem item, ContextDict context)
+            {
+                context[typeof(IRipWorkInfo)] = new RipWorkInfo(item);
+                context[typeof(Guid)] = Guid.NewGuid();
+                context[typeof(RipDict)] = DictString.CloneDict(item.RipParam().RawDict);
+                return FilterChain.Chain(base.Init(rip, item, context), (IRipParticipant)new Participant(item) { Rip = rip });
+            }
+        }
+
+        /// <summary>加网结束即完成工作项, 失败则重新加载 RIP(给出 RIP 时)</summary>
+        public class Participant : RipParticipant
+        {
+            readonly IWorkItem _item;
+
+            public Participant(IWorkItem item)
+            {
+                _item = item;
+            }
+
+            public RipHold Rip { get; set; }
+
+            public override int Ordinal
+            {
+                get { return -128; }
+            }
+
+            public override void PostRip(ContextDict context, int result)
+            {
+                base.PostRip(context, result);
+                _item.Complete(result);
+                if (result != 0 && Rip != null)
+                    Rip.Rip.Reload();
+            }
+
+            public override void Broken(ContextDict context, Exception e)
+            {
+                base.Broken(context, e);
+                _item.Complete(-1);
+                if (Rip != null)
+                    Rip.Rip.Reload();
+            }
         }
     }
 

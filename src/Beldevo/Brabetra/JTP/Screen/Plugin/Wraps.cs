@@ -50,6 +50,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         {
             IComHost host = COMActivator.CreateInprocHost();
             item.StepParam()[typeof(WrapDotParam)] = host.CLRHost().HostSvc("JobBmpPath", oper.JtpID, oper.JobID.ToString("x8"));
+            item.StepParam()[typeof(RipDotParam)] = RipDotParam.FromJDF(oper.Jdf);
         }
     }
 

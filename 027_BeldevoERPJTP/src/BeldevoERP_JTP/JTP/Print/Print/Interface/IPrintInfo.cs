@@ -1,5 +1,4 @@
 using System;
-using Beldevo.Workflow.Data.ImageData;
 using System.Runtime.InteropServices;
 using Beldevo.Brabetra.JTP.Proof;
 

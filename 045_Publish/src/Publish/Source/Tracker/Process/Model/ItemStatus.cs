@@ -36,5 +36,19 @@ namespace Beldevo.Workflow.Process
         // 终结状态的掩码(完成、失败、中止)
         Final = CompleteMask,
         Overwrite = Fail | Aborted,
+
+        // 027/038 (打样/喷墨): 以下各项的值未见于代码
+        // 成功的别名
+        Normal = Empty,
+        OK = Empty,
+        // 工作项的失败(GenericIJP)与工艺的失败(ColorPrint)
+        FailedBak16 = Fail,
+        ProcFail = Fail,
+        // 工艺被停止(参数不可执行), 按中止计
+        Stopped = Abort | Aborted,
+        // 状态被改写的标志
+        Altered = 0x1000,
+        // 完成状态中的错误(失败、中止)
+        CompleteErrors = Fail | Abort | Aborted,
     }
 }
