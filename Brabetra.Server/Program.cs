@@ -120,7 +120,9 @@ namespace Brabetra.Server
         /// <summary>
         ///     The settings the JTPs read (HKLM\SOFTWARE\Beldevo\Brabetra), where they are missing: the
         ///     setup folder of the JTPs (this server's) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
-        ///     Elecroc/Dots/{id:x4} beside the server).
+        ///     Elecroc/Dots/{id:x4} beside the server); for the inkjet JTPs their printer (Center\Device:
+        ///     DeviceName, a device of the print manager, and Printer, the printer's name) and how many
+        ///     engines of a kind they run (Center\Amount).
         /// </summary>
         private static void DefaultJTPSettings()
         {
@@ -128,14 +130,27 @@ namespace Brabetra.Server
             using (var db = DBContext.Default())
             {
                 Default(key, "PrinterJtp_SetupDir", AppDomain.CurrentDomain.BaseDirectory);
-                foreach (int id in db.Context.JTPs.Where(o => o.MachineName == Environment.MachineName).Select(o => o.JTPID).ToList())
+                foreach (var row in db.Context.JTPs.Where(o => o.MachineName == Environment.MachineName).Select(o => new { o.JTPID, o.JTPType }).ToList())
                 {
+                    int id = row.JTPID;
                     using (RegistryKey jtp = key.CreateSubKey(string.Format("PJTP-{0:x4}", id)))
                         Default(jtp, "BmpPath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Elecroc", "Dots", id.ToString("x4")));
+                    if (!PrinterJTPs.Contains(row.JTPType))
+                        continue;
+                    using (RegistryKey center = key.CreateSubKey(string.Format(@"PJTP-{0:x4}\Center", id)))
+                        Default(center, "Amount", 1);
+                    using (RegistryKey device = key.CreateSubKey(string.Format(@"PJTP-{0:x4}\Center\Device", id)))
+                    {
+                        Default(device, "DeviceName", "Beldevo IJP A4");
+                        Default(device, "Printer", "Proofer 1");
+                    }
                 }
                 key.Flush();
             }
         }
+
+        /// <summary>The JTPs that print on inkjet printers: RIPProof, RDTProof, GrayPrint, ColorPrint.</summary>
+        private static readonly byte[] PrinterJTPs = { 164, 165, 241, 242 };
 
         private static void Default(RegistryKey key, string name, object value)
         {

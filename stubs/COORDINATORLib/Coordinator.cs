@@ -317,7 +317,7 @@ namespace COORDINATORLib
     }
 
     /// <summary>An operation handed to a JTP: its ids, its JDF, and the reports of its progress and end.</summary>
-    internal class OperClass : IOper, IOper2, IJobRes
+    internal partial class OperClass : IOper, IOper2, IJobRes
     {
         private uint _jobID, _procID, _operID, _jtpID;
         private object _mussy;

@@ -19,8 +19,8 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF {
         public string SpotTableBasePath {
             get {
                 if (string.IsNullOrEmpty(m_strSpotTablePath)) {
-                    m_strSpotTablePath = @"\\" + Environment.MachineName;
-                    m_strSpotTablePath += @"\Elecroc\Resources\Spots\";
+                    m_strSpotTablePath = SolvoVio.Instance.ServerRoot;
+                    m_strSpotTablePath += @"\Resources\Spots\";
                 }
                 return m_strSpotTablePath;
             }

@@ -87,7 +87,7 @@ namespace Beldevo.Workflow.Process.IJP
                 {
                     ts.EndPrint(feedIJP);
 
-                    Marshal.ReleaseComObject(feedIJP);
+                    if (Marshal.IsComObject(feedIJP)) Marshal.ReleaseComObject(feedIJP);
                 }
                 f.Finish(item, ctx);
 
@@ -226,7 +226,7 @@ namespace Beldevo.Workflow.Process.IJP
                     {
                         ts.EndPrint2(feedIJP, IsEnd);
 
-                        Marshal.ReleaseComObject(feedIJP);
+                        if (Marshal.IsComObject(feedIJP)) Marshal.ReleaseComObject(feedIJP);
 
                     }
                     catch (Exception)

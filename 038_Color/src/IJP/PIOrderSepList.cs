@@ -102,7 +102,7 @@ namespace Beldevo.Workflow.Process.IJP
                 if (xeProof != null)
                 {
                     string highListSetting = xeProof.GetAttribute("FZ_ColorCorrection");
-                    string spotDir = System.IO.Path.GetFullPath(@"\\" + System.Environment.MachineName + @"\Elecroc\Resources\Spots\");
+                    string spotDir = System.IO.Path.GetFullPath(System.IO.Path.Combine(Beldevo.Brabetra.SolvoVio.Instance.ServerRoot, "Resources", "Spots") + System.IO.Path.DirectorySeparatorChar);
                     string spatabPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(spotDir, xeProof.GetAttribute("FZ_SpotTable") + ".spt"));
                     if (!spatabPath.StartsWith(spotDir, StringComparison.OrdinalIgnoreCase))
                         throw new ArgumentException("Spot table must be located in the spot table folder.");

@@ -85,7 +85,7 @@ namespace Beldevo.Brabetra.JTP
             XmlElement colorSetting = (XmlElement)root.SelectSingleNode("/JDF/ResourcePool/Proof2_Params/Proof2_ColorSetting");
             string replaceSpot = colorSetting.GetAttribute("FZ_ReplaceSpot");
             string spotTable = colorSetting.GetAttribute("FZ_SpotTable");
-            string spotsFolder = System.IO.Path.GetFullPath(@"\\" + Environment.MachineName + @"\Elecroc\Resources\Spots\");
+            string spotsFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(SolvoVio.Instance.ServerRoot, "Resources", "Spots") + System.IO.Path.DirectorySeparatorChar);
             string spotTableFilePath = System.IO.Path.GetFullPath(spotsFolder + spotTable + ".spt");
             if (!spotTableFilePath.StartsWith(spotsFolder, StringComparison.OrdinalIgnoreCase))
             { throw new ArgumentException("Spot table must be located in the Spots folder"); }

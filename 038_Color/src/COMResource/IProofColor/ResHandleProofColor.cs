@@ -106,7 +106,7 @@ namespace Beldevo.Workflow.Resource.ProofColor
                 finally
                 {
                     host.TimedNow();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object)ccmap);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(ccmap)) System.Runtime.InteropServices.Marshal.ReleaseComObject((object)ccmap);
                 }
             }
         }

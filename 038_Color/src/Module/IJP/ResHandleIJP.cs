@@ -70,7 +70,7 @@ namespace Beldevo.Workflow.Resource.IJP
                     COMHost.TimedNow(host);
 
                     // Release the print manager object and let the COM host be released in its own ref count.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(print);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(print)) System.Runtime.InteropServices.Marshal.ReleaseComObject(print);
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace Beldevo.Workflow.Resource.RDT
                     COMHost.TimedNow(host);
 
                     // Release the RDT object and let the COM host be released in its own ref count.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(rdt);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(rdt)) System.Runtime.InteropServices.Marshal.ReleaseComObject(rdt);
                 }
             }
         }

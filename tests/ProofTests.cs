@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Beldevo.Brabetra;
+using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.Process;
+using Beldevo.Brabetra.Stock;
+using BitMiracle.LibTiff.Classic;
+using PdfSharp.Pdf;
+using Xunit;
+
+namespace Brabetra.Tests
+{
+    // Commits files to a node inside the server as source files (colour data files) or as 1-bit dot
+    // files of one page (Colors: the separation of each file), as the client's NodeCommit does
+    [Serializable]
+    public class CommitFiles : IServerService
+    {
+        public int NodeID;
+        public string[] Files;
+        public string[] Colors;
+
+        public object Process()
+        {
+            var ids = DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                if (Colors == null)
+                    return Files.Select(f => db.LoadOrCreate<SrcFile>(ResType.SourceFile, f)).ToList().Select(o => { db.SubmitChanges(); return o.ID; }).ToArray();
+                var page = db.LoadOrCreate<DotFilePage>(StockTypes.DotPage, Files[0] + ".page");
+                page.SetInfo(new DotFilePageInfo { Width = 144, Height = 108, ResX = 288, ResY = 288 });
+                db.SubmitChanges();
+                return Files.Select((f, i) =>
+                {
+                    var dot = db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(f, Colors[i]));
+                    db.SubmitChanges();
+                    dot.DotPage = page;
+                    db.SubmitChanges();
+                    return dot.ID;
+                }).ToArray();
+            });
+            return CommitHelper.Commit(NodeID, ids, new string[0]);
+        }
+    }
+
+    // Sets a setting of a JTP inside the server (HKLM\SOFTWARE\Beldevo\Brabetra\PJTP-<id>\<key>)
+    [Serializable]
+    public class SetJTPSetting : IServerService
+    {
+        public int JTPID;
+        public string Key;
+        public string Name;
+        public string Value;
+
+        public object Process()
+        {
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(string.Format(@"SOFTWARE\Beldevo\Brabetra\PJTP-{0:x4}\{1}", JTPID, Key)))
+                key.SetValue(Name, Value);
+            return 0;
+        }
+    }
+
+    public class ProofTests
+    {
+        // a PDF of pages (width x 150 points) filled with one CMYK tint, and a spot on the last where asked
+        internal static string MakeCMYKPDF(string dir, string name, int pages, int width, bool spot = false)
+        {
+            string path = Path.Combine(dir, name + ".pdf");
+            using (var doc = new PdfDocument())
+            {
+                for (int i = 0; i < pages; i++)
+                {
+                    var page = doc.AddPage();
+                    page.Width = PdfSharp.Drawing.XUnit.FromPoint(width);
+                    page.Height = PdfSharp.Drawing.XUnit.FromPoint(150);
+                    string content = "0.2 0.4 0.6 0.8 k 10 10 " + (width - 20) + " 100 re f";
+                    if (spot && i == pages - 1)
+                    {
+                        var tint = new PdfDictionary(doc);
+                        tint.Elements["/FunctionType"] = new PdfInteger(2);
+                        tint.Elements["/Domain"] = new PdfArray(doc, new PdfReal(0), new PdfReal(1));
+                        tint.Elements["/C0"] = new PdfArray(doc, new PdfReal(0), new PdfReal(0), new PdfReal(0), new PdfReal(0));
+                        tint.Elements["/C1"] = new PdfArray(doc, new PdfReal(0), new PdfReal(0.91), new PdfReal(0.76), new PdfReal(0));
+                        tint.Elements["/N"] = new PdfReal(1);
+                        var spaces = new PdfDictionary(doc);
+                        spaces.Elements["/CS0"] = new PdfArray(doc, new PdfName("/Separation"), new PdfName("/" + RipTests.Spot), new PdfName("/DeviceCMYK"), tint);
+                        page.Resources.Elements["/ColorSpace"] = spaces;
+                        content += " /CS0 cs 0.8 scn 20 20 40 40 re f";
+                    }
+                    page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes(content));
+                }
+                doc.Save(path);
+            }
+            return path;
+        }
+
+        // a 1-bit TIFF (144 x 108 at 288 dpi) with a block of dots
+        internal static string MakeDotTIFF(string dir, string name)
+        {
+            string path = Path.Combine(dir, name + ".tif");
+            using (var tiff = Tiff.Open(path, "w"))
+            {
+                tiff.SetField(TiffTag.IMAGEWIDTH, 144);
+                tiff.SetField(TiffTag.IMAGELENGTH, 108);
+                tiff.SetField(TiffTag.BITSPERSAMPLE, 1);
+                tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
+                tiff.SetField(TiffTag.XRESOLUTION, 288f);
+                tiff.SetField(TiffTag.YRESOLUTION, 288f);
+                tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+                var row = new byte[18];
+                for (int y = 0; y < 108; y++)
+                {
+                    for (int x = 0; x < row.Length; x++)
+                        row[x] = (byte)(y < 54 && x < 9 ? 0xFF : 0);
+                    tiff.WriteScanline(row, y);
+                }
+            }
+            return path;
+        }
+
+        // the files printed on a device of the print manager
+        internal static string[] Printed(ServerProcess server, string device = "Beldevo IJP A4")
+        {
+            string dir = Path.Combine(server.Dir, "Printed", device);
+            return Directory.Exists(dir) ? Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(o => o).ToArray() : new string[0];
+        }
+
+        internal static bool Reported(ServerProcess server, int proc, string text)
+        {
+            lock (server.Output)
+                return server.Output.Any(o => o.Contains("proc " + proc + " ") && o.Contains(text));
+        }
+
+        internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, IServerService commit)
+        {
+            int proc = (int)server.Server.ProcessService(commit);
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            return JTPRuntimeTests.Process(server, proc);
+        }
+
+        [Fact]
+        public void RIPProofRipsEachPageAndPrintsItsSeparationsAndRefusesNoColourSolution()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Proof", 1, "", "");
+                int node = RipTests.Node(server, job, 164);
+                var proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "cmyk", 2, 200));
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.Equal(new[] { "Black", "Cyan", "Magenta", "Yellow" }.SelectMany(o => new[] { "0001_cmyk_" + o + ".tif", "0002_cmyk_" + o + ".tif" }).OrderBy(o => o), Printed(server));
+
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//Proof2_ColorSetting", "FZ_ColorCorrection", "None" } });
+                proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "none", 1, 200));
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
+                Assert.True(Reported(server, proc.ProcessID, "没有选择色彩校正方案"));
+                Assert.Equal(8, Printed(server).Length);
+            }
+        }
+    }
+}
