@@ -35,6 +35,7 @@ namespace Brabetra.Tests
                     var dot = db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(f, Colors[i]));
                     db.SubmitChanges();
                     dot.DotPage = page;
+                    dot.SetInfo(new DotFileInfo());
                     db.SubmitChanges();
                     return dot.ID;
                 }).ToArray();
@@ -126,6 +127,12 @@ namespace Brabetra.Tests
             return Directory.Exists(dir) ? Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(o => o).ToArray() : new string[0];
         }
 
+        internal static void Dump(ServerProcess server)
+        {
+            lock (server.Output)
+                File.WriteAllLines("/tmp/exp/out.txt", server.Output);
+        }
+
         internal static bool Reported(ServerProcess server, int proc, string text)
         {
             lock (server.Output)
@@ -156,6 +163,56 @@ namespace Brabetra.Tests
                 Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
                 Assert.True(Reported(server, proc.ProcessID, "没有选择色彩校正方案"));
                 Assert.Equal(8, Printed(server).Length);
+            }
+        }
+    
+        [Fact]
+        public void RIPProofPrintsEachColourDataFileAsItIsAndFailsOneThatIsNotThere()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Proof", 1, "", "");
+                int node = RipTests.Node(server, job, 164);
+                var files = new[] { "a", "b" }.Select(o => Path.Combine(server.Dir, o + ".mcf")).ToArray();
+                foreach (var file in files)
+                    File.WriteAllText(file, "colour data " + file);
+                var proc = Run(server, new CommitFiles { NodeID = node, Files = files });
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.Equal(new[] { "a.mcf", "b.mcf" }, Printed(server).Select(o => o.Substring(5)).OrderBy(o => o));
+
+                string gone = Path.Combine(server.Dir, "gone.mcf");
+                proc = Run(server, new CommitFiles { NodeID = node, Files = new[] { files[0], gone } });
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.Equal(3, Printed(server).Length);
+            }
+        }
+    
+        [Fact]
+        public void RDTProofTurnsTheDotPlatesOfAPageToToneAndPrintsThemAndStopsWithoutColourSolution()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("RDT", 1, "", "");
+                int node = RipTests.Node(server, job, 165);
+                var commit = new CommitFiles
+                {
+                    NodeID = node, Colors = new[] { "Cyan", "Black" },
+                    Files = new[] { MakeDotTIFF(server.Dir, "page_C"), MakeDotTIFF(server.Dir, "page_K") },
+                };
+                var proc = Run(server, commit);
+
+                Assert.Equal(0, proc.ErrorTag);
+                var printed = Printed(server);
+                Assert.Equal(new[] { "_Black.tif", "_Cyan.tif" }, printed.Select(o => o.Substring(o.LastIndexOf('_'))));
+                using (var tiff = Tiff.Open(Path.Combine(server.Dir, "Printed", "Beldevo IJP A4", printed[1]), "r"))
+                    Assert.Equal(8, tiff.GetField(TiffTag.BITSPERSAMPLE)[0].ToInt());
+
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//Proof2_ColorSetting", "FZ_ColorCorrection", "None" } });
+                proc = Run(server, commit);
+                Assert.Equal(COORDINATORLib.OperStatus.Aborted, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
+                Assert.True(Reported(server, proc.ProcessID, "没有选择色彩校正方案"));
+                Assert.Equal(2, Printed(server).Length);
             }
         }
     }

@@ -1,7 +1,7 @@
 // Part of the stand-in for the inkjet printer manager (see PrintMan.cs): the structures of a print
 // (PrintItem, SpotItem, PrnParam, FeedPaperAdjustParam), the print's callback (IPrintCB) and the
-// print itself (PrintJob, IFeedIJP): each separation fed to it is written as a TIFF, named after the
-// print's number, its source and the separation, in Printed/<device>/ beside the program.
+// print itself (PrintJob, IFeedIJP): each separation fed to it that carries ink is written as a TIFF,
+// named after the print's number, its source and the separation, in Printed/<device>/ beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,11 +135,13 @@ namespace Beldevo.Color.IJP
                 _item.cb.Progress(1);
         }
 
-        // a separation's feed: refuses rows once the print is aborted
+        // a separation's feed: refuses rows once the print is aborted; a separation without ink prints nothing
         private class Plane : IRipDotSave
         {
             private readonly PrintJob _job;
             private readonly TiffSaveClass _tiff;
+            private DotInfo _info;
+            private bool _inked;
 
             public Plane(PrintJob job, TiffSaveClass tiff)
             {
@@ -149,17 +151,30 @@ namespace Beldevo.Color.IJP
 
             public int Init(ref DotInfo info)
             {
+                _info = info;
                 return _job._aborted ? 1 : _tiff.Init(ref info);
             }
 
             public unsafe int Write(byte* buf, uint cLine)
             {
-                return _job._aborted ? 1 : _tiff.Write(buf, cLine);
+                if (_job._aborted)
+                    return 1;
+                long bytes = cLine * (_info.Width * _info.BitPC / 8);
+                for (long i = 0; i < bytes && !_inked; i++)
+                    _inked = buf[i] != 0;
+                return _tiff.Write(buf, cLine);
             }
 
             public int Close()
             {
-                return _tiff.Close();
+                int r = _tiff.Close();
+                if (!_inked)
+                {
+                    File.Delete(_tiff.PathName);
+                    lock (_job._files)
+                        _job._files.Remove(_tiff.PathName);
+                }
+                return r;
             }
         }
     }

@@ -41,7 +41,7 @@ namespace Beldevo.Brabetra.JTP.Proof.ProofColor
 		{
 			host.Starting += (o, a) =>
 			{
-				host.Filters().Feature(new JDF2ColorDataFileList());
+				host.Filters().Feature<IDivideOper<IDocItem>>(new JDF2ColorDataFileList());
 			};
 
 			this._productCall = (o, a) =>
