@@ -142,7 +142,7 @@ namespace Brabetra.Tests
         internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, IServerService commit)
         {
             int proc = (int)server.Server.ProcessService(commit);
-            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); } finally { Dump(server); }
             return JTPRuntimeTests.Process(server, proc);
         }
 
@@ -213,6 +213,30 @@ namespace Brabetra.Tests
                 Assert.Equal(COORDINATORLib.OperStatus.Aborted, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
                 Assert.True(Reported(server, proc.ProcessID, "没有选择色彩校正方案"));
                 Assert.Equal(2, Printed(server).Length);
+            }
+        }
+    
+        [Fact]
+        public void GrayPrintPrintsEachCopyOfEachPageAndFailsOnADeviceTheManagerLacks()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Gray", 1, "", "");
+                int node = RipTests.Node(server, job, 241);
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ImageSetterParams", "FZ_Copies", "2" } });
+                string gray = MakeCMYKPDF(server.Dir, "gray", 2, 200);
+                var proc = Run(server, new CommitPages { NodeID = node, File = gray });
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.Equal(4, Printed(server).Count(o => o.EndsWith("_Black.tif")));
+                Assert.Equal(4, Printed(server).Length);
+
+                int jtp = JTPRuntimeTests.JTPOf(server, 241);
+                server.Server.ProcessService(new SetJTPSetting { JTPID = jtp, Key = @"Center\Device", Name = "DeviceName", Value = "Beldevo IJP Z9" });
+                proc = Run(server, new CommitPages { NodeID = node, File = gray });
+                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
+                Assert.True(Reported(server, proc.ProcessID, "取打印机参数失败"));
+                Assert.Equal(4, Printed(server).Length);
             }
         }
     }

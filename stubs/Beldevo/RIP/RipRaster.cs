@@ -34,6 +34,21 @@ namespace Beldevo.RIP
             return new RipTicket(text).Read();
         }
 
+        // the ticket's keys (RipDictKey) under their first name: several names stand for one key; the
+        // separation names of the RIP's PostScript device (rip_cyan...) are the process colours
+        private static readonly Dictionary<string, string> _names = typeof(Beldevo.Workflow.Process.RIP.Ticket.RipDictKey)
+            .GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).OrderBy(o => o.MetadataToken)
+            .GroupBy(o => Convert.ToInt32(o.GetValue(null))).SelectMany(g => g.Select(o => new { o.Name, First = g.First().Name }))
+            .Select(o => new { o.Name, First = o.Name.StartsWith("rip_") && o.Name.Length > 4 && "cyan magenta yellow black".Contains(o.Name.Substring(4))
+                ? char.ToUpper(o.Name[4]) + o.Name.Substring(5) : o.First })
+            .ToDictionary(o => o.Name, o => o.First);
+
+        private static string Canonical(string name)
+        {
+            string first;
+            return _names.TryGetValue(name, out first) ? first : name;
+        }
+
         public static float[] Floats(object value)
         {
             var list = value as IList;
@@ -78,7 +93,7 @@ namespace Beldevo.RIP
                 _pos++;
             string token = _text.Substring(start, _pos - start);
             if (c == '/')
-                return new Name { Text = token };
+                return new Name { Text = Canonical(token) };
             double number;
             if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                 return number == Math.Floor(number) && token.IndexOf('.') < 0 ? (object)(int)number : (float)number;

@@ -106,17 +106,23 @@ namespace Beldevo.Workflow.Process.RIP
 			DotShape,
 			Host,
 			Colorant,
-			// 027(打样、打印)的项: RIP 的 PostScript 信息即 19(PISheetNotify 以 (RipDictKey)19 取之), 其余的值未见于代码
-			rip_postscript = Rip,
-			BitDepth = Colorant + 1,
-			BitFrameBuffer,
-			BmpRes,
-			BmpSize,
-			ColorMode,
+			// 027(打样、打印)的项: 与上面的项并用者取其值(设备的 PostScript 字典 rip_postscript 即 Device,
+			// 其色彩类型、位深、分色名即 ProcessColorModel、BitsPerPixel、SeparationOrder; 打印的设备字典的
+			// BmpRes、BitFrameBuffer、ColorMode、InktableColorants 同之, 打样的 BitDepth 即 BitsPerPixel), 其余的值
+			// 未见于代码(分色名中的各色 rip_cyan 等另取值: 色名以 ToString 得之, 不可与 Cyan 等同值)
+			rip_postscript = Device,
+			rip_colortype = ProcessColorModel,
+			rip_depth = BitsPerPixel,
+			rip_sepnames = SeparationOrder,
+			BmpRes = HWResolution,
+			BitFrameBuffer = BitsPerPixel,
+			BitDepth = BitsPerPixel,
+			ColorMode = ProcessColorModel,
+			InktableColorants = SeparationOrder,
+			BmpSize = Colorant + 1,
 			Curves,
 			ExtensionScale,
 			InkAutoLayout,
-			InktableColorants,
 			InputDeviceMedia,
 			InputDeviceScale,
 			InputDict,
@@ -135,13 +141,10 @@ namespace Beldevo.Workflow.Process.RIP
 			doc_bbox,
 			doc_info,
 			doc_offset,
-			rip_black,
-			rip_colortype,
 			rip_cyan,
-			rip_depth,
 			rip_magenta,
-			rip_sepnames,
 			rip_yellow,
+			rip_black,
 		}
 
 		public static class RipStrKey

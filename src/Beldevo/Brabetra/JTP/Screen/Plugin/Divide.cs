@@ -17,7 +17,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         [NonSerialized]
         EventHandler<RipProductArgs> _productCall;
 
-        class JDF2FaceList : IDivideOper<IDocItem>
+        internal class JDF2FaceList : IDivideOper<IDocItem>
         {
             public IEnumerable<IDocItem> Divide(IWorkItem item, OperItem oper)
             {
@@ -82,8 +82,9 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
     }
 
     /// <summary>
-    /// 放版: JDF 有版式(Layout 的 Surface)时按版式切分, 一个 Surface 一个版面, 其 ContentObject 按 Ord
-    /// 放置 in_Page 的页; 否则按页切分(已有的切分: PIDivideOperJDF 等); 安装工艺的切分(DivideOper121)
+    /// 放版: 按页切分(PIDivideOperJDF)的 JDF 有版式(Layout 的 Surface)时按版式切分, 一个 Surface 一个版面,
+    /// 其 ContentObject 按 Ord 放置 in_Page 的页; 其它切分(打印的 PIDivideOperSimple)自己放版; 安装工艺的
+    /// 切分(DivideOper121)
     /// </summary>
     [Serializable]
     public class PIDivideLayout : IPlugin, IPluginInit
@@ -95,7 +96,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
             public IEnumerable<IDocItem> Divide(IWorkItem item, OperItem oper)
             {
                 var surfaces = oper.Root.SelectNodes(".//Layout//Surface").Cast<XmlElement>().ToList();
-                if (surfaces.Count == 0)
+                if (surfaces.Count == 0 || !(Next is PIDivideOperJDF.JDF2FaceList))
                     return Next.Divide(item, oper);
                 var layouts = oper.Root.SelectNodes(".//RunList[@ID='in_Page']//LayoutElement").Cast<XmlElement>().ToList();
                 return surfaces.Select(s =>
