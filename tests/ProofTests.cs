@@ -127,10 +127,21 @@ namespace Brabetra.Tests
             return Directory.Exists(dir) ? Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(o => o).ToArray() : new string[0];
         }
 
-        internal static void Dump(ServerProcess server)
+        internal static int TiffField(ServerProcess server, string file, TiffTag tag)
         {
-            lock (server.Output)
-                File.WriteAllLines("/tmp/exp/out.txt", server.Output);
+            using (var tiff = Tiff.Open(Path.Combine(server.Dir, "Printed", "Beldevo IJP A4", file), "r"))
+                return tiff.GetField(tag)[0].ToInt();
+        }
+
+        // a print JTP whose DeviceName setting names a device the print manager lacks fails the operation
+        internal static void FailsOnUnknownDevice(ServerProcess server, int node, byte type)
+        {
+            int printed = Printed(server).Length;
+            server.Server.ProcessService(new SetJTPSetting { JTPID = JTPRuntimeTests.JTPOf(server, type), Key = @"Center\Device", Name = "DeviceName", Value = "Beldevo IJP Z9" });
+            var proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "lost", 1, 200));
+            Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
+            Assert.True(Reported(server, proc.ProcessID, "取打印机参数失败"));
+            Assert.Equal(printed, Printed(server).Length);
         }
 
         internal static bool Reported(ServerProcess server, int proc, string text)
@@ -142,7 +153,7 @@ namespace Brabetra.Tests
         internal static Beldevo.Brabetra.DB.Process Run(ServerProcess server, IServerService commit)
         {
             int proc = (int)server.Server.ProcessService(commit);
-            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); } finally { Dump(server); }
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
             return JTPRuntimeTests.Process(server, proc);
         }
 
@@ -165,7 +176,7 @@ namespace Brabetra.Tests
                 Assert.Equal(8, Printed(server).Length);
             }
         }
-    
+
         [Fact]
         public void RIPProofPrintsEachColourDataFileAsItIsAndFailsOneThatIsNotThere()
         {
@@ -187,7 +198,7 @@ namespace Brabetra.Tests
                 Assert.Equal(3, Printed(server).Length);
             }
         }
-    
+
         [Fact]
         public void RDTProofTurnsTheDotPlatesOfAPageToToneAndPrintsThemAndStopsWithoutColourSolution()
         {
@@ -205,8 +216,7 @@ namespace Brabetra.Tests
                 Assert.Equal(0, proc.ErrorTag);
                 var printed = Printed(server);
                 Assert.Equal(new[] { "_Black.tif", "_Cyan.tif" }, printed.Select(o => o.Substring(o.LastIndexOf('_'))));
-                using (var tiff = Tiff.Open(Path.Combine(server.Dir, "Printed", "Beldevo IJP A4", printed[1]), "r"))
-                    Assert.Equal(8, tiff.GetField(TiffTag.BITSPERSAMPLE)[0].ToInt());
+                Assert.Equal(8, TiffField(server, printed[1], TiffTag.BITSPERSAMPLE));
 
                 server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//Proof2_ColorSetting", "FZ_ColorCorrection", "None" } });
                 proc = Run(server, commit);
@@ -215,7 +225,7 @@ namespace Brabetra.Tests
                 Assert.Equal(2, Printed(server).Length);
             }
         }
-    
+
         [Fact]
         public void GrayPrintPrintsEachCopyOfEachPageAndFailsOnADeviceTheManagerLacks()
         {
@@ -224,19 +234,36 @@ namespace Brabetra.Tests
                 int job = server.Server.CreateJob("Gray", 1, "", "");
                 int node = RipTests.Node(server, job, 241);
                 server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ImageSetterParams", "FZ_Copies", "2" } });
-                string gray = MakeCMYKPDF(server.Dir, "gray", 2, 200);
-                var proc = Run(server, new CommitPages { NodeID = node, File = gray });
+                var proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "gray", 2, 200));
 
                 Assert.Equal(0, proc.ErrorTag);
                 Assert.Equal(4, Printed(server).Count(o => o.EndsWith("_Black.tif")));
                 Assert.Equal(4, Printed(server).Length);
+                FailsOnUnknownDevice(server, node, 241);
+            }
+        }
 
-                int jtp = JTPRuntimeTests.JTPOf(server, 241);
-                server.Server.ProcessService(new SetJTPSetting { JTPID = jtp, Key = @"Center\Device", Name = "DeviceName", Value = "Beldevo IJP Z9" });
-                proc = Run(server, new CommitPages { NodeID = node, File = gray });
-                Assert.Equal(COORDINATORLib.OperStatus.Failed, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
-                Assert.True(Reported(server, proc.ProcessID, "取打印机参数失败"));
-                Assert.Equal(4, Printed(server).Length);
+        [Fact]
+        public void ColorPrintPrintsTheSpotTooTilesAPageWiderThanTheMediaAndFailsOnADeviceTheManagerLacks()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Color", 1, "", "");
+                int node = RipTests.Node(server, job, 242);
+                var proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "spot", 1, 200, true));
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.Equal(new[] { "Black", "Cyan", "Magenta", RipTests.Spot, "Yellow" }.Select(o => "0001_page_" + o + ".tif"), Printed(server));
+
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ImageSetterParams", "FZ_EnableSplit", "true" } });
+                proc = RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "wide", 1, 700));
+                Assert.Equal(0, proc.ErrorTag);
+                // 700 points at 144 dpi on 210 mm: two tiles across, each of the media's width at most
+                var widths = new[] { "0002_page_Cyan.tif", "0003_page_Cyan.tif" }.Select(o => TiffField(server, o, TiffTag.IMAGEWIDTH)).ToArray();
+                Assert.Equal(1400, widths.Sum());
+                Assert.All(widths, o => Assert.True(o < 210 / 25.4 * 144 + 32));
+                Assert.Equal(13, Printed(server).Length);
+                FailsOnUnknownDevice(server, node, 242);
             }
         }
     }

@@ -295,7 +295,7 @@ namespace Beldevo.Brabetra.JTP
 
                 }
             }
-                string spotTableFilePath = @"\\" + Environment.MachineName + @"\Elecroc\Resources\Spots\Default.spt";
+                string spotTableFilePath = System.IO.Path.Combine(SolvoVio.Instance.ServerRoot, "Resources", "Spots", "Default.spt");
 
                 var lkshop = ExtPoint.Services.Find<LockShop>();
                 using (lkshop.LockWrite(SpotTableLock))

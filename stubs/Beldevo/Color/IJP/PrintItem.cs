@@ -1,10 +1,12 @@
 // Part of the stand-in for the inkjet printer manager (see PrintMan.cs): the structures of a print
 // (PrintItem, SpotItem, PrnParam, FeedPaperAdjustParam), the print's callback (IPrintCB) and the
 // print itself (PrintJob, IFeedIJP): each separation fed to it that carries ink is written as a TIFF,
-// named after the print's number, its source and the separation, in Printed/<device>/ beside the program.
+// named after the print's number, its source and the separation, in Printed/<device>/ beside the program;
+// a print of a part of the page (a tile: sub-job position and size) writes that part.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Beldevo.FeedDot;
 using Beldevo.RIP.Local;
@@ -122,6 +124,17 @@ namespace Beldevo.Color.IJP
             return new Plane(this, new TiffSaveClass { PathName = path, Compress = CompressMode.LZW });
         }
 
+        // the part of the page to print (sub-job position and size, pixels), where it is set: a tile of a page
+        private int[] Part()
+        {
+            int x, y, w, h;
+            _item.param.GetInt32Pair(SubJobPosition, out x, out y);
+            _item.param.GetInt32Pair(SubJobSize, out w, out h);
+            return w > 0 && h > 0 ? new[] { x, y, w, h } : null;
+        }
+
+        internal const uint SubJobPosition = 73, SubJobSize = 74;
+
         /// <summary>The print's end: an aborted print leaves nothing.</summary>
         public void End()
         {
@@ -135,12 +148,15 @@ namespace Beldevo.Color.IJP
                 _item.cb.Progress(1);
         }
 
-        // a separation's feed: refuses rows once the print is aborted; a separation without ink prints nothing
+        // a separation's feed: refuses rows once the print is aborted; prints the part of the page asked
+        // for; a separation without ink prints nothing
         private class Plane : IRipDotSave
         {
             private readonly PrintJob _job;
             private readonly TiffSaveClass _tiff;
-            private DotInfo _info;
+            private DotInfo _info, _out;
+            private int[] _part;
+            private int _line;
             private bool _inked;
 
             public Plane(PrintJob job, TiffSaveClass tiff)
@@ -151,18 +167,48 @@ namespace Beldevo.Color.IJP
 
             public int Init(ref DotInfo info)
             {
-                _info = info;
-                return _job._aborted ? 1 : _tiff.Init(ref info);
+                _info = _out = info;
+                _line = 0;
+                _part = _job.Part();
+                if (_part != null)
+                {
+                    _out.ActualWidth = (uint)_part[2];
+                    _out.ActualHeight = _out.Height = (uint)_part[3];
+                    _out.Width = (uint)((_part[2] * info.BitPC + 31) / 32 * 32 / info.BitPC);
+                }
+                return _job._aborted ? 1 : _tiff.Init(ref _out);
             }
 
             public unsafe int Write(byte* buf, uint cLine)
             {
                 if (_job._aborted)
                     return 1;
-                long bytes = cLine * (_info.Width * _info.BitPC / 8);
-                for (long i = 0; i < bytes && !_inked; i++)
-                    _inked = buf[i] != 0;
-                return _tiff.Write(buf, cLine);
+                int pitch = (int)(_info.Width * _info.BitPC / 8), outPitch = (int)(_out.Width * _out.BitPC / 8);
+                var row = new byte[pitch];
+                var outRow = new byte[outPitch];
+                fixed (byte* p = outRow)
+                {
+                    for (uint i = 0; i < cLine; i++, _line++)
+                    {
+                        Marshal.Copy((IntPtr)(buf + i * pitch), row, 0, pitch);
+                        if (_part != null && (_line < _part[1] || _line >= _part[1] + _part[3]))
+                            continue;
+                        if (_part == null)
+                            Array.Copy(row, outRow, outPitch);
+                        else
+                        {
+                            Array.Clear(outRow, 0, outRow.Length);
+                            for (int x = 0; x < _part[2] && _part[0] + x < _info.Width; x++)
+                                RowFilter.Set(outRow, _info.BitPC, x, RowFilter.Get(row, _info.BitPC, _part[0] + x));
+                        }
+                        for (int b = 0; b < outRow.Length && !_inked; b++)
+                            _inked = outRow[b] != 0;
+                        int r = _tiff.Write(p, 1);
+                        if (r != 0)
+                            return r;
+                    }
+                }
+                return 0;
             }
 
             public int Close()
