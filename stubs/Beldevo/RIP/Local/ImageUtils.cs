@@ -1,6 +1,6 @@
 // Part of the stand-in for the RIP's dot-file image utilities (see TiffSave.cs): ImageUtilsClass's
-// row filters, each an IRipDotSave before the next sink, and ImageAccessClass, which reads a TIFF
-// dot file back.
+// row filters, each an IRipDotSave before the next sink, its readers (rows of a dot file scaled, a line of
+// text as rows), and ImageAccessClass, which reads a TIFF dot file back.
 using System;
 using System.Runtime.InteropServices;
 using BitMiracle.LibTiff.Classic;

@@ -14,13 +14,11 @@ namespace Beldevo.Brabetra.JTP.Screen.JDF
     {
         readonly XmlDocument _jdf;
 
+        /// <summary>工艺的 JDF(jdfFile: 其文件; 版面由 JDF 得知)</summary>
         public ParseSheet(XmlDocument jdf, string jdfFile)
         {
             _jdf = jdf;
-            JDFile = jdfFile;
         }
-
-        public string JDFile { get; private set; }
 
         public IEnumerable<SheetFace> FaceList()
         {
