@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Beldevo.Workflow;
 using Beldevo.Interop;
-using Beldevo.Relax;
 using Beldevo.Color.IJP;
 using Beldevo.FeedDot;
 using Beldevo.Brabetra.JTP;
@@ -88,7 +87,7 @@ namespace Beldevo.Workflow.Process.IJP
                 {
                     ts.EndPrint(feedIJP);
 
-                    Marshal.ReleaseComObject(feedIJP);
+                    if (Marshal.IsComObject(feedIJP)) Marshal.ReleaseComObject(feedIJP);
                 }
                 f.Finish(item, ctx);
 
@@ -227,7 +226,7 @@ namespace Beldevo.Workflow.Process.IJP
                     {
                         ts.EndPrint2(feedIJP, IsEnd);
 
-                        Marshal.ReleaseComObject(feedIJP);
+                        if (Marshal.IsComObject(feedIJP)) Marshal.ReleaseComObject(feedIJP);
 
                     }
                     catch (Exception)

@@ -33,7 +33,13 @@ namespace Beldevo.Workflow.Process.RIP
 			DeviceGray = 0,
 			DeviceRGB,
 			DeviceCMYK,
-			DeviceN
+			DeviceN,
+			// 027 的名称: 灰度、RGB 即设备的; 按设备(UseDevice)即 CMYK; Lab 与分色(Sperator)的值未见于代码
+			Gray = DeviceGray,
+			RGB = DeviceRGB,
+			UseDevice = DeviceCMYK,
+			Lab = DeviceN + 1,
+			Sperator,
 		}
 
 		/// <summary>
@@ -100,6 +106,45 @@ namespace Beldevo.Workflow.Process.RIP
 			DotShape,
 			Host,
 			Colorant,
+			// 027(打样、打印)的项: 与上面的项并用者取其值(设备的 PostScript 字典 rip_postscript 即 Device,
+			// 其色彩类型、位深、分色名即 ProcessColorModel、BitsPerPixel、SeparationOrder; 打印的设备字典的
+			// BmpRes、BitFrameBuffer、ColorMode、InktableColorants 同之, 打样的 BitDepth 即 BitsPerPixel), 其余的值
+			// 未见于代码(分色名中的各色 rip_cyan 等另取值: 色名以 ToString 得之, 不可与 Cyan 等同值)
+			rip_postscript = Device,
+			rip_colortype = ProcessColorModel,
+			rip_depth = BitsPerPixel,
+			rip_sepnames = SeparationOrder,
+			BmpRes = HWResolution,
+			BitFrameBuffer = BitsPerPixel,
+			BitDepth = BitsPerPixel,
+			ColorMode = ProcessColorModel,
+			InktableColorants = SeparationOrder,
+			BmpSize = Colorant + 1,
+			Curves,
+			ExtensionScale,
+			InkAutoLayout,
+			InputDeviceMedia,
+			InputDeviceScale,
+			InputDict,
+			InputMeasureMedia,
+			Media,
+			PageBBox,
+			PageDits,
+			ParamDict,
+			RIPCPUNum,
+			ScaleDict,
+			ScreenAngles,
+			ScreenDict,
+			ScreenFrequency,
+			Size,
+			SizeDict,
+			doc_bbox,
+			doc_info,
+			doc_offset,
+			rip_cyan,
+			rip_magenta,
+			rip_yellow,
+			rip_black,
 		}
 
 		public static class RipStrKey
