@@ -36,21 +36,23 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
     }
 
     /// <summary>
-    /// 点文件目录: 本 JTP 的作业点文件目录(RipHostSvc.JobBmpPath), 存于 StepParam
+    /// 点文件目录: 本 JTP 的作业点文件目录(RipHostSvc.JobBmpPath), 存于 StepParam;
+    /// 点参数取自 JDF, 除非此前的参数(如规范化的点验证)已给出
     /// </summary>
     [Serializable]
     public class WrapDotParam : WrapExec
     {
         public override int Ordinal
         {
-            get { return WrapOrder.JDF; }
+            get { return WrapOrder.JDF + 1; }
         }
 
         protected override void Wrap(IExecItem item, OperItem oper)
         {
             IComHost host = COMActivator.CreateInprocHost();
             item.StepParam()[typeof(WrapDotParam)] = host.CLRHost().HostSvc("JobBmpPath", oper.JtpID, oper.JobID.ToString("x8"));
-            item.StepParam()[typeof(RipDotParam)] = RipDotParam.FromJDF(oper.Jdf);
+            if (!item.StepParam().Contains(typeof(RipDotParam)))
+                item.StepParam()[typeof(RipDotParam)] = RipDotParam.FromJDF(oper.Jdf);
         }
     }
 
