@@ -22,7 +22,7 @@ namespace Brabetra.Tests
                 File.WriteAllBytes(input, data);
                 string output = Path.Combine(dir, "out", "page.pdf");
 
-                Assert.Equal(0, new Zip().ExecCompress(input, input, "s3cret"));
+                Assert.Equal(0, new FileZip.Zip().ExecCompress(input, input, "s3cret"));
                 string pds = Path.Combine(dir, "page.pds");
                 Assert.Equal(0, new UnZip().ExecDeCompress(pds, output, "s3cret"));
                 Assert.Equal(data, File.ReadAllBytes(output));

@@ -38,6 +38,13 @@ namespace Brabetra.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(dst));
                 File.Copy(file, dst);
             }
+            // the client service (WCF) on a free port of its own, as the README says to move it
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            ClientAddress = string.Format("net.tcp://localhost:{0}/ElecrocService", ((System.Net.IPEndPoint)free.LocalEndpoint).Port);
+            free.Stop();
+            string config = Path.Combine(Dir, "Brabetra.Server.exe.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("net.tcp://localhost:9190/ElecrocService", ClientAddress));
             if (prepare != null)
                 prepare(Dir);
             var start = new ProcessStartInfo("mono", "Brabetra.Server.exe")
@@ -87,6 +94,9 @@ namespace Brabetra.Tests
         }
 
         public Beldevo.Brabetra.SolvoVio Server { get; private set; }
+
+        // the address of the server's client service (005 ElecrocService)
+        public string ClientAddress { get; private set; }
 
         public string Share
         {

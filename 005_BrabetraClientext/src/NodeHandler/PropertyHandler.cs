@@ -6,7 +6,7 @@ namespace Beldevo.Brabetra.Client.Handler
     /// <summary>
     /// 刷新部件检测属性
     /// </summary>
-    [Beldevo.Brabetra.RequestType(typeof(ProbeServer))]
+    [RequestType(typeof(ProbeServer))]
     class ProbeServerHandler : RequestHandlerNR<ProbeServer>
     {
         public override void Process(ProbeServer msg)

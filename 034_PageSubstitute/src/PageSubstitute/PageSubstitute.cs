@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Beldevo.Brabetra.Contract;
 using Beldevo.Brabetra.Stock;
 using System.IO;
 using Beldevo.PDF;
@@ -61,12 +60,12 @@ namespace Beldevo.Brabetra.PageSubstitute
                         MergePage(db, offset_PageFile.PathName, new_PageFile.PathName);
                         PagePDFInfo offsetInfo = new_PageFile.CopyInfo();
                         offsetInfo.FileSize = offset_PageFile.CopyInfo().FileSize;
-                        offsetInfo.TypeInfo.Flags |= PageFlags.IsSub;
-                        offsetInfo.ExtInfos.Add(ExtInfoKey.OldPageFile.ToString(),new_PageFile.FileName);
+                        offsetInfo.TypeInfo.Flags |= PageFlags.Replaced;
+                        offsetInfo.ExtInfos.Add(ExtInfoKey.ReplacedByName.ToString(),new_PageFile.FileName);
                         onePagePages[i].SetInfo(offsetInfo);
 
                         PagePDFInfo newPDFInfo = new_PageFile.CopyInfo();
-                        newPDFInfo.TypeInfo.Flags |= PageFlags.IsOld;
+                        newPDFInfo.TypeInfo.Flags |= PageFlags.ReplaceOrigin;
                         new_PageFile.SetInfo(newPDFInfo);
                         db.SubmitChanges();
                         //处理缩略图
@@ -101,12 +100,12 @@ namespace Beldevo.Brabetra.PageSubstitute
                          PageFile new_PageFile = (PageFile)db.Load(moreThanOnePagePageNos[i]);
                          PagePDFInfo offsetInfo = new_PageFile.CopyInfo();
                          offsetInfo.FileSize = moreThanOnePagePages[i].CopyInfo().FileSize;
-                         offsetInfo.TypeInfo.Flags |= PageFlags.IsSub;
-                         offsetInfo.ExtInfos.Add(ExtInfoKey.OldPageFile.ToString(), new_PageFile.FileName);
+                         offsetInfo.TypeInfo.Flags |= PageFlags.Replaced;
+                         offsetInfo.ExtInfos.Add(ExtInfoKey.ReplacedByName.ToString(), new_PageFile.FileName);
                          moreThanOnePagePages[i].SetInfo(offsetInfo);
 
                          PagePDFInfo newPDFInfo = new_PageFile.CopyInfo();
-                         newPDFInfo.TypeInfo.Flags |= PageFlags.IsOld;
+                         newPDFInfo.TypeInfo.Flags |= PageFlags.ReplaceOrigin;
                          new_PageFile.SetInfo(newPDFInfo);
                          db.SubmitChanges();
                          //处理缩略图
@@ -146,7 +145,7 @@ namespace Beldevo.Brabetra.PageSubstitute
                     var svc = ExtPoint.Services.Find<IPDFOpen>();
                     var crytor = svc.Cryptor(host,docobj);
                     crytor(ppdfmerge);
-                    nhPages = docobj.GetTotalPages();
+                    nhPages = (int)docobj.GetTotalPages();
                 }
                 finally
                 {

@@ -17,6 +17,12 @@ namespace Beldevo.Brabetra
         [ThreadStatic]
         private static DBContext _current;
 
+        // the innermost DBContext.Default() open on this thread outside a DBTrans, and the one before it
+        [ThreadStatic]
+        private static DBContext _opened;
+        private DBContext _outerOpened;
+        private bool _isOpened;
+
         private readonly ElecrocDataContext _context;
         private readonly DbConnection _connection;
 
@@ -45,9 +51,16 @@ namespace Beldevo.Brabetra
             internal set { _current = value; }
         }
 
+        /// <summary>
+        /// The data of the running DBTrans, else of the innermost DBContext.Default() open on this thread.
+        /// </summary>
         public static ElecrocDataContext CurData
         {
-            get { return _current == null ? null : _current.Context; }
+            get
+            {
+                var db = _current ?? _opened;
+                return db == null ? null : db.Context;
+            }
         }
 
         public ElecrocDataContext Context
@@ -58,7 +71,13 @@ namespace Beldevo.Brabetra
         public static DBContext Default()
         {
             var db = Current;
-            return db != null ? new DBContext(db) : new DBContext(ConnectionString);
+            if (db != null)
+            {
+                return new DBContext(db);
+            }
+            var opened = new DBContext(ConnectionString) { _outerOpened = _opened, _isOpened = true };
+            _opened = opened;
+            return opened;
         }
 
         public static T AutoCommit<A, T>(A arg, Func<DBContext, A, T> func)
@@ -79,6 +98,10 @@ namespace Beldevo.Brabetra
 
         public void Dispose()
         {
+            if (_isOpened && _opened == this)
+            {
+                _opened = _outerOpened;
+            }
             _context.Dispose();
             if (_connection != null)
             {
@@ -273,6 +296,30 @@ namespace Beldevo.Brabetra
         public DB.StoreResource FindStoreRes(int jobID, int storeID, int resID)
         {
             return ListStoreRes(jobID, storeID).FirstOrDefault(o => o.ResID == resID);
+        }
+
+        public DB.StoreResource FindStoreResByID(int storeResourceID)
+        {
+            return _context.StoreResources.SingleOrDefault(o => o.StoreResourceID == storeResourceID);
+        }
+
+        public void AddStoreRes(int jobID, int storeID, int resID, string user, DateTime time, short count)
+        {
+            _context.StoreResources.InsertOnSubmit(new DB.StoreResource
+            {
+                JobID = jobID,
+                StoreID = storeID,
+                ResID = resID,
+                StoredUser = user,
+                StoredTime = time,
+                StoredCount = count
+            });
+        }
+
+        public void DeleteStoreResByID(IEnumerable<int> storeResourceIDs)
+        {
+            var ids = storeResourceIDs.ToList();
+            _context.StoreResources.DeleteAllOnSubmit(_context.StoreResources.Where(o => ids.Contains(o.StoreResourceID)));
         }
 
         public void DeleteStoreRes(int jobID, int storeID, IEnumerable<int> resIDs)

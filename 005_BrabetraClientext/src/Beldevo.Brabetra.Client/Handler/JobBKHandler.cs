@@ -1,7 +1,6 @@
 using System;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Backup;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -4,6 +4,8 @@ using System.Linq;
 using Beldevo.Brabetra;
 using System.Xml;
 using System.IO;
+using Beldevo.Collections;
+using Beldevo.Brabetra.Stock;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

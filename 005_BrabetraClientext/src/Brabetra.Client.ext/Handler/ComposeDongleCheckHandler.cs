@@ -1,8 +1,7 @@
-using Beldevo.Brabetra.Process.Compose.Contract;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.PDF;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Collections;
+using Beldevo.Brabetra.Process.Compose.Contract;
 
 namespace Beldevo.Brabetra.Client.Handler
 {
@@ -15,19 +14,19 @@ namespace Beldevo.Brabetra.Client.Handler
             
             byte k1_n = 0;
             int checkResult = 0;
-            if (dongleService.CheckSysRight(10, 1, ref k1_n) == 0)
+            if (dongleService.CheckSysRight(10, 1, out k1_n) == 0)
             {
                 checkResult += 1;
             }
-            if (dongleService.CheckSysRight(11, 1, ref k1_n) == 0)
+            if (dongleService.CheckSysRight(11, 1, out k1_n) == 0)
             {
                 checkResult += 2;
             }
-            if (dongleService.CheckSysRight(12, 1, ref k1_n) == 0)
+            if (dongleService.CheckSysRight(12, 1, out k1_n) == 0)
             {
                 checkResult += 4;
             }
-            if (dongleService.CheckSysRight(13, 1, ref k1_n) == 0)
+            if (dongleService.CheckSysRight(13, 1, out k1_n) == 0)
             {
                 checkResult += 8;
             }

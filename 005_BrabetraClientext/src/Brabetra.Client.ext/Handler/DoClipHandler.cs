@@ -1,7 +1,7 @@
 using Beldevo.Brabetra.Client.Handler;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.Process.Clip.Contract;
 using Beldevo.Brabetra.Stock;
+using Beldevo.Brabetra.Process.Clip.Contract;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

@@ -1,7 +1,6 @@
-using Beldevo.Brabetra.Process.Compose.Contract;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.PDF;
 using Beldevo.Brabetra.Stock;
+using Beldevo.Brabetra.Process.Compose.Contract;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

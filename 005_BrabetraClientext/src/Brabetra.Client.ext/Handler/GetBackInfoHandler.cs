@@ -3,6 +3,7 @@ using System.IO;
 
 using Beldevo.Brabetra.Backup;
 using Beldevo.Brabetra.Backup.Template;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

@@ -4,6 +4,7 @@ using System.Linq;
 
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.ResHandlers
 {
@@ -32,17 +33,17 @@ namespace Beldevo.Brabetra.Client.ResHandlers
                 PagePDFInfo info = source.CopyInfo();
                 PageTypeInfo pageTypeInfo = info.TypeInfo;
 
-                string strPart = info.ExtInfos.ContainsKey(ExtInfoKey.PART.ToString()) ?
-                                info.ExtInfos[ExtInfoKey.PART.ToString()].ToString() : "";
+                string strPart = info.ExtInfos.ContainsKey(ExtInfoKey.PartName.ToString()) ?
+                                info.ExtInfos[ExtInfoKey.PartName.ToString()].ToString() : "";
 
                 string replacedByName = null;
                 var ext = info.ExtInfos;
-                if (ext.ContainsKey(ExtInfoKey.REPLACEBY.ToString()))
-                    replacedByName = ext[ExtInfoKey.REPLACEBY.ToString()].ToString();
+                if (ext.ContainsKey(ExtInfoKey.ReplacedByName.ToString()))
+                    replacedByName = ext[ExtInfoKey.ReplacedByName.ToString()].ToString();
 
                 int creep = 1;
-                if (ext.ContainsKey(ExtInfoKey.PAGECREEP.ToString()))
-                    creep = int.Parse(ext[ExtInfoKey.PAGECREEP.ToString()].ToString());
+                if (ext.ContainsKey(ExtInfoKey.Creep.ToString()))
+                    creep = int.Parse(ext[ExtInfoKey.Creep.ToString()].ToString());
 
 
                 return new PagePDFDetail()
@@ -81,12 +82,12 @@ namespace Beldevo.Brabetra.Client.ResHandlers
             {
                 switch (type)
                 {
-                    case ResSortType.按名称:
+                    case ResSortType.Name:
                         return res.OrderBy(o => ((PageFile)o.Resource).Label, descent);
-                    case ResSortType.按时间:
+                    case ResSortType.Time:
                         return res.OrderByTimeDef(descent);
 
-                    case ResSortType.按类型名称:
+                    case ResSortType.CustomPageType:
                         return res.OrderBy(o =>
                         {
                             var r = (PageFile)o.Resource;

@@ -4,7 +4,6 @@ using System.Linq;
 using Beldevo.Brabetra.PageSubstitute;
 using System.Xml;
 using System.IO;
-using Beldevo.Brabetra.PDF;
 using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -1,17 +1,12 @@
-using Elecroc.Workflow;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
 using System.Collections.Generic;
 using System.Linq;
-using Beldevo.Brabetra.Resolver;
-using Beldevo.Brabetra.Process.Compose;
 using System;
-using ElecrocServerV2.Common;
 using System.IO;
 using Beldevo.Brabetra.DB;
 using JT = Beldevo.Brabetra.Stock.StoreBase;
-using Beldevo.Drawing;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

@@ -2,8 +2,6 @@ using System;
 using Beldevo.Brabetra.Client.Handler;
 using System.ServiceModel;
 using Beldevo.Brabetra.Process;
-using Beldevo.Brabetra.Page;
-using Beldevo.Brabetra.PDF;
 using System.Xml;
 using Beldevo.Brabetra.Jdf;
 using Beldevo.Collections;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Beldevo.Brabetra.Stock;
 using System.Globalization;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

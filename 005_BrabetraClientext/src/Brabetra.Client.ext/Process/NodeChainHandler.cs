@@ -11,7 +11,7 @@ namespace Beldevo.Brabetra.Client.Handler
             string strJobPath = SolvoVio.JobPath(msg.JobID);
             string strFileName = string.Format("LineCondition{0}_{1}.xml", msg.Head, msg.Tail);
 
-            string srcFile = SolvoVio.Instance.ServerRoot + "\\sysdata\\DefaultCondition.xml";
+            string srcFile = SolvoVio.Instance.ServerRoot + "\\SysData\\DefaultCondition.xml";
             System.IO.File.Copy(srcFile, System.IO.Path.Combine(strJobPath, strFileName), true);
             new DBTrans().AutoSubmit(msg, (db, arg) =>
                 {

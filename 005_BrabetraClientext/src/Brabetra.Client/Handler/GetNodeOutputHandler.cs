@@ -3,6 +3,7 @@ using System.Linq;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler {
 	[RequestType(typeof(GetNodeOutput))]

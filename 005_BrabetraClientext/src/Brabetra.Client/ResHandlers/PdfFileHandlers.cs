@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.ResHandlers {
 	[ElecrocExtension]
@@ -12,7 +13,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers {
 				var find = ExtPoint.Services.Find<Beldevo.Collections.IKeyedPackager<int, IResourceInfoHandler>>();
 				if (find == null)
 					return false;
-				find.Register((int)ResType.PDF, new PdfFileInfoHandler());
+				find.Register((int)ResType.PDFFile, new PdfFileInfoHandler());
 				return true;
 			});
 		}
@@ -39,7 +40,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers {
 				var find = res;
 
 				switch (type) {
-					case ResSortType.Filename:
+					case ResSortType.Name:
 						return find.OrderByNameDef(o => ((PDFFile)o.Resource).FileName, descent);
 					case ResSortType.Time:
 						return find.OrderByTimeDef(descent);

@@ -1,7 +1,5 @@
 using System;
 using Brabetra.Cache;
-using Elecroc.Process.Compose.Contract;
-using Elecroc.Process.Clip.Contract;
 using System.Net.Sockets;
 
 using PdfFile = Beldevo.Brabetra.Stock.PDFFile;
@@ -14,7 +12,6 @@ using Beldevo.Brabetra;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.DB;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Resolver;
 using Beldevo.Brabetra.Client;
 using Brabetra.PageSubstitute;
 using Beldevo.Collections;

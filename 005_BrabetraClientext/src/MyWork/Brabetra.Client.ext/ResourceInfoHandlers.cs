@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elecroc.Workflow;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Cache.Page;
 
 namespace Beldevo.Brabetra.Client.ResHandlers
 {
@@ -64,7 +62,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers
                 switch (type)
                 {
                     case ResSortType.Suface: return res.OrderBy(o => ((Surface)o.Resource).ParseName(), descent);
-                    case ResSortType.ModifyTime: return res.OrderByTimeDef(descent);
+                    case ResSortType.Time: return res.OrderByTimeDef(descent);
                     default: return res;
                 }
             }

@@ -5,12 +5,7 @@ using System.Text;
 using System.Threading;
 using Brabetra.Cache;
 using Brabetra.PageSubstitute;
-using Elecroc.Process.Clip.Contract;
-using Elecroc.Process.Compose.Contract;
-using Beldevo.Cache.Page;
 using Beldevo.Collections;
-using Beldevo.Drawing;
-using Beldevo.Brabetra.Resolver;
 using System.Security.Principal;
 using System.ServiceModel;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
-using ElecrocServer.Common;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

@@ -1,7 +1,6 @@
 using Beldevo.Collections;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.Util;
 using Brabetra.Cache;
 

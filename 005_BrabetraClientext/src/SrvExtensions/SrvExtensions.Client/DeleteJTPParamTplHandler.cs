@@ -2,7 +2,6 @@ using System;
 using Brabetra.Cache;
 using Beldevo.Collections;
 using Beldevo.Brabetra;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -2,9 +2,7 @@ using System;
 using Brabetra.Cache;
 using Beldevo.Collections;
 using Beldevo.Brabetra;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Brabetra.DBContract;
 using Beldevo.Brabetra.Process;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -3,7 +3,6 @@ using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Util;
 using Beldevo.Brabetra.JTP;
-using ElecrocServer.Common;
 using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -1,6 +1,5 @@
 using Beldevo.Collections;
 
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Util;
 using Brabetra.Cache;

@@ -1,7 +1,6 @@
 using Brabetra.Cache;
 using Beldevo.Collections;
 using Beldevo.Brabetra;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -1,8 +1,6 @@
 using Beldevo.Brabetra.Stock;
-using ElecrocServer.Common;
 using System.Linq;
 using System.Collections.Generic;
-using Beldevo.Brabetra.DBService;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

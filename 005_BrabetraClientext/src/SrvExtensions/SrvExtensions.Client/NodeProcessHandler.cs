@@ -2,7 +2,6 @@ using System.Linq;
 using Beldevo.Collections;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.Process;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
 
 namespace Beldevo.Brabetra.Client.Handler
@@ -19,7 +18,7 @@ namespace Beldevo.Brabetra.Client.Handler
                 var nodeopers = node.Service<INodeOper>();
                 var jtpctrl = ExtPoint.Services.Find<IOperService>();
                 int[] abortJtpIDs;
-                if (msg.nAbortType == AbortType.NOTFINISH)
+                if (msg.nAbortType == AbortType.AbortNotFinished)
                     abortJtpIDs = BatchNode.NotFinish(nodeopers).Select(p=>p.ProcessID).ToArray();
                 else
                     abortJtpIDs = BatchNode.Running(nodeopers).Select(p=>p.ProcessID).ToArray();

@@ -1,9 +1,7 @@
 using System.Linq;
 using Beldevo.Collections;
 using Beldevo.Brabetra;
-using ElecrocServer.Common;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Brabetra.DBContract;
 using Beldevo.Brabetra.Process;
 
 namespace Beldevo.Brabetra.Client.Handler

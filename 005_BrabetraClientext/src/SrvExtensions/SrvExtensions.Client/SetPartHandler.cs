@@ -3,7 +3,6 @@ using System.Linq;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
-using ElecrocServer.Common;
 
 namespace Beldevo.Brabetra.Client.Handler
 {
@@ -25,10 +24,10 @@ namespace Beldevo.Brabetra.Client.Handler
                     PagePDFInfo pagePDFInfoObject = pageFileObject.CopyInfo();
                     Dictionary<string, object> dictionary = pagePDFInfoObject.ExtInfos;
 
-                    if (dictionary.ContainsKey(ExtInfoKey.Part.ToString()))
-                        dictionary[ExtInfoKey.Part.ToString()] = partName;
+                    if (dictionary.ContainsKey(ExtInfoKey.PartName.ToString()))
+                        dictionary[ExtInfoKey.PartName.ToString()] = partName;
                     else
-                        dictionary.Add(ExtInfoKey.Part.ToString(), partName);
+                        dictionary.Add(ExtInfoKey.PartName.ToString(), partName);
                     pageFileObject.SetInfo(pagePDFInfoObject);
                 }
                 return 0;

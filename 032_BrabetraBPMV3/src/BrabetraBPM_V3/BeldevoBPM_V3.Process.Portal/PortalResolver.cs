@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 
 using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.Stock;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Process.Portal
 {

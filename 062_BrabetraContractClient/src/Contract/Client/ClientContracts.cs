@@ -143,7 +143,9 @@ namespace Beldevo.Brabetra.Client
 		Natural,
 		Name,
 		Time,
-		CustomPageType = 4
+		CustomPageType = 4,
+		/// <summary>按版面(印张、正反面); 代码未示其值, 取空着的 3</summary>
+		Suface = 3
 	}
 
 	[Serializable]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Beldevo.Brabetra.DB;
+using Beldevo.Brabetra.Process;
 using Beldevo.Brabetra.Stock;
 
 namespace Beldevo.Brabetra.Client
@@ -17,6 +18,21 @@ namespace Beldevo.Brabetra.Client
 
         /// <summary>节点的输入资源</summary>
         public delegate IEnumerable<ResBox> InList(DBContext db, int nodeID);
+
+        /// <summary>全部门户节点(IPortalNode)</summary>
+        public delegate IEnumerable<INode> Portal(DBContext db);
+
+        /// <summary>节点尚未结束(等待或运行中)的操作</summary>
+        public static IEnumerable<Oper> NotFinish(INodeOper op)
+        {
+            return op.NotFinish().ToList();
+        }
+
+        /// <summary>节点运行中的操作</summary>
+        public static IEnumerable<Oper> Running(INodeOper op)
+        {
+            return op.Opers().Where(o => o.Status == NodeOperExtension.Running).ToList();
+        }
 
         public class ResBox
         {

@@ -25,6 +25,7 @@ namespace Beldevo.Brabetra.DB
             {
                 return false;
             }
+            var jtpMap = ctx.Find<NodeJTPMap>();
             using (var db = DBContext.Default())
             {
                 var rows = List.Select(o => new Node
@@ -32,7 +33,7 @@ namespace Beldevo.Brabetra.DB
                     JobID = jobMap[o.JobID],
                     NodeID = o.NodeID,
                     Alias = o.Alias,
-                    JtpID = o.JtpID,
+                    JtpID = MapJTP(jtpMap, o.JtpID),
                     NodeType = o.NodeType,
                     BBox = o.BBox,
                     Status = o.Status,
@@ -48,6 +49,17 @@ namespace Beldevo.Brabetra.DB
                 }
             }
             return true;
+        }
+
+        /// <summary>节点的 JTP: 请求给出映射的换成映射到的 JTP</summary>
+        private static int? MapJTP(NodeJTPMap jtpMap, int? jtpID)
+        {
+            int mapped;
+            if (jtpMap != null && jtpID.HasValue && jtpMap.Map.TryGetValue(jtpID.Value, out mapped))
+            {
+                return mapped;
+            }
+            return jtpID;
         }
     }
 }

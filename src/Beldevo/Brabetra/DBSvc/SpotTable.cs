@@ -42,6 +42,48 @@ namespace Beldevo.Brabetra.DBSvc
             return list;
         }
 
+        /// <summary>
+        /// 把专色写入专色表 name(没有则新建): 同名的专色改为新值, 其余添加
+        /// </summary>
+        public static void UpdateCustomSpot(string name, SpotRec[] spots)
+        {
+            string path = TablePath(name);
+            var doc = new XmlDocFile();
+            if (System.IO.File.Exists(path))
+            {
+                doc.Load(path);
+            }
+            else
+            {
+                doc.AppendChild(doc.CreateElement("Spots"));
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            }
+            foreach (var spot in spots)
+            {
+                XmlElement e = null;
+                foreach (XmlElement o in doc.DocumentElement.SelectNodes(".//Spot"))
+                {
+                    if (o.GetAttribute("Name") == spot.name)
+                    {
+                        e = o;
+                        break;
+                    }
+                }
+                if (e == null)
+                {
+                    e = (XmlElement)doc.DocumentElement.AppendChild(doc.CreateElement("Spot"));
+                    e.SetAttribute("Name", spot.name);
+                }
+                e.SetAttribute("C", XmlConvert.ToString(spot.c));
+                e.SetAttribute("M", XmlConvert.ToString(spot.m));
+                e.SetAttribute("Y", XmlConvert.ToString(spot.y));
+                e.SetAttribute("K", XmlConvert.ToString(spot.k));
+                e.SetAttribute("Angle", XmlConvert.ToString(spot.angle));
+                e.SetAttribute("Output", spot.output ? "true" : "false");
+            }
+            doc.Save(path);
+        }
+
         private static float Value(XmlElement e, string name, float defval)
         {
             string val = e.GetAttribute(name);

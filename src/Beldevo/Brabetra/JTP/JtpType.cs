@@ -51,5 +51,9 @@ namespace Beldevo.Brabetra.JTP
         PDF规范化 = 100,
         YC_分版点阵化 = 250,
         YC_分版合并 = 251,
+        /// <summary>数码样张(同 DBSvc.JTPType.Proof)</summary>
+        LAYOUT_PROOF_FORM = 164,
+        /// <summary>第二版数码样张(同 DBSvc.JTPType.Proof2)</summary>
+        NEW_PROOF_FORM = 165,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Xml;
 using Beldevo.Brabetra.Stock;
 
@@ -43,6 +44,27 @@ namespace Beldevo.Brabetra.Jdf
 
         /// <summary>由 JDF 读出 INI 参数</summary>
         public abstract string ReadJdf(XmlElement root);
+
+        /// <summary>JTP 参数文件所在的位置(JTPs.XMLLoc)</summary>
+        public string XMLLoc { get; set; }
+
+        /// <summary>把 JDF 的参数以 INI 文本写入流 s</summary>
+        public void ReadJdf(Stream s, XmlElement root)
+        {
+            using (var writer = new StreamWriter(s, new UTF8Encoding(false), 1024, true))
+            {
+                writer.Write(ReadJdf(root));
+            }
+        }
+
+        /// <summary>把流 s 中 INI 文本的参数写入 JDF</summary>
+        public void WriteJdf(Stream s, XmlElement root)
+        {
+            using (var reader = new StreamReader(s, Encoding.UTF8, true, 1024, true))
+            {
+                WriteJdf(reader.ReadToEnd(), root);
+            }
+        }
 
         /// <summary>解析 JDF 中指向作业目录的外部链接</summary>
         public abstract void ResolveExtLink(XmlElement root, string JobPath);

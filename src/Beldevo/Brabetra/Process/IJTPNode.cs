@@ -7,6 +7,9 @@ namespace Beldevo.Brabetra.Process
     {
         int? JtpID { get; }
 
+        /// <summary>节点的 JTP 类型(即节点类型)</summary>
+        Beldevo.Brabetra.JTP.JtpType JtpType { get; }
+
         /// <summary>节点的 JTP(没有则为 null)</summary>
         Beldevo.Brabetra.JTP.JTPClass JTP { get; }
     }

@@ -30,7 +30,13 @@ namespace Beldevo.Brabetra.Process
 
         Node DBRow { get; }
 
+        /// <summary>节点的状态(Nodes.Status; 位 1: 暂停)</summary>
+        int Status { get; }
+
         NodeDetail CopyInfo();
+
+        /// <summary>存入节点的详细信息</summary>
+        void SetInfo<D>(D info) where D : NodeDetail;
 
         /// <summary>把资源记为本节点的输出</summary>
         void UpdateOutput(params IResource[] res);

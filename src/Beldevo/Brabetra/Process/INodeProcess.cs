@@ -6,7 +6,7 @@ namespace Beldevo.Brabetra.Process
     /// <summary>
     /// 节点的处理: 输入资源(NodeResIn)、暂停, 以及把输入提交处理
     /// </summary>
-    public interface INodeProcess
+    public interface INodeProcess : INodeService
     {
         /// <summary>暂停: 流入的资源只记为输入, 不提交</summary>
         bool Hold { get; set; }

@@ -8,7 +8,7 @@ namespace Beldevo.Brabetra.Process
     /// <summary>
     /// 节点输入的版本: 本节点处理过的是输入资源的哪个版本(NodeResIn.ResStamp)
     /// </summary>
-    public interface INodeProcess2
+    public interface INodeProcess2 : INodeService
     {
         /// <summary>各输入及其处理过的版本</summary>
         IEnumerable<ResRefStamp> ResInStamp();

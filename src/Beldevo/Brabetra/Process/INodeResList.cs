@@ -6,7 +6,7 @@ namespace Beldevo.Brabetra.Process
     /// <summary>
     /// 节点的输出资源(NodeID 为本节点的 Resources)
     /// </summary>
-    public interface INodeResList
+    public interface INodeResList : INodeService
     {
         IEnumerable<IResource> Output { get; }
 

@@ -49,6 +49,11 @@ namespace Beldevo.Brabetra.Process
             get { return _row.NodeType; }
         }
 
+        public int Status
+        {
+            get { return _row.Status; }
+        }
+
         public string Alias
         {
             get { return _row.Alias; }
@@ -60,15 +65,19 @@ namespace Beldevo.Brabetra.Process
         /// </summary>
         public float[] BoundBox
         {
-            get
-            {
-                return (_row.BBox ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Select(o => float.Parse(o, CultureInfo.InvariantCulture)).ToArray();
-            }
-            set
-            {
-                _row.BBox = string.Join(" ", value.Select(o => o.ToString(CultureInfo.InvariantCulture)));
-            }
+            get { return ParseBBox(_row); }
+            set { FormatBBox(_row, value); }
+        }
+
+        internal static float[] ParseBBox(Node row)
+        {
+            return (row.BBox ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(o => float.Parse(o, CultureInfo.InvariantCulture)).ToArray();
+        }
+
+        internal static void FormatBBox(Node row, float[] value)
+        {
+            row.BBox = string.Join(" ", value.Select(o => o.ToString(CultureInfo.InvariantCulture)));
         }
 
         /// <summary>
@@ -91,6 +100,15 @@ namespace Beldevo.Brabetra.Process
         public virtual T CopyInfo()
         {
             return _row.Tag == null ? null : _row.Tag.ReadFromXML<T>();
+        }
+
+        /// <summary>
+        /// 以类型 D 读取详细信息(如同一节点类型的特别信息 NodeDetailPMP)
+        /// </summary>
+        public D CopyInfo<D>()
+            where D : NodeDetail
+        {
+            return _row.Tag == null ? null : _row.Tag.ReadFromXML<D>();
         }
 
         NodeDetail INode.CopyInfo()

@@ -21,10 +21,16 @@ namespace Beldevo.Brabetra.Process
         #region 解析器与服务
         public static INodeResolver NodeResolver(this Node row)
         {
-            var resolver = TryResolver(row.NodeType);
+            return Resolver(row.NodeType);
+        }
+
+        /// <summary>节点类型 nodeType 的解析器</summary>
+        public static INodeResolver Resolver(int nodeType)
+        {
+            var resolver = TryResolver(nodeType);
             if (resolver == null)
             {
-                throw new KeyNotFoundException(string.Format("No INodeResolver for node type {0}", row.NodeType));
+                throw new KeyNotFoundException(string.Format("No INodeResolver for node type {0}", nodeType));
             }
             return resolver;
         }

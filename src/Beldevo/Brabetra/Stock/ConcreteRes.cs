@@ -78,6 +78,11 @@ namespace Beldevo.Brabetra.Stock
             return _row.Tag == null ? null : _row.Tag.ReadFromXML<T>();
         }
 
+        public ResDetail CopyDetail()
+        {
+            return CopyInfo();
+        }
+
         public virtual void SetInfo(T info)
         {
             _row.Tag = info == null ? null : new XDocument().WriteToXML(info);

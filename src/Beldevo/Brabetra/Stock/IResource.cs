@@ -16,5 +16,14 @@ namespace Beldevo.Brabetra.Stock
 
         /// <summary>资源的最后更新(文件资源: 文件的修改时间)</summary>
         DateTime LastUpdate { get; }
+
+        /// <summary>资源的版本(UpdateStamp)</summary>
+        DateTime Version { get; }
+
+        /// <summary>资源的详细信息(Tag)</summary>
+        ResDetail CopyDetail();
+
+        /// <summary>连锁删除本资源(在当前的 DBTrans 之中)</summary>
+        void Delete();
     }
 }

@@ -14,6 +14,8 @@ namespace Beldevo.Brabetra.Stock
         /// <summary>单页PDF</summary>
         public const byte PDF = 2;
         public const byte PageInPDF = 3;
+        /// <summary>PDF 文件中的页面, 其上级为 PDF 文件(005 的页面信息)</summary>
+        public const byte PageFileAux = 3;
         /// <summary>PDF 文件中的页面</summary>
         public const byte PagePDF = 3;
         /// <summary>PDF中的页面, 预览图名为 name_p0001_Pre.jpg</summary>
@@ -23,6 +25,7 @@ namespace Beldevo.Brabetra.Stock
         public const byte Compose = 6;
         /// <summary>Inx 文件</summary>
         public const byte SigNodeData = 7;
+        public const byte InxFile = 7;
         public const byte Surface = 8;
         /// <summary>拼版的印张(面), 即 Surface</summary>
         public const byte Sheet = 8;
@@ -32,6 +35,10 @@ namespace Beldevo.Brabetra.Stock
         public const byte PreflyReport = 14;
         /// <summary>按 PDF 文件输入 JDF 的印张文件; 代码未示其值, 取拼版面的 PDF(StockType.SurfacePDF)</summary>
         public const byte PaperFile = 15;
+        /// <summary>陷印后的页面文件; 代码未示其值, 取 15 之后的 16</summary>
+        public const byte TrapFile = 16;
+        /// <summary>只占一个名称的资源(005 ResNameExists 按名称取得或新建); 代码未示其值, 取 17</summary>
+        public const byte ResNameObj = 17;
         /// <summary>由拼版 JDF 生成的工艺标记页(057 的恢复按 162 修正其路径)</summary>
         public const byte JDFCorpID = 162;
 

@@ -106,6 +106,19 @@ namespace Beldevo.Brabetra.Stock
             return res.Where(o => set.Contains(o.ID)).AsEnumerable().Select(o => (IResource)new ConcreteRes<ResDetail>(o));
         }
 
+        /// <summary>
+        /// 按名称取得资源(经其类型的解析器), 没有则抛 KeyNotFoundException
+        /// </summary>
+        public static IResource LoadByName(this DBContext db, string name)
+        {
+            var res = TryLoadByName(db, name);
+            if (res == null)
+            {
+                throw new KeyNotFoundException(string.Format("Resource {0} not found", name));
+            }
+            return res;
+        }
+
         public static T LoadByName<T>(this DBContext db, string name)
             where T : IResource
         {
@@ -133,6 +146,52 @@ namespace Beldevo.Brabetra.Stock
             res.DBRow.Name = name;
             db.Context.Resources.InsertOnSubmit(res.DBRow);
             return res;
+        }
+        /// <summary>
+        /// 按类型与名称取得资源(只包装数据行), 没有则新建一个(提交时插入)
+        /// </summary>
+        public static IResource LoadOrCreate(this DBContext db, byte type, string name)
+        {
+            return db.LoadOrCreate<ConcreteRes<ResDetail>>(type, name);
+        }
+
+        /// <summary>
+        /// 新建 type 类型、名为 name 的资源(提交时插入)
+        /// </summary>
+        public static T CreateNew<T>(this DBContext db, byte type, string name)
+            where T : IResource, new()
+        {
+            var res = new T();
+            res.DBRow.Type = type;
+            res.DBRow.Name = name;
+            db.Context.Resources.InsertOnSubmit(res.DBRow);
+            return res;
+        }
+
+        /// <summary>
+        /// 连锁删除资源(在当前的 DBTrans 之中)
+        /// </summary>
+        public static void Delete(this DBContext db, IResource res)
+        {
+            res.Delete();
+        }
+
+        /// <summary>资源行经其类型的解析器包装</summary>
+        public static IEnumerable<IResource> MassWrap(this IEnumerable<Resource> rows)
+        {
+            return rows.AsEnumerable().Select(o => o.WrapRes()).ToList();
+        }
+
+        /// <summary>只包装了数据行的资源再经其类型的解析器包装</summary>
+        public static IEnumerable<IResource> MassWrap(this IEnumerable<IResource> res)
+        {
+            return res.Select(o => o.DBRow.WrapRes()).ToList();
+        }
+
+        /// <summary>节点的输入资源的 ID(每个一次)</summary>
+        public static IEnumerable<int> RefResID(this IQueryable<Node> nodes)
+        {
+            return nodes.SelectMany(o => o.NodeResIns).Select(o => o.ResID).Distinct().ToList();
         }
         #endregion
 
@@ -228,6 +287,42 @@ namespace Beldevo.Brabetra.Stock
         public static IEnumerable<IResource> DependBy(this IResource res)
         {
             return res.DBRow.ResDependBy().Select(o => o.WrapRes()).ToList();
+        }
+
+        /// <summary>
+        /// 由 res 生成(依赖它)的资源; T 为 res 的类型
+        /// </summary>
+        public static IEnumerable<IResource> DependBy<T>(this T res)
+            where T : IResource
+        {
+            return DependBy((IResource)res);
+        }
+
+        /// <summary>
+        /// 直接与间接依赖 res 的全部资源(res 在前): 由近及远, 每个一次
+        /// </summary>
+        public static IEnumerable<IResource> DependByTree<T>(this T res)
+            where T : IResource
+        {
+            var seen = new HashSet<Resource> { res.DBRow };
+            var ret = new List<IResource> { res };
+            var level = new List<Resource> { res.DBRow };
+            while (level.Count > 0)
+            {
+                level = level.SelectMany(o => o.ResDependBy()).Where(o => seen.Add(o)).ToList();
+                ret.AddRange(level.Select(o => o.WrapRes()));
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// res 所依赖的最初的资源(自身不再依赖别的); res 不依赖别的则为它自己
+        /// </summary>
+        public static IEnumerable<IResource> DependRoots<T>(this T res)
+            where T : IResource
+        {
+            var tree = res.DependOnTree().Concat(new IResource[] { res });
+            return tree.Where(o => !o.DBRow.Depend_Parents.Any()).ToList();
         }
 
         /// <summary>

@@ -3,6 +3,8 @@ using Beldevo.Brabetra.Stock;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Beldevo.Collections;
+using AtomicRes = Beldevo.Brabetra.Stock.AtomicRes;
 
 namespace Beldevo.Brabetra.Client.Handler
 {
@@ -118,7 +120,7 @@ namespace Beldevo.Brabetra.Client.Handler
                     res.PathName = file;
                     return res;
                 };
-                var reslist = request.PathNames.Select(func);
+                var reslist = request.PathName.Select(func);
                 return new RetResInfo { Info = reslist.Select(o => new ResInfo
                 {
                     ResID = o.ID,

@@ -1,10 +1,10 @@
 using Beldevo.Brabetra.Backup;
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra;
 using System.IO;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

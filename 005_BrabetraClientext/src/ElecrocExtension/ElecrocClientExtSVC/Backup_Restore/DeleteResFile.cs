@@ -1,5 +1,4 @@
 using Beldevo.Brabetra.Backup;
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Brabetra.Client;
 using System.IO;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Beldevo.Brabetra.Backup;
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra;
 using Beldevo.Collections;

@@ -1,5 +1,4 @@
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.DBSvc;

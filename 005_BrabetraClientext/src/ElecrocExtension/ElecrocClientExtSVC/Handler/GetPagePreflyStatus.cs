@@ -1,7 +1,5 @@
 using System.Linq;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Client.Common;
-using Beldevo.Brabetra.Bcr;
 using Beldevo.Brabetra.DBSvc;
 
 namespace Beldevo.Brabetra.Client.Handler
@@ -20,7 +18,7 @@ namespace Beldevo.Brabetra.Client.Handler
                 var resultList = reses.Select(o =>
                 {
                     var report = o.DependBy().OfType<PreflightReport>().FirstOrDefault();
-                    if (report == null) return PreflightReport.Result.Fail;
+                    if (report == null) return PreflightReport.Result.Failed;
                     return report.PreflyReport;
                 });
                 return new RetPagePreflyStatus

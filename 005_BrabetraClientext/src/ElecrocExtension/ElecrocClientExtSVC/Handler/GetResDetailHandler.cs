@@ -1,7 +1,5 @@
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Resource;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra;

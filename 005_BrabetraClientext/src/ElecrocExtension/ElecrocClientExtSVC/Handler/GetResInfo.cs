@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Beldevo.Brabetra.Client.Common;
 using Beldevo.Brabetra.DBSvc;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Resource;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra;

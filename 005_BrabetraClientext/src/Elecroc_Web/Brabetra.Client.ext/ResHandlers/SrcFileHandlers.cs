@@ -74,7 +74,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers
             public IEnumerable<Stock.IResource> JobResAll(DBContext db, int jobID)
             {
                 var srcFiles = (from id in db.Resources()
-                                where id.ResType == 1
+                                where id.Type == 1
                                 select id).AsQueryable();
                 var nodes = (from nid in db.Nodes()
                              where nid.JobID == jobID

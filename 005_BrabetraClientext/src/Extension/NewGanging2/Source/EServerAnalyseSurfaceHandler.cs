@@ -238,7 +238,7 @@ namespace Beldevo.Brabetra.Client.Handler
 
             using (DBContext ctx = DBContext.Default())
             {
-                PageInfo info = ((PageFile)ResourceExtension.Load(ctx, nPageID)).CopyInfo();
+                PagePDFInfo info = ((PageFile)ResourceExtension.Load(ctx, nPageID)).CopyInfo();
                 markObj.IsSeparation = info.isPreSeparated;
             }
             _markObjList.Add(markObj);

@@ -256,10 +256,10 @@ namespace Beldevo.Brabetra.Jdf.Properties
         /// <param name="writer">输出流</param>
         private void WriterCurveParam(TextWriter writer)
         {
-            WriteCurve(writer, "CalibrationCurve", CurveType.Calibration);
-            WriteCurve(writer, "TuneCurve", CurveType.Tune);
-            WriteCurve(writer, "IntendedCurve", CurveType.Intended);
-            WriteCurve(writer, "DotGainCurve", CurveType.Intended);//和IntendedCurve一样，但名字不同  
+            WriteCurve(writer, "CalibrationCurve", CurveType.TransferCurveSet);
+            WriteCurve(writer, "TuneCurve", CurveType.TuneCurveSet);
+            WriteCurve(writer, "IntendedCurve", CurveType.IntendedCurveSet);
+            WriteCurve(writer, "DotGainCurve", CurveType.IntendedCurveSet);//和IntendedCurve一样，但名字不同  
         }
 
         /// <summary>

@@ -65,6 +65,9 @@ namespace Beldevo.Brabetra.DBSvc
             KM1060 = 176,
 
             FZV5200 = 177;
+        /// <summary>客户端属性(005 JTPProperties)所用的名称: 同上面的类型; SCREEN_2、DIFF_SCREEN_2 代码未示其值, 取设备表之后的 178、179</summary>
+        public const int SCREEN = Screen, DIFF_SCREEN = PEPScreen, SCREEN_2 = 178, DIFF_SCREEN_2 = 179,
+            HOTFOLDER_2 = HotFolder2, TIFF_BASE_CHECK = Tiff8bit, LAYOUT_PROOF_FORM = Proof, NEW_PROOF_FORM = Proof2;
     }
 
     /// <summary>

@@ -1,11 +1,8 @@
 namespace Beldevo.Brabetra.Client.PreviewSession
 {
     using Beldevo.Brabetra;
-    using Beldevo.Brabetra.Client.Xml;
     using Beldevo.Collections;
     using Beldevo.RIP.Local;
-    using Beldevo.Util;
-    using Beldevo.Brabetra.Client.Extension;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -13,8 +10,6 @@ namespace Beldevo.Brabetra.Client.PreviewSession
     using System.Runtime.InteropServices;
     using Beldevo.Interop;
     using System.ServiceModel;
-    using Beldevo.Client;
-    using Beldevo.Brabetra.Contract.Client;
 
     public static class TiffPreviewMethod
     {

@@ -2,8 +2,6 @@ using System;
 using Beldevo.Brabetra.DBSvc;
 using System.Xml;
 using System.IO;
-using Beldevo.Brabetra.Properties;
-using Beldevo.Brabetra.Client.Common;
 
 namespace Beldevo.Brabetra.Jdf.Properties
 {

@@ -4,7 +4,6 @@ using Beldevo.Brabetra.DBSvc;
 using System.Xml;
 using System.Data;
 using System.IO;
-using Beldevo.Brabetra.Properties;
 
 namespace Beldevo.Brabetra.Jdf.Properties
 {

@@ -1,7 +1,6 @@
 using Beldevo.Brabetra.DBSvc;
 using System.Xml;
 using System.IO;
-using Beldevo.Brabetra.Properties;
 
 namespace Beldevo.Brabetra.Jdf.Properties
 {

@@ -52,10 +52,10 @@ namespace Beldevo.Brabetra.Jdf.Properties
         /// <param name="writer">文件输入</param>
         private void WriterCurveParam(TextWriter writer)
         {
-            WriteCurve(writer, "CalibrationCurve", CurveType.Calibration);
-            WriteCurve(writer, "TuneCurve", CurveType.Tune);
-            WriteCurve(writer, "IntendedCurve", CurveType.Dotgain);
-            WriteCurve(writer, "DotGainCurve", CurveType.Dotgain);
+            WriteCurve(writer, "CalibrationCurve", CurveType.TransferCurveSet);
+            WriteCurve(writer, "TuneCurve", CurveType.TuneCurveSet);
+            WriteCurve(writer, "IntendedCurve", CurveType.IntendedCurveSet);
+            WriteCurve(writer, "DotGainCurve", CurveType.IntendedCurveSet);
         }
         /// <summary>
         /// 写入曲线的内容

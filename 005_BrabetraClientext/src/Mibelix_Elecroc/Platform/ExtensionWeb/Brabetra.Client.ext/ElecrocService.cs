@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ElecrocServer.Common;
 using System.ServiceModel;
 using Beldevo.Reflection;
 using System.Reflection;

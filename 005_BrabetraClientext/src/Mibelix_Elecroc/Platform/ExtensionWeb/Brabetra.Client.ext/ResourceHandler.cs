@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Beldevo.Collections;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Stock.Origami;
+using Beldevo.Text;
 
 namespace Beldevo.Brabetra.Client
 {
@@ -38,7 +38,7 @@ namespace Beldevo.Brabetra.Client
 
             public IEnumerable<IResource> JobResAll(DBContext db, int jobID)
             {
-                return db.Resources().Where( o => o.JobID == jobID && o.ResType == this.ResType ).MassWrap();
+                return db.Resources().Where( o => o.JobID == jobID && o.Type == this.ResType ).MassWrap();
             }
         }
     }

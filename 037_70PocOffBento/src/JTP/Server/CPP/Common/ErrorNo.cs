@@ -12,6 +12,8 @@ namespace Beldevo.Brabetra
         ProcessMissing = 2200,
         Unexpected = 3000,
         DB_TargetName_NotExsit,
-        JTPInfosNotFoundFromID
+        JTPInfosNotFoundFromID,
+        /// <summary>文件格式不对(005 读替换日志); 代码未示其值, 依次为 3003</summary>
+        FormatExceptionString
     }
 }

@@ -53,7 +53,7 @@ namespace Beldevo.Brabetra.Client.Handler
         public static IEnumerable<T> SortBox<T>(this IEnumerable<T> obj, int resType, ResInfoContext ctx)
             where T : IResSortBox
         {
-            if (ctx.SortType == ResSortType.None) return obj;
+            if (ctx.SortType == ResSortType.Natural) return obj;
 
             var handler = ctx.Finder.Make(resType);
             return handler.Sort(obj, ctx.SortType, ctx.Descent);
@@ -66,7 +66,7 @@ namespace Beldevo.Brabetra.Client.Handler
 
         public static IEnumerable<T> SortBox<T>(this IEnumerable<T> obj, ResInfoContext ctx) where T : IResSortBox
         {
-            if (ctx.SortType == ResSortType.None) return obj;
+            if (ctx.SortType == ResSortType.Natural) return obj;
 
             return obj.GroupBy(o => o.Resource.ResType)
                 .SelectMany(o => o.SortBox(o.Key, ctx));
@@ -76,7 +76,7 @@ namespace Beldevo.Brabetra.Client.Handler
         public static IEnumerable<T> Sort<T>(this IEnumerable<T> obj, ResInfoContext ctx)
             where T : IResource
         {
-            if (ctx.SortType == ResSortType.None) return obj;
+            if (ctx.SortType == ResSortType.Natural) return obj;
 
             var box = obj.Select(o => new BoxBasic {Resource = o}).SortBox(ctx)
                 .Select(o => (T) o.Resource);
@@ -85,7 +85,7 @@ namespace Beldevo.Brabetra.Client.Handler
 
         public static ResInfoContext SortContext(this ResSortType sort, bool descent)
         {
-            var finder = ExtPoint.Services.Find<IKeyedPackager<int, IResourceInfoHandler>>().LocalCache();
+            var finder = ExtPoint.Services.Find<IKeyedPackager<int, IResourceInfoHandler>>().CacheMake();
             return new ResInfoContext
                        {
                            Finder = finder,
@@ -97,7 +97,7 @@ namespace Beldevo.Brabetra.Client.Handler
 
         public static ResInfoDetail[] DetailInfo(this DBContext db, int[] resID)
         {
-            var finder = ExtPoint.Services.Find<IKeyedPackager<int, IResourceInfoHandler>>().LocalCache();
+            var finder = ExtPoint.Services.Find<IKeyedPackager<int, IResourceInfoHandler>>().CacheMake();
             return db.Load(resID).Select(res =>
                                        {
                                            var detail = finder.Make(res.ResType).DetailInfo(res);

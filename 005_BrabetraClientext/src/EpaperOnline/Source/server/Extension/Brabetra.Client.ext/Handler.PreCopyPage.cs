@@ -4,6 +4,7 @@ using System.Linq;
 using Beldevo.Brabetra.Stock;
 using System.IO;
 using Beldevo.Brabetra.Process;
+using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler
 {

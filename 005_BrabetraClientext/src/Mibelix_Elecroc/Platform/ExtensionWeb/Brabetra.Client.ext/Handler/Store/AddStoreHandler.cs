@@ -3,7 +3,6 @@ using Beldevo.Brabetra.DB;
 using System.IO;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.Stock;
-using Beldevo.Brabetra.Stock.Origami;
 using Beldevo.Collections;
 
 namespace Beldevo.Brabetra.Client.Handler

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Beldevo.Brabetra.DB;
-using Beldevo.Brabetra.Stock.Origami;
 using Beldevo.Brabetra.Stock;
 using System.IO;
 
