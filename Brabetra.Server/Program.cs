@@ -72,7 +72,8 @@ namespace Brabetra.Server
 
         /// <summary>
         ///     The settings the server reads (HKLM\SOFTWARE\Beldevo\Elecroc), where they are
-        ///     missing: this machine, and the share "Elecroc" beside the server.
+        ///     missing: this machine, and the share "Elecroc" beside the server (with its folders
+        ///     of jobs and of the client's marks).
         /// </summary>
         private static void DefaultSettings()
         {
@@ -88,6 +89,7 @@ namespace Brabetra.Server
                 Default(key, "HFInterval", 10);
                 key.Flush();
                 Directory.CreateDirectory((string)key.GetValue("JobPath"));
+                Directory.CreateDirectory(Path.Combine((string)key.GetValue("NetShare"), "Marks"));
             }
         }
 

@@ -8,6 +8,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.JTP;
+using Beldevo.Brabetra.Stock;
 using Xunit;
 
 namespace Brabetra.Tests
@@ -27,10 +28,19 @@ namespace Brabetra.Tests
             return new ChannelFactory<IElecrocClient>(Binding(), new EndpointAddress(server.ClientAddress)).CreateChannel();
         }
 
+        // a request's reply; its fault (see Fault) as an exception with the fault's text
         public static T Send<T>(this IElecrocClient client, ClientRequest req)
             where T : ServerReturn
         {
-            return (T)client.Request(req);
+            try
+            {
+                return (T)client.Request(req);
+            }
+            catch (SerializationException)
+            {
+                string address = ((IClientChannel)client).RemoteAddress.Uri.ToString();
+                throw new InvalidOperationException(System.Threading.Tasks.Task.Run(() => RawFault(address, req)).Result.Value);
+            }
         }
 
         // The fault a request gets (null if none): a Mono client can't read a ServerFault subclass, so the
@@ -101,19 +111,103 @@ namespace Brabetra.Tests
                 int a = server.Server.JobLock(job).CreateNode(jtp), b = server.Server.JobLock(job).CreateNode(jtp);
                 var client = server.Connect();
 
-                client.Request(new NodeChain { JobID = job, ParentID = a, ChildID = b, Head = 1, Tail = 2 });
-                client.Request(new RenameNode { NodeID = b, Alias = "second" });
+                client.Send<ServerReturn>(new NodeChain { JobID = job, ParentID = a, ChildID = b, Head = 1, Tail = 2 });
+                client.Send<ServerReturn>(new RenameNode { NodeID = b, Alias = "second" });
                 var info = client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = b }).Info;
                 Assert.Equal(new[] { a }, info.Parents);
                 Assert.Equal("second", info.Alias);
                 Assert.True(File.Exists(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "LineCondition1_2.xml")));
 
-                client.Request(new NodeChainBreak { JobID = job, ParentID = a, ChildID = b, Head = 2, Tail = 1 });
+                client.Send<ServerReturn>(new NodeChainBreak { JobID = job, ParentID = a, ChildID = b, Head = 2, Tail = 1 });
                 Assert.Empty(client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = b }).Info.Parents);
 
                 var fault = server.Fault(new GetNodeInfo { NodeID = 9999 });
                 Assert.Equal("UnspecifiedFault", fault.Name.LocalName);
                 Assert.Contains("Node 9999 not found", fault.Value);
+            }
+        }
+
+        // a job with a node of the decrypt JTP (over remoting)
+        internal static int DecryptNode(ServerProcess server, out int job, out int jtp)
+        {
+            job = server.Server.CreateJob("Client", 1, "", "");
+            jtp = JTPRuntimeTests.JTPOf(server, (byte)JtpType.PDFDECRYPT);
+            return server.Server.JobLock(job).CreateNode(jtp);
+        }
+
+        // PDF files as resources, as a hot folder leaves them
+        internal static int[] AddPDFs(ServerProcess server, params string[] names)
+        {
+            using (var db = server.Database())
+            {
+                var pdfs = names.Select(o => db.LoadOrCreate<PDFFile>(ResType.PDFFile, JTPRuntimeTests.MakePDF(server.Dir, o, 1, null))).ToList();
+                db.SubmitChanges();
+                return pdfs.Select(o => o.ID).ToArray();
+            }
+        }
+
+        internal static RetAsyncOP Finish(IElecrocClient client, RetAsyncOP op)
+        {
+            ServerProcess.Until(() => (op = client.Send<RetAsyncOP>(new PollAsyncOP { ID = op.ID })).Result.HasValue);
+            return op;
+        }
+
+        [Fact]
+        public void ACommittedNodeIsAbortedAndItsJobDestroyedOnlyOnceNothingRuns()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, jtp, node = DecryptNode(server, out job, out jtp);
+                var client = server.Connect();
+                Assert.Equal(0, client.Send<RetInt>(new Beldevo.Brabetra.Client.ControlJTP { JTPID = jtp, Code = ControlJTPCode.StopJTP }).Value);
+
+                int proc = client.Send<RetNodeCommit>(new NodeCommit { NodeID = node, ResID = AddPDFs(server, "a", "b"), UserID = 1 }).ProcID;
+                Assert.Equal(0, JTPRuntimeTests.Process(server, proc).FinishTag);
+                Assert.Equal(2, Finish(client, client.Send<RetAsyncOP>(new DestroyJob { JobID = job })).Result);
+
+                client.Send<ServerReturn>(new AbortNode { NodeID = node, nAbortType = AbortType.AbortNotFinished });
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+                Assert.Equal(1, JTPRuntimeTests.Process(server, proc).CancelTag);
+
+                Assert.Equal(0, Finish(client, client.Send<RetAsyncOP>(new DestroyJob { JobID = job })).Result);
+                using (var db = server.Database())
+                    Assert.Null(db.JobFromID(job));
+            }
+        }
+
+        // a one-page PDF as a page resource of the given type (2: a single page, 3: a page in a PDF)
+        internal static int AddPage(ServerProcess server, string name, byte type)
+        {
+            using (var db = server.Database())
+            {
+                var page = db.LoadOrCreate<PageFile>(type, PageFile.BuildName(JTPRuntimeTests.MakePDF(server.Dir, name, 1, null), 1));
+                db.SubmitChanges();
+                return page.ID;
+            }
+        }
+
+        [Fact]
+        public void InputsAreListedByNameStoresKeptAndOnlyASinglePageBecomesAMark()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, jtp, node = DecryptNode(server, out job, out jtp);
+                var client = server.Connect();
+                var pdfs = AddPDFs(server, "b", "c", "a");
+                client.Send<ServerReturn>(new SetNodeInput { NodeID = node, Input = pdfs });
+                var inputs = client.Send<RetResInfo>(new GetNodeInput { NodeID = node, SortType = ResSortType.Name }).Info;
+                Assert.Equal(new[] { pdfs[2], pdfs[0], pdfs[1] }, inputs.Select(o => o.ResID));
+
+                foreach (var name in new[] { "Proofs", "Films" })
+                    client.Send<ServerReturn>(new AddStoreReq { JobID = job, Name = name, Creator = "me", Description = "" });
+                var stores = client.Send<RetStoreListInfo>(new GetStoreListReq { JobID = job }).Infos;
+                Assert.Equal(new[] { "Films", "Proofs" }, stores.Select(o => o.Name).OrderBy(o => o));
+                Assert.True(Directory.Exists(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Stores", "Films")));
+
+                int mark = client.Send<RetResID>(new AddMark { ResID = AddPage(server, "logo", 2), MarkName = "logo" }).ResID;
+                Assert.Equal(mark, client.Send<RetResID>(new GetMarkID { MarkFileName = "logo.PDF" }).ResID);
+                Assert.True(File.Exists(Path.Combine(server.Share, "Marks", "logo.PDF")));
+                Assert.Contains("InvalidOperationException", server.Fault(new AddMark { ResID = AddPage(server, "part", 3), MarkName = "part" }).Value);
             }
         }
     }

@@ -8,7 +8,7 @@ namespace Beldevo.Text
 		
 		public int Compare(string a, string b)
 		{
-			return SafeNativeMethods.StrCmpLogicalW(a, b);
+			return Shlwapi.StrCmpLogical.StrCmpLogicalW(a, b);
 		}
 
 		/// <summary>
