@@ -95,7 +95,8 @@ namespace Brabetra.Server
 
         /// <summary>
         ///     The JTPs of this server (Elecroc/JTPs/JTPs.xml beside the server, the rows its installer
-        ///     wrote): a JTPs row on this machine for each that has none, its parameter file in that folder.
+        ///     wrote): a JTPs row on this machine for each that has none, its parameter file in that folder
+        ///     and beside it the folder of its parameter templates (&lt;name&gt;.tpls).
         /// </summary>
         private static void DefaultJTPs()
         {
@@ -105,6 +106,7 @@ namespace Brabetra.Server
                 foreach (var jtp in XDocument.Load(Path.Combine(dir, "JTPs.xml")).Root.Elements("JTP"))
                 {
                     byte type = byte.Parse(jtp.Attribute("Type").Value);
+                    Directory.CreateDirectory(Path.Combine(dir, Path.GetFileNameWithoutExtension(jtp.Attribute("XMLName").Value) + ".tpls"));
                     if (db.Context.JTPs.Any(o => o.JTPType == type && o.MachineName == Environment.MachineName))
                         continue;
                     db.Context.JTPs.InsertOnSubmit(new JTP

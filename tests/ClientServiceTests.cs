@@ -181,6 +181,7 @@ namespace Brabetra.Tests
             using (var db = server.Database())
             {
                 var page = db.LoadOrCreate<PageFile>(type, PageFile.BuildName(JTPRuntimeTests.MakePDF(server.Dir, name, 1, null), 1));
+                page.SetInfo(new PagePDFInfo { BBox = new float[] { 0, 0, 595, 842 }, SepColor = new string[0] });
                 db.SubmitChanges();
                 return page.ID;
             }
@@ -208,6 +209,47 @@ namespace Brabetra.Tests
                 Assert.Equal(mark, client.Send<RetResID>(new GetMarkID { MarkFileName = "logo.PDF" }).ResID);
                 Assert.True(File.Exists(Path.Combine(server.Share, "Marks", "logo.PDF")));
                 Assert.Contains("InvalidOperationException", server.Fault(new AddMark { ResID = AddPage(server, "part", 3), MarkName = "part" }).Value);
+            }
+        }
+
+        [Fact]
+        public void PartTypeAndCreepOfPagesAreSetAndReadBackAndAPageWithoutSourceIsNotMerged()
+        {
+            using (var server = new ServerProcess())
+            {
+                var client = server.Connect();
+                var pages = new[] { AddPage(server, "p1", 2), AddPage(server, "p2", 2) };
+                client.Send<ServerReturn>(new SetPart { PageResID = pages, PartName = "A" });
+                client.Send<ServerReturn>(new SetPageType { PageResID = pages, TypeCode = 3, StartPageNo = 5 });
+                client.Send<ServerReturn>(new ChangeCreep { ResID = pages, Creep = 2 });
+
+                var details = client.Send<RetResDetail>(new GetResDetail { ResID = pages }).Info.Cast<PagePDFDetail>().ToList();
+                Assert.Equal(new[] { "A", "A" }, details.Select(o => o.PartName));
+                Assert.Equal(new[] { 3, 3 }, details.Select(o => o.TypeCode));
+                Assert.Equal(new[] { 5, 6 }, details.Select(o => o.TypePageNo));
+                Assert.Equal(new[] { 2, 2 }, details.Select(o => o.Creep));
+
+                var merge = new MergeSepPDF { PageResID = pages[0], DstFile = "m", Head = 1, Tail = 4, Step = 1, Group = 4, SepList = "C,M,Y,K" };
+                Assert.Contains("InvalidOperationException", server.Fault(merge).Value);
+            }
+        }
+
+        [Fact]
+        public void ParameterTemplatesAreSavedListedReadAndDeletedAndAMissingOneIsAFault()
+        {
+            using (var server = new ServerProcess())
+            {
+                var client = server.Connect();
+                int jtp = JTPRuntimeTests.JTPOf(server, (byte)JtpType.PDFDECRYPT);
+                foreach (var name in new[] { "A", "B" })
+                    client.Send<ServerReturn>(new SaveJTPParamTpl { JTPID = jtp, TplName = name, Content = new[] { "[PDFDecrypt]", "FZ_Password=" + name } });
+
+                Assert.Equal(new[] { "default", "initial", "A", "B" }, client.Send<RetParamTplList>(new GetParamTplList { JTPID = jtp }).TplNameList.OrderBy(o => o.Length > 1 ? "" : o));
+                Assert.Contains("FZ_Password=B", client.Send<RetJTPParam>(new GetJTPParamTpl { JTPID = jtp, TplName = "B" }).Content);
+                client.Send<ServerReturn>(new DeleteJTPParamTpl { JTPID = jtp, TplName = "A" });
+                Assert.DoesNotContain("A", client.Send<RetParamTplList>(new GetParamTplList { JTPID = jtp }).TplNameList);
+
+                Assert.Contains("Parameter file invalid", server.Fault(new GetJTPParamTpl { JTPID = jtp, TplName = "A" }).Value);
             }
         }
     }
