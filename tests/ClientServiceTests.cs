@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -250,6 +251,35 @@ namespace Brabetra.Tests
                 Assert.DoesNotContain("A", client.Send<RetParamTplList>(new GetParamTplList { JTPID = jtp }).TplNameList);
 
                 Assert.Contains("Parameter file invalid", server.Fault(new GetJTPParamTpl { JTPID = jtp, TplName = "A" }).Value);
+            }
+        }
+
+        [Fact]
+        public void TwoChainedNodesAreBackedUpAndRestoredIntoANewJobButNotFromAMissingFile()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, jtp, a = DecryptNode(server, out job, out jtp), b = server.Server.JobLock(job).CreateNode(jtp);
+                var client = server.Connect();
+                client.Send<ServerReturn>(new NodeChain { JobID = job, ParentID = a, ChildID = b, Head = 1, Tail = 2 });
+
+                string dir = server.Dir + Path.DirectorySeparatorChar;
+                var backup = client.Send<BackupRet>(new BackupingJob { JobID = job, saveDir = dir });
+                int target = server.Server.CreateJob("Restored", 1, "", "");
+                // the client puts the job's files (the nodes' parameters) in place before it restores the rows
+                string from = Path.Combine(server.Share, "Jobs", job.ToString("x8")), to = Path.Combine(server.Share, "Jobs", target.ToString("x8"));
+                Directory.CreateDirectory(to);
+                foreach (var file in Directory.GetFiles(from))
+                    File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+                var restore = new RestoringJob { OldJObID = job, JobID = target, ResFilePath = dir + new string(backup.FileName), NodeJTPMap = new List<int[]>() };
+                Assert.True(client.Send<RestoreRet>(restore).Successed);
+
+                var nodes = client.Send<RetNodeList>(new GetNodeList { JobID = target }).NodeIDs;
+                Assert.Equal(2, nodes.Length);
+                Assert.Equal(new[] { nodes.Min() }, client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = nodes.Max() }).Info.Parents);
+
+                restore.ResFilePath = dir + "missing.xml";
+                Assert.False(client.Send<RestoreRet>(restore).Successed);
             }
         }
     }

@@ -171,9 +171,18 @@ namespace Beldevo.Brabetra.DB
             return _inner.GetOrdinal(name);
         }
 
+        /// <summary>The columns with the types GetFieldType gives (a buffered reader's DataTable takes them).</summary>
         public override DataTable GetSchemaTable()
         {
-            return _inner.GetSchemaTable();
+            var schema = _inner.GetSchemaTable();
+            if (schema != null && schema.Columns.Contains("DataType"))
+            {
+                for (int i = 0; i < schema.Rows.Count && i < FieldCount; i++)
+                {
+                    schema.Rows[i]["DataType"] = GetFieldType(i);
+                }
+            }
+            return schema;
         }
 
         public override bool IsDBNull(int ordinal)
