@@ -162,3 +162,15 @@ CREATE TABLE StoreResource (
     StoredTime DATETIME NOT NULL,
     StoredCount SMALLINT NOT NULL
 );
+
+-- The run information of a process that 055's support bundle (RunInfo.xml) takes; in no LINQ to SQL
+-- mapping, and nothing here writes it (the columns besides ProcessID are chosen: when and where it ran).
+CREATE TABLE RunInfo (
+    ID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ProcessID INT NOT NULL,
+    MachineName NCHAR(128) COLLATE NOCASE,
+    StartTime DATETIME,
+    EndTime DATETIME,
+    Info NTEXT
+);
+CREATE INDEX IX_RunInfo_ProcessID ON RunInfo (ProcessID);

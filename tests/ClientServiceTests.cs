@@ -282,5 +282,35 @@ namespace Brabetra.Tests
                 Assert.False(client.Send<RestoreRet>(restore).Successed);
             }
         }
+
+        // the IncludeJDF the zip left for the client's waiting submit
+        private static string IncludeJDF(ServerProcess server)
+        {
+            return XElement.Load(Path.Combine(server.Share, "Jobs", "clientZipStatus.xml")).Element("Client").Attribute("IncludeJDF").Value;
+        }
+
+        [Fact]
+        public void AProcessIsZippedWithItsRunInfoJDFAndInputsAndAnUnknownOneWithoutJDF()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, jtp, node = DecryptNode(server, out job, out jtp);
+                var client = server.Connect();
+                client.Send<RetInt>(new Beldevo.Brabetra.Client.ControlJTP { JTPID = jtp, Code = ControlJTPCode.StopJTP });
+                int proc = client.Send<RetNodeCommit>(new NodeCommit { NodeID = node, ResID = AddPDFs(server, "a", "b"), UserID = 1 }).ProcID;
+
+                string zip = Path.Combine(server.Dir, "support.zip");
+                Assert.True(client.Send<RetZipRequest>(new ZipRequest { ProcID = proc, ResIn = 1, PathName = zip }).ZipOk);
+                using (var file = new ICSharpCode.SharpZipLib.Zip.ZipFile(zip))
+                {
+                    var names = file.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Select(o => Path.GetFileName(o.Name)).OrderBy(o => o);
+                    Assert.Equal(new[] { proc.ToString("x8") + ".jdf", "a.pdf", "b.pdf", "RunInfo.xml" }, names);
+                }
+                Assert.Equal("True", IncludeJDF(server));
+
+                Assert.True(client.Send<RetZipRequest>(new ZipRequest { ProcID = 999, ResIn = 1, PathName = zip }).ZipOk);
+                Assert.Equal("False", IncludeJDF(server));
+            }
+        }
     }
 }

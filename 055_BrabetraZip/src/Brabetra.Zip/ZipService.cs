@@ -6,6 +6,7 @@ using System.Xml;
 using Microsoft.Win32;
 using System.Data;
 using System.Data.SqlClient;
+using Beldevo.Brabetra.DBSvc;
 
 namespace Brabetra.Zip
 {
@@ -13,7 +14,7 @@ namespace Brabetra.Zip
     {
         public static string GetJobPath()
         {
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Beldevo\\Brabetra");
+            RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Beldevo\\Elecroc");
             string jobPath = regKey.GetValue("JobPath").ToString();
             return jobPath;
         }
@@ -26,8 +27,8 @@ namespace Brabetra.Zip
             string sConnectString = "Integrated Security=true;initial catalog=Brabetra;data source=.";
             DataSet ds = new DataSet("RunInfo");
             string sSql = string.Format(@"Select * From RunInfo where ProcessID = {0}", procID);
-            SqlDataAdapter sda = new SqlDataAdapter(sSql, sConnectString);
-            sda.Fill(ds);
+            var sda = AccessDB.CreateInstance();
+            sda.FillDataSet(ds, "Table", sSql);
             ds.WriteXml(sFilePath);
 
             return sFilePath;
@@ -120,7 +121,7 @@ namespace Brabetra.Zip
                              FileInfo myFile = new FileInfo(resInPdl[i]);
                              if (myFile.Exists)
                              {
-                                 if (myFile.FullName.CompareTo(jdfPath) == 0)
+                                 if (myFile.FullName.CompareTo(Path.GetFullPath(jdfPath)) == 0)
                                  {
                                      jdfResult = true;
                                  }
