@@ -312,5 +312,36 @@ namespace Brabetra.Tests
                 Assert.Equal("False", IncludeJDF(server));
             }
         }
+
+        [Fact]
+        public void APortalIsListedConnectedIntoAnotherJobAndDeletedAndNothingChainsUnderIt()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job, jtp, real = DecryptNode(server, out job, out jtp), other = server.Server.JobLock(job).CreateNode(jtp);
+                var client = server.Connect();
+                int portal = client.Send<RetInt>(new AddPortal { NodeID = real }).Value;
+                Assert.Equal(portal, client.Send<RetInt>(new AddPortal { NodeID = real, Lookup = true }).Value);
+                var list = client.Send<RetListPortal>(new ListPortal());
+                Assert.Equal(new[] { portal }, list.Portal);
+                Assert.Equal(new[] { real }, list.RealNode);
+
+                int second = server.Server.CreateJob("Second", 1, "", "");
+                int connect = client.Send<RetInt>(new ConnectPortal { PortalID = portal, JobID = second }).Value;
+                Assert.Equal(new[] { connect }, client.Send<RetNodeList>(new GetNodeList { JobID = second }).NodeIDs);
+                Assert.Equal(portal, client.Send<RetInt>(new GetConnectPortalID { ConnectNodeID = connect }).Value);
+                // the node services of a connection serve the real node
+                client.Send<ServerReturn>(new NodeHold { NodeID = connect, Hold = true });
+                Assert.True(client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = real }).Info.Hold);
+
+                var chain = new NodeChain { JobID = job, ParentID = portal, ChildID = other, Head = 3, Tail = 2 };
+                Assert.Contains("invalid for portal", server.Fault(chain).Value);
+
+                client.Send<ServerReturn>(new DelPortal { NodeID = real });
+                Assert.Empty(client.Send<RetListPortal>(new ListPortal()).Portal);
+                Assert.Empty(client.Send<RetNodeList>(new GetNodeList { JobID = second }).NodeIDs);
+                Assert.Equal(real, client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = real }).Info.NodeID);
+            }
+        }
     }
 }
