@@ -343,5 +343,72 @@ namespace Brabetra.Tests
                 Assert.Equal(real, client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = real }).Info.NodeID);
             }
         }
+
+        // the widths of a PDF's pages
+        private static double[] Widths(string pdf)
+        {
+            using (var doc = PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                return doc.Pages.Cast<PdfSharp.Pdf.PdfPage>().Select(o => Math.Round(o.Width.Point)).ToArray();
+        }
+
+        [Fact]
+        public void TwoPagesOfAPDFAreSwappedForSinglePagesWithALogAndEmptyListsChangeNothing()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Swap", 1, "", "");
+                string book = JTPRuntimeTests.MakePDF(server.Dir, "book", 3, null);
+                int[] olds, news = { AddPage(server, "new1", 2), AddPage(server, "new2", 2) };
+                using (var db = server.Database())
+                {
+                    var pdf = db.LoadOrCreate<PDFFile>(ResType.PDFFile, book);
+                    var pages = Enumerable.Range(1, 3).Select(no =>
+                    {
+                        var page = db.LoadOrCreate<PageFile>(ResType.PageInPDF, PageFile.BuildName(book, no));
+                        page.SetInfo(new PagePDFInfo { BBox = new float[] { 0, 0, 595, 842 }, SepColor = new string[0] });
+                        page.SetPDFFile(pdf, no);
+                        return page;
+                    }).ToList();
+                    foreach (var res in db.Context.Resources.Where(o => news.Contains(o.ID)))
+                        res.JobID = job;
+                    db.SubmitChanges();
+                    olds = new[] { pages[0].ID, pages[2].ID };
+                }
+                foreach (var file in new[] { "new1", "new2" })
+                {
+                    using (var doc = PdfSharp.Pdf.IO.PdfReader.Open(Path.Combine(server.Dir, file + ".pdf")))
+                    {
+                        doc.Pages[0].Width = PdfSharp.Drawing.XUnit.FromPoint(file == "new1" ? 300 : 400);
+                        doc.Save(Path.Combine(server.Dir, file + ".pdf"));
+                    }
+                }
+                var client = server.Connect();
+
+                var swap = new PageSubstituteRequest { JobID = job, User = "me", strOldList = olds.Select(o => o.ToString()).ToArray(), strNewList = news.Select(o => o.ToString()).ToArray() };
+                client.Send<ServerReturn>(swap);
+                Assert.Equal(new double[] { 300, 595, 400 }, Widths(book));
+                var log = client.Send<RetPageSubstituteLog>(new GetPageSubstituteLog { JobID = job }).Log;
+                Assert.Equal(new[] { olds[0] + "|" + news[0], olds[1] + "|" + news[1] }, log.Select(o => string.Join("|", o.Split('|').Skip(1).Take(2))));
+
+                client.Send<ServerReturn>(new PageSubstituteRequest { JobID = job, User = "me", strOldList = new string[0], strNewList = new string[0] });
+                Assert.Equal(new double[] { 300, 595, 400 }, Widths(book));
+                Assert.Equal(2, client.Send<RetPageSubstituteLog>(new GetPageSubstituteLog { JobID = job }).Log.Length);
+            }
+        }
+
+        [Fact]
+        public void WithoutADongleTheLicenceRequestsAreRefused()
+        {
+            using (var server = new ServerProcess())
+            {
+                var client = server.Connect();
+                string today = DateTime.Now.ToString("MM/dd/yyyy", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+                Assert.Equal(0, client.Send<RetDongleID>(new DongleIDMsg()).dongleID);
+                Assert.Equal(today + "|1", client.Send<RetDongleLimit>(new DongleLimitMsg()).strDate);
+                Assert.Equal(today + "|1", client.Send<RetDongleVerify>(new DongleVerifyMsg()).strDate);
+                Assert.Equal(0, client.Send<RetComposeDongleCheck>(new ComposeDongleCheck()).Result);
+                Assert.Contains("CheckJoitAndPageCut.dll", server.Fault(new CheckEncryptRequest()).Value);
+            }
+        }
     }
 }

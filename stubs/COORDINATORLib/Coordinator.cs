@@ -1,7 +1,7 @@
 // Stand-in for the native Elecroc coordinator (COORDINATORLib COM interop: ShellForClientClass /
 // IClient, ShellForServerClass, ISequEvent), the native server that the managed server (SolvoVio)
-// runs in. It keeps jobs, processes and operations in the database with their ids and answers as
-// the coordinator does: 0 for success, an error code otherwise. It runs the JTPs of this machine:
+// runs in. It keeps jobs (and makes each job's folder), processes and operations in the database with
+// their ids and answers as the coordinator does: 0 for success, an error code otherwise. It runs the JTPs of this machine:
 // it creates each through the JTP factory (068), initialises and connects it with its own
 // IJTPEvent, hands it the submitted operations it asks for (IOper), and records their progress and
 // end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag, EndTime), handing the end on
@@ -58,6 +58,7 @@ namespace COORDINATORLib
                 db.Context.SubmitChanges();
                 id = (uint)job.JobID;
             }
+            Directory.CreateDirectory(Beldevo.Brabetra.SolvoVio.JobPath((int)id));
             return 0;
         }
 
