@@ -210,6 +210,11 @@ namespace Brabetra.Tests
                 Assert.Equal(mark, client.Send<RetResID>(new GetMarkID { MarkFileName = "logo.PDF" }).ResID);
                 Assert.True(File.Exists(Path.Combine(server.Share, "Marks", "logo.PDF")));
                 Assert.Contains("InvalidOperationException", server.Fault(new AddMark { ResID = AddPage(server, "part", 3), MarkName = "part" }).Value);
+
+                // a path on this server's share, as the client names it, is local here; another machine's is not
+                string unc = @"\\" + Environment.MachineName + @"\Elecroc\Marks\logo.PDF";
+                Assert.Equal(Path.Combine(server.Share, "Marks", "logo.PDF"), client.Send<RetPathLocal>(new PathLocal { UncPath = unc }).LocalPath.Replace('\\', '/'));
+                Assert.Equal(@"\\other\Elecroc\x.pdf", client.Send<RetPathLocal>(new PathLocal { UncPath = @"\\other\Elecroc\x.pdf" }).LocalPath);
             }
         }
 
