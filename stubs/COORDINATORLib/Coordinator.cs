@@ -3,10 +3,10 @@
 // runs in. It keeps jobs (and makes each job's folder), processes and operations in the database
 // with their ids and answers as the coordinator does: 0 for success, an error code otherwise. It
 // runs the JTPs of this machine: it creates each through the JTP factory (068), initialises and
-// connects it with its own IJTPEvent, hands it the submitted operations it asks for (IOper), and records their progress and
-// end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag, EndTime), handing the end on
-// to the server (SolvoVio.OpOver), which writes the results and flows them on. Operation messages
-// (IOper.ReportOpInfo) go to the server's console.
+// connects it with its own IJTPEvent, hands it the submitted operations it asks for (IOper), and
+// records their progress and end (Oper: Progress, Status, OverTime; Process: FinishTag, ErrorTag,
+// EndTime), handing the end on to the server (SolvoVio.OpOver), which writes the results and flows
+// them on. Operation messages (IOper.ReportOpInfo) go to the server's console.
 using System;
 using System.Collections.Generic;
 using System.IO;
