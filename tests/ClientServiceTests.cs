@@ -122,6 +122,10 @@ namespace Brabetra.Tests
                 client.Send<ServerReturn>(new NodeChainBreak { JobID = job, ParentID = a, ChildID = b, Head = 2, Tail = 1 });
                 Assert.Empty(client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = b }).Info.Parents);
 
+                int compose = client.Send<RetCreateComposeNode>(new CreateComposeNode { JobID = job }).NodeID;
+                int clip = client.Send<RetCreateClipNode>(new CreateClipNode { JobID = job }).NodeID;
+                Assert.Equal(new[] { a, b, compose, clip }, client.Send<RetNodeList>(new GetNodeList { JobID = job }).NodeIDs);
+
                 var fault = server.Fault(new GetNodeInfo { NodeID = 9999 });
                 Assert.Equal("UnspecifiedFault", fault.Name.LocalName);
                 Assert.Contains("Node 9999 not found", fault.Value);
@@ -209,6 +213,10 @@ namespace Brabetra.Tests
                 int mark = client.Send<RetResID>(new AddMark { ResID = AddPage(server, "logo", 2), MarkName = "logo" }).ResID;
                 Assert.Equal(mark, client.Send<RetResID>(new GetMarkID { MarkFileName = "logo.PDF" }).ResID);
                 Assert.True(File.Exists(Path.Combine(server.Share, "Marks", "logo.PDF")));
+                string ps = Path.Combine(server.Dir, "letter.ps");
+                File.WriteAllText(Path.Combine(server.Dir, "letter.doc"), "text");
+                Assert.Equal(0, client.Send<RetInt>(new Office2PSInfo { strOfficeFile = Path.Combine(server.Dir, "letter.doc"), strTmpFileName = ps, strPrinterName = "PS" }).Value);
+                Assert.StartsWith("%!PS", File.ReadAllText(ps));
                 Assert.Contains("InvalidOperationException", server.Fault(new AddMark { ResID = AddPage(server, "part", 3), MarkName = "part" }).Value);
 
                 // a path on this server's share, as the client names it, is local here; another machine's is not
