@@ -129,6 +129,10 @@ namespace Brabetra.Tests
                 var fault = server.Fault(new GetNodeInfo { NodeID = 9999 });
                 Assert.Equal("UnspecifiedFault", fault.Name.LocalName);
                 Assert.Contains("Node 9999 not found", fault.Value);
+                // a request that no handler takes
+                fault = server.Fault(new SetJTPProps());
+                Assert.Equal("NoHandlerFoundFault", fault.Name.LocalName);
+                Assert.Contains("Beldevo.Brabetra.Client.SetJTPProps", fault.Value);
             }
         }
 
