@@ -119,7 +119,8 @@ namespace Brabetra.Server
 
         /// <summary>
         ///     The settings the JTPs read (HKLM\SOFTWARE\Beldevo\Brabetra), where they are missing: the
-        ///     setup folder of the JTPs (this server's) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
+        ///     setup folder of the JTPs (this server's), the server (this machine, as under Elecroc; the colour
+        ///     tickets name the profiles on its share) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
         ///     Elecroc/Dots/{id:x4} beside the server).
         /// </summary>
         private static void DefaultJTPSettings()
@@ -128,6 +129,7 @@ namespace Brabetra.Server
             using (var db = DBContext.Default())
             {
                 Default(key, "PrinterJtp_SetupDir", AppDomain.CurrentDomain.BaseDirectory);
+                Default(key, "Server", Environment.MachineName);
                 foreach (int id in db.Context.JTPs.Where(o => o.MachineName == Environment.MachineName).Select(o => o.JTPID).ToList())
                 {
                     using (RegistryKey jtp = key.CreateSubKey(string.Format("PJTP-{0:x4}", id)))

@@ -162,3 +162,15 @@ CREATE TABLE StoreResource (
     StoredTime DATETIME NOT NULL,
     StoredCount SMALLINT NOT NULL
 );
+
+-- the ink-saving report of a page (033's InkSaveProc): ink coverage of each process colour with and without ink saving
+CREATE TABLE InkSaveReport (
+    ID INTEGER PRIMARY KEY AUTOINCREMENT,
+    ResID NVARCHAR(256) COLLATE NOCASE,
+    SrcResID NVARCHAR(64) COLLATE NOCASE,
+    ResName NVARCHAR(512) COLLATE NOCASE,
+    FileName NVARCHAR(512) COLLATE NOCASE,
+    OPTime NVARCHAR(32) COLLATE NOCASE,
+    Ink_C FLOAT, Ink_M FLOAT, Ink_Y FLOAT, Ink_K FLOAT,
+    NoInk_C FLOAT, NoInk_M FLOAT, NoInk_Y FLOAT, NoInk_K FLOAT
+);

@@ -56,7 +56,7 @@ namespace Beldevo.Brabetra.JTP
 			return strarray.Where(t => { return !IsVersionKey(t); }).Aggregate((workingSentence, next) => workingSentence + "_" + next);
 		}
 
-		public static bool IsPageNumber(string s)
+		public static bool IsPageNumber(this string s)
 		{
 			string pattern = "^p\\d{4}$";
 			return MatchPattern(s, pattern);

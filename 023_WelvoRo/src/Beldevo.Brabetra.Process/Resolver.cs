@@ -35,7 +35,7 @@ namespace Beldevo.Brabetra.Process.Resolver
                 else
                     nresfile = ((PageFile)res).PathName;
                 if (nresfile.Contains("_Preflight"))
-                    nresfile = nresfile.Replace("_Preflight", "_Report");
+                    nresfile = Path.ChangeExtension(nresfile, null) + "_Report.XML";
                 else
                 {
                     Path.ChangeExtension(nresfile, "");

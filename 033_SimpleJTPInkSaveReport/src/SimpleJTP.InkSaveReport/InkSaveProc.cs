@@ -8,7 +8,9 @@ using Microsoft.Win32;
 using System.Drawing;
 using Beldevo.Brabetra;
 using Beldevo.Interop;
-using System.Data.SqlClient;
+using SqlConnection = Beldevo.Brabetra.DB.ElecrocConnection;
+using SqlCommand = Beldevo.Brabetra.DB.ElecrocCommand;
+using SqlDataReader = System.Data.Common.DbDataReader;
 using System.Data;
 using System.Drawing.Imaging;
 using Beldevo.Collections;
@@ -259,7 +261,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
            }
            m_ripcom = (IRipFace)COMActivator.HostCOM<RipFaceClass>(COMHost, "RipFace");
 
-            m_ripcom.Load("PDFRIP.dll", SimpleJTP.InkSaveReport.InkSaveJTP.Dongle);
+            m_ripcom.Load("PDFRIP.dll", InkSaveJTP.Dongle);
 
             ActiveCMS = CMSModule.CMS_KODAK;
            LoadCMS(m_ripcom, ActiveCMS);
@@ -783,7 +785,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
             return splitCore;
         }
 
-        private int GetGrayColor(Color color)
+        private int GetGrayColor(System.Drawing.Color color)
         {
             int R = color.R;
             int G = color.G;
@@ -845,7 +847,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
                         for (int y = 0; y < img.Height; y++)
                         {
                             m1++;
-                            Color pixel = img.GetPixel(x, y);
+                            System.Drawing.Color pixel = img.GetPixel(x, y);
                             m += GetGrayColor(pixel);//获取灰度值
                         }
                     }
@@ -969,7 +971,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
             {
                 var pFileHandle = ServiceHubExtension.Find<IDotFileHandler>(ExtPoint.Services);
                 var pDotFileOpen = pFileHandle.AssertOpen(SrcFilePath, host);
-                var m_destDot = utils.CreateTIF(desFilePath, CompressMode.Compress_ZIP);
+                object m_destDot = utils.CreateTIF(desFilePath, CompressMode.Compress_ZIP);
 
                 if (nThumbRes == 0)
                 {

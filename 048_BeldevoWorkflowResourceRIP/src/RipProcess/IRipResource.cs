@@ -25,6 +25,8 @@ namespace Beldevo.Workflow.Resource.RIP
 		All = MS | Kodak | Konica,
 		// 以下各位的值未见于代码
 		TYWF = 1 << 5, PDFInfo = 1 << 6, PDFDocVerify = 1 << 7,
+		// 033 的名称
+		CMS_KODAK = Kodak, CMS_NONE = None,
 	}
 
 }

@@ -44,6 +44,8 @@ namespace Beldevo.PDF
         string EncryptType();
         // fails where the open file is encrypted and no decrypter for it is registered
         void CheckPermission(ref int flag);
+        // 1 where the page (from 1) is pre-separated (it has /SeparationInfo), else 0
+        void IsSepPDF(int pageNo, ref int isSep);
     }
 
     [ComVisible(true)]
@@ -124,6 +126,11 @@ namespace Beldevo.PDF
         public IPageInfoObj GetPageInfo(int pageNo)
         {
             return new PageInfoObj(_doc.Pages[pageNo - 1]);
+        }
+
+        public void IsSepPDF(int pageNo, ref int isSep)
+        {
+            isSep = _doc.Pages[pageNo - 1].Elements.ContainsKey("/SeparationInfo") ? 1 : 0;
         }
     }
 

@@ -58,9 +58,18 @@ namespace Beldevo.RIP
         public int Minor;
     }
 
+    /// <summary>What the RIP makes besides the page bitmap (values not shown in the code).</summary>
+    [Flags]
+    public enum RipFlags : uint
+    {
+        /// <summary>the ink-saving report's RIP (033): the ticket's ink saving left out</summary>
+        GENERATE_INKSAVE = 0x1,
+    }
+
     /// <summary>One job for the RIP.</summary>
     public struct RipItem
     {
+        public uint flags;
         /// <summary>the file, or "Sheet" for the pages of the ticket's /Sheet</summary>
         public string file;
         /// <summary>the ticket: a PostScript dictionary (DictString)</summary>

@@ -15,15 +15,15 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 		public static MessageType GetErrType(uint code)
 		{
 			if (code / 65536 == 0xFFFF)
-			 return Beldevo.Brabetra.JTP.MessageType.Error;
+			 return MessageType.Error;
 
 			if (code >= 0x8000 && code <= 0x8FFF)
-				return Beldevo.Brabetra.JTP.MessageType.Warning;
+				return MessageType.Warning;
 
 			if (code >= 0x9206 && code <= 0x9209)
-				return Beldevo.Brabetra.JTP.MessageType.Warning;
+				return MessageType.Warning;
 
-			return Beldevo.Brabetra.JTP.MessageType.Info;
+			return MessageType.Info;
 		}
 
 		public static string GetErrString(uint code, string info)

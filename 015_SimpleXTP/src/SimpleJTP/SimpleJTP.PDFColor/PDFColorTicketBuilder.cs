@@ -5,6 +5,7 @@ using System.Xml;
 using Microsoft.Win32;
 using System;
 using System.IO;
+using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 {

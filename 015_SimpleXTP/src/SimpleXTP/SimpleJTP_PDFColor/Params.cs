@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Beldevo.PDFColor;
+using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 {

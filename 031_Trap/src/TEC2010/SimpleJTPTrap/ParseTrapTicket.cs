@@ -8,6 +8,7 @@ using Microsoft.Win32;
 
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Brabetra.JTP;
+using PageInfo = Beldevo.Brabetra.PageInfoClass;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
 {
@@ -83,7 +84,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
                 {
                     float[] SpotCMYK = new float[4];
                     string spotName = string.Empty;
-                    pageinfo.GetPageSpotInfo(i, ref spotName, ref SpotCMYK[0], ref SpotCMYK[1], ref SpotCMYK[2], ref SpotCMYK[3]);
+                    pageinfo.GetPageSpotInfo(i, out spotName, out SpotCMYK[0], out SpotCMYK[1], out SpotCMYK[2], out SpotCMYK[3]);
                     PDFSpots.Add(spotName, SpotCMYK);
                 }
             }

@@ -2,12 +2,10 @@ using System.Runtime.Remoting;
 
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Resource.Trap;
-using Beldevo.Workflow.Resource.DigiPress;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.Trap;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
-using Beldevo.Brabetra.JTP.TrapJDF;
 
 using Beldevo.Workflow.Process;
 using Beldevo.Contexting;

@@ -216,6 +216,19 @@ namespace Beldevo.Brabetra.DB
             DbConnection = connection;
         }
 
+        /// <summary>SqlCommand's form: the text and the connection.</summary>
+        public ElecrocCommand(string commandText, ElecrocConnection connection)
+            : this(connection)
+        {
+            CommandText = commandText;
+        }
+
+        /// <summary>SqlCommand's parameters (AddWithValue).</summary>
+        public new SqliteParameterCollection Parameters
+        {
+            get { return _inner.Parameters; }
+        }
+
         public override string CommandText { get; set; }
 
         public override int CommandTimeout

@@ -13,10 +13,18 @@ namespace Beldevo.RIP.Local
         object ImageNagative(object dst);
         object Mono2Gray(int resX, int resY, int bigEndian, int reserved, object dst);
         object Mono2Gray256(object dst, int level);
+        object Mono2GrayFast(int bigEndian, object dst);
         object Scale8b(float resX, float resY, int filter, object dst);
         object Image32b28b(object dst);
         TiffSave CreateTIF(string pathName, CompressMode mode);
         object DotReader2Proxy(object reader);
+        object CreateJPG(string sepList, string colorTable, int flags, int quality);
+    }
+
+    /// <summary>Writes the JPEG that CreateJPG composes.</summary>
+    public interface IJpegSave
+    {
+        void save(string pathName);
     }
 
     [ComVisible(true)]
@@ -77,9 +85,84 @@ namespace Beldevo.RIP.Local
             }) { OutBits = o => o == 32 ? 8u : o };
         }
 
+        /// <summary>1-bit rows to 8-bit gray at the dots' resolution</summary>
+        public object Mono2GrayFast(int bigEndian, object dst)
+        {
+            return Mono2Gray256(dst, 255);
+        }
+
         public TiffSave CreateTIF(string pathName, CompressMode mode)
         {
             return new TiffSaveClass { PathName = pathName, Compress = mode };
+        }
+
+        /// <summary>
+        /// A JPEG of separations: sepList "gray image;name;c;m;y;k;|..." (CMYK 0-255, empty for process
+        /// colours by name); each gray image (dark = ink) is laid in its ink; the colour table is not read here.
+        /// </summary>
+        public object CreateJPG(string sepList, string colorTable, int flags, int quality)
+        {
+            return new JpegSave { SepList = sepList, Quality = quality };
+        }
+
+        private class JpegSave : IJpegSave
+        {
+            public string SepList;
+            public int Quality;
+
+            public void save(string pathName)
+            {
+                System.Drawing.Bitmap page = null;
+                foreach (string sep in SepList.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] part = sep.Split(';');
+                    if (!System.IO.File.Exists(part[0]))
+                        continue;
+                    float[] ink = Ink(part);
+                    using (var gray = new System.Drawing.Bitmap(part[0]))
+                    {
+                        if (page == null)
+                        {
+                            page = new System.Drawing.Bitmap(gray.Width, gray.Height);
+                            using (var g = System.Drawing.Graphics.FromImage(page))
+                                g.Clear(System.Drawing.Color.White);
+                        }
+                        for (int y = 0; y < Math.Min(gray.Height, page.Height); y++)
+                            for (int x = 0; x < Math.Min(gray.Width, page.Width); x++)
+                            {
+                                float t = 1 - gray.GetPixel(x, y).GetBrightness();
+                                var c = page.GetPixel(x, y);
+                                page.SetPixel(x, y, System.Drawing.Color.FromArgb(Mix(c.R, ink[0], ink[3], t), Mix(c.G, ink[1], ink[3], t), Mix(c.B, ink[2], ink[3], t)));
+                            }
+                    }
+                }
+                using (page = page ?? new System.Drawing.Bitmap(1, 1))
+                    page.Save(pathName, System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+
+            private static float[] Ink(string[] part)
+            {
+                switch (part.Length > 1 ? part[1] : "")
+                {
+                    case "Cyan": return new float[] { 1, 0, 0, 0 };
+                    case "Magenta": return new float[] { 0, 1, 0, 0 };
+                    case "Yellow": return new float[] { 0, 0, 1, 0 };
+                    case "Black": return new float[] { 0, 0, 0, 1 };
+                }
+                var ink = new float[4];
+                for (int i = 0; i < 4 && i + 2 < part.Length; i++)
+                {
+                    int v;
+                    int.TryParse(part[i + 2], out v);
+                    ink[i] = v / 255f;
+                }
+                return ink;
+            }
+
+            private static int Mix(byte channel, float ink, float black, float tint)
+            {
+                return (int)(channel * (1 - tint * ink) * (1 - tint * black));
+            }
         }
 
         public object DotReader2Proxy(object reader)

@@ -20,6 +20,9 @@ namespace Beldevo.RIP.Local
         LZW = 5,
         /// <summary>009's name of LZW</summary>
         CompressLZW = 5,
+        /// <summary>033's names of the Deflate (zlib) compression</summary>
+        Compress_ZLIB = 8,
+        Compress_ZIP = 8,
     }
 
     public interface ITiffSave

@@ -65,7 +65,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFImageManage
             string sourcefile = Path.ChangeExtension(SourceFileName, null);
             sourcefile = String.Join("_", NodeID, sourcefile);
 
-            string folder = SysPathExtension.JobPagePath(ExtPoint.Services.Find<ISystemPath>(), Oper.JobID);
+            string folder = SysPathExtension.JobPagePath(ExtPoint.Services.Find<ISystemPath>(), (int)Oper.JobID);
             string outfile = folder + "\\" + String.Join("_", sourcefile, "DropResolution.pdf");
             if (!Directory.Exists(folder))
             {

@@ -8,9 +8,8 @@ using Beldevo.Brabetra.JTP.SimpleJTP.PDFImageManage;
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Interop;
 using Beldevo.PDF;
-using Beldevo.BeldevoPDF.Merge;
 using System.IO;
-using MessageType = Beldevo.Workflow.Process.MessageType;
+
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFImageManage
 {

@@ -4,15 +4,13 @@ using System.Runtime.InteropServices;
 using Beldevo.Collections;
 using Beldevo.Contexting;
 using Beldevo.Interop;
-using Beldevo.Workflow.Resource.Json;
-using Beldevo.Interop.Adapting;
 using Beldevo.PDFColor;
 
 namespace Beldevo.Workflow.Resource.PDFColor
 {
 	[Persist]
 	[Serializable]
-	public class ResPDFColor : PDFColorComWrapper, IResInstPDFColor, IResourceImp, IResCOMHost, IResInst
+	public class ResPDFColor : PDFColorComWrapper, IResInstPDFColor, PDFInk.IResInstPDFInk, IResourceImp, IResCOMHost, IResInst
 	{
 		private string _moduleFile;
 

@@ -8,10 +8,8 @@ using Beldevo.PDFColor;
 using Beldevo.Collections;
 
 using Beldevo.Interop;
-using Beldevo.Interop.Adapting;
 using Beldevo.Workflow;
 using Beldevo.Workflow.Resource;
-using Beldevo.Workflow.Service;
 using Beldevo.Workflow.Process;
 
 

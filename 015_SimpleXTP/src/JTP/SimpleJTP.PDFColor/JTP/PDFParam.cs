@@ -11,6 +11,7 @@ using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.PDFColor;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
+using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 {

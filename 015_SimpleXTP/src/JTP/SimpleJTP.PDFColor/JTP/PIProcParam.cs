@@ -43,7 +43,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 		{
 			host.Starting += (o, a) =>
 			{
-				IFilterCollection inputs = PluginHelper.Filters(host);
+				IFeatures inputs = PluginHelper.Filters(host);
 				ParamFilter filter = new ParamFilter();
 				FilterChain.Chain<IFilter>(inputs, filter);
 			};

@@ -17,6 +17,10 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         RC4_128,
         /// <summary>加密狗(其它安全处理器)加密, 不能处理</summary>
         SecurityDog,
+        /// <summary>004 的名称</summary>
+        E_NONE = No,
+        E_RC4 = RC4_128,
+        E_NOT_SUPPORTED = SecurityDog,
     }
 
     /// <summary>
@@ -25,12 +29,16 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
     /// </summary>
     public abstract class SimpleProc
     {
-        /// <summary>各 JTP 加载的引擎</summary>
+        /// <summary>各 JTP 加载的引擎(引擎本身由各 JTP 的资源加载; 此处只加载页面信息). 值未见于代码, 按声明次序</summary>
         public enum LoadDllType
         {
             Decrypter,
-            /// <summary>预飞(PDFPreflight.dll, 由资源加载; 此处只加载页面信息). 值未见于代码, 按声明次序</summary>
             Preflight,
+            Rip,
+            PDFColor,
+            Dependency,
+            PDFToolT,
+            DllTrap,
         }
 
         public const int NoErrorReturn = 0;

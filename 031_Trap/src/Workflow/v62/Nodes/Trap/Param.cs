@@ -180,7 +180,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
                 OperItem op = dict.Find<OperItem>();
 
                 PDFFile file = item.FindOrigin<PDFFile>();
-                int page = ((IDividedWorkItem)item).DivideIndex;
+                int page = (int)((IDividedWorkItem)item).DivideIndex;
                 PDFParam p = new PDFParam
                 {
                     Oper = op,

@@ -28,6 +28,8 @@ namespace Beldevo.Workflow.Process
         EndAbort = Aborted,
         // 值未见于代码: 未能运行(被阻止)的项按中止计
         Blocked = Aborted,
+        // 值未见于代码: 推迟(留待再处理)的项按保持计
+        Deferred = Hold,
         Starting = 0x10000,
         Completing = 0x20000,
         FlagRun = 0x100000,
