@@ -58,5 +58,44 @@ namespace Brabetra.Tests
                 Assert.True(Said(server, proc.ProcessID, "bad.pdf 色彩转换失败"));
             }
         }
+        [Fact]
+        public void PDFInkWritesEachPDFWithTheInkSavingTicketAndRefusesAPlanWithoutName()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Ink", 1, "", "");
+                int node = RipTests.Node(server, job, 34);
+                var proc = RunPDFs(server, node, JTPRuntimeTests.MakePDF(server.Dir, "a", 2, null), JTPRuntimeTests.MakePDF(server.Dir, "b", 1, null));
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.True(File.Exists(Output(server, job, node, "a_PDFInk.pdf")) && File.Exists(Output(server, job, node, "b_PDFInk.pdf")));
+                Assert.True(Said(server, proc.ProcessID, "节墨处理成功"));
+
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//InkSaveParams", "fz_inkSavePlanName", "" } });
+                proc = RunPDFs(server, node, JTPRuntimeTests.MakePDF(server.Dir, "c", 1, null));
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(Said(server, proc.ProcessID, "参数错误"));
+                Assert.False(File.Exists(Output(server, job, node, "c_PDFInk.pdf")));
+            }
+        }
+
+        [Fact]
+        public void DropResolutionWritesEachPDFAndFailsADamagedOne()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("LowRes", 1, "", "");
+                int node = RipTests.Node(server, job, 64);
+                var proc = RunPDFs(server, node, JTPRuntimeTests.MakePDF(server.Dir, "a", 2, null), JTPRuntimeTests.MakePDF(server.Dir, "b", 1, null));
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.True(File.Exists(Output(server, job, node, "a_DropResolution.pdf")) && File.Exists(Output(server, job, node, "b_DropResolution.pdf")));
+                Assert.Equal(2, RipTests.Resources(server, node, ResType.PDFFile).Length);
+
+                proc = RunPDFs(server, node, Damaged(server));
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(Said(server, proc.ProcessID, "bad.pdf 降低分辨率失败"));
+            }
+        }
     }
 }

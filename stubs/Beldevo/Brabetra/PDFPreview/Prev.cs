@@ -121,7 +121,9 @@ namespace Beldevo.Brabetra.PDFPreview
                         bmp.SetPixel(x, y, System.Drawing.Color.FromArgb(rgb(0), rgb(1), rgb(2)));
                     }
                 }
-                bmp.Save(JPGPath, ImageFormat.Jpeg);
+                // through System.IO, which reads the code's Windows paths (libgdiplus would take '\' as a letter)
+                using (var file = System.IO.File.Create(JPGPath))
+                    bmp.Save(file, ImageFormat.Jpeg);
             }
             return 0;
         }

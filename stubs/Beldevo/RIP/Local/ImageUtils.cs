@@ -119,7 +119,7 @@ namespace Beldevo.RIP.Local
                     if (!System.IO.File.Exists(part[0]))
                         continue;
                     float[] ink = Ink(part);
-                    using (var gray = new System.Drawing.Bitmap(part[0]))
+                    using (var gray = new System.Drawing.Bitmap(System.IO.File.OpenRead(part[0])))
                     {
                         if (page == null)
                         {
@@ -137,7 +137,8 @@ namespace Beldevo.RIP.Local
                     }
                 }
                 using (page = page ?? new System.Drawing.Bitmap(1, 1))
-                    page.Save(pathName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                using (var file = System.IO.File.Create(pathName))
+                    page.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
 
             private static float[] Ink(string[] part)

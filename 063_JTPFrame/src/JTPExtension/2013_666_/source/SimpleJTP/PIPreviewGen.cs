@@ -191,7 +191,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
             if (tmbPath.Length > 0 && tmbPath.LastIndexOf(".jpg") >= 0)
             {
 
-                using (System.Drawing.Image imgTo = System.Drawing.Image.FromFile(tmbPath))
+                using (System.Drawing.Image imgTo = System.Drawing.Image.FromFile(tmbPath.Replace('\\', '/')))
                 {
                     using (Bitmap bitmap = new Bitmap(nThumWidth, nThumHeigh))
                     {
@@ -207,7 +207,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
                             tmbPreFilePath = tmbPreFilePath.Remove(index);
                             tmbPreFilePath += "_Tmb.jpg";
 
-                            bitmap.Save(tmbPreFilePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            bitmap.Save(tmbPreFilePath.Replace('\\', '/'), System.Drawing.Imaging.ImageFormat.Jpeg);
                         }
                     }
                 }
