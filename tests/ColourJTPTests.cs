@@ -1,20 +1,56 @@
 using System;
 using System.IO;
 using System.Linq;
+using Beldevo.Brabetra;
 using Beldevo.Brabetra.Stock;
+using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
 
 namespace Brabetra.Tests
 {
+    // Commits one-page PDF files to a node in one process as page files (a normaliser's pages), as the
+    // client's NodeCommit does
+    [Serializable]
+    public class CommitPageFiles : IServerService
+    {
+        public int NodeID;
+        public string[] Files;
+
+        public object Process()
+        {
+            int[] pages = Files.Select(f => DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var info = new PageInfoClass();
+                info.OpenPDF(f);
+                try
+                {
+                    var page = db.WritePDFPage(ResType.PDF, f, 1, info, 0);
+                    db.SubmitChanges();
+                    return page.ID;
+                }
+                finally
+                {
+                    info.ClosePDF();
+                }
+            })).ToArray();
+            return Beldevo.Brabetra.Process.CommitHelper.Commit(NodeID, pages, new string[0]);
+        }
+    }
+
     // Issue 11's JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 16, ink-saving report 240
     public class ColourJTPTests
     {
         // commits PDF files to a node and waits for the process
         internal static Beldevo.Brabetra.DB.Process RunPDFs(ServerProcess server, int node, params string[] files)
         {
-            int proc = (int)server.Server.ProcessService(new CommitPDFs { NodeID = node, Files = files });
-            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            return Wait(server, (int)server.Server.ProcessService(new CommitPDFs { NodeID = node, Files = files }));
+        }
+
+        internal static Beldevo.Brabetra.DB.Process Wait(ServerProcess server, int proc)
+        {
+            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
+            finally { lock (server.Output) File.WriteAllLines("/tmp/wt/out.txt", server.Output); foreach (var f in Directory.GetFiles(server.Dir, "*.jdf", SearchOption.AllDirectories)) File.Copy(f, "/tmp/wt/" + Path.GetFileName(f), true); }
             return JTPRuntimeTests.Process(server, proc);
         }
 
@@ -28,6 +64,30 @@ namespace Brabetra.Tests
         internal static string Output(ServerProcess server, int job, int node, string name)
         {
             return Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", JTPRuntimeTests.Node(server, node).NodeID + "_" + name);
+        }
+
+        // a page of a rectangle in the spot "Spot" (alternate CMYK given), pre-separated (/SeparationInfo) if asked
+        internal static string MakeSpotPDF(string dir, string name, double[] cmyk, bool separated)
+        {
+            string path = Path.Combine(dir, name + ".pdf");
+            using (var doc = new PdfDocument())
+            {
+                var page = doc.AddPage();
+                var tint = new PdfDictionary(doc);
+                tint.Elements["/FunctionType"] = new PdfInteger(2);
+                tint.Elements["/Domain"] = new PdfArray(doc, new PdfReal(0), new PdfReal(1));
+                tint.Elements["/C0"] = new PdfArray(doc, new PdfReal(0), new PdfReal(0), new PdfReal(0), new PdfReal(0));
+                tint.Elements["/C1"] = new PdfArray(doc, cmyk.Select(o => (PdfItem)new PdfReal(o)).ToArray());
+                tint.Elements["/N"] = new PdfReal(1);
+                var spaces = new PdfDictionary(doc);
+                spaces.Elements["/CS0"] = new PdfArray(doc, new PdfName("/Separation"), new PdfName("/Spot"), new PdfName("/DeviceCMYK"), tint);
+                page.Resources.Elements["/ColorSpace"] = spaces;
+                page.Contents.AppendContent().CreateStream(System.Text.Encoding.ASCII.GetBytes("/CS0 cs 1 scn 10 10 80 60 re f"));
+                if (separated)
+                    page.Elements["/SeparationInfo"] = new PdfDictionary(doc);
+                doc.Save(path);
+            }
+            return path;
         }
 
         internal static string Damaged(ServerProcess server)
@@ -95,6 +155,30 @@ namespace Brabetra.Tests
                 proc = RunPDFs(server, node, Damaged(server));
                 Assert.Equal(1, proc.ErrorTag);
                 Assert.True(Said(server, proc.ProcessID, "bad.pdf 降低分辨率失败"));
+            }
+        }
+        [Fact]
+        public void TrapWritesEachPDFReadBackAsTheNodesOutputAndRefusesAPreSeparatedOne()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Trap", 1, "", "");
+                int node = RipTests.Node(server, job, 18), next = RipTests.HeldNext(server, job, node, 49);
+                string[] files = { MakeSpotPDF(server.Dir, "a", new[] { 1.0, 0, 0, 0 }, false), JTPRuntimeTests.MakePDF(server.Dir, "b", 1, null) };
+                var proc = Wait(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files }));
+
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.True(File.Exists(Output(server, job, node, "a_Trap.pdf")) && File.Exists(Output(server, job, node, "b_Trap.pdf")));
+                Assert.True(Said(server, proc.ProcessID, "专色 Spot: 中性密度 0.622"));
+                int[] outputs = RipTests.Resources(server, node, ResType.PageFile);
+                Assert.Equal(2, outputs.Length);
+                Assert.Equal(outputs.OrderBy(o => o), RipTests.InputOf(server, next).OrderBy(o => o));
+
+                files = new[] { MakeSpotPDF(server.Dir, "sep", new[] { 1.0, 0, 0, 0 }, true) };
+                proc = Wait(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files }));
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(Said(server, proc.ProcessID, "sep.pdf 是预分色文件，不支持陷印"));
+                Assert.Equal(2, RipTests.Resources(server, node, ResType.PageFile).Length);
             }
         }
     }

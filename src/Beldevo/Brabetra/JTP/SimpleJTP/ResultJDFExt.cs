@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Beldevo.Brabetra.Process;
 using Beldevo.Collections;
@@ -28,16 +29,22 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         }
     }
 
-    /// <summary>把产物写进工艺 JDF 的 out_Page: 每个产物一个 FileSpec(没有产物的项, 没有 FileName)</summary>
+    /// <summary>
+    /// 把产物写进工艺 JDF 的 out_Page, 与 in_Page 一一对应: 第 i 个输入文件(PIDividedPDFFile 的第 i 项)
+    /// 的每个输入项一个 FileSpec, 其文件名是该项的产物(没有产物的项, 没有 FileName)
+    /// </summary>
     public class WriteJDFOutput : IWriteResultRes
     {
         private OperItem _oper;
         private XmlElement _runList;
+        private List<List<XmlElement>> _inputs;
 
         public void Init(IExecItem input, IDocAdapter doc)
         {
             _oper = (OperItem)input.Origin;
             _runList = (XmlElement)_oper.Jdf.SelectSingleNode(".//RunList[@ID='out_Page']");
+            _inputs = _oper.Jdf.SelectNodes(".//RunList[@ID='in_Page']//FileSpec").Cast<XmlElement>()
+                .GroupBy(o => o.GetAttribute("FileName")).Select(o => o.Select(e => (XmlElement)e.ParentNode).ToList()).ToList();
         }
 
         public void WriteRes(IDocAdapter doc, int inx, IList<int> res)
@@ -45,14 +52,19 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
             if (_runList == null)
                 return;
             XmlDocument jdf = _runList.OwnerDocument;
-            XmlElement spec = jdf.CreateElement("FileSpec");
-            if (!(doc[inx] is BlankItem))
-                spec.SetAttribute("FileName", ((PdlFile)doc[inx].ItemData).PathName);
-            XmlElement layout = jdf.CreateElement("LayoutElement");
-            layout.AppendChild(spec);
-            XmlElement sep = jdf.CreateElement("RunSeparation");
-            sep.AppendChild(layout);
-            _runList.AppendChild(jdf.CreateElement("Run")).AppendChild(sep);
+            foreach (XmlElement input in _inputs[inx])
+            {
+                XmlElement spec = jdf.CreateElement("FileSpec");
+                if (!(doc[inx] is BlankItem))
+                    spec.SetAttribute("FileName", ((PdlFile)doc[inx].ItemData).PathName);
+                XmlElement layout = jdf.CreateElement("LayoutElement");
+                if (input.HasAttribute("FZ_PageNo"))
+                    layout.SetAttribute("FZ_PageNo", input.GetAttribute("FZ_PageNo"));
+                layout.AppendChild(spec);
+                XmlElement sep = jdf.CreateElement("RunSeparation");
+                sep.AppendChild(layout);
+                _runList.AppendChild(jdf.CreateElement("Run")).AppendChild(sep);
+            }
         }
 
         public void FlowOut(IList<int> res, int result)
