@@ -181,5 +181,34 @@ namespace Brabetra.Tests
                 Assert.Equal(2, RipTests.Resources(server, node, ResType.PageFile).Length);
             }
         }
+        [Fact]
+        public void PreflightReportsEachPDFAndFailsOnAnErrorYetItsOutputsAreRead()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Preflight", 1, "", "");
+                int node = RipTests.Node(server, job, 16);
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//PDFVersion", "FZ_Value", "Error" } });
+                string[] files = { JTPRuntimeTests.MakePDF(server.Dir, "old", 1, null), JTPRuntimeTests.MakePDF(server.Dir, "new", 1, null) };
+                foreach (var o in new[] { Tuple.Create(files[0], 13), Tuple.Create(files[1], 17) })
+                    using (var doc = PdfReader.Open(o.Item1, PdfDocumentOpenMode.Modify))
+                    {
+                        doc.Version = o.Item2;
+                        doc.Save(o.Item1);
+                    }
+                var proc = RunPDFs(server, node, files);
+
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(Said(server, proc.ProcessID, "_new_Preflight_Report.XML 中有错误"));
+                string[] reports = { Output(server, job, node, "old_Preflight_Report.XML"), Output(server, job, node, "new_Preflight_Report.XML") };
+                Assert.All(reports, o => Assert.Equal("PreflightReport", System.Xml.Linq.XDocument.Load(o).Root.Name.LocalName));
+                using (var db = server.Database())
+                {
+                    var rows = db.Context.Resources.Where(o => o.Type == ResType.PreflyReport).ToList();
+                    Assert.Equal(new[] { 0, 2 }, reports.Select(r => rows.Single(o => o.Name.EndsWith(Path.GetFileName(r))).Status));
+                }
+                Assert.Equal(2, RipTests.Resources(server, node, ResType.PDFFile).Length);
+            }
+        }
     }
 }

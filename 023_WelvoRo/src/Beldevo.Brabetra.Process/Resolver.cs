@@ -30,7 +30,7 @@ namespace Beldevo.Brabetra.Process.Resolver
             {
                 string preflyReport = ((XmlElement)outlist[inx]).GetAttribute("PreflyReport");
                 string nresfile;
-                if (res.ResType == ResType.PDF)
+                if (res.ResType == ResType.PDFFile)
                     nresfile = ((PDFFile)res).PathName;
                 else
                     nresfile = ((PageFile)res).PathName;
