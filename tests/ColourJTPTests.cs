@@ -38,6 +38,42 @@ namespace Brabetra.Tests
         }
     }
 
+    // Commits the dot files <Page>_<colour>.DOW of one page to a node (their DotFile rows and the page's), as the
+    // client's NodeCommit does
+    [Serializable]
+    public class CommitDots : IServerService
+    {
+        public int NodeID;
+        public string Page;
+        public string[] Colors;
+        public int Size;
+
+        public object Process()
+        {
+            int[] ids = DBTrans.Snapshot().AutoSubmit(db =>
+            {
+                var page = db.LoadOrCreate<DotFilePage>(StockTypes.DotPage, Page);
+                page.SetInfo(new DotFilePageInfo { Width = Size, Height = Size, ResX = 72, ResY = 72 });
+                var dots = Colors.Select(c => db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(Page + "_" + c + ".DOW", c))).ToList();
+                db.SubmitChanges();
+                foreach (var dot in dots)
+                {
+                    dot.SetInfo(new DotFileInfo());
+                    dot.DotPage = page;
+                }
+                db.SubmitChanges();
+                return dots.Select(o => o.ID).ToArray();
+            });
+            return Beldevo.Brabetra.Process.CommitHelper.Commit(NodeID, ids, new string[0]);
+        }
+    }
+
+    public class InkRow
+    {
+        public string ResID;
+        public double Ink_C, Ink_K, NoInk_C, NoInk_K;
+    }
+
     // Issue 11's JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 16, ink-saving report 240
     public class ColourJTPTests
     {
@@ -49,8 +85,7 @@ namespace Brabetra.Tests
 
         internal static Beldevo.Brabetra.DB.Process Wait(ServerProcess server, int proc)
         {
-            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
-            finally { lock (server.Output) File.WriteAllLines("/tmp/wt/out.txt", server.Output); foreach (var f in Directory.GetFiles(server.Dir, "*.jdf", SearchOption.AllDirectories)) File.Copy(f, "/tmp/wt/" + Path.GetFileName(f), true); }
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
             return JTPRuntimeTests.Process(server, proc);
         }
 
@@ -118,6 +153,7 @@ namespace Brabetra.Tests
                 Assert.True(Said(server, proc.ProcessID, "bad.pdf 色彩转换失败"));
             }
         }
+
         [Fact]
         public void PDFInkWritesEachPDFWithTheInkSavingTicketAndRefusesAPlanWithoutName()
         {
@@ -157,6 +193,7 @@ namespace Brabetra.Tests
                 Assert.True(Said(server, proc.ProcessID, "bad.pdf 降低分辨率失败"));
             }
         }
+
         [Fact]
         public void TrapWritesEachPDFReadBackAsTheNodesOutputAndRefusesAPreSeparatedOne()
         {
@@ -181,6 +218,7 @@ namespace Brabetra.Tests
                 Assert.Equal(2, RipTests.Resources(server, node, ResType.PageFile).Length);
             }
         }
+
         [Fact]
         public void PreflightReportsEachPDFAndFailsOnAnErrorYetItsOutputsAreRead()
         {
@@ -208,6 +246,58 @@ namespace Brabetra.Tests
                     Assert.Equal(new[] { 0, 2 }, reports.Select(r => rows.Single(o => o.Name.EndsWith(Path.GetFileName(r))).Status));
                 }
                 Assert.Equal(2, RipTests.Resources(server, node, ResType.PDFFile).Length);
+            }
+        }
+
+        [Fact]
+        public void InkSaveReportRipsThePageWithoutInkSavingAndWritesTheInkOfBothOrFailsAJobWithoutInkSaving()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("InkSave", 1, "", "");
+                int node = RipTests.Node(server, job, 240);
+                string page = Path.Combine(server.Dir, "job");
+                using (var doc = new PdfDocument())
+                {
+                    var pdf = doc.AddPage();
+                    // 288 pt: no row padding of the 1-bit RIP at 72 dpi nor of its 50 dpi gray
+                    pdf.Width = pdf.Height = PdfSharp.Drawing.XUnit.FromPoint(288);
+                    pdf.Contents.AppendContent().CreateStream(System.Text.Encoding.ASCII.GetBytes("1 0 0 0 k 0 0 288 288 re f"));
+                    doc.Save(page + ".pdf");
+                }
+                foreach (var dot in new[] { Tuple.Create("Cyan", (byte)128), Tuple.Create("Black", (byte)0) })
+                    using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(page + "_" + dot.Item1 + ".DOW", "w"))
+                    {
+                        // 288 x 288 at 72 dpi, 8-bit ink (0 none)
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 288);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 288);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 8);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.SAMPLESPERPIXEL, 1);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, 288);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 72f);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 72f);
+                        tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.RESOLUTIONUNIT, BitMiracle.LibTiff.Classic.ResUnit.INCH);
+                        for (int y = 0; y < 288; y++)
+                            tiff.WriteScanline(Enumerable.Repeat(dot.Item2, 288).ToArray(), y);
+                    }
+                string sheet = " /HWResolution [72 72] /BitsPerPixel 1 /Sheet << /Pages [ << /FileName (" + page + ".pdf) >> ] >> >>";
+                File.WriteAllText(page + "_ticket.txt", "<< /InkSave << /ApplyToSpot false >>" + sheet);
+                var commit = new CommitDots { NodeID = node, Page = page, Colors = new[] { "Cyan", "Black" }, Size = 288 };
+                var proc = Wait(server, (int)server.Server.ProcessService(commit));
+
+                Assert.Equal(0, proc.ErrorTag);
+                using (var db = server.Database())
+                {
+                    var row = db.Context.ExecuteQuery<InkRow>("SELECT ResID, Ink_C, Ink_K, NoInk_C, NoInk_K FROM InkSaveReport").Single();
+                    Assert.Equal(string.Join("|", RipTests.InputOf(server, node).OrderBy(o => o)), row.ResID);
+                    Assert.Equal(new[] { 0.502, 0, 1, 0 }, new[] { row.Ink_C, row.Ink_K, row.NoInk_C, row.NoInk_K }.Select(o => Math.Round(o, 3)));
+                }
+
+                File.WriteAllText(page + "_ticket.txt", "<<" + sheet);
+                proc = Wait(server, (int)server.Server.ProcessService(commit));
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(Said(server, proc.ProcessID, "作业未使用节墨工艺"));
             }
         }
     }

@@ -725,7 +725,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
         //计算tiff图像数据
         private float loadInkData(string imgurl, string m_Separation)
         {
-            using (Bitmap curimg = new Bitmap(imgurl))
+            using (Bitmap curimg = new Bitmap(imgurl.Replace('\\', '/')))
             {
                 try
                 {

@@ -213,7 +213,61 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
         }
     }
 
-    /// <summary>工作项的执行参数: 其一页的点文件</summary>
+    /// <summary>
+    /// 节墨报告的产物: 一页点文件的来源(其点文件页 SrcResID, 没有时其第一个点文件)的资源号, 由 028 的
+    /// FlowSurface(输出报表)流向下游
+    /// </summary>
+    [Serializable]
+    public class ResIDItem : IDocItem
+    {
+        private readonly int _id;
+
+        public ResIDItem(int id)
+        {
+            _id = id;
+        }
+
+        public Type ItemType
+        {
+            get { return typeof(int); }
+        }
+
+        public object ItemData
+        {
+            get { return _id; }
+        }
+
+        public IDocItem Product
+        {
+            get { return this; }
+        }
+
+        public IProperties Tags
+        {
+            get { return null; }
+        }
+
+        public bool Invalid
+        {
+            get { return false; }
+        }
+
+        public bool Outdated
+        {
+            get { return false; }
+        }
+
+        public void Destroy()
+        {
+        }
+
+        public IDocItem Latest()
+        {
+            return this;
+        }
+    }
+
+    /// <summary>工作项的执行参数: 其一页的点文件; 处理结束时交出其产物(ResIDItem)</summary>
     [Serializable]
     public class PIProcParam : IPlugin, IPluginInit
     {
@@ -222,6 +276,16 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
             public override int Ordinal
             {
                 get { return -8; }
+            }
+
+            public override void Finish(IWorkItem item, ContextDict ctx, int result)
+            {
+                var dot = item.FindOrigin<InkSaveDot>();
+                int id;
+                if (!int.TryParse(dot.SrcResID, out id))
+                    id = int.Parse(dot.ColorMap.Values.First());
+                ctx.Find<SimpleHost>().Host.Signal.Raise(new Product121Args { Product = new ResIDItem(id), Work = item });
+                base.Finish(item, ctx, result);
             }
 
             public override void Param(IWorkItem item, ContextDict ctx, ref SimpleProcItem param)
