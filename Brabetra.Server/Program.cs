@@ -23,6 +23,9 @@ namespace Brabetra.Server
         public static int Main(string[] args)
         {
             DefaultSettings();
+            // the JTPs' own files go under the all-users profile (Pdf2Eps' working names): beside the server where unset
+            if (Environment.GetEnvironmentVariable("ALLUSERSPROFILE") == null)
+                Environment.SetEnvironmentVariable("ALLUSERSPROFILE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProgramData"));
             DefaultJTPs();
             DefaultJTPSettings();
             int port = RegisterChannel();

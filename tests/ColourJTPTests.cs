@@ -85,7 +85,8 @@ namespace Brabetra.Tests
 
         internal static Beldevo.Brabetra.DB.Process Wait(ServerProcess server, int proc)
         {
-            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
+            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
+            finally { lock (server.Output) File.WriteAllLines("/tmp/wt/out.txt", server.Output); }
             return JTPRuntimeTests.Process(server, proc);
         }
 

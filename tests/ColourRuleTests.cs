@@ -3,7 +3,7 @@ using System.Xml;
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.PDFColor;
 using Beldevo.Brabetra.JTP.SimpleJTP.PDFInk;
-using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools;
+using SpotOutType = Beldevo.Brabetra.JTP.SimpleJTP.PDFTools.SpotOutType;
 using Microsoft.Win32;
 using Xunit;
 

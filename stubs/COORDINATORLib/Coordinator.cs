@@ -317,7 +317,7 @@ namespace COORDINATORLib
     }
 
     /// <summary>An operation handed to a JTP: its ids, its JDF, and the reports of its progress and end.</summary>
-    internal class OperClass : IOper, IOper2, IJobRes
+    internal class OperClass : IOper, IOper2, IJobRes, Beldevo.Brabetra.JTP.SimpleJTP.MergePDF.IPDFMergeSheetLevel
     {
         private uint _jobID, _procID, _operID, _jtpID;
         private object _mussy;
@@ -441,6 +441,16 @@ namespace COORDINATORLib
         }
 
         public void WriteRes(object res) { }
+
+        #endregion
+
+        #region IPDFMergeSheetLevel
+
+        /// <summary>The per-sheet billing of a merge: the dongle's check, which refuses here.</summary>
+        public void ReportValid(float fParamW, float fParamH, int type, ref bool bH)
+        {
+            bH = false;
+        }
 
         #endregion
 

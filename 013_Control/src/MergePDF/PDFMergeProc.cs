@@ -399,7 +399,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.MergePDF
 
         public static bool IsDocFile(string filename)
         {
-            string[] strVec = filename.Split(new char[1] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] strVec = filename.Split(new char[2] { '\\', '/' }, StringSplitOptions.RemoveEmptyEntries);
             if (filename.Length > 0 && strVec.Count() > 2
                 && string.Compare(strVec[strVec.Count() - 2], "Surfaces") != 0)
             {

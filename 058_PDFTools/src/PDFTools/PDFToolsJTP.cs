@@ -14,7 +14,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
     {
         #region 初始化
         [NonSerialized]
-        public PDFColor.IPDFColorFace _PDFColorFace;
+        public Beldevo.PDFColor.IPDFColorFace _PDFColorFace;
        /// <summary>
        /// 创建进程
        /// </summary>
@@ -70,7 +70,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
             }
         }
 
-        private void SetTempDir(PDFColor.IPDFColorFace face)
+        private void SetTempDir(Beldevo.PDFColor.IPDFColorFace face)
         {
             Guid g = Guid.NewGuid();
             face.TempDir = Path.Combine(face.TempDir, g.ToString());

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Collections.Generic;
 using Beldevo.Collections;
-using Beldevo.Brabetra.ExtPoint;
+using static Beldevo.Brabetra.ExtPoint;
 using Beldevo.Brabetra.Stock;
 using Beldevo.Brabetra.Jdf;
 using Beldevo.Brabetra.JTP;
@@ -19,8 +19,8 @@ namespace Beldevo.Brabetra.Process
             var node = row.WrapNode();
             try
             {
-                return Services.Find<IOperService>()
-                    .Submit(node, res, outputName, pageNo, prior);
+                return ExtPoint.Services.Find<IOperService>()
+                    .Submit((IJTPNode)node, res, outputName, pageNo, prior);
             }
             catch
             {
@@ -31,7 +31,7 @@ namespace Beldevo.Brabetra.Process
 
         internal static int Submit(this IOperService obj, IJTPNode node, IEnumerable<IResource> res, string outputName, int pageNo, int prior)
         {
-            IKeyedPackager<int, JdfWrapper> pkgr = Services.Find<IKeyedPackager<int, JdfWrapper>>();
+            IKeyedPackager<int, JdfWrapper> pkgr = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
             JdfWrapper jdf = pkgr.Make((int)node.JtpType);
 
             XmlElement paramElm = node.Parameter;
@@ -40,7 +40,7 @@ namespace Beldevo.Brabetra.Process
             dbParamElm.SetAttribute("DesFileNo", pageNo.ToString());
             jdf.PrepareCommit(paramElm, res);
 
-            return obj.Submit(node, paramElm, prior, string.Empty);
+            return obj.Submit(node.JobID, paramElm, prior, string.Empty);
         }
 
 

@@ -1,13 +1,17 @@
 // Stand-in for the maker's PDF engine objects (Beldevo.PDF COM interop): the crypter
 // (CrypterObjClass / ICrypterObj), which registers decrypters on another engine object (the page
 // merger, the page-info engine), and the page merger (PDFMergingClass / IPDFMerging, IMergedPage),
-// which appends pages of PDF files to a new file. They do the work with PDFsharp: a source under
+// which appends pages of PDF files to a new file (each page rotated, scaled and boxed as asked) or
+// places pages on new sheets by their CTM. They do the work with PDFsharp: a source under
 // the standard security handler (RC4 or AES, opened with its empty user password) is read only
 // where its decrypter is registered; the maker's own handlers (Elecroc RC4, stream crypter) have no
 // decrypter here; the file written is not encrypted.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
+using System.Text;
+using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 
@@ -25,8 +29,25 @@ namespace Beldevo.PDF
         void UnRegPlugIn([MarshalAs(UnmanagedType.IUnknown)] object plugin);
     }
 
+    /// <summary>A page being appended: its boxes (llx lly urx ury) and rotation, what it becomes.</summary>
     public interface IMergedPage
     {
+        void GetRotate(ref int rotate);
+        void SetRotate(int rotate);
+        void GetMediaBox(float[] box);
+        void GetCropBox(float[] box);
+        /// <summary>the page's media and crop box</summary>
+        void SetBox(float[] box);
+        /// <summary>scales the page's content</summary>
+        void SetScaleRadio(float scaleX, float scaleY);
+    }
+
+    /// <summary>A new page of the given box onto which pages are placed.</summary>
+    public interface IMergedSheet
+    {
+        /// <summary>page pageNo of file, clipped to clipBox (sheet space) and placed by ctm</summary>
+        void Place(string file, int pageNo, float[] clipBox, float[] ctm, int lockOrigin);
+        void FinishSheet();
     }
 
     public interface IPDFMerging
@@ -34,6 +55,7 @@ namespace Beldevo.PDF
         void Create(string path);
         IMergedPage AppendPage2(string path, int pageNo);
         void FinishAppend(ref IMergedPage page);
+        IMergedSheet CreateSheet(float[] bbox);
         void Close();
     }
 
@@ -75,6 +97,91 @@ namespace Beldevo.PDF
     internal class MergedPage : IMergedPage
     {
         public PdfPage Page;
+        public int Rotate;
+        public float[] Box;
+        public float ScaleX = 1, ScaleY = 1;
+
+        public void GetRotate(ref int rotate)
+        {
+            rotate = Page.Elements.GetInteger("/Rotate");
+        }
+
+        public void SetRotate(int rotate)
+        {
+            Rotate = rotate;
+        }
+
+        public void GetMediaBox(float[] box)
+        {
+            Copy(Page.MediaBox, box);
+        }
+
+        public void GetCropBox(float[] box)
+        {
+            Copy(Page.Elements.ContainsKey("/CropBox") ? Page.CropBox : Page.MediaBox, box);
+        }
+
+        private static void Copy(PdfRectangle rect, float[] box)
+        {
+            box[0] = (float)rect.X1;
+            box[1] = (float)rect.Y1;
+            box[2] = (float)rect.X2;
+            box[3] = (float)rect.Y2;
+        }
+
+        public void SetBox(float[] box)
+        {
+            Box = (float[])box.Clone();
+        }
+
+        public void SetScaleRadio(float scaleX, float scaleY)
+        {
+            ScaleX = scaleX;
+            ScaleY = scaleY;
+        }
+
+        // the imported page as asked
+        public void Apply(PdfPage page)
+        {
+            if (ScaleX != 1 || ScaleY != 1)
+            {
+                page.Contents.PrependContent().CreateStream(Encoding.ASCII.GetBytes(string.Format(CultureInfo.InvariantCulture, "q {0} 0 0 {1} 0 0 cm\n", ScaleX, ScaleY)));
+                page.Contents.AppendContent().CreateStream(Encoding.ASCII.GetBytes("\nQ"));
+            }
+            if (Box != null)
+                page.MediaBox = page.CropBox = new PdfRectangle(new XPoint(Box[0], Box[1]), new XPoint(Box[2], Box[3]));
+            page.Elements.SetInteger("/Rotate", Rotate);
+        }
+    }
+
+    internal class MergedSheet : IMergedSheet
+    {
+        public PDFMergingClass Owner;
+        public PdfPage Sheet;
+
+        // each placed page as a form XObject drawn by its CTM (form space to sheet space) within its clip box
+        public void Place(string file, int pageNo, float[] clipBox, float[] ctm, int lockOrigin)
+        {
+            var form = XPdfForm.FromFile(file);
+            form.PageNumber = pageNo;
+            PdfRectangle box = Sheet.MediaBox;
+            // XGraphics is y-down from the box's upper left: its point of a form point = ctm, then back to XGraphics
+            var toForm = new XMatrix(1, 0, 0, -1, 0, form.PointHeight);
+            var toSheet = ctm != null && ctm.Length == 6 ? new XMatrix(ctm[0], ctm[1], ctm[2], ctm[3], ctm[4], ctm[5]) : XMatrix.Identity;
+            var toGraphics = new XMatrix(1, 0, 0, -1, -box.X1, box.Y2);
+            using (var g = XGraphics.FromPdfPage(Sheet))
+            {
+                if (clipBox != null && clipBox.Length == 4 && clipBox[2] > clipBox[0])
+                    g.IntersectClip(new XRect(clipBox[0] - box.X1, box.Y2 - clipBox[3], clipBox[2] - clipBox[0], clipBox[3] - clipBox[1]));
+                g.MultiplyTransform(XMatrix.Multiply(XMatrix.Multiply(toForm, toSheet), toGraphics));
+                g.DrawImage(form, 0, 0);
+            }
+            Owner.Forms.Add(form);
+        }
+
+        public void FinishSheet()
+        {
+        }
     }
 
     [ComVisible(true)]
@@ -109,13 +216,28 @@ namespace Beldevo.PDF
 
         public void FinishAppend(ref IMergedPage page)
         {
-            _doc.AddPage(((MergedPage)page).Page);
+            var merged = (MergedPage)page;
+            merged.Rotate = merged.Page.Elements.GetInteger("/Rotate");
+            merged.Apply(_doc.AddPage(merged.Page));
             page = null;
+        }
+
+        internal readonly List<XPdfForm> Forms = new List<XPdfForm>();
+
+        /// <summary>a new page of the box llx lly urx ury, its origin at the box's lower left</summary>
+        public IMergedSheet CreateSheet(float[] bbox)
+        {
+            PdfPage sheet = _doc.AddPage();
+            sheet.MediaBox = new PdfRectangle(new XPoint(bbox[0], bbox[1]), new XPoint(bbox[2], bbox[3]));
+            return new MergedSheet { Owner = this, Sheet = sheet };
         }
 
         public void Close()
         {
             _doc.Save(_path);
+            foreach (XPdfForm form in Forms)
+                form.Dispose();
+            Forms.Clear();
             _doc.Dispose();
             foreach (PdfDocument src in _sources.Values)
                 src.Dispose();

@@ -48,16 +48,27 @@ namespace Beldevo.PDF
         void IsSepPDF(int pageNo, ref int isSep);
     }
 
+    /// <summary>Pantone names of the open file's spot colours</summary>
+    public interface IColorName
+    {
+        // writes the open file as dst with each PANTONE spot's name in the standard form: its trailing
+        // suffix (C, U, CV, ...) dropped and, where addSuffix is 1, suffix put in its place
+        void ColorTransform(string dst, int addSuffix, string suffix);
+    }
+
     [ComVisible(true)]
     [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C01")]
-    public class DoPageInfoClass : IDoPageInfo, IDecryptable
+    public class DoPageInfoClass : IDoPageInfo, IDecryptable, IColorName
     {
         private PdfDocument _doc;
 
         private string _encrypt;
 
+        private string _path;
+
         public void Open(string path)
         {
+            _path = path;
             try
             {
                 _doc = PdfReader.Open(path, PdfDocumentOpenMode.Import);
@@ -128,6 +139,29 @@ namespace Beldevo.PDF
             return new PageInfoObj(_doc.Pages[pageNo - 1]);
         }
 
+        public void ColorTransform(string dst, int addSuffix, string suffix)
+        {
+            using (var doc = PdfReader.Open(_path, PdfDocumentOpenMode.Modify))
+            {
+                foreach (PdfPage page in doc.Pages)
+                {
+                    PdfDictionary spaces = page.Resources.Elements.GetDictionary("/ColorSpace");
+                    foreach (string key in spaces == null ? new string[0] : new List<string>(spaces.Elements.Keys).ToArray())
+                    {
+                        PdfArray cs = PageInfoObj.Resolve(spaces.Elements[key]) as PdfArray;
+                        if (cs == null || cs.Elements.Count < 4 || cs.Elements.GetName(0) != "/Separation")
+                            continue;
+                        string name = cs.Elements.GetName(1).TrimStart('/');
+                        if (!name.StartsWith("PANTONE", StringComparison.OrdinalIgnoreCase))
+                            continue;
+                        name = System.Text.RegularExpressions.Regex.Replace(name, @"\s+[A-Za-z]{1,3}$", "");
+                        cs.Elements[1] = new PdfName("/" + name + (addSuffix == 1 ? " " + suffix : ""));
+                    }
+                }
+                doc.Save(dst);
+            }
+        }
+
         public void IsSepPDF(int pageNo, ref int isSep)
         {
             isSep = _doc.Pages[pageNo - 1].Elements.ContainsKey("/SeparationInfo") ? 1 : 0;
@@ -154,7 +188,7 @@ namespace Beldevo.PDF
             }
         }
 
-        private static PdfItem Resolve(PdfItem item)
+        internal static PdfItem Resolve(PdfItem item)
         {
             PdfReference r = item as PdfReference;
             return r != null ? r.Value : item;
@@ -196,15 +230,18 @@ namespace Beldevo.PDF
             rect.ury = (float)box.Y2;
         }
 
-        // separations of a pre-separated page: none that PDFsharp can tell
+        // the separation of a pre-separated page (one with /SeparationInfo): its /DeviceColorant
         public void GetSeparationCount(out int count)
         {
-            count = 0;
+            count = _page.Elements.ContainsKey("/SeparationInfo") ? 1 : 0;
         }
 
         public void GetSeparationOrder(int index, ref string name)
         {
-            throw new ArgumentOutOfRangeException("index");
+            PdfDictionary info = _page.Elements.GetDictionary("/SeparationInfo");
+            if (info == null || index != 0)
+                throw new ArgumentOutOfRangeException("index");
+            name = info.Elements.ContainsKey("/DeviceColorant") ? info.Elements.GetName("/DeviceColorant").TrimStart('/') : "Black";
         }
 
         public void GetSpotsCount(out int count)

@@ -37,7 +37,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.MergePDF {
                 param.param = new PDFParam {
                     Oper = oper,
                     Source = Source as MergedData,
-                    DividedIndex = divideIndex,
+                    DividedIndex = (int)divideIndex,
                 };
                 base.Param(item, ctx, ref param);
             }

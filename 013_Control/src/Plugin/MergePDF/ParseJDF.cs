@@ -5,6 +5,7 @@ using System.Xml;
 
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
+using Beldevo.Collections;
 using Microsoft.Win32;
 
 
@@ -152,8 +153,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.MergePDF
 				reg.Close();
 			}
 
-			var o = String.Format("{0:x8}", oper.JobID);
-			var path = String.Format("\\\\{0}\\Jobs\\{1}\\Pages\\", server, o);
+			var path = ExtPoint.Services.Find<ISystemPath>().JobPagePath((int)oper.JobID);
 
 			return path;
 		}

@@ -5,7 +5,6 @@ using System.Linq;
 using Beldevo.Collections;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
-using Beldevo.Brabetra.JTP.SimpleJTP.JDF.Parameters;
 using Beldevo.PDF;
 using Beldevo.Utils;
 

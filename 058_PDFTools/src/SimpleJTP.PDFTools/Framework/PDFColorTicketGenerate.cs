@@ -1,9 +1,5 @@
-using Beldevo.Brabetra.Extension;
 using Beldevo.Brabetra.JTP;
-using Beldevo.Brabetra.JTP.CapabilityFile;
-using Beldevo.Brabetra.JTP.Common;
 using Microsoft.Win32;
-using PageInfo.Interop;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using System;
-using Beldevo.Workflow.Interfaces;
-using Beldevo.Workflow.Lib;
 
 namespace Beldevo.Workflow.Resource.PDFTools
 {

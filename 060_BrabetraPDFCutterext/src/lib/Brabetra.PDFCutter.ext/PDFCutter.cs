@@ -148,7 +148,7 @@ namespace Beldevo.Brabetra.JTP
                 {
                     using (Graphics graphics = Graphics.FromImage(bitmap))
                     {
-                        Color colorFromName = Color.FromName("White");
+                        System.Drawing.Color colorFromName = System.Drawing.Color.FromName("White");
                         graphics.Clear(colorFromName);
 
                         graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;

@@ -6,6 +6,8 @@ namespace Beldevo.Brabetra.Process
     public interface IJTPNode : INode
     {
         int? JtpID { get; }
+        /// <summary>节点的 JTP 类型(即节点类型)</summary>
+        Beldevo.Brabetra.JTP.JtpType JtpType { get; }
 
         /// <summary>节点的 JTP(没有则为 null)</summary>
         Beldevo.Brabetra.JTP.JTPClass JTP { get; }

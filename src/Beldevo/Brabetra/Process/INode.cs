@@ -19,6 +19,8 @@ namespace Beldevo.Brabetra.Process
         int JobNodeID { get; set; }
 
         int NodeType { get; }
+        /// <summary>节点的状态位(Nodes.Status)</summary>
+        DBNodeStatus Status { get; set; }
 
         string Alias { get; set; }
 

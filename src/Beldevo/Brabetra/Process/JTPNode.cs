@@ -29,6 +29,11 @@ namespace Beldevo.Brabetra.Process
             get { return DBRow.JtpID; }
         }
 
+        public Beldevo.Brabetra.JTP.JtpType JtpType
+        {
+            get { return (Beldevo.Brabetra.JTP.JtpType)NodeType; }
+        }
+
         public Beldevo.Brabetra.JTP.JTPClass JTP
         {
             get { return DBRow.JTP == null ? null : new Beldevo.Brabetra.JTP.JTPClass(DBRow.JTP); }

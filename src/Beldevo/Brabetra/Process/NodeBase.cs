@@ -49,6 +49,12 @@ namespace Beldevo.Brabetra.Process
             get { return _row.NodeType; }
         }
 
+        public DBNodeStatus Status
+        {
+            get { return (DBNodeStatus)_row.Status; }
+            set { _row.Status = (int)value; }
+        }
+
         public string Alias
         {
             get { return _row.Alias; }

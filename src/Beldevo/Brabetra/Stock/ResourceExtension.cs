@@ -236,6 +236,14 @@ namespace Beldevo.Brabetra.Stock
         }
 
         /// <summary>
+        /// res 由之生成(所依赖)的资源
+        /// </summary>
+        public static IEnumerable<IResource> DependOn(this IResource res)
+        {
+            return res.DBRow.ResDependOn().Select(o => o.WrapRes()).ToList();
+        }
+
+        /// <summary>
         /// 由 res 生成(依赖它)的资源
         /// </summary>
         public static IEnumerable<IResource> DependBy(this IResource res)

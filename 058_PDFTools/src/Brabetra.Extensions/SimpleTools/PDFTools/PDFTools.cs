@@ -4,21 +4,11 @@ using System.Drawing.Imaging;
 using System.IO;
 
 using Beldevo.Collections;
-using Beldevo.Brabetra.Extension.Encrypt;
 using Beldevo.Brabetra.JTP.SimpleJTP;
 using Beldevo.Brabetra.JTP.SimpleJTP.JDF;
-using Beldevo.Brabetra.JTP.SimpleJTP.JDF.JMF;
-using Beldevo.Brabetra.JTP.SimpleJTP.PDFTools.Exceptions;
-using Beldevo.Brabetra.JTP.SimpleJTP.SimpleProcSystemCall;
-using Beldevo.Brabetra.FileDirectory;
-using Beldevo.Brabetra.Message;
-using Beldevo.Brabetra.IO.EE;
-using Beldevo.Collections.Events;
 using Beldevo.Workflow;
-using Beldevo.Workflow.ResMgt;
 using Beldevo.Workflow.Resource;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Thread;
 using Beldevo.PDFColor;
 using Beldevo.Workflow.Resource.PDFTools;
 using System.Collections.Generic;
@@ -369,7 +359,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
-                    g.Clear(Color.Blue);
+                    g.Clear(System.Drawing.Color.Blue);
                     g.DrawImage(img, new Rectangle(0, 0, bit.Width, bit.Height), new Rectangle(0, 0, img.Width, img.Height), GraphicsUnit.Pixel);
                     if (param.Conv2Gray && BitmapColor2Gray(ref bit, 1) != 0)
                     {
@@ -406,7 +396,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
                 {
                     for (int x = 0; x < bmp.Width; x++)
                     {
-                        Color color = bmp.GetPixel(x, y);
+                        System.Drawing.Color color = bmp.GetPixel(x, y);
                         if (mode == 0)
                         {
                             nGray = (int)(color.B * 0.114f + color.G * 0.587f + color.R * 0.299f);
@@ -415,7 +405,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
                         {
                             nGray = (int)((color.R + color.G + color.B) / 3f);
                         }
-                        bmp.SetPixel(x, y, Color.FromArgb(nGray, nGray, nGray));
+                        bmp.SetPixel(x, y, System.Drawing.Color.FromArgb(nGray, nGray, nGray));
                     }
                 }
             }

@@ -526,5 +526,40 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         {
             get { return ResourceManager.GetString("WhiteTextNotKnockout", Culture); }
         }
+
+        internal static string Running_On
+        {
+            get { return ResourceManager.GetString("Running_On", Culture); }
+        }
+
+        internal static string Param_Error
+        {
+            get { return ResourceManager.GetString("Param_Error", Culture); }
+        }
+
+        internal static string DoubleBurn
+        {
+            get { return ResourceManager.GetString("DoubleBurn", Culture); }
+        }
+
+        internal static string DoubleBurn_Suc
+        {
+            get { return ResourceManager.GetString("DoubleBurn_Suc", Culture); }
+        }
+
+        internal static string Impose
+        {
+            get { return ResourceManager.GetString("Impose", Culture); }
+        }
+
+        internal static string Impose_Suc
+        {
+            get { return ResourceManager.GetString("Impose_Suc", Culture); }
+        }
+
+        internal static string Impose_NoPage
+        {
+            get { return ResourceManager.GetString("Impose_NoPage", Culture); }
+        }
     }
 }

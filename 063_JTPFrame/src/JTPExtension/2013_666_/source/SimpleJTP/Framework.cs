@@ -4,7 +4,7 @@ using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP
 {
-    public enum MessageType { Normal, Warning, Error, Stress, Info = Normal, Warn = Warning, MsgWarning = Warning, Err = Error, MsgError = Error, MSG_ERROR = Error, MsgNone = Normal, MSG_NORMAL = Normal, MSG_PROCESS = Normal, highMsg = Stress };
+    public enum MessageType { Normal, Warning, Error, Stress, Info = Normal, Warn = Warning, MsgWarning = Warning, Err = Error, MsgError = Error, MSG_ERROR = Error, MsgNone = Normal, MSG_NORMAL = Normal, MSG_PROCESS = Normal, highMsg = Stress, ERR = Error, WARN = Warning, error = Error, info = Info };
 
     public interface IProcCB
     {

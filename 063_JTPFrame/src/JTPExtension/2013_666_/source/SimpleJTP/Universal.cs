@@ -94,7 +94,9 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.JDF
         /// <summary>生成多个多页PDF（每大面一个）</summary>
         SheetToMultiPDF,
         /// <summary>生成多个多页PDF（每整料一个）</summary>
-        SheetToMultiPDFPerSig
+        SheetToMultiPDFPerSig,
+        // 013 的名称
+        PAGE = SinglePDFToMultiPDF, SURFACE = SheetToSinglePDF, SHEET = SheetToMultiPDF, PERSIG = SheetToMultiPDFPerSig
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Beldevo.Workflow.Process;
-using Beldevo.Workflow.Process.Pkg;
 using Beldevo.Brabetra;
 using Beldevo.Brabetra.JTP.SimpleJTP.Pdf2Eps;
 
