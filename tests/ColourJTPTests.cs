@@ -103,7 +103,7 @@ namespace Brabetra.Tests
         }
 
         // a page of a rectangle in the spot "Spot" (alternate CMYK given), pre-separated (/SeparationInfo) if asked
-        internal static string MakeSpotPDF(string dir, string name, double[] cmyk, bool separated)
+        internal static string MakeSpotPDF(string dir, string name, double[] cmyk, bool separated, string spot = "Spot")
         {
             string path = Path.Combine(dir, name + ".pdf");
             using (var doc = new PdfDocument())
@@ -116,7 +116,7 @@ namespace Brabetra.Tests
                 tint.Elements["/C1"] = new PdfArray(doc, cmyk.Select(o => (PdfItem)new PdfReal(o)).ToArray());
                 tint.Elements["/N"] = new PdfReal(1);
                 var spaces = new PdfDictionary(doc);
-                spaces.Elements["/CS0"] = new PdfArray(doc, new PdfName("/Separation"), new PdfName("/Spot"), new PdfName("/DeviceCMYK"), tint);
+                spaces.Elements["/CS0"] = new PdfArray(doc, new PdfName("/Separation"), new PdfName("/" + spot), new PdfName("/DeviceCMYK"), tint);
                 page.Resources.Elements["/ColorSpace"] = spaces;
                 page.Contents.AppendContent().CreateStream(System.Text.Encoding.ASCII.GetBytes("/CS0 cs 1 scn 10 10 80 60 re f"));
                 if (separated)

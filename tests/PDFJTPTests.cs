@@ -43,6 +43,81 @@ namespace Brabetra.Tests
                 return doc.PageCount;
         }
 
+        // the JPEG preview of a one-page PDF (its _Pre.jpg): w x h pixels, a black box in the middle
+        internal static string MakePreview(string pdf, int w, int h)
+        {
+            string jpg = Path.ChangeExtension(pdf, null) + "_Pre.jpg";
+            using (var bmp = new System.Drawing.Bitmap(w, h))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                {
+                    g.Clear(System.Drawing.Color.White);
+                    g.FillRectangle(System.Drawing.Brushes.Black, w / 4, h / 4, w / 2, h / 2);
+                }
+                using (var file = File.Create(jpg))
+                    bmp.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+            return jpg;
+        }
+
+        internal static System.Drawing.Size JpgSize(string jpg)
+        {
+            using (var file = File.OpenRead(jpg))
+            using (var image = System.Drawing.Image.FromStream(file))
+                return image.Size;
+        }
+
+        internal static string Content(string pdf)
+        {
+            using (var doc = PdfReader.Open(pdf, PdfDocumentOpenMode.Import))
+                return string.Join("\n", doc.Pages[0].Contents.Elements.Select(o => System.Text.Encoding.ASCII.GetString(((PdfDictionary)((PdfSharp.Pdf.Advanced.PdfReference)o).Value).Stream.UnfilteredValue)));
+        }
+
+        [Fact]
+        public void PDFToolsScalesRenamesGraysAndConvertsSpotsAndFailsAnUnknownZoom()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Tools", 1, "", "");
+                int node = RipTests.Node(server, job, 19);
+                string spot = ColourJTPTests.MakeSpotPDF(server.Dir, "spot", new[] { 0.0, 1, 0, 0 }, false, "PANTONE 185 CV");
+                string plain = JTPRuntimeTests.MakePDF(server.Dir, "plain", 1, null);
+                MakePreview(spot, 120, 170);
+                MakePreview(plain, 120, 170);
+                Func<string[], Beldevo.Brabetra.DB.Process> run = attributes =>
+                {
+                    server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = attributes.SelectMany(o => new[] { ".//PDFToolsParams" }.Concat(o.Split('='))).ToArray() });
+                    return JTPRuntimeTests.Process(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = new[] { spot, plain } }));
+                };
+
+                // half size: the pages and their previews
+                var proc = ColourJTPTests.Wait(server, run(new[] { "FZ_ZoomMode=1", "FZ_Scale=50" }).ProcessID);
+                Assert.Equal(0, proc.ErrorTag);
+                string output = ColourJTPTests.Output(server, job, node, "plain_PDFTools.pdf");
+                using (var doc = PdfReader.Open(output, PdfDocumentOpenMode.Import))
+                    Assert.Equal(595 / 2.0, doc.Pages[0].MediaBox.Width, 1);
+                Assert.Equal(new System.Drawing.Size(60, 85), JpgSize(Path.ChangeExtension(output, null) + "_Pre.jpg"));
+
+                // the Pantone names with their suffix, in gray
+                proc = ColourJTPTests.Wait(server, run(new[] { "FZ_ZoomMode=0", "FZ_SpotType=3", "FZ_SpotPostfix=true", "FZ_Suffix=C", "FZ_Gray=true" }).ProcessID);
+                Assert.Equal(0, proc.ErrorTag);
+                string named = File.ReadAllText(ColourJTPTests.Output(server, job, node, "spot_PDFTools.pdf"), System.Text.Encoding.GetEncoding(28591));
+                Assert.Contains("/PANTONE#20185#20C", named);
+                Assert.DoesNotContain(" rg", Content(output));
+                Assert.Contains(" g", Content(output));
+
+                // the colour engine only for the file with spots
+                proc = ColourJTPTests.Wait(server, run(new[] { "FZ_SpotType=1", "FZ_Gray=false" }).ProcessID);
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "spot.pdf 专色转换成功"));
+                Assert.False(ColourJTPTests.Said(server, proc.ProcessID, "plain.pdf 专色转换成功"));
+
+                proc = ColourJTPTests.Wait(server, run(new[] { "FZ_ZoomMode=5", "FZ_SpotType=0" }).ProcessID);
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "PDF文件已损坏或无法打开"));
+            }
+        }
+
         [Fact]
         public void MergePDFMergesThePagesInOrderAndRefusesPreSeparatedPages()
         {

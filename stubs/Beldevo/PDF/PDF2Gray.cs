@@ -2,7 +2,6 @@
 // writes the PDF again with each page's device colours (k/K, rg/RG) turned into gray (g/G) with PDFsharp;
 // other colour spaces and images stay as they are.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using PdfSharp.Pdf;
@@ -19,7 +18,7 @@ namespace Beldevo.PDF
     }
 
     [ComVisible(true)]
-    [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C04")]
+    [Guid("6C0D3A52-3B1D-4C5E-9F0E-2A4B8D1E7C14")]
     public class PDF2GrayClass : IPDF2Gray, IDecryptable
     {
         public bool Decrypts { private get; set; }
@@ -32,9 +31,9 @@ namespace Beldevo.PDF
                 {
                     foreach (PdfPage page in doc.Pages)
                     {
-                        CSequence content = ContentReader.ReadContent(page);
-                        foreach (COperator op in content.OfType<COperator>())
-                            ToGray(op);
+                        var content = new CSequence();
+                        foreach (CObject o in ContentReader.ReadContent(page))
+                            content.Add(o is COperator ? ToGray((COperator)o) : o);
                         page.Contents.ReplaceContent(content);
                     }
                     doc.Save(dst);
@@ -48,7 +47,7 @@ namespace Beldevo.PDF
         }
 
         // c m y k k / r g b rg (and the stroke forms) as the gray of their luminance
-        private static void ToGray(COperator op)
+        private static COperator ToGray(COperator op)
         {
             string name = op.OpCode.Name;
             double[] v = op.Operands.Select(o => o is CInteger ? ((CInteger)o).Value : o is CReal ? ((CReal)o).Value : 0).ToArray();
@@ -58,11 +57,10 @@ namespace Beldevo.PDF
             else if ((name == "rg" || name == "RG") && v.Length == 3)
                 gray = 0.3 * v[0] + 0.59 * v[1] + 0.11 * v[2];
             else
-                return;
-            var gop = OpCodes.OperatorFromName(char.IsUpper(name[0]) ? "G" : "g");
-            op.Operands.Clear();
-            op.Operands.Add(new CReal { Value = Math.Round(gray, 4) });
-            typeof(COperator).GetProperty("OpCode").SetValue(op, gop.OpCode, null);
+                return op;
+            COperator g = OpCodes.OperatorFromName(char.IsUpper(name[0]) ? "G" : "g");
+            g.Operands.Add(new CReal { Value = Math.Round(gray, 4) });
+            return g;
         }
     }
 }

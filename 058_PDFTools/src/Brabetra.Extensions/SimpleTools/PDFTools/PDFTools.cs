@@ -285,7 +285,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
             try
             {
                 IPDFOpen DefaultCryptor = ExtPoint.Services.Find<IPDFOpen>();
-                Action<Object> OnCompleted = DefaultCryptor.Cryptor(base.COMHost, tmpPath);
+                Action<Object> OnCompleted = DefaultCryptor.Cryptor(base.COMHost, param.DestPathName);
                 OnCompleted(this.PDF2Gray);
                 int iRet = this.PDF2Gray.ProcessPdfFile2Gray(param.DestPathName, tmpPath);
                 if (iRet != 0)
@@ -347,7 +347,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
             string destPre = strDestPDF.Substring(0, idx) + "_Pre.jpg";
             string destThumb = strDestPDF.Substring(0, idx) + "_Tmb.jpg";
 
-            using (Image img = Image.FromFile(strPreJPG))
+            using (Image img = Image.FromFile(strPreJPG.Replace('\\', '/')))
             {
                 int nw = (int)(img.Width * ScaleX);
                 int nh = (int)(img.Height * ScaleY);
@@ -368,10 +368,10 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
                     }
                 }
                 //设置缩略图大小
-                bit.Save(destPre, ImageFormat.Jpeg);
+                bit.Save(destPre.Replace('\\', '/'), ImageFormat.Jpeg);
                 using (Image Thumbimage = bit.GetThumbnailImage(20, 20, null, IntPtr.Zero))
                 {
-                    Thumbimage.Save(destThumb, ImageFormat.Jpeg);
+                    Thumbimage.Save(destThumb.Replace('\\', '/'), ImageFormat.Jpeg);
                 }
                 bit.Dispose();
             }
