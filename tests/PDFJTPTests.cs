@@ -43,7 +43,8 @@ namespace Brabetra.Tests
                 return doc.PageCount;
         }
 
-        // the JPEG preview of a one-page PDF (its _Pre.jpg): w x h pixels, a black box in the middle
+        // the preview of a one-page PDF (its _Pre.jpg, PNG data as 060 writes previews: sharp edges): w x h pixels,
+        // a black box in the middle
         internal static string MakePreview(string pdf, int w, int h)
         {
             string jpg = Path.ChangeExtension(pdf, null) + "_Pre.jpg";
@@ -55,7 +56,7 @@ namespace Brabetra.Tests
                     g.FillRectangle(System.Drawing.Brushes.Black, w / 4, h / 4, w / 2, h / 2);
                 }
                 using (var file = File.Create(jpg))
-                    bmp.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
             }
             return jpg;
         }
@@ -115,6 +116,57 @@ namespace Brabetra.Tests
                 proc = ColourJTPTests.Wait(server, run(new[] { "FZ_ZoomMode=5", "FZ_SpotType=0" }).ProcessID);
                 Assert.Equal(1, proc.ErrorTag);
                 Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "PDF文件已损坏或无法打开"));
+            }
+        }
+
+        internal static double[] CropBox(string pdf)
+        {
+            using (var doc = PdfReader.Open(pdf, PdfDocumentOpenMode.Import))
+            {
+                var box = doc.Pages[0].CropBox;
+                return new[] { box.X1, box.Y1, box.X2, box.Y2 };
+            }
+        }
+
+        [Fact]
+        public void PDFModifyAddsBleedOrTrimsToTheContentAndRefusesAMarginOver1000mm()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Modify", 1, "", "");
+                int node = RipTests.Node(server, job, 22);
+                string a = JTPRuntimeTests.MakePDF(server.Dir, "a", 1, null), r = JTPRuntimeTests.MakePDF(server.Dir, "r", 1, null);
+                using (var doc = PdfReader.Open(r, PdfDocumentOpenMode.Modify))
+                {
+                    doc.Pages[0].Elements.SetInteger("/Rotate", 90);
+                    doc.Save(r);
+                }
+                MakePreview(a, 595, 842);
+                MakePreview(r, 842, 595);
+                Func<string, string, Beldevo.Brabetra.DB.Process> run = (attributes, file) =>
+                {
+                    server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = attributes.Split(' ').SelectMany(o => new[] { ".//MarginRealmParams" }.Concat(o.Split('='))).Select(o => o.Replace(',', ' ')).ToArray() });
+                    return ColourJTPTests.Wait(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = file.Split(' ') }));
+                };
+
+                // 3 mm bleed at the top: at the left of the page turned by 90 degrees; the preview padded
+                Assert.Equal(0, run("FZ_Bleed=3,0,0,0", a + " " + r).ErrorTag);
+                string outA = ColourJTPTests.Output(server, job, node, "a_PDFModify.pdf");
+                Assert.Equal(new[] { 0, 0, 595, 850.5 }, CropBox(outA).Select(o => Math.Round(o, 1)));
+                Assert.Equal(new[] { -8.5, 0, 595, 842 }, CropBox(ColourJTPTests.Output(server, job, node, "r_PDFModify.pdf")).Select(o => Math.Round(o, 1)));
+                Assert.Equal(new System.Drawing.Size(595, 851), JpgSize(Path.ChangeExtension(outA, null) + "_Pre.jpg"));
+
+                // trimmed to the preview's content (148..445 x 211..632) and 2 mm white
+                Assert.Equal(0, run("FZ_Mode=Margin FZ_Margin=2,2,2,2", a).ErrorTag);
+                var expected = new[] { 148 - 5.67, 211 - 5.67, 445 + 5.67, 632 + 5.67 };
+                Assert.All(CropBox(outA).Zip(expected, (x, y) => Math.Abs(x - y)), o => Assert.True(o < 0.1));
+
+                string c = JTPRuntimeTests.MakePDF(server.Dir, "c", 1, null);
+                MakePreview(c, 595, 842);
+                var proc = run("FZ_Margin=1001,0,0,0", c);
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "页边距或出血超出范围"));
+                Assert.False(File.Exists(ColourJTPTests.Output(server, job, node, "c_PDFModify.pdf")));
             }
         }
 

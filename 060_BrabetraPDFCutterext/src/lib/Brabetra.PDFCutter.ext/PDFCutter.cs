@@ -88,7 +88,7 @@ namespace Beldevo.Brabetra.JTP
                     top=(int)Math.Floor(jpg.MarginBox[1]);
                     right=(int)Math.Floor(jpg.MarginBox[2]);
 
-                    using (Bitmap image = new Bitmap(jpg.SrcJpgFile))
+                    using (Bitmap image = new Bitmap(jpg.SrcJpgFile.Replace('\\', '/')))
                     {
                         Bitmap bi = null;
                         try
@@ -118,7 +118,7 @@ namespace Beldevo.Brabetra.JTP
                                 bi = image.Clone(new Rectangle(left, bottom, nWidth, nHeight), System.Drawing.Imaging.PixelFormat.Undefined);
                             }
 
-                            bi.Save(jpg.DesJpgFile, ImageFormat.Png);
+                            bi.Save(jpg.DesJpgFile.Replace('\\', '/'), ImageFormat.Png);
                         }
                         finally
                         {
@@ -142,7 +142,7 @@ namespace Beldevo.Brabetra.JTP
         //生成缩略图像
         private void CreateTmbFile(string SrcJpgFile,int nThumWidth,int nThumHeigh)
         {
-            using (Image bitmap0 = Image.FromFile(SrcJpgFile))
+            using (Image bitmap0 = Image.FromFile(SrcJpgFile.Replace('\\', '/')))
             {
                 using (Bitmap bitmap = new Bitmap(nThumWidth, nThumHeigh))
                 {
@@ -157,7 +157,7 @@ namespace Beldevo.Brabetra.JTP
                         int num = str.LastIndexOf("_");
                         str = str.Remove(num);
                         str = str + "_Tmb.jpg";
-                        bitmap.Save(str, ImageFormat.Jpeg);
+                        bitmap.Save(str.Replace('\\', '/'), ImageFormat.Jpeg);
 
                     }
                 }
