@@ -171,6 +171,45 @@ namespace Brabetra.Tests
         }
 
         [Fact]
+        public void Pdf2EpsWritesAnEpsPerPDFIntoEachOutputFolderAndRefusesAPDFWithoutPreview()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Eps", 1, "", "");
+                int node = RipTests.Node(server, job, 43);
+                string[] dirs = { Path.Combine(server.Dir, "x"), Path.Combine(server.Dir, "y") };
+                server.Server.ProcessService(new SetNodeParam
+                {
+                    NodeID = node,
+                    Attributes = new[] { ".//EPSRealmParams", "FZ_OutputPathEnable", "true", ".//EPSRealmParams", "FZ_OutputPath", string.Join("|", dirs) },
+                });
+                string a = JTPRuntimeTests.MakePDF(server.Dir, "a", 1, null), b = JTPRuntimeTests.MakePDF(server.Dir, "b", 1, null);
+                MakePreview(a, 60, 84);
+                MakePreview(b, 60, 84);
+                Func<string, Beldevo.Brabetra.DB.Process> run = files =>
+                    ColourJTPTests.Wait(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files.Split(' ') }));
+
+                Assert.Equal(0, run(a + " " + b).ErrorTag);
+                foreach (string dir in dirs)
+                {
+                    Assert.Equal(new[] { "out.eps", "out_0001.eps" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(o => o));
+                    Assert.Contains("%%BoundingBox: 0 0 595 842", File.ReadAllText(Path.Combine(dir, "out.eps")));
+                }
+
+                var proc = run(JTPRuntimeTests.MakePDF(server.Dir, "c", 1, null));
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "c_Pre.jpg 预览图不存在"));
+
+                string sep = ColourJTPTests.MakeSpotPDF(server.Dir, "sep", new[] { 1.0, 0, 0, 0 }, true);
+                MakePreview(sep, 60, 84);
+                proc = run(sep);
+                Assert.Equal(0, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "] 1: 预分色文件不输出EPS"));
+                Assert.Equal(2, Directory.GetFiles(dirs[0]).Length);
+            }
+        }
+
+        [Fact]
         public void MergePDFMergesThePagesInOrderAndRefusesPreSeparatedPages()
         {
             using (var server = new ServerProcess())
