@@ -29,6 +29,19 @@ namespace Brabetra.Tests
         }
     }
 
+    // The labels (title:page) of a node's page files
+    [Serializable]
+    public class ReadLabels : IServerService
+    {
+        public int NodeID;
+
+        public object Process()
+        {
+            return DBTrans.Snapshot().AutoCommit(db => db.LoadByType(ResType.PageFile).Cast<PageFile>()
+                .Where(o => o.DBRow.NodeID == NodeID).Select(o => o.Label.Title + ":" + o.Label.OrgPageNo).ToArray());
+        }
+    }
+
     // Issue 10's JTPs: MergePDF 42, PDFTools 19, PDFModify 22, Pdf2Eps 43, DoubleBurn 20, imposition 9
     public class PDFJTPTests
     {
@@ -206,6 +219,42 @@ namespace Brabetra.Tests
                 Assert.Equal(0, proc.ErrorTag);
                 Assert.True(ColourJTPTests.Said(server, proc.ProcessID, "] 1: 预分色文件不输出EPS"));
                 Assert.Equal(2, Directory.GetFiles(dirs[0]).Length);
+            }
+        }
+
+        [Fact]
+        public void DoubleBurnSubmitsThePairsAndBurnsEachOntoOnePageAndRefusesAnUnknownMode()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Burn", 1, "", "");
+                int node = RipTests.Node(server, job, 20);
+                string[] files = Enumerable.Range(1, 4).Select(i => JTPRuntimeTests.MakePDF(server.Dir, "t" + i, 1, null)).ToArray();
+                int first = (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files });
+                foreach (int proc in new[] { first, first + 1 })
+                    Assert.Equal(0, ColourJTPTests.Wait(server, proc).ErrorTag);
+
+                foreach (string pair in new[] { "t1_t2", "t3_t4" })
+                    using (var doc = PdfReader.Open(ColourJTPTests.Output(server, job, node, pair + ".pdf"), PdfDocumentOpenMode.Import))
+                    {
+                        Assert.Equal(1, doc.PageCount);
+                        Assert.Equal(2, doc.Pages[0].Resources.Elements.GetDictionary("/XObject").Elements.Count);
+                    }
+                Assert.Equal(new[] { "t1_t2.pdf:1", "t3_t4.pdf:1" }, ((string[])server.Server.ProcessService(new ReadLabels { NodeID = node })).OrderBy(o => o));
+
+                // by the marks: the content before the ad, one process for the pair
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ManualRule", "ManualSubmitMode", "UseAutoRule" } });
+                string ad = JTPRuntimeTests.MakePDF(server.Dir, "x_AD", 1, null), content = JTPRuntimeTests.MakePDF(server.Dir, "x_CT", 1, null);
+                int auto = (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = new[] { ad, content } });
+                Assert.Equal(0, ColourJTPTests.Wait(server, auto).ErrorTag);
+                var jdf = System.Xml.Linq.XDocument.Load(Path.Combine(server.Share, "Jobs", auto.ToString("x8") + ".jdf"));
+                Assert.Equal(new[] { content, ad }, jdf.Descendants("FileSpec").Select(o => (string)o.Attribute("FileName")));
+                Assert.True(File.Exists(ColourJTPTests.Output(server, job, node, "x_CT.pdf")));
+
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ManualRule", "ManualSubmitMode", "Bogus" } });
+                Assert.Throws<NotSupportedException>(() => server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files }));
+                using (var db = server.Database())
+                    Assert.Equal(3, db.Context.Processes.Count());
             }
         }
 

@@ -6,7 +6,7 @@ using Beldevo.Collections;
 namespace Beldevo.Brabetra.Process
 {
     /// <summary>
-    /// JTP 的节点: 参数 JDF 存于作业目录下的 Node{作业内编号}.xml
+    /// JTP 的节点: 参数 JDF 存于作业目录下的 Node{作业内编号}.xml, 其根的 ID 为 "Node" + 节点行号
     /// </summary>
     public class JTPNode<T> : NodeBase<T>, IJTPNode
         where T : NodeDetail
@@ -50,6 +50,8 @@ namespace Beldevo.Brabetra.Process
             {
                 var doc = new XmlDocFile();
                 doc.Load(ParamFile);
+                // the JDF names its node (its process finds the node back by it)
+                doc.DocumentElement.SetAttribute("ID", "Node" + ID);
                 return doc.DocumentElement;
             }
             set
