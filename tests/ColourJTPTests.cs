@@ -85,8 +85,7 @@ namespace Brabetra.Tests
 
         internal static Beldevo.Brabetra.DB.Process Wait(ServerProcess server, int proc)
         {
-            try { ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1); }
-            finally { lock (server.Output) File.WriteAllLines("/tmp/wt/out.txt", server.Output); }
+            ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
             return JTPRuntimeTests.Process(server, proc);
         }
 

@@ -29,6 +29,19 @@ namespace Brabetra.Tests
         }
     }
 
+    // Commits resources to a node, as the client's NodeCommit does
+    [Serializable]
+    public class CommitRes : IServerService
+    {
+        public int NodeID;
+        public int[] Res;
+
+        public object Process()
+        {
+            return Beldevo.Brabetra.Process.CommitHelper.Commit(NodeID, Res, new string[0]);
+        }
+    }
+
     // The labels (title:page) of a node's page files
     [Serializable]
     public class ReadLabels : IServerService
@@ -255,6 +268,58 @@ namespace Brabetra.Tests
                 Assert.Throws<NotSupportedException>(() => server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = files }));
                 using (var db = server.Database())
                     Assert.Equal(3, db.Context.Processes.Count());
+            }
+        }
+
+        [Fact]
+        public void ImposeLaysThePagesOnSheetsReadBackAsSurfacesWhoseMergeBillingRefusesAndBookletImposes()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("Impose", 1, "", "");
+                int node = RipTests.Node(server, job, 9);
+                string template = Path.Combine(server.Dir, "tpl.pdf");
+                using (var doc = new PdfDocument())
+                {
+                    var sheet = doc.AddPage();
+                    sheet.Width = PdfSharp.Drawing.XUnit.FromPoint(1190);
+                    sheet.Height = PdfSharp.Drawing.XUnit.FromPoint(842);
+                    doc.Save(template);
+                }
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Children = new[] { ".//FZ_TemplateList", "<FileSpec FileName=\"" + template + "\" />" } });
+                string[] pages = Enumerable.Range(1, 4).Select(i => JTPRuntimeTests.MakePDF(server.Dir, "p" + i, 1, null)).ToArray();
+                var proc = ColourJTPTests.Wait(server, (int)server.Server.ProcessService(new CommitPageFiles { NodeID = node, Files = pages }));
+
+                Assert.Equal(0, proc.ErrorTag);
+                int[] surfaces = RipTests.Resources(server, node, ResType.Sheet);
+                Assert.Equal(2, surfaces.Length);
+
+                // the surfaces merged, each to be billed: the dongle refuses, no output
+                int merge = RipTests.Node(server, job, 42);
+                server.Server.ProcessService(new SetNodeParam { NodeID = merge, Attributes = new[] { ".//SeparationControlParams", "FZ_MergeRule", "ssheet" } });
+                int id = (int)server.Server.ProcessService(new CommitRes { NodeID = merge, Res = surfaces });
+                proc = ColourJTPTests.Wait(server, id);
+                Assert.Equal(1, proc.ErrorTag);
+                Assert.True(ColourJTPTests.Said(server, id, "加密狗校验失败，不能合并"));
+                Assert.Empty(Directory.GetFiles(Path.GetDirectoryName(ColourJTPTests.Output(server, job, merge, "")), "*_Merge*.pdf"));
+
+                // booklet: 4 pages on the front and back of one sheet, 4|1 and 2|3; no pages, no sheet
+                string jdf = Path.Combine(server.Dir, "booklet.jdf");
+                File.WriteAllText(jdf, "<JDF><ResourcePool><RunList ID=\"in_Page\">" + string.Concat(pages.Select(o =>
+                    "<Run><RunSeparation><LayoutElement><FileSpec FileName=\"" + o + "\" /></LayoutElement></RunSeparation></Run>")) +
+                    "</RunList></ResourcePool><JDF><ResourceLinkPool /></JDF></JDF>");
+                var booklet = new SimpleJTP.ImposeCOM.BookletImposeCom();
+                Assert.True(booklet.Initial(Environment.MachineName));
+                Assert.Equal(0, booklet.Process(jdf, server.Dir, "", job, 7, node, 1190, 842));
+                using (var doc = PdfReader.Open(Path.Combine(server.Dir, "7_Booklet.pdf"), PdfDocumentOpenMode.Import))
+                    Assert.Equal(new[] { 1190.0, 842, 1190, 842 }, doc.Pages.Cast<PdfPage>().SelectMany(o => new[] { o.Width.Point, o.Height.Point }));
+                var layout = System.Xml.Linq.XDocument.Load(jdf).Descendants("Surface")
+                    .Select(o => (string)o.Attribute("Side") + string.Concat(o.Elements("ContentObject").Select(c => (string)c.Attribute("Ord"))));
+                Assert.Equal(new[] { "Front30", "Back12" }, layout);
+
+                File.WriteAllText(jdf, "<JDF><ResourcePool><RunList ID=\"in_Page\" /></ResourcePool><JDF><ResourceLinkPool /></JDF></JDF>");
+                Assert.Equal(1, booklet.Process(jdf, server.Dir, "", job, 8, node, 1190, 842));
+                Assert.False(File.Exists(Path.Combine(server.Dir, "8_Booklet.pdf")));
             }
         }
 

@@ -232,9 +232,11 @@ namespace Beldevo.PDF
             return new MergedSheet { Owner = this, Sheet = sheet };
         }
 
+        /// <summary>writes the merged file; one without pages is not written (PDFsharp writes none)</summary>
         public void Close()
         {
-            _doc.Save(_path);
+            if (_doc.PageCount > 0)
+                _doc.Save(_path);
             foreach (XPdfForm form in Forms)
                 form.Dispose();
             Forms.Clear();

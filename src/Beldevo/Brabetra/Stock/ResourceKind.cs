@@ -7,8 +7,8 @@ namespace Beldevo.Brabetra.Stock
     {
         /// <summary>单页的印刷文件(页面)</summary>
         public const int PrintFile = 2;
-        /// <summary>PDF 文件</summary>
-        public const int PDF = 4;
+        /// <summary>PDF 的页面: 拼版的输入(BreakFilePDF 把提交的 PDF 文件拆成页面), 同 PrintFile</summary>
+        public const int PDF = 2;
         /// <summary>Inx 文件</summary>
         public const int INX = 7;
         /// <summary>Inx 文件, 同 INX</summary>
