@@ -23,6 +23,9 @@ namespace Brabetra.Server
         public static int Main(string[] args)
         {
             DefaultSettings();
+            // the JTPs' own files go under the all-users profile (Pdf2Eps' working names): beside the server where unset
+            if (Environment.GetEnvironmentVariable("ALLUSERSPROFILE") == null)
+                Environment.SetEnvironmentVariable("ALLUSERSPROFILE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProgramData"));
             DefaultJTPs();
             DefaultJTPSettings();
             int port = RegisterChannel();
@@ -123,7 +126,8 @@ namespace Brabetra.Server
 
         /// <summary>
         ///     The settings the JTPs read (HKLM\SOFTWARE\Beldevo\Brabetra), where they are missing: the
-        ///     setup folder of the JTPs (this server's) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
+        ///     setup folder of the JTPs (this server's), the server (this machine, as under Elecroc; the colour
+        ///     tickets name the profiles on its share) and each JTP's dot-file folder (PJTP-{id:x4}\BmpPath,
         ///     Elecroc/Dots/{id:x4} beside the server); for the inkjet JTPs their printer (Center\Device:
         ///     DeviceName, a device of the print manager, and Printer, the printer's name) and how many
         ///     engines of a kind they run (Center\Amount).
@@ -134,6 +138,7 @@ namespace Brabetra.Server
             using (var db = DBContext.Default())
             {
                 Default(key, "PrinterJtp_SetupDir", AppDomain.CurrentDomain.BaseDirectory);
+                Default(key, "Server", Environment.MachineName);
                 foreach (var row in db.Context.JTPs.Where(o => o.MachineName == Environment.MachineName).Select(o => new { o.JTPID, o.JTPType }).ToList())
                 {
                     int id = row.JTPID;

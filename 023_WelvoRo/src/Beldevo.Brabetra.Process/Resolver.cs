@@ -30,12 +30,12 @@ namespace Beldevo.Brabetra.Process.Resolver
             {
                 string preflyReport = ((XmlElement)outlist[inx]).GetAttribute("PreflyReport");
                 string nresfile;
-                if (res.ResType == ResType.PDF)
+                if (res.ResType == ResType.PDFFile)
                     nresfile = ((PDFFile)res).PathName;
                 else
                     nresfile = ((PageFile)res).PathName;
                 if (nresfile.Contains("_Preflight"))
-                    nresfile = nresfile.Replace("_Preflight", "_Report");
+                    nresfile = Path.ChangeExtension(nresfile, null) + "_Report.XML";
                 else
                 {
                     Path.ChangeExtension(nresfile, "");

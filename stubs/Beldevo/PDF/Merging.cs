@@ -1,13 +1,17 @@
 // Stand-in for the maker's PDF engine objects (Beldevo.PDF COM interop): the crypter
 // (CrypterObjClass / ICrypterObj), which registers decrypters on another engine object (the page
 // merger, the page-info engine), and the page merger (PDFMergingClass / IPDFMerging, IMergedPage),
-// which appends pages of PDF files to a new file. They do the work with PDFsharp: a source under
+// which appends pages of PDF files to a new file (each page rotated, scaled and boxed as asked) or
+// places pages on new sheets by their CTM. They do the work with PDFsharp: a source under
 // the standard security handler (RC4 or AES, opened with its empty user password) is read only
 // where its decrypter is registered; the maker's own handlers (Elecroc RC4, stream crypter) have no
 // decrypter here; the file written is not encrypted.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.InteropServices;
+using System.Text;
+using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 
@@ -25,8 +29,19 @@ namespace Beldevo.PDF
         void UnRegPlugIn([MarshalAs(UnmanagedType.IUnknown)] object plugin);
     }
 
+    /// <summary>A page being appended: its boxes (llx lly urx ury) and rotation, what it becomes.</summary>
     public partial interface IMergedPage
     {
+        /// <summary>scales the page's content</summary>
+        void SetScaleRadio(float scaleX, float scaleY);
+    }
+
+    /// <summary>A new page of the given box onto which pages are placed.</summary>
+    public interface IMergedSheet
+    {
+        /// <summary>page pageNo of file, clipped to clipBox (sheet space) and placed by ctm</summary>
+        void Place(string file, int pageNo, float[] clipBox, float[] ctm, int lockOrigin);
+        void FinishSheet();
     }
 
     public interface IPDFMerging
@@ -34,6 +49,7 @@ namespace Beldevo.PDF
         void Create(string path);
         IMergedPage AppendPage2(string path, int pageNo);
         void FinishAppend(ref IMergedPage page);
+        IMergedSheet CreateSheet(float[] bbox);
         void Close();
     }
 
@@ -77,6 +93,43 @@ namespace Beldevo.PDF
     internal partial class MergedPage : IMergedPage
     {
         public PdfPage Page;
+        public float ScaleX = 1, ScaleY = 1;
+
+        public void SetScaleRadio(float scaleX, float scaleY)
+        {
+            ScaleX = scaleX;
+            ScaleY = scaleY;
+        }
+    }
+
+    internal class MergedSheet : IMergedSheet
+    {
+        public PDFMergingClass Owner;
+        public PdfPage Sheet;
+
+        // each placed page as a form XObject drawn by its CTM (form space to sheet space) within its clip box
+        public void Place(string file, int pageNo, float[] clipBox, float[] ctm, int lockOrigin)
+        {
+            var form = XPdfForm.FromFile(file);
+            form.PageNumber = pageNo;
+            PdfRectangle box = Sheet.MediaBox;
+            // XGraphics is y-down from the box's upper left: its point of a form point = ctm, then back to XGraphics
+            var toForm = new XMatrix(1, 0, 0, -1, 0, form.PointHeight);
+            var toSheet = ctm != null && ctm.Length == 6 ? new XMatrix(ctm[0], ctm[1], ctm[2], ctm[3], ctm[4], ctm[5]) : XMatrix.Identity;
+            var toGraphics = new XMatrix(1, 0, 0, -1, -box.X1, box.Y2);
+            using (var g = XGraphics.FromPdfPage(Sheet))
+            {
+                if (clipBox != null && clipBox.Length == 4 && clipBox[2] > clipBox[0])
+                    g.IntersectClip(new XRect(clipBox[0] - box.X1, box.Y2 - clipBox[3], clipBox[2] - clipBox[0], clipBox[3] - clipBox[1]));
+                g.MultiplyTransform(XMatrix.Multiply(XMatrix.Multiply(toForm, toSheet), toGraphics));
+                g.DrawImage(form, 0, 0);
+            }
+            Owner.Forms.Add(form);
+        }
+
+        public void FinishSheet()
+        {
+        }
     }
 
     [ComVisible(true)]
@@ -115,9 +168,24 @@ namespace Beldevo.PDF
             page = null;
         }
 
+        internal readonly List<XPdfForm> Forms = new List<XPdfForm>();
+
+        /// <summary>a new page of the box llx lly urx ury, its origin at the box's lower left</summary>
+        public IMergedSheet CreateSheet(float[] bbox)
+        {
+            PdfPage sheet = _doc.AddPage();
+            sheet.MediaBox = new PdfRectangle(new XPoint(bbox[0], bbox[1]), new XPoint(bbox[2], bbox[3]));
+            return new MergedSheet { Owner = this, Sheet = sheet };
+        }
+
+        /// <summary>writes the merged file; one without pages is not written (PDFsharp writes none)</summary>
         public void Close()
         {
-            _doc.Save(_path);
+            if (_doc.PageCount > 0)
+                _doc.Save(_path);
+            foreach (XPdfForm form in Forms)
+                form.Dispose();
+            Forms.Clear();
             _doc.Dispose();
             foreach (PdfDocument src in _sources.Values)
                 src.Dispose();

@@ -1,7 +1,7 @@
 // Stand-in for the members of the PDF engine (Beldevo.PDF COM interop) that the normaliser calls, beside
 // PageInfo.cs and Merging.cs, with PDFsharp: the page-info engine tells whether fonts are embedded,
 // opens a file with a password, and writes a page (its box widened by the bleed, turned) to a PDF of
-// its own; a merged page's boxes and rotation; the crypter's licence check of the normaliser
+// its own; a merged page's boxes, rotation and scale; the crypter's licence check of the normaliser
 // (PreNormByType), which refuses: no dongle grants the right here.
 using System;
 using System.Collections.Generic;
@@ -16,8 +16,6 @@ namespace Beldevo.PDF
     {
         /// <summary>opens the file with a password; fails where it doesn't open it</summary>
         void InputPassword(string password, out int isOwner);
-        /// <summary>1 where the page is pre-separated</summary>
-        void IsSepPDF(int pageNo, ref int isSep);
         /// <summary>the number of fonts of the file that are not embedded</summary>
         void FontEmbed(int embedBaseFonts, ref int notEmbedded);
         /// <summary>the box (0 media, 1 bleed, 2 trim, 3 art, 4 crop; -1 the crop box), bleed and rotation of a page written by DispartPages</summary>
@@ -70,12 +68,6 @@ namespace Beldevo.PDF
             {
                 throw new COMException("password error: " + e.Message);
             }
-        }
-
-        // pre-separated pages: none that PDFsharp can tell
-        public void IsSepPDF(int pageNo, ref int isSep)
-        {
-            isSep = 0;
         }
 
         public void FontEmbed(int embedBaseFonts, ref int notEmbedded)
@@ -236,9 +228,14 @@ namespace Beldevo.PDF
             _crop = _media;
         }
 
-        /// <summary>the boxes and rotation set, on the page as appended</summary>
+        /// <summary>the scale, boxes and rotation set, on the page as appended</summary>
         public void Apply(PdfPage page)
         {
+            if (ScaleX != 1 || ScaleY != 1)
+            {
+                page.Contents.PrependContent().CreateStream(System.Text.Encoding.ASCII.GetBytes(string.Format(System.Globalization.CultureInfo.InvariantCulture, "q {0} 0 0 {1} 0 0 cm\n", ScaleX, ScaleY)));
+                page.Contents.AppendContent().CreateStream(System.Text.Encoding.ASCII.GetBytes("\nQ"));
+            }
             if (_media != null)
                 page.MediaBox = Rect(_media);
             if (_crop != null)

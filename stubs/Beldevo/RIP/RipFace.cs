@@ -58,6 +58,14 @@ namespace Beldevo.RIP
         public int Minor;
     }
 
+    /// <summary>What the RIP makes besides the page bitmap (values not shown in the code).</summary>
+    [Flags]
+    public enum RipFlags : uint
+    {
+        /// <summary>the ink-saving report's RIP (033): the ticket's ink saving left out</summary>
+        GENERATE_INKSAVE = 0x1,
+    }
+
     /// <summary>One job for the RIP.</summary>
     public struct RipItem
     {

@@ -19,6 +19,8 @@ namespace Beldevo.Brabetra.Process
         int JobNodeID { get; set; }
 
         int NodeType { get; }
+        /// <summary>节点的状态位(Nodes.Status; 位 1: 暂停)</summary>
+        DBNodeStatus Status { get; set; }
 
         string Alias { get; set; }
 
@@ -29,9 +31,6 @@ namespace Beldevo.Brabetra.Process
         XmlElement Parameter { get; set; }
 
         Node DBRow { get; }
-
-        /// <summary>节点的状态(Nodes.Status; 位 1: 暂停)</summary>
-        int Status { get; }
 
         NodeDetail CopyInfo();
 

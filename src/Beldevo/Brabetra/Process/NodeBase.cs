@@ -49,9 +49,10 @@ namespace Beldevo.Brabetra.Process
             get { return _row.NodeType; }
         }
 
-        public int Status
+        public DBNodeStatus Status
         {
-            get { return _row.Status; }
+            get { return (DBNodeStatus)_row.Status; }
+            set { _row.Status = (int)value; }
         }
 
         public string Alias

@@ -48,9 +48,10 @@ namespace Beldevo.Brabetra.Process
             get { return DBRow.NodeType; }
         }
 
-        public int Status
+        public DBNodeStatus Status
         {
-            get { return DBRow.Status; }
+            get { return (DBNodeStatus)DBRow.Status; }
+            set { DBRow.Status = (int)value; }
         }
 
         public string Alias

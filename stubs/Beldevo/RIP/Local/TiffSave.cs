@@ -22,6 +22,9 @@ namespace Beldevo.RIP.Local
         CompressLZW = 5,
         /// <summary>027's name of None</summary>
         UnCompressed = 1,
+        /// <summary>033's names of the Deflate (zlib) compression</summary>
+        Compress_ZLIB = 8,
+        Compress_ZIP = 8,
     }
 
     public interface ITiffSave
