@@ -8,6 +8,7 @@ using System.ServiceModel.Channels;
 using System.Xml;
 using System.Xml.Linq;
 using Beldevo.Brabetra.Client;
+using Beldevo.Brabetra.Client.PreviewSession;
 using Beldevo.Brabetra.JTP;
 using Beldevo.Brabetra.Stock;
 using Xunit;
@@ -410,6 +411,74 @@ namespace Brabetra.Tests
                 client.Send<ServerReturn>(new PageSubstituteRequest { JobID = job, User = "me", strOldList = new string[0], strNewList = new string[0] });
                 Assert.Equal(new double[] { 300, 595, 400 }, Widths(book));
                 Assert.Equal(2, client.Send<RetPageSubstituteLog>(new GetPageSubstituteLog { JobID = job }).Log.Length);
+            }
+        }
+
+        // the C and K plates of a 64 x 64 page at 72 dpi, as a RIP with TIFF dot files leaves them: 1-bit
+        // <page>_<colour>.tif (Cyan inks the left half, Black the top half), their DotFile rows and the page's
+        internal static int AddPlates(ServerProcess server, string page)
+        {
+            var colors = new[] { "Cyan", "Black" };
+            foreach (var color in colors)
+            {
+                using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(page + "_" + color + ".tif", "w"))
+                {
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 64);
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 64);
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 72f);
+                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 72f);
+                    for (int y = 0; y < 64; y++)
+                    {
+                        var row = new byte[8];
+                        for (int x = 0; x < 8; x++)
+                            row[x] = (byte)((color == "Cyan" ? x < 4 : y < 32) ? 0xFF : 0);
+                        tiff.WriteScanline(row, y);
+                    }
+                }
+            }
+            using (var db = server.Database())
+            {
+                var res = db.LoadOrCreate<DotFilePage>(StockTypes.DotPage, page);
+                res.SetInfo(new DotFilePageInfo { Width = 64, Height = 64, ResX = 72, ResY = 72 });
+                var dots = colors.Select(c => db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(page + "_" + c + ".tif", c))).ToList();
+                db.SubmitChanges();
+                foreach (var dot in dots)
+                {
+                    dot.SetInfo(new DotFileInfo());
+                    dot.DotPage = res;
+                }
+                db.SubmitChanges();
+                return res.ID;
+            }
+        }
+
+        [Fact]
+        public void AThumbnailOfTheChosenPlatesIsAJPEGAndAnotherChannelHasNoSuchSession()
+        {
+            using (var server = new ServerProcess())
+            {
+                server.Server.ProcessService(new SetEMPFormat { UseEMP = false });
+                AddPlates(server, Path.Combine(server.Dir, "sheet"));
+                var client = server.Connect();
+
+                int session = client.Send<RetInt>(new NewSession { TiffPath = server.Dir, TiffName = "sheet" }).Value;
+                client.Send<ServerReturn>(new SelectColors { SessionID = session, Colors = new[] { "Cyan", "Black" } });
+                string jpeg = client.Send<RetString>(new CreateThumbImage { SessionID = session, ResXY = 36, Rect = new int[4] }).Value.Replace('\\', '/');
+                using (var thumb = new System.Drawing.Bitmap(jpeg))
+                {
+                    Assert.Equal(new[] { 32, 32 }, new[] { thumb.Width, thumb.Height });
+                    var black = thumb.GetPixel(24, 8);
+                    var cyan = thumb.GetPixel(8, 24);
+                    var paper = thumb.GetPixel(24, 24);
+                    Assert.True(black.R < 40 && black.G < 40 && black.B < 40, black.ToString());
+                    Assert.True(cyan.R < 60 && cyan.G > 200 && cyan.B > 200, cyan.ToString());
+                    Assert.True(paper.R > 200 && paper.G > 200 && paper.B > 200, paper.ToString());
+                }
+
+                var fault = server.Fault(new SelectColors { SessionID = session, Colors = new[] { "Cyan" } });
+                Assert.Equal("UnspecifiedFault", fault.Name.LocalName);
             }
         }
 

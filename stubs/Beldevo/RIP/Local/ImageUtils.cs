@@ -11,7 +11,7 @@ namespace Beldevo.RIP.Local
     {
         object ImageMirror(object dst);
         object ImageNagative(object dst);
-        object Mono2Gray(int resX, int resY, int bigEndian, int reserved, object dst);
+        object Mono2Gray(float resX, float resY, int bigEndian, int reserved, object dst);
         object Mono2Gray256(object dst, int level);
         object Mono2GrayFast(int bigEndian, object dst);
         object Scale8b(float resX, float resY, int filter, object dst);
@@ -21,13 +21,18 @@ namespace Beldevo.RIP.Local
         object ScaleUp8bReader(int srcX, int srcY, object reader, float scaleX, float scaleY, out int dstX, out int dstY);
         object Tune8bDotSave(object dst, byte[] curve);
         object TextReader2(int width, int height, string text, int bitPC, int fontHeight, int fontWidth);
-        object CreateJPG(string sepList, string colorTable, int flags, int quality);
+        JpegSave CreateJPG(string sepList, string colorTable, int flags, int quality);
     }
 
-    /// <summary>Writes the JPEG that CreateJPG composes.</summary>
+    /// <summary>Writes the image that CreateJPG composes: a JPEG, or an RGB TIFF at a TiffSave's path.</summary>
     public interface IJpegSave
     {
         void save(string pathName);
+        void SaveTo(object tiff);
+    }
+
+    public interface JpegSave : IJpegSave
+    {
     }
 
     [ComVisible(true)]
@@ -53,7 +58,7 @@ namespace Beldevo.RIP.Local
         }
 
         /// <summary>1-bit rows to 8-bit gray at resX x resY (reserved: as the native filter's last flag)</summary>
-        public object Mono2Gray(int resX, int resY, int bigEndian, int reserved, object dst)
+        public object Mono2Gray(float resX, float resY, int bigEndian, int reserved, object dst)
         {
             return Mono2Gray256(Scale8b(resX, resY, 0, dst), 255);
         }
@@ -103,17 +108,27 @@ namespace Beldevo.RIP.Local
         /// A JPEG of separations: sepList "gray image;name;c;m;y;k;|..." (CMYK 0-255, empty for process
         /// colours by name); each gray image (dark = ink) is laid in its ink; the colour table is not read here.
         /// </summary>
-        public object CreateJPG(string sepList, string colorTable, int flags, int quality)
+        public JpegSave CreateJPG(string sepList, string colorTable, int flags, int quality)
         {
-            return new JpegSave { SepList = sepList, Quality = quality };
+            return new JpegSaveClass { SepList = sepList, Quality = quality };
         }
 
-        private class JpegSave : IJpegSave
+        private class JpegSaveClass : JpegSave
         {
             public string SepList;
             public int Quality;
 
             public void save(string pathName)
+            {
+                Save(pathName, System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+
+            public void SaveTo(object tiff)
+            {
+                Save(((ITiffSave)tiff).PathName, System.Drawing.Imaging.ImageFormat.Tiff);
+            }
+
+            private void Save(string pathName, System.Drawing.Imaging.ImageFormat format)
             {
                 System.Drawing.Bitmap page = null;
                 foreach (string sep in SepList.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
@@ -141,7 +156,7 @@ namespace Beldevo.RIP.Local
                 }
                 using (page = page ?? new System.Drawing.Bitmap(1, 1))
                 using (var file = System.IO.File.Create(pathName))
-                    page.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    page.Save(file, format);
             }
 
             private static float[] Ink(string[] part)
@@ -440,23 +455,24 @@ namespace Beldevo.RIP.Local
             return _info;
         }
 
-        /// <summary>Writes the rectangle (x, y, width, height) of the rows to dst (IRipDotSave).</summary>
+        /// <summary>Writes the rectangle (left, top, right, bottom, as 033 and 044 give it) of the rows to dst (IRipDotSave).</summary>
         public unsafe void RectOut(object dst, int[] rect)
         {
             var save = (IRipDotSave)dst;
+            int width = rect[2] - rect[0], height = rect[3] - rect[1];
             var info = new Beldevo.RIP.Local.DotInfo
             {
-                Width = (uint)rect[2], Height = (uint)rect[3], ActualWidth = (uint)rect[2], ActualHeight = (uint)rect[3],
+                Width = (uint)width, Height = (uint)height, ActualWidth = (uint)width, ActualHeight = (uint)height,
                 BitPC = _info.BitPC, ResX = _info.fResX, ResY = _info.fResY, ColorName = _info.ColorName,
             };
             save.Init(ref info);
-            var row = new byte[(rect[2] * _info.BitPC + 7) / 8];
+            var row = new byte[(width * _info.BitPC + 7) / 8];
             fixed (byte* p = row)
             {
-                for (int y = rect[1]; y < rect[1] + rect[3]; y++)
+                for (int y = rect[1]; y < rect[3]; y++)
                 {
                     Array.Clear(row, 0, row.Length);
-                    for (int x = 0; x < rect[2]; x++)
+                    for (int x = 0; x < width; x++)
                         RowFilter.Set(row, _info.BitPC, x, RowFilter.Get(_rows[y], _info.BitPC, rect[0] + x));
                     save.Write(p, 1);
                 }
