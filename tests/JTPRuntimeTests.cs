@@ -180,7 +180,8 @@ namespace Brabetra.Tests
                 var files = Enumerable.Range(0, 6).Select(i => MakePDF(server.Dir, "big" + i, 1500, "owner")).ToArray();
 
                 int proc = (int)server.Server.ProcessService(new CommitPDFs { NodeID = node, Files = files });
-                ServerProcess.Until(() => Oper(server, proc).Status == COORDINATORLib.OperStatus.Running);
+                // once its first file is done (an abort while the JTP still submits the operation fails it)
+                ServerProcess.Until(() => ColourJTPTests.Said(server, proc, "加密处理成功"));
                 Assert.Equal(0, server.Server.AbortProcess(proc));
                 ServerProcess.Until(() => Process(server, proc).FinishTag == 1);
 

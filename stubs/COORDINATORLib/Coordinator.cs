@@ -123,6 +123,7 @@ namespace COORDINATORLib
 
         private static uint UpdateProc(uint procID, Action<Process> change)
         {
+            lock (Coordinator.RowLock)
             using (var db = DBContext.Default())
             {
                 var proc = db.Context.Processes.FirstOrDefault(o => o.ProcessID == (int)procID);
@@ -195,6 +196,9 @@ namespace COORDINATORLib
         private readonly Dictionary<uint, IJTP> _jtps = new Dictionary<uint, IJTP>();
         private readonly List<OperClass> _waiting = new List<OperClass>();
         private readonly List<OperClass> _running = new List<OperClass>();
+
+        /// <summary>Held while a Process or Oper row is read and written: a JTP reports from several threads at once.</summary>
+        public static readonly object RowLock = new object();
 
         public static string JdfPath(uint procID)
         {
@@ -391,6 +395,7 @@ namespace COORDINATORLib
 
         public void Update(Action<Oper> change)
         {
+            lock (Coordinator.RowLock)
             using (var db = DBContext.Default())
             {
                 var row = db.Context.Opers.FirstOrDefault(o => o.ProcessID == (int)_procID && o.OperID == (int)_operID);
@@ -420,6 +425,7 @@ namespace COORDINATORLib
                 o.Status = result == 0 ? OperStatus.Finished : result == 1 ? OperStatus.Aborted : OperStatus.Failed;
                 o.OverTime = now;
             });
+            lock (Coordinator.RowLock)
             using (var db = DBContext.Default())
             {
                 var proc = db.Context.Processes.FirstOrDefault(o => o.ProcessID == (int)_procID);
