@@ -13,7 +13,6 @@ using System.Net;
 using System.Security;
 using System.Text;
 using System.Threading;
-using System.Web;
 using System.Xml;
 using FenneTec.Encryption;
 using PdfSharp.Drawing;
@@ -144,7 +143,9 @@ namespace MivaTix.Print.Services
         private void HandleGet(HttpListenerContext context)
         {
             string path = context.Request.Url.AbsolutePath.Trim('/');
-            NameValueCollection query = HttpUtility.ParseQueryString(context.Request.Url.Query);
+            // the listener's own parse: System.Web's HttpUtility would switch Mono's ConfigurationManager to the
+            // web configuration (no web.config) for the whole process, and a ServiceHost opened later finds no endpoint
+            NameValueCollection query = context.Request.QueryString;
             if (path == "document")
             {
                 Record("document", "GET", new[] { query["type"], query["docId"] }, "");
