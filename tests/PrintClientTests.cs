@@ -26,6 +26,14 @@ namespace Brabetra.Tests
     /// </summary>
     public class PrintClientTests
     {
+        // The client's SOAP code (CheckMac's, in this process) switches Mono's ConfigurationManager to the
+        // web configuration for the whole process: the server's extensions loaded here (StockTests) open
+        // their WCF host from this assembly's configuration before that
+        public PrintClientTests()
+        {
+            Assert.True(StockTests._server.Value);
+        }
+
         [Fact]
         public void ZFormStart_PreviewsTheDocumentsTables_AndRefusesATypeWithoutTemplate()
         {
