@@ -22,7 +22,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.DoubleBurn
             Slave.Install(new FailSafe());
             Slave.Install(new ProcessingEntry());
             Slave.Install(new PIDividedDoubleBurn());
-            Slave.Install(new PIProcInitial());
+            Slave.Install(new PIProcInitial<PDFProc>());
             Slave.Install(new PIMsgReporter());
             Slave.Install(new PISimpleprocMsg());
             Slave.Install(new PIWorkItem());
@@ -100,38 +100,6 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.DoubleBurn
                 return ErrorReturn;
             }
             return FinishPDFFile(param.Destination) ? NoErrorReturn : ErrorReturn;
-        }
-    }
-
-    /// <summary>注册双联的处理</summary>
-    [Serializable]
-    public class PIProcInitial : IPlugin, IPluginInit
-    {
-        private class InitialFilter : InitFilter
-        {
-            public override void Init(IWorkItem item, ContextDict ctx)
-            {
-                ctx[typeof(ISimpleProc)] = new PDFProc();
-                base.Init(item, ctx);
-            }
-        }
-
-        public void Initiate(IProcessHost host)
-        {
-            host.Starting += (o, a) => FilterChain.Chain(PluginHelper.Filters(host), new InitialFilter());
-        }
-
-        public void Shutdown(IProcessHost host)
-        {
-        }
-
-        public void Install(IPlugSite site)
-        {
-            site.RegisterActSink(this);
-        }
-
-        public void Uninstall(IPlugSite site)
-        {
         }
     }
 

@@ -25,7 +25,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
             Slave.Install(new FailSafe());
             Slave.Install(new ProcessingEntry());
             Slave.Install(new PIDividedDot());
-            Slave.Install(new PIProcInitial());
+            Slave.Install(new PIProcInitial<PDFProc>());
             Slave.Install(new PIMsgReporter());
             Slave.Install(new PISimpleprocMsg());
             Slave.Install(new PIWorkItem());
@@ -178,38 +178,6 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
         {
             /// <summary>RIP 的消息(参数, 消息码)</summary>
             public Action<string, uint> Report;
-        }
-    }
-
-    /// <summary>注册节墨报告的处理</summary>
-    [Serializable]
-    public class PIProcInitial : IPlugin, IPluginInit
-    {
-        private class InitialFilter : InitFilter
-        {
-            public override void Init(IWorkItem item, ContextDict ctx)
-            {
-                ctx[typeof(ISimpleProc)] = new PDFProc();
-                base.Init(item, ctx);
-            }
-        }
-
-        public void Initiate(IProcessHost host)
-        {
-            host.Starting += (o, a) => FilterChain.Chain(PluginHelper.Filters(host), new InitialFilter());
-        }
-
-        public void Shutdown(IProcessHost host)
-        {
-        }
-
-        public void Install(IPlugSite site)
-        {
-            site.RegisterActSink(this);
-        }
-
-        public void Uninstall(IPlugSite site)
-        {
         }
     }
 

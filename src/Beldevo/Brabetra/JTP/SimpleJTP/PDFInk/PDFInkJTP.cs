@@ -18,7 +18,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFInk
             Slave.Install(new FailSafe());
             Slave.Install(new ProcessingEntry());
             Slave.Install(new PIDividedPDFFile());
-            Slave.Install(new PIProcInitial());
+            Slave.Install(new PIProcInitial<PDFProc>());
             Slave.Install(new PIMsgReporter());
             Slave.Install(new PISimpleprocMsg());
             Slave.Install(new PIWorkItem());

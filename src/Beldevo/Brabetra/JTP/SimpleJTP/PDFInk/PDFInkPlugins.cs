@@ -4,38 +4,6 @@ using Beldevo.Workflow.Process;
 
 namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFInk
 {
-    /// <summary>注册 PDF 油墨的处理</summary>
-    [Serializable]
-    public class PIProcInitial : IPlugin, IPluginInit
-    {
-        private class InitialFilter : InitFilter
-        {
-            public override void Init(IWorkItem item, ContextDict ctx)
-            {
-                ctx[typeof(ISimpleProc)] = new PDFProc();
-                base.Init(item, ctx);
-            }
-        }
-
-        public void Initiate(IProcessHost host)
-        {
-            host.Starting += (o, a) => FilterChain.Chain(PluginHelper.Filters(host), new InitialFilter());
-        }
-
-        public void Shutdown(IProcessHost host)
-        {
-        }
-
-        public void Install(IPlugSite site)
-        {
-            site.RegisterActSink(this);
-        }
-
-        public void Uninstall(IPlugSite site)
-        {
-        }
-    }
-
     /// <summary>工作项的执行参数: 文件、节墨票据、回调</summary>
     [Serializable]
     public class PIProcParam : IPlugin, IPluginInit

@@ -21,7 +21,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFModify
             Slave.Install(new FailSafe());
             Slave.Install(new ProcessingEntry());
             Slave.Install(new PIDividedPDFFile());
-            Slave.Install(new PIProcInitial());
+            Slave.Install(new PIProcInitial<PDFProc>());
             Slave.Install(new PIMsgReporter());
             Slave.Install(new PISimpleprocMsg());
             Slave.Install(new PIWorkItem());
@@ -117,38 +117,6 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFModify
             bottom = _bottom;
             left = _left;
             right = _right;
-        }
-    }
-
-    /// <summary>注册修边/出血的处理</summary>
-    [Serializable]
-    public class PIProcInitial : IPlugin, IPluginInit
-    {
-        private class InitialFilter : InitFilter
-        {
-            public override void Init(IWorkItem item, ContextDict ctx)
-            {
-                ctx[typeof(ISimpleProc)] = new PDFProc();
-                base.Init(item, ctx);
-            }
-        }
-
-        public void Initiate(IProcessHost host)
-        {
-            host.Starting += (o, a) => FilterChain.Chain(PluginHelper.Filters(host), new InitialFilter());
-        }
-
-        public void Shutdown(IProcessHost host)
-        {
-        }
-
-        public void Install(IPlugSite site)
-        {
-            site.RegisterActSink(this);
-        }
-
-        public void Uninstall(IPlugSite site)
-        {
         }
     }
 
