@@ -175,7 +175,7 @@ CREATE TABLE StoreResource (
 );
 
 -- The run information of a process that 055's support bundle (RunInfo.xml) takes; in no LINQ to SQL
--- mapping, and nothing here writes it (the columns besides ProcessID are chosen: when and where it ran).
+-- mapping; the coordinator stand-in writes it (the columns besides ProcessID are chosen: when and where it ran).
 CREATE TABLE RunInfo (
     ID INTEGER PRIMARY KEY AUTOINCREMENT,
     ProcessID INT NOT NULL,

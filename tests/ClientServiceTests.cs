@@ -232,6 +232,37 @@ namespace Brabetra.Tests
         }
 
         [Fact]
+        public void SourcesTheClientAddsAreKeptWithTheirIDsAndBecomeTheInputOfANormNode()
+        {
+            using (var server = new ServerProcess())
+            {
+                int node = RipTests.Node(server, server.Server.CreateJob("Sources", 1, "", ""), 100);
+                var files = new[] { "c2x", "c2y" }.Select(o => JTPRuntimeTests.MakePDF(server.Dir, o, 1, null)).ToArray();
+                var client = server.Connect();
+                var ids = client.Send<RetResInfo>(new AddSrcFile { PathName = files }).Info.Select(o => o.ResID).ToArray();
+                using (var db = server.Database())
+                    Assert.Equal(files, ids.Select(id => db.Context.Resources.Single(o => o.ID == id && o.Type == ResType.SourceFile).Name));
+
+                client.Send<ServerReturn>(new SetNodeInput { NodeID = node, Input = ids });
+                Assert.Equal(ids, client.Send<RetResInfo>(new GetNodeInput { NodeID = node }).Info.Select(o => o.ResID));
+            }
+        }
+
+        [Fact]
+        public void PropertiesOfAnImposeNodeAreSetAndReadBack()
+        {
+            using (var server = new ServerProcess())
+            {
+                int node = RipTests.Node(server, server.Server.CreateJob("Props", 1, "", ""), 9);
+                var client = server.Connect();
+                client.Send<ServerReturn>(new SetNodeProp { NodeID = node, Name = "Sheet", Value = "A3" });
+                client.Send<ServerReturn>(new SetNodeProp { NodeID = node, Name = "Sides", Value = "2" });
+                Assert.Equal("A3", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sheet" }).Value);
+                Assert.Equal("2", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sides" }).Value);
+            }
+        }
+
+        [Fact]
         public void PartTypeAndCreepOfPagesAreSetAndReadBackAndAPageWithoutSourceIsNotMerged()
         {
             using (var server = new ServerProcess())
@@ -314,15 +345,19 @@ namespace Brabetra.Tests
             {
                 int job, jtp, node = DecryptNode(server, out job, out jtp);
                 var client = server.Connect();
-                client.Send<RetInt>(new Beldevo.Brabetra.Client.ControlJTP { JTPID = jtp, Code = ControlJTPCode.StopJTP });
                 int proc = client.Send<RetNodeCommit>(new NodeCommit { NodeID = node, ResID = AddPDFs(server, "a", "b"), UserID = 1 }).ProcID;
+                ServerProcess.Until(() => JTPRuntimeTests.Process(server, proc).FinishTag == 1);
 
                 string zip = Path.Combine(server.Dir, "support.zip");
                 Assert.True(client.Send<RetZipRequest>(new ZipRequest { ProcID = proc, ResIn = 1, PathName = zip }).ZipOk);
                 using (var file = new ICSharpCode.SharpZipLib.Zip.ZipFile(zip))
                 {
-                    var names = file.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Select(o => Path.GetFileName(o.Name)).OrderBy(o => o);
-                    Assert.Equal(new[] { proc.ToString("x8") + ".jdf", "a.pdf", "b.pdf", "RunInfo.xml" }, names);
+                    var entries = file.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().OrderBy(o => Path.GetFileName(o.Name)).ToList();
+                    Assert.Equal(new[] { proc.ToString("x8") + ".jdf", "a.pdf", "b.pdf", "RunInfo.xml" }, entries.Select(o => Path.GetFileName(o.Name)));
+                    // the run record the coordinator kept of the process
+                    var run = XElement.Load(file.GetInputStream(entries[3])).Elements().Single();
+                    Assert.Equal(new[] { proc.ToString(), Environment.MachineName, "finished" }, new[] { "ProcessID", "MachineName", "Info" }.Select(o => (string)run.Element(o)));
+                    Assert.True((DateTime)run.Element("EndTime") >= (DateTime)run.Element("StartTime"));
                 }
                 Assert.Equal("True", IncludeJDF(server));
 

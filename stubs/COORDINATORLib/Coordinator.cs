@@ -10,6 +10,8 @@
 // IJobRes too: the job's pages folder, the pages written (handed to SolvoVio.WritePage/AddSpot and
 // reported on the console) and the spot colours of PDF files. The JTPs' font events (IFontEvent)
 // keep the fonts found missing (LackFonts).
+// A process handed to a JTP gets its run record (RunInfo: ProcessID, MachineName, StartTime), which
+// its operation's end completes (EndTime; Info: finished, aborted or failed).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -306,7 +308,12 @@ namespace COORDINATORLib
             pIUnk = oper;
             pdwCount = oper == null ? 0u : 1u;
             if (oper != null)
+            {
                 oper.Update(o => o.Status = OperStatus.Running);
+                // the run record of the process (RunInfo), completed at the operation's end
+                Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance().Execute(string.Format(
+                    "INSERT INTO RunInfo (ProcessID, MachineName, StartTime) VALUES ({0}, '{1}', GETDATE())", oper.ProcID, Environment.MachineName));
+            }
         }
 
         public void ReportJTPStatus(uint dwJTPID, byte nStatus, string bstrDes)
@@ -425,6 +432,8 @@ namespace COORDINATORLib
                 o.Status = result == 0 ? OperStatus.Finished : result == 1 ? OperStatus.Aborted : OperStatus.Failed;
                 o.OverTime = now;
             });
+            Beldevo.Brabetra.DBSvc.AccessDB.CreateInstance().Execute(string.Format("UPDATE RunInfo SET EndTime = GETDATE(), Info = '{1}' WHERE ProcessID = {0} AND EndTime IS NULL",
+                _procID, result == 0 ? "finished" : result == 1 ? "aborted" : "failed"));
             lock (Coordinator.RowLock)
             using (var db = DBContext.Default())
             {

@@ -9,13 +9,13 @@ namespace Beldevo.Brabetra.DataContractExtension
     public static class DataContractXml
     {
         /// <summary>
-        /// 把 obj 以 DataContractSerializer 写入 doc, 返回写成的元素
+        /// 把 obj 以其自身类型的 DataContractSerializer 写入 doc, 返回写成的元素
         /// </summary>
         public static XElement WriteToXML<T>(this XDocument doc, T obj)
         {
             using (var writer = doc.CreateWriter())
             {
-                new DataContractSerializer(typeof(T)).WriteObject(writer, obj);
+                new DataContractSerializer(obj.GetType()).WriteObject(writer, obj);
             }
             return doc.Root;
         }

@@ -120,7 +120,8 @@ namespace Beldevo.Brabetra.Client.Handler
                     res.PathName = file;
                     return res;
                 };
-                var reslist = request.PathName.Select(func);
+                var reslist = request.PathName.Select(func).ToList();
+                db.SubmitChanges();
                 return new RetResInfo { Info = reslist.Select(o => new ResInfo
                 {
                     ResID = o.ID,
