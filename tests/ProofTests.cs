@@ -9,6 +9,7 @@ using Beldevo.Brabetra.Stock;
 using BitMiracle.LibTiff.Classic;
 using PdfSharp.Pdf;
 using Xunit;
+using Client = Beldevo.Brabetra.Client;
 
 namespace Brabetra.Tests
 {
@@ -223,6 +224,38 @@ namespace Brabetra.Tests
                 Assert.Equal(COORDINATORLib.OperStatus.Aborted, JTPRuntimeTests.Oper(server, proc.ProcessID).Status);
                 Assert.True(Reported(server, proc.ProcessID, "没有选择色彩校正方案"));
                 Assert.Equal(2, Printed(server).Length);
+            }
+        }
+
+        [Fact]
+        public void AnOutputHotFolderGroupsThePlatesDroppedByPageAndTheRDTProofItFlowsToPrintsThem()
+        {
+            using (var server = new ServerProcess())
+            {
+                int job = server.Server.CreateJob("HF2", 1, "", "");
+                int hf = server.Server.JobLock(job).CreateOutputHotFolder(), node = RipTests.Node(server, job, 165);
+                string dir = Directory.CreateDirectory(Path.Combine(server.Dir, "plates")).FullName;
+                var client = server.Connect();
+                client.Send<Client.ServerReturn>(new Client.NodeChain { JobID = job, ParentID = hf, ChildID = node, Head = 1, Tail = 2 });
+                client.Send<Client.ServerReturn>(new Client.SetJTPParam
+                {
+                    NodeID = hf,
+                    Content = new[] { "[HotFolder2]", "FZ_Path=" + dir, "FZ_Filter=", "FZ_SubDir=false", "FZ_ExternNames=BasicRule", "FZ_AutoDelete=true",
+                        "FZ_OverTimeSub=false", "FZ_TimeValue=0", "FZ_PlateSub=true", "FZ_PlateValue=2" },
+                });
+                client.Send<Client.ServerReturn>(new Client.NodeHold { NodeID = hf, Hold = false });
+                foreach (string plate in new[] { "p1_C", "p1_K", "p2_C", "p2_K" })
+                    File.Move(MakeDotTIFF(server.Dir, plate), Path.Combine(dir, plate + ".tif"));
+
+                ServerProcess.Until(() => Printed(server).Length == 4);
+                using (var db = server.Database())
+                {
+                    var pages = db.Context.Resources.Where(o => o.Type == StockTypes.DotPage).ToList();
+                    Assert.Equal(new[] { "p1", "p2" }, pages.Select(o => Path.GetFileName(o.Name)).OrderBy(o => o));
+                    var dots = db.Context.Resources.Where(o => o.Type == StockTypes.DotChannelFile).Select(o => o.Name).ToList();
+                    Assert.Equal(new[] { "p1_C.tif\nCyan", "p1_K.tif\nBlack", "p2_C.tif\nCyan", "p2_K.tif\nBlack" }, dots.Select(Path.GetFileName).OrderBy(o => o));
+                }
+                Assert.Equal(new[] { "p1_K_Black.tif", "p1_K_Cyan.tif", "p2_K_Black.tif", "p2_K_Cyan.tif" }, Printed(server).Select(o => o.Substring(5)).OrderBy(o => o));
             }
         }
 

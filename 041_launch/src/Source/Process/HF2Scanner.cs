@@ -78,7 +78,7 @@ namespace Beldevo.Brabetra
                 var process = node.Service<INodeProcess>();
                 if (process.Hold)
                     return new List<int>(0);
-                var info = (NodeHFDetail)node.CopyInfo();
+                var info = (NodeHF2Detail)node.CopyInfo();
                 priority = info.Priority;
             }
 

@@ -95,7 +95,7 @@ namespace Beldevo.Brabetra.Process
                 }
                 char[] separator = new char[] { '|' };
                 RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Beldevo\\Elecroc");
-                string iniPath = string.Format(@"\\{0}\{1}", key.GetValue("Server"), key.GetValue("NetShare"));
+                string iniPath = SolvoVio.Instance.ServerRoot;
                 iniPath = Path.Combine(iniPath, @"Resources\proof2\NamingRule\BasicRule.ini");
                 NamingRule namingRule = new NamingRule();
                 string strRules = NamingRule.ParseBasicRule(iniPath);
