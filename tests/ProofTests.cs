@@ -244,7 +244,7 @@ namespace Brabetra.Tests
                         "FZ_OverTimeSub=false", "FZ_TimeValue=0", "FZ_PlateSub=true", "FZ_PlateValue=2" },
                 });
                 client.Send<Client.ServerReturn>(new Client.NodeHold { NodeID = hf, Hold = false });
-                foreach (string plate in new[] { "p1_C", "p1_K", "p2_C", "p2_K" })
+                foreach (string plate in new[] { "p1_C", "p1_K", "p2_M", "p2_K" })
                     File.Move(MakeDotTIFF(server.Dir, plate), Path.Combine(dir, plate + ".tif"));
 
                 ServerProcess.Until(() => Printed(server).Length == 4);
@@ -253,9 +253,9 @@ namespace Brabetra.Tests
                     var pages = db.Context.Resources.Where(o => o.Type == StockTypes.DotPage).ToList();
                     Assert.Equal(new[] { "p1", "p2" }, pages.Select(o => Path.GetFileName(o.Name)).OrderBy(o => o));
                     var dots = db.Context.Resources.Where(o => o.Type == StockTypes.DotChannelFile).Select(o => o.Name).ToList();
-                    Assert.Equal(new[] { "p1_C.tif\nCyan", "p1_K.tif\nBlack", "p2_C.tif\nCyan", "p2_K.tif\nBlack" }, dots.Select(Path.GetFileName).OrderBy(o => o));
+                    Assert.Equal(new[] { "p1_C.tif\nCyan", "p1_K.tif\nBlack", "p2_K.tif\nBlack", "p2_M.tif\nMagenta" }, dots.Select(Path.GetFileName).OrderBy(o => o));
                 }
-                Assert.Equal(new[] { "p1_K_Black.tif", "p1_K_Cyan.tif", "p2_K_Black.tif", "p2_K_Cyan.tif" }, Printed(server).Select(o => o.Substring(5)).OrderBy(o => o));
+                Assert.Equal(new[] { "p1_K_Black.tif", "p1_K_Cyan.tif", "p2_K_Black.tif", "p2_K_Magenta.tif" }, Printed(server).Select(o => o.Substring(5)).OrderBy(o => o));
             }
         }
 

@@ -144,7 +144,7 @@ namespace Beldevo.Brabetra.Process
                                         HF2TiffData item = new HF2TiffData {
                                             strPlatePath = path,
                                             CommitTime = DateTime.Now,
-                                            strColor = this.ConvertName((string) namingRule.Colors[j]),
+                                            strColor = this.ConvertName((string) namingRule.Colors[num]),
                                             strPageName = BuildPageName(str4)
                                         };
                                         this.m_dictTiffs[str4].Add(item);
