@@ -77,7 +77,7 @@ namespace Brabetra.Server
         /// <summary>
         ///     The settings the server reads (HKLM\SOFTWARE\Beldevo\Elecroc), where they are
         ///     missing: this machine, and the share "Elecroc" beside the server (with its folders
-        ///     of jobs and of the client's marks).
+        ///     of jobs, of the client's marks and of the proofs' tone curves).
         /// </summary>
         private static void DefaultSettings()
         {
@@ -94,6 +94,7 @@ namespace Brabetra.Server
                 key.Flush();
                 Directory.CreateDirectory((string)key.GetValue("JobPath"));
                 Directory.CreateDirectory(Path.Combine((string)key.GetValue("NetShare"), "Marks"));
+                Directory.CreateDirectory(Path.Combine((string)key.GetValue("NetShare"), "Resources", "Proof2", "ToneCurve", "CMYK"));
             }
         }
 

@@ -273,6 +273,28 @@ namespace Brabetra.Tests
         }
 
         [Fact]
+        public void TheScreenAndProofPropertySheetsListWhatTheServerOffersAndAnUpdateReadsTheShareAgain()
+        {
+            using (var server = new ServerProcess())
+            {
+                var client = server.Connect();
+                string screen = client.Send<RetJTPProps>(new LoadJTPProps { JTPID = JTPRuntimeTests.JTPOf(server, 162) }).Props.Replace("\r", "");
+                Assert.Contains("[ProcessColorModel]\nNumber=1\nProcessColorModel0=DeviceCMYK\n", screen);
+                Assert.Contains("[ScreeningFamily]\nNumber=2\nScreeningFamily0=Round\n", screen);
+
+                int proof = JTPRuntimeTests.JTPOf(server, 164);
+                string props = client.Send<RetJTPProps>(new LoadJTPProps { JTPID = proof }).Props.Replace("\r", "");
+                Assert.StartsWith("[Parameters]\nDevice=Beldevo IJP A4\n", props);
+                Assert.Contains("[Media]\nNumber=2\nMedia0=A4/Paper/595.28 841.89\nMedia1=A3/Paper/841.89 1190.55\n", props);
+                Assert.Contains("[OutputColor]\nNumber=1\nOutputColor0=4/CMYK\n[InkMode]\nNumber=0\n", props);
+                File.WriteAllText(Path.Combine(server.Share, "Resources", "Proof2", "ToneCurve", "CMYK", "Soft.pcrv"), "<Curves />");
+                props = client.Send<RetJTPProps>(new LoadJTPProps { JTPID = proof, isUpdate = true }).Props.Replace("\r", "");
+                Assert.StartsWith("[ToneCurve]\nToneCurve0=Soft\nNumber=1\n", props);
+                Assert.Contains("SpotColorTable0=Default", props);
+            }
+        }
+
+        [Fact]
         public void TwoChainedNodesAreBackedUpAndRestoredIntoANewJobButNotFromAMissingFile()
         {
             using (var server = new ServerProcess())
