@@ -436,35 +436,33 @@ namespace Brabetra.Tests
             }
         }
 
-        // the C and K plates of a 64 x 64 page at 72 dpi, as a RIP with TIFF dot files leaves them: 1-bit
-        // <page>_<colour>.tif (Cyan inks the left half, Black the top half), their DotFile rows and the page's
-        internal static int AddPlates(ServerProcess server, string page)
+        // the C and K plates of a 64 x 64 page at 72 dpi, as a RIP with EMP dot files leaves them through the
+        // FMP utilities: 1-bit <page>_<colour>.emp (Cyan inks the left half, Black the top half), their
+        // DotFile rows and the page's
+        internal static unsafe int AddPlates(ServerProcess server, string page)
         {
             var colors = new[] { "Cyan", "Black" };
             foreach (var color in colors)
             {
-                using (var tiff = BitMiracle.LibTiff.Classic.Tiff.Open(page + "_" + color + ".tif", "w"))
+                var pack = new Beldevo.RIP.Local.PackParam { pathName = page + "_" + color + ".emp" };
+                var plate = (Beldevo.RIP.Local.IRipDotSave)new Beldevo.RIP.Local.FMPUtilsClass().SaveFile(ref pack);
+                var info = new Beldevo.RIP.Local.DotInfo { Width = 64, Height = 64, ActualWidth = 64, ActualHeight = 64, BitPC = 1, ResX = 72, ResY = 72, ColorName = color };
+                plate.Init(ref info);
+                for (int y = 0; y < 64; y++)
                 {
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, 64);
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, 64);
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.XRESOLUTION, 72f);
-                    tiff.SetField(BitMiracle.LibTiff.Classic.TiffTag.YRESOLUTION, 72f);
-                    for (int y = 0; y < 64; y++)
-                    {
-                        var row = new byte[8];
-                        for (int x = 0; x < 8; x++)
-                            row[x] = (byte)((color == "Cyan" ? x < 4 : y < 32) ? 0xFF : 0);
-                        tiff.WriteScanline(row, y);
-                    }
+                    var row = new byte[8];
+                    for (int x = 0; x < 8; x++)
+                        row[x] = (byte)((color == "Cyan" ? x < 4 : y < 32) ? 0xFF : 0);
+                    fixed (byte* p = row)
+                        plate.Write(p, 1);
                 }
+                plate.Close();
             }
             using (var db = server.Database())
             {
                 var res = db.LoadOrCreate<DotFilePage>(StockTypes.DotPage, page);
                 res.SetInfo(new DotFilePageInfo { Width = 64, Height = 64, ResX = 72, ResY = 72 });
-                var dots = colors.Select(c => db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(page + "_" + c + ".tif", c))).ToList();
+                var dots = colors.Select(c => db.LoadOrCreate<DotFile>(ResType.DotFile, DotFile.BuildName(page + "_" + c + ".emp", c))).ToList();
                 db.SubmitChanges();
                 foreach (var dot in dots)
                 {
@@ -477,26 +475,30 @@ namespace Brabetra.Tests
         }
 
         [Fact]
-        public void AThumbnailOfTheChosenPlatesIsAJPEGAndAnotherChannelHasNoSuchSession()
+        public void AThumbnailOfTheChosenEMPPlatesIsAJPEGEachTimeAndAnotherChannelHasNoSuchSession()
         {
             using (var server = new ServerProcess())
             {
-                server.Server.ProcessService(new SetEMPFormat { UseEMP = false });
+                // EMP dot files, as the server starts
                 AddPlates(server, Path.Combine(server.Dir, "sheet"));
                 var client = server.Connect();
 
                 int session = client.Send<RetInt>(new NewSession { TiffPath = server.Dir, TiffName = "sheet" }).Value;
-                client.Send<ServerReturn>(new SelectColors { SessionID = session, Colors = new[] { "Cyan", "Black" } });
-                string jpeg = client.Send<RetString>(new CreateThumbImage { SessionID = session, ResXY = 36, Rect = new int[4] }).Value.Replace('\\', '/');
-                using (var thumb = new System.Drawing.Bitmap(jpeg))
+                // two plates, then one (its gray image written again)
+                foreach (var colors in new[] { new[] { "Cyan", "Black" }, new[] { "Cyan" } })
                 {
-                    Assert.Equal(new[] { 32, 32 }, new[] { thumb.Width, thumb.Height });
-                    var black = thumb.GetPixel(24, 8);
-                    var cyan = thumb.GetPixel(8, 24);
-                    var paper = thumb.GetPixel(24, 24);
-                    Assert.True(black.R < 40 && black.G < 40 && black.B < 40, black.ToString());
-                    Assert.True(cyan.R < 60 && cyan.G > 200 && cyan.B > 200, cyan.ToString());
-                    Assert.True(paper.R > 200 && paper.G > 200 && paper.B > 200, paper.ToString());
+                    client.Send<ServerReturn>(new SelectColors { SessionID = session, Colors = colors });
+                    string jpeg = client.Send<RetString>(new CreateThumbImage { SessionID = session, ResXY = 36, Rect = new int[4] }).Value.Replace('\\', '/');
+                    using (var thumb = new System.Drawing.Bitmap(jpeg))
+                    {
+                        Assert.Equal(new[] { 32, 32 }, new[] { thumb.Width, thumb.Height });
+                        var top = thumb.GetPixel(24, 8);
+                        var cyan = thumb.GetPixel(8, 24);
+                        var paper = thumb.GetPixel(24, 24);
+                        Assert.True(colors.Length == 2 ? top.R < 40 && top.G < 40 && top.B < 40 : top.R > 200 && top.G > 200 && top.B > 200, top.ToString());
+                        Assert.True(cyan.R < 60 && cyan.G > 200 && cyan.B > 200, cyan.ToString());
+                        Assert.True(paper.R > 200 && paper.G > 200 && paper.B > 200, paper.ToString());
+                    }
                 }
 
                 var fault = server.Fault(new SelectColors { SessionID = session, Colors = new[] { "Cyan" } });

@@ -137,7 +137,8 @@ namespace Beldevo.RIP.Local
                     if (!System.IO.File.Exists(part[0]))
                         continue;
                     float[] ink = Ink(part);
-                    using (var gray = new System.Drawing.Bitmap(System.IO.File.OpenRead(part[0])))
+                    using (var stream = System.IO.File.OpenRead(part[0]))
+                    using (var gray = new System.Drawing.Bitmap(stream))
                     {
                         if (page == null)
                         {

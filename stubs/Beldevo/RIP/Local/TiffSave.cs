@@ -2,7 +2,8 @@
 // (TiffSave, ITiffSave) writes the rows of a pane as a TIFF with BitMiracle.LibTiff.NET; ImageUtilsClass
 // chains row filters before a pane sink (mirror, negative, 1-bit to gray, scaling, 32-bit to 8-bit)
 // and creates TIFF sinks; FMPUtilsClass (PackParam) writes a pane as a dot file at the path before
-// '|'; ImageAccessClass reads a TIFF back (IImageAccess, IImageAccess2). Panes are ink: 0 none.
+// '|' and reads it back (LoadFile, EMPHandler's IFMPUtils); ImageAccessClass reads a TIFF back
+// (IImageAccess, IImageAccess2). Panes are ink: 0 none.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -117,11 +118,19 @@ namespace Beldevo.RIP.Local
         object SaveFile(ref PackParam param);
     }
 
-    /// <summary>The FMP/EMP dot-file packer: here the pane is written as an LZW TIFF at the path.</summary>
+    /// <summary>The FMP/EMP dot-file packer: here the pane is written as an LZW TIFF at the path, and read back.</summary>
     [ComVisible(true)]
     [Guid("BE0A5F47-5411-46E4-872A-10FEFAF0790A")]
-    public class FMPUtilsClass : IFMPUtils
+    public class FMPUtilsClass : IFMPUtils, Beldevo.Brabetra.Services.DotHandler.EMPHandler.IFMPUtils
     {
+        /// <summary>The image access (IImageAccess2) of a dot file SaveFile wrote.</summary>
+        public object LoadFile(string pathName)
+        {
+            var image = new ImageAccessClass();
+            image.LoadTiff(pathName);
+            return image;
+        }
+
         public object SaveFile(ref PackParam param)
         {
             string path = param.pathName.Split('|')[0];

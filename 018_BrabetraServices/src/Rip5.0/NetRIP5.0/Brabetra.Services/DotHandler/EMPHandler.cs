@@ -14,7 +14,7 @@ namespace Beldevo.Brabetra.Services.DotHandler
 
         [Guid("73A73BD7-86C7-49A8-B1E7-FD1552A8EFB2")]
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport, TypeLibType(384)]
-        interface IFMPUtils
+        internal interface IFMPUtils
         {
             [return: MarshalAs(UnmanagedType.IUnknown)]
             Object LoadFile(string pathName);
