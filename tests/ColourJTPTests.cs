@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Beldevo.Brabetra;
+using Beldevo.Brabetra.Client;
 using Beldevo.Brabetra.Stock;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -74,7 +75,7 @@ namespace Brabetra.Tests
         public double Ink_C, Ink_K, NoInk_C, NoInk_K;
     }
 
-    // Issue 11's JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 16, ink-saving report 240
+    // Issue 11's JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 15, ink-saving report 240
     public class ColourJTPTests
     {
         // commits PDF files to a node and waits for the process
@@ -225,8 +226,15 @@ namespace Brabetra.Tests
             using (var server = new ServerProcess())
             {
                 int job = server.Server.CreateJob("Preflight", 1, "", "");
-                int node = RipTests.Node(server, job, 16);
-                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//PDFVersion", "FZ_Value", "Error" } });
+                int node = RipTests.Node(server, job, 15);
+                // the client's parameters: 051's sections; the rule "PDF version above 1.4" made an error
+                var client = server.Connect();
+                var param = client.Send<RetJTPParam>(new GetJTPParam { NodeID = node }).Content.Where(o => o.Length > 0).ToList();
+                Assert.Equal(new[] { "[BeldevoPreflightParams]", "[Compatibility]", "[PDFVersion]" }, param.Where(o => o.StartsWith("[")).Take(3));
+                int rule = param.IndexOf("[PDFVersion]");
+                Assert.Equal(new[] { "FZ_Value=Ignore", "FZ_CompareWord=2", "FZ_PDFVersion=1.4" }, param.Skip(rule + 1).Take(3));
+                param[rule + 1] = "FZ_Value=Error";
+                client.Send<ServerReturn>(new SetJTPParam { NodeID = node, Content = param.ToArray() });
                 string[] files = { JTPRuntimeTests.MakePDF(server.Dir, "old", 1, null), JTPRuntimeTests.MakePDF(server.Dir, "new", 1, null) };
                 foreach (var o in new[] { Tuple.Create(files[0], 13), Tuple.Create(files[1], 17) })
                     using (var doc = PdfReader.Open(o.Item1, PdfDocumentOpenMode.Modify))
@@ -239,7 +247,8 @@ namespace Brabetra.Tests
                 Assert.Equal(1, proc.ErrorTag);
                 Assert.True(Said(server, proc.ProcessID, "_new_Preflight_Report.XML 中有错误"));
                 string[] reports = { Output(server, job, node, "old_Preflight_Report.XML"), Output(server, job, node, "new_Preflight_Report.XML") };
-                Assert.All(reports, o => Assert.Equal("PreflightReport", System.Xml.Linq.XDocument.Load(o).Root.Name.LocalName));
+                Assert.Equal(new[] { "", "Error" }, reports.Select(o => string.Concat(System.Xml.Linq.XDocument.Load(o).Root
+                    .Descendants("PreflightDetail").Select(d => (string)d.Attribute("Action")))));
                 using (var db = server.Database())
                 {
                     var rows = db.Context.Resources.Where(o => o.Type == ResType.PreflyReport).ToList();

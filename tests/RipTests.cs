@@ -257,12 +257,6 @@ namespace Brabetra.Tests
                 int job = server.Server.CreateJob("Screen", 1, "", "");
                 int pep = Node(server, job, 163), next = HeldNext(server, job, pep, 165);
                 server.Server.ProcessService(ScreenParams(pep));
-                server.Server.ProcessService(new SetNodeParam
-                {
-                    NodeID = pep,
-                    Children = new[] { "IntendedCurveSet", "TuneCurveSet", "TransferCurveSet", "DotGainCurveSet" }
-                        .SelectMany(o => new[] { ".//TransferCurvePool", "<" + o + " Path=\"\" />" }).ToArray(),
-                });
                 string two = MakeTwoPDF(server.Dir);
                 var proc = Run(server, pep, two);
 
@@ -279,12 +273,6 @@ namespace Brabetra.Tests
                 Assert.Equal(0, (int)server.Server.ProcessService(new ControlJTP { JTPID = JTPRuntimeTests.JTPOf(server, 162), Start = true }));
                 int screen = Node(server, job, 162);
                 server.Server.ProcessService(ScreenParams(screen));
-                server.Server.ProcessService(new SetNodeParam
-                {
-                    NodeID = screen,
-                    Children = new[] { "IntendedCurveSet", "TuneCurveSet", "TransferCurveSet", "DotGainCurveSet" }
-                        .SelectMany(o => new[] { ".//TransferCurvePool", "<" + o + " Path=\"\" />" }).ToArray(),
-                });
                 string copy = Path.Combine(server.Dir, "gone.pdf");
                 File.Copy(two, copy);
                 int commit = (int)server.Server.ProcessService(new CommitPages { NodeID = screen, File = copy });
@@ -334,12 +322,11 @@ namespace Brabetra.Tests
         [Fact]
         public void DoVerifyMatchesTheCodesOfAVerifyPDFAndFailsAPDFWithout()
         {
+            // both nodes on their parameter files' defaults, as the client makes them
             using (var server = new ServerProcess())
             {
                 int job = server.Server.CreateJob("Verify", 1, "", "");
                 int gen = Node(server, job, 45), check = Node(server, job, 46);
-                server.Server.ProcessService(ScreenParams(gen));
-                server.Server.ProcessService(ScreenParams(check));
                 string two = MakeTwoPDF(server.Dir);
                 Assert.Equal(0, Run(server, gen, two).ErrorTag);
                 string verify = Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Pages", JTPRuntimeTests.Node(server, gen).NodeID + "_two.pdf");

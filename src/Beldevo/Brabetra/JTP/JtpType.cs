@@ -6,7 +6,7 @@ namespace Beldevo.Brabetra.JTP
     public enum JtpType
     {
         IMPOSE = 9,
-        PREFLIGHT = 16,
+        PREFLIGHT = 15,
         TRAP = 18,
         PDFTOOLS = 19,
         DOUBLEBURN = 20,
@@ -30,14 +30,15 @@ namespace Beldevo.Brabetra.JTP
 
     /// <summary>
     /// JTP 的类型号, 以其功能的名称(028 的结果写入按之选择), 值为 JTPs 表的 JTPType。
-    /// 功能名称与类型号的对照不在代码中: 预飞、双联输出、合并同Sig小版、色版输出、输出报表取 DBSvc.JTPType
-    /// 中同名功能的类型号; 写 PDF 结果的一组(ResultPDFExt 的 WritePDF)依次取本服务器逐个 PDF 出一个 PDF
+    /// 功能名称与类型号的对照不在代码中: 双联输出、合并同Sig小版、色版输出、输出报表取 DBSvc.JTPType
+    /// 中同名功能的类型号, 预飞取 BeldevoPreflight(051 的预飞, 读 BeldevoPreflightParams); 写 PDF
+    /// 结果的一组(ResultPDFExt 的 WritePDF)依次取本服务器逐个 PDF 出一个 PDF
     /// 的 JTP: PDFDecrypt、PDFColor、PDFInk、PDFModify、DropResolution、PDFTools, 及 Normalizer;
     /// 余下的取 250 以上, 本服务器没有这些类型号的 JTP
     /// </summary>
     public enum JTPType : byte
     {
-        预飞 = 16,
+        预飞 = 15,
         双联输出 = 20,
         合并同Sig小版 = 42,
         色版输出 = 44,
