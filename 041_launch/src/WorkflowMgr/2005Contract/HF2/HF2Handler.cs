@@ -94,7 +94,6 @@ namespace Beldevo.Brabetra.Process
                     files.Add(str);
                 }
                 char[] separator = new char[] { '|' };
-                RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Beldevo\\Elecroc");
                 string iniPath = SolvoVio.Instance.ServerRoot;
                 iniPath = Path.Combine(iniPath, @"Resources\proof2\NamingRule\BasicRule.ini");
                 NamingRule namingRule = new NamingRule();
