@@ -69,7 +69,7 @@ namespace DownloadXml
             if (index <= rowIndex) strb.AppendLine(txt);
             myRead.Close();
 
-            CreateTxtFile(fileName, strb.ToString());
+            File.WriteAllText(fileFullPath, strb.ToString() + Environment.NewLine, Encoding.GetEncoding("gb2312"));
         }
 
         public void AppendTxtFile(string fileName, string txt)
