@@ -200,7 +200,7 @@ namespace Beldevo.Brabetra.Jdf {
                     return;
                 }
                 if (!slipsheet.Equals("")) {
-                    string[] slipsheetsArray = slipsheet.Split((char)(12));//split char
+                    string[] slipsheetsArray = slipsheet.Split(new char[] { (char)(12) }, StringSplitOptions.RemoveEmptyEntries);//split char
                     XmlElement inserts = base.CreateChildNode(parentNode, "Konica_InsertsCover");
                     foreach (string p in slipsheetsArray) {
                         string[] slis = p.Split(';');
