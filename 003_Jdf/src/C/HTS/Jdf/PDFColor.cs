@@ -119,6 +119,11 @@ namespace Beldevo.Brabetra.Jdf
                 SaveAttributes(xml_PCSpotColor, table);
 
                 int SpotColorCount = int.Parse(file.GetValue("PCSpotColorParams", "SpotColorCount"));
+                XmlNodeList old_PCSpotColor = xml_PCSpotColor.SelectNodes("PCSpotColor");
+                for (int j = old_PCSpotColor.Count - 1; j >= 0; --j)
+                {
+                    xml_PCSpotColor.RemoveChild(old_PCSpotColor[j]);
+                }
 
                 for (int i = 0; i < SpotColorCount; ++i)
                 {
@@ -139,6 +144,11 @@ namespace Beldevo.Brabetra.Jdf
                 SaveAttributes(xml_PCColorMap, table);
 
                 int ColorPairsCount = int.Parse(file.GetValue("PCColorMapParams", "ColorPairsCount"));
+                XmlNodeList old_PCColorPairs = xml_PCColorMap.SelectNodes("PCColorPair");
+                for (int j = old_PCColorPairs.Count - 1; j >= 0; --j)
+                {
+                    xml_PCColorMap.RemoveChild(old_PCColorPairs[j]);
+                }
                 for (int i = 0; i < ColorPairsCount; ++i)
                 {
                     XmlElement cp = xml_PCColorMap.OwnerDocument.CreateElement("PCColorPair");
