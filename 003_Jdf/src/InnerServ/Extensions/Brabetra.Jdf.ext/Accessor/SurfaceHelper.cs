@@ -22,7 +22,12 @@ namespace Beldevo.Brabetra.Jdf.Accessor
             for (int i = 0; i < str.Length; i++)
             {
                 if (char.IsDigit(str[i]))
-                    return int.Parse(str.Substring(i));
+                {
+                    int j = i;
+                    while (j < str.Length && char.IsDigit(str[j]))
+                        j++;
+                    return int.Parse(str.Substring(i, j - i));
+                }
             }
             return -1;
         }
