@@ -215,8 +215,9 @@ namespace Beldevo.Brabetra.Jdf
             }
             else
             {
-                foreach (string attrString in table.Values)
+                for (int i = 0; i < table.Count; i++)
                 {
+                    string attrString = (string)table[string.Format("NumberParams{0}", i)];
                     thisNode = CreateChildNode(listNode, "AutoNumber_NumberValue");
                     thisNode.SetAttribute("NumberParams", attrString);
                 }
