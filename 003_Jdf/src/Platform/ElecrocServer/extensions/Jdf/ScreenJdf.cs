@@ -120,6 +120,7 @@ namespace Beldevo.Brabetra.Jdf
             XmlElement render = GetChildNode(resPool, "RenderingParams");
             table = iniFile.GetSection("RenderingParams");
             SaveAttributes(render, table);
+            Hashtable renderTable = table;
 
             //ICC
             XmlElement icc = GetChildNode(resPool, "IccParams");
@@ -128,7 +129,7 @@ namespace Beldevo.Brabetra.Jdf
             WriteInkSaveParam(icc);
 
             render.SetAttribute("ColorantDepth", "1");
-            if (!table.Contains("FZ_AntiAliasLevel"))
+            if (renderTable == null || !renderTable.Contains("FZ_AntiAliasLevel"))
             {
                 render.SetAttribute("FZ_AntiAliasLevel", "Disable");
             }
