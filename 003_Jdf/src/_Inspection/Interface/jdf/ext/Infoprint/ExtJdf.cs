@@ -399,7 +399,7 @@ namespace Beldevo.Brabetra.Jdf
                     string str_width = (string)table["ADVANCED_BackWidth"];
                     string str_height = (string)table["ADVANCED_BackHeight"];
                     string str_distance = (string)table["ADVANCED_BackDistance"];
-                    string str_markType = "0";
+                    string str_markType = (string)table["ADVANCED_BackMarkType"];
                     
                     backNode.SetAttribute("ADVANCED_BackLocat", str_locat);
                     backNode.SetAttribute("ADVANCED_BackWidth", str_width);
