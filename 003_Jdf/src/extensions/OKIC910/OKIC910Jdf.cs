@@ -273,7 +273,7 @@ namespace Beldevo.Brabetra.Jdf
 				if( value != "") 
 				{
 					char[] splitSymbol={'\f'};
-					string[] linkedValues=value.Split(splitSymbol);
+					string[] linkedValues=value.Split(splitSymbol, StringSplitOptions.RemoveEmptyEntries);
 					
 					XmlElement NumberNode = CreateChildNode(parentNode,"Konica_InsertsCover");
 					foreach(string linkedValue in linkedValues) 
@@ -352,8 +352,9 @@ namespace Beldevo.Brabetra.Jdf
 			} 
 			else 
 			{ 
-				foreach(string linkedValue in table.Values) 
+				for(int i = 0; i < table.Count; i++) 
 				{					
+					string linkedValue = (string)table[string.Format("NumberParams{0}",i)];
 					node = CreateChildNode(listNode , "AutoNumber_NumberValue");
 					node.SetAttribute("NumberParams",linkedValue);
 				}
