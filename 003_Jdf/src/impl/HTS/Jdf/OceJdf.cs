@@ -366,8 +366,9 @@ namespace Beldevo.Brabetra.Jdf
             }
             else
             {
-                foreach (string value in table.Values)
+                for (int i = 0; i < table.Count; i++)
                 {
+                        string value = (string)table[string.Format("NumberParams{0}", i)];
                    
                         childNode = CreateChildNode(listNode, "AutoNumber_NumberValue");
                         childNode.SetAttribute("NumberParams", value);
