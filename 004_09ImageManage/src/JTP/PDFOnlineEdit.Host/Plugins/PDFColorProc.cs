@@ -126,6 +126,8 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFImageManage
                 }
                 //Close
                 PDFDecryptMerge.Close();
+                File.Delete(FilePath);
+                File.Move(TmpFile, FilePath);
                 return 0;
             }
             catch (Exception e)
