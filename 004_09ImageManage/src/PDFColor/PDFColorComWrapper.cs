@@ -27,7 +27,7 @@ namespace Beldevo.Workflow.Resource.PDFColor
             catch (Exception e)
             {
                 CatchException(e);
-                return 0;
+                return UInt32.MaxValue;
             }
         }
 
