@@ -45,6 +45,8 @@ namespace Beldevo.Brabetra.Client.Handler
 		{
 			string pathName = ExtPoint.Services.Find<ISystemPath>().ServerRoot;
 			pathName = Path.Combine(pathName, "Marks");
+			if (Path.GetFileName(msg.MarkName) != msg.MarkName)
+				throw new InvalidOperationException();
 			pathName = Path.Combine(pathName, msg.MarkName);
 			pathName = pathName + ".PDF";
 
