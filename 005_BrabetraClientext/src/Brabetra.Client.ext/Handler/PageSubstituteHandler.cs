@@ -11,6 +11,7 @@ namespace Beldevo.Brabetra.Client.Handler
     public class PageReplacedLog
     {
         int jobID;
+        static readonly object logLock = new object();
         public PageReplacedLog(int jobID)
         {
             this.jobID = jobID;
@@ -74,7 +75,7 @@ namespace Beldevo.Brabetra.Client.Handler
 
         public void AddRecord(Dictionary<string,string> replacedMap,string user)
         {
-            lock(this)
+            lock(logLock)
             { 
             //添加到历史记录
             XmlDocument doc = LoadLogFile();
