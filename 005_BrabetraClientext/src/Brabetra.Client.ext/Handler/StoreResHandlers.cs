@@ -86,15 +86,11 @@ namespace Beldevo.Brabetra.Client.Handler
                     }
                     db.SubmitChanges();
                 }
-            });
-            for (int i = 0; i < sourceFiles.Count; i++)
-            {
-                try
+                for (int i = 0; i < sourceFiles.Count; i++)
                 {
                     File.Copy(sourceFiles[i], destFiles[i], true);
                 }
-                catch { }
-            }
+            });
         }
 
         private void ModifyStoreRes(DBContext db, AddStoreRes msg, int newresID)
