@@ -9,7 +9,7 @@ namespace Beldevo.Brabetra.Client.Handler
         public override void Process(NodeChainBreak msg)
         {
             string strJobPath = SolvoVio.JobPath(msg.JobID);
-            string strFileName = String.Format("LineCondition{0}_{1}.xml", msg.Tail, msg.Head);
+            string strFileName = String.Format("LineCondition{0}_{1}.xml", msg.Head, msg.Tail);
             string fileFullName = System.IO.Path.Combine(strJobPath, strFileName);
             if(System.IO.File.Exists(fileFullName))
             {
