@@ -134,6 +134,7 @@ namespace Beldevo.Brabetra.Jdf.Properties
             writer.WriteLine("[SpotColorTable]");
             string fileroot = JTPProperties.SolvoVio.Path.ServerRoot + "\\Resources\\Spots\\";
             string[] files = Directory.GetFiles(fileroot, "*.spt");
+            int count = 0;
             for (int i = 0; i < files.Length; i++)
             {
                 FileInfo inf = new FileInfo(files[i]);
@@ -142,9 +143,10 @@ namespace Beldevo.Brabetra.Jdf.Properties
                 {
                     continue;
                 }
-                writer.WriteLine("SpotColorTable" + i + "=" + filename);
+                writer.WriteLine("SpotColorTable" + count + "=" + filename);
+                count++;
             }
-            writer.WriteLine("Number=" + files.Length);
+            writer.WriteLine("Number=" + count);
         }
         /// <summary>
         /// Tone曲线的列表
