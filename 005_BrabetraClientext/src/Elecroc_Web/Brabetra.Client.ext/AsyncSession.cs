@@ -50,6 +50,8 @@ namespace Beldevo.Brabetra.Client.Handler
         {
             CurrentOP.OnComplete = (obj) =>
             {
+              lock (OP)
+              {
                 JobIDs.Remove(id);
                 int IDCount = JobIDs.Count();
                 Guid nextid = JobIDs.FirstOrDefault().Key;
@@ -65,6 +67,7 @@ namespace Beldevo.Brabetra.Client.Handler
                     CurrentJobID = JobIDs.FirstOrDefault().Value;                    
                     StartCurrentOPWorker(nextid, CurrentJobID);
                 }
+              }
             };
 
             CurrentOP.Start((o) =>
