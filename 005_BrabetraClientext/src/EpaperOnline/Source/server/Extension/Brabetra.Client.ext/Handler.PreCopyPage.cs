@@ -120,7 +120,7 @@ namespace Beldevo.Brabetra.Client.Handler
                                                                                                         thumb_new = thumb_new.Substring(0, thumb_new.LastIndexOf('_'));
                                                                                                         thumb += "_Tmb.jpg";
                                                                                                         thumb_new += "_Tmb.jpg";
-                                                                                                        File.Copy(thumb, thumb_new, true);
+                                                                                                        if (File.Exists(thumb)) File.Copy(thumb, thumb_new, true);
                                                                                                     }
                                                                                                     db.SubmitChanges();
 
