@@ -458,7 +458,7 @@ namespace Beldevo.Brabetra.Client.Handler
                 xmlExtends.Append("\" />");
 
                 xmlExtends.Append("<Property Name=\"SurfaceName\" Type=\"String\" Value=\"");
-                xmlExtends.Append(System.Security.SecurityElement.Escape(_surfaceExtInfo.SurfaceName.ToString()));
+                xmlExtends.Append(System.Security.SecurityElement.Escape(_strSurfaceName));
                 xmlExtends.Append("\" />");
 
                 xmlExtends.Append("<Property Name=\"OverrideOriginal\" Type=\"Boolean\" Value=\"");
