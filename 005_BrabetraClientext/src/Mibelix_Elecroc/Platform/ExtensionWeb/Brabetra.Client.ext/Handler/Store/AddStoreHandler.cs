@@ -17,6 +17,8 @@ namespace Beldevo.Brabetra.Client.Handler
             {
                 DateTime curTime = System.DateTime.Now;
                 byte index = 0; //放入这个store时候的顺序，设为0；                    
+                if (Path.GetFileName(msg.Name) != msg.Name || msg.Name.Trim('.').Length == 0)
+                    throw new ArgumentException("Invalid store name.");
                 string path = sysPath.JobPath(msg.JobID) + @"Stores\" + msg.Name + @"\";
 
                 //如果目录不存在，创建目录
