@@ -31,7 +31,7 @@ namespace Beldevo.Brabetra.Client.NodeHandlers
             IKeyedPackager<System.Type, object> ser = r.Services;
             ser.Wrap<NodeCall.IsRunning>(0, (o, next) =>
             {
-                NodeCall.IsRunning running = node => node.Service<INodeProcess>().Hold;
+                NodeCall.IsRunning running = node => !node.Service<INodeProcess>().Hold;
                 return running;
             });
 
