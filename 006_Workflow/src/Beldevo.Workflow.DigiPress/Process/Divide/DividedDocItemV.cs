@@ -15,6 +15,7 @@ namespace Beldevo.Workflow.Process.Divide
         /// The container of divided DivideWork, that could to access thread-safe
         /// </summary>
         private DefaultList<IDividedWorkItem> _divided = new DefaultList<IDividedWorkItem>(6);
+        private bool _ended;
         /// <summary>
         /// The input for task
         /// </summary>
@@ -90,11 +91,11 @@ namespace Beldevo.Workflow.Process.Divide
                     DividedWorkV.Activate(Input, inx, Document[inx]);
                 _divided[inx] = div;
             }
-            ((IProcessing)this.Host).Process(div);
             div.StatusChanged += delegate(IWorkItem o, ItemStatusChangedArgs e)
                 {
                     if (WorkItem.IsCompleted(e.Changed)) CheckComplete();
                 };
+            ((IProcessing)this.Host).Process(div);
             if (WorkItem.IsAbort(Input)) div.Abort();
         }
         private void CheckComplete()
@@ -116,6 +117,11 @@ namespace Beldevo.Workflow.Process.Divide
                     if (!WorkItem.IsCompleted(div)) return;
                     status |= div.Status & _CheckMask;
                 }
+            }
+            lock (_divided)
+            {
+                if (_ended) return;
+                _ended = true;
             }
             if (EndCall != null) EndCall(this, status);
             Input.Complete(status);
