@@ -117,14 +117,14 @@ namespace Beldevo.Workflow.Document.Cloaks
 
 		public void Add(object key, object val)
 		{
-			Enter(); try { ((IProperties)_inner).Add(key, val); }
+			Enter(); try { Update(); ((IProperties)_inner).Add(key, val); }
 			finally { Leave(); }
 		}
 		public bool Find(object key, ref object val) { return ((IProperties)_inner).Find(key, ref val); }
 
 		public object Remove(object key)
 		{
-			Enter(); try { return ((IProperties)_inner).Remove(key); }
+			Enter(); try { Update(); return ((IProperties)_inner).Remove(key); }
 			finally { Leave(); }
 		}
 		#endregion // IProperties 接口
