@@ -165,7 +165,7 @@ namespace Beldevo.Workflow.Process
 
                 doc.Available += om.DocAvail;
 
-                if (!doc.Completed) om.CheckAvail(doc);
+                om.CheckAvail(doc);
             }
 
             private void DocAvail(object sender, DocItemAvailArgs args)
