@@ -118,7 +118,7 @@ namespace Beldevo.Workflow.Process
         private int Append(IDocAdapter doc)
         {
             int cc = doc.Count;
-            int start = _doc.Count;
+            int start = _doc.Count - _partNum;
             for (int i = _partNum; i < cc; i++)
                 _doc.ReadyNoFire(start + i, doc[i]);
             return cc;
