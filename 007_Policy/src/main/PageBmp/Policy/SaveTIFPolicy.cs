@@ -81,7 +81,7 @@ namespace Beldevo.RIP.Local
     [Serializable]
     public class ChangeTIFSavePolicy : SaveTIFPolicy , IPageDotPolicy
     {
-        public ChangeTIFSavePolicy( IPageDotPolicy next,String path,bool mirror,bool negate):base(null,path)
+        public ChangeTIFSavePolicy( IPageDotPolicy next,String path,bool mirror,bool negate):base(next,path)
         {
             _mirror = mirror;
             _negate = negate;
