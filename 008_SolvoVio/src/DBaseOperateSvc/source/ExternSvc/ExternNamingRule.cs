@@ -130,6 +130,7 @@ namespace Beldevo.Brabetra
                 {
                     break;
                 }
+                if (i == 0) m_SelFilesArray.Clear();
                 m_SelFilesArray.Add(strValue);
                 i++;
             }
@@ -185,6 +186,7 @@ namespace Beldevo.Brabetra
                 strMapItem += i.ToString();
                 strValue = iniAccessor.GetValue(strMapItem);
                 if (strValue == null) break;
+                if (i == 0) m_MapArray.Clear();
                 m_MapArray.Add(strValue);
                 i++;
             }
