@@ -192,7 +192,7 @@ namespace Beldevo.Brabetra
                 if (strFile.StartsWith(this.LeftString) && strFile.EndsWith(this.RightString) )
                 {
                     int leftNum = this.LeftString.Length;
-                    int rightIndex = strFile.IndexOf(this.RightString);
+                    int rightIndex = strFile.Length - this.RightString.Length;
                     string strTemp = strFile.Substring(leftNum, rightIndex - leftNum);
 
                     this.JobName += "S";
