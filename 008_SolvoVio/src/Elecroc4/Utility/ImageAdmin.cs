@@ -21,7 +21,7 @@ namespace Beldevo.Brabetra.Util
 		public static void SmallPic(string strOldPic, string strNewPic,
 			int intWidth, int intHeight)
 		{
-			System.Drawing.Bitmap objPic, objNewPic;
+			System.Drawing.Bitmap objPic = null, objNewPic = null;
 			try
 			{
                              objPic = new System.Drawing.Bitmap(strOldPic);
@@ -35,6 +35,8 @@ namespace Beldevo.Brabetra.Util
 			}
 			finally 
 			{
+				if (objNewPic != null) objNewPic.Dispose();
+				if (objPic != null) objPic.Dispose();
 				objPic = null;
 				objNewPic = null;
 
@@ -51,7 +53,7 @@ namespace Beldevo.Brabetra.Util
 		/// <param name="intWidth"></param>
 		public static void SmallPicFitWidth(string strOldPic, string strNewPic, int intWidth)
 		{
-			System.Drawing.Bitmap objPic, objNewPic;
+			System.Drawing.Bitmap objPic = null, objNewPic = null;
 			try
 			{
 				objPic = new System.Drawing.Bitmap(strOldPic);
@@ -65,6 +67,8 @@ namespace Beldevo.Brabetra.Util
 			}
 			finally 
 			{
+				if (objNewPic != null) objNewPic.Dispose();
+				if (objPic != null) objPic.Dispose();
 				objPic = null;
 				objNewPic = null;
 
@@ -79,7 +83,7 @@ namespace Beldevo.Brabetra.Util
 		/// <param name="proportion">新图片/老图片的宽度百分比</param>
 		public static void SmallPicFitWidth(string strOldPic, string strNewPic, float proportion)
 		{
-			System.Drawing.Bitmap objPic, objNewPic;
+			System.Drawing.Bitmap objPic = null, objNewPic = null;
 			try
 			{
 				objPic = new System.Drawing.Bitmap(strOldPic);
@@ -94,6 +98,8 @@ namespace Beldevo.Brabetra.Util
 			}
 			finally 
 			{
+				if (objNewPic != null) objNewPic.Dispose();
+				if (objPic != null) objPic.Dispose();
 				objPic = null;
 				objNewPic = null;
 
@@ -136,7 +142,7 @@ namespace Beldevo.Brabetra.Util
 		/// <param name="proportion">新图片/老图片的高度百分比</param>
 		public static void SmallPicFitHeight(string strOldPic, string strNewPic, float proportion)
 		{
-			System.Drawing.Bitmap objPic, objNewPic;
+			System.Drawing.Bitmap objPic = null, objNewPic = null;
 			try
 			{
 				objPic = new System.Drawing.Bitmap(strOldPic);
@@ -151,6 +157,8 @@ namespace Beldevo.Brabetra.Util
 			}
 			finally 
 			{
+				if (objNewPic != null) objNewPic.Dispose();
+				if (objPic != null) objPic.Dispose();
 				objPic = null;
 				objNewPic = null;
 
