@@ -650,7 +650,7 @@ namespace Beldevo.Brabetra
 
             while(FMPFileSet.Count>0)
             {
-                fmp.GetSepJob(FMPFileSet);
+                if (!fmp.GetSepJob(FMPFileSet)) break;
                 {
                     JobElement newJobEle = new JobElement();
                     newJobEle.type = TiffType.FMPFile;

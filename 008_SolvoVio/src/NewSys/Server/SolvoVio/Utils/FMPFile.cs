@@ -189,7 +189,7 @@ namespace Beldevo.Brabetra
                 if (!File.Exists(strPrn))
                 {
                     if (File.Exists(strPnd)) strPrn = strPnd;
-                    else continue;
+                    else { SepFmpList.RemoveAt(i--); continue; }
                 }
 
                 StreamReader reader = new StreamReader(strPrn, Encoding.Default);
@@ -205,11 +205,12 @@ namespace Beldevo.Brabetra
                 arrSpecial.Add(strUserFilePath);
                 reader.Close();
             }
+            if (arrPageNo.Count == 0) return false;
             string strSeps = "(";
             for (i = 0; i < SepFmpList.Count; i++)
             {
                 //check file name first
-                if (i > arrSpecial.Count) continue;
+                if (i >= arrSpecial.Count) continue;
                 if (i == 0 || ((arrUserfile[i].ToString().CompareTo(arrUserfile[i-1].ToString()) == 0)
                     && (arrWorkSetting[i].ToString().CompareTo(arrWorkSetting[i-1].ToString()) == 0)
                     && (int.Parse(arrPageNo[i].ToString()) == (int.Parse(arrPageNo[i-1].ToString()) + 1))))
@@ -258,7 +259,7 @@ namespace Beldevo.Brabetra
             JobName += "_P";
             JobName += arrPageNo[0].ToString();
             JobName += "_P";
-            JobName += arrPageNo[i-1].ToString();
+            JobName += arrPageNo[Math.Min(i, arrPageNo.Count) - 1].ToString();
             JobName += strSeps;
             return true;
         }
