@@ -22,9 +22,15 @@ namespace Beldevo.Brabetra.JTP
         {
             if (_site.Activity.HoldActive())
             {
-                FailCheck();
-                ScheduleNext();
-                _site.Activity.ReleaseHold();
+                try
+                {
+                    FailCheck();
+                }
+                finally
+                {
+                    ScheduleNext();
+                    _site.Activity.ReleaseHold();
+                }
             }
         }
 
