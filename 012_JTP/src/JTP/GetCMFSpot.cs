@@ -20,14 +20,14 @@ namespace Beldevo.Brabetra.JTP
                 string spotPath = machine + @"\Elecroc\Resources\Proof2\ColorCorrection\" + jtpID;
                 string tempPath = machine + @"\Elecroc\Resources\TEMP\";
 
-                if(dictSpot.TryGetValue(spotPath,out ret))
+                if(dictSpot.TryGetValue(Path.Combine(spotPath, name),out ret))
                     return ret;
 
                 IFun cmfInfo = (IFun)COMActivator.HostCOM<FunClass>(host);
                 cmfInfo.Init(tempPath);
                 object spot = cmfInfo.ColorDecode_GetSpotColor_Name(Path.Combine(spotPath, name));
                 ret = spot.ToString().Split(',');
-                dictSpot.Add(spotPath, ret);
+                dictSpot.Add(Path.Combine(spotPath, name), ret);
                 return ret;
             }
             catch { return new string[0]; }
