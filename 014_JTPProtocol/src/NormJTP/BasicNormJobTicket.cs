@@ -401,7 +401,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         public static string GenImagePath(string strTemp, string strPSName)
         {
             strTemp = ConvertDir(strTemp);
-            if (strPSName.Length >= 6)
+            if (strPSName.LastIndexOf('.') >= 6)
             {
                 string strYear = PdlYear();
                 if (!string.IsNullOrEmpty(strYear))
