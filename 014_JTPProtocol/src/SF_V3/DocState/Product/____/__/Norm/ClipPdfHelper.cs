@@ -134,7 +134,8 @@ namespace Beldevo.Brabetra.JTP.Norm
                 }
                 else
                 {
-                    CopyFile(item.OrignFile, sDestPath);
+                    if (!CopyFile(item.OrignFile, sDestPath))
+                        throw new IOException("Failed to copy file: " + item.OrignFile);
                 }
                 NextProcess(item.DestFile,item.DestPageNo);
             }
