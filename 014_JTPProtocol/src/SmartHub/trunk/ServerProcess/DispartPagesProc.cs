@@ -122,6 +122,7 @@ namespace Beldevo.Brabetra.JTP.Norm
             }
             else if (nRet == -1)
             {
+                m_NormPDF.ReportJobEnd((int)ReturnState.kReturnError, strLackFontList);
                 return -1;
             }
             else
@@ -198,6 +199,13 @@ namespace Beldevo.Brabetra.JTP.Norm
                         return -1;
                     }
 
+                    if (int.Parse(m_INI["8", "R2C"]) == 1)
+                    {
+                        int re = Rgb2CMYK(DesPath);
+                        if (re != 0)
+                            return -1;
+                    }
+
                     if (nDispartedPages != 0)
                     {
                         if (bSelAll)
@@ -220,12 +228,6 @@ namespace Beldevo.Brabetra.JTP.Norm
             }
             PageInfo.Close();
 
-            if (int.Parse(m_INI["8", "R2C"]) == 1)
-            {
-                int re = Rgb2CMYK(DesPath);
-                if (re != 0)
-                    return -1;
-            }
             return 0;
         }
 
@@ -301,6 +303,12 @@ namespace Beldevo.Brabetra.JTP.Norm
             for (int i = 0; i < order.Count; i++)
             {
                 DesPath = order[i].DestFile;
+                if (int.Parse(m_INI["8", "R2C"]) == 1)
+                {
+                    int re = Rgb2CMYK(DesPath);
+                    if (re != 0)
+                        return -1;
+                }
                 PageInfo.Open(DesPath);
                 IPageInfoObj newinfo = PageInfo.GetPageInfo(1);
                 nDonePages++;
