@@ -393,11 +393,15 @@ namespace Beldevo.Brabetra.JTP.Norm
                                 if (string.Compare(encrytype, "fnrc_pep", true) == 0)
                                 {
                                     pepFileList.Add(filename);
-                                    pi.Close();
                                 }
                             }
                             catch
                             { }
+                            finally
+                            {
+                                try { pi.Close(); }
+                                catch { }
+                            }
                         }
                     }
                 }
