@@ -124,8 +124,6 @@ namespace Beldevo.Brabetra.JTP.Norm
         #region Multi 
         public void ReportJobEndForMultiPDF(int result, string strFinalPath, List<PDFPage> listPDFPages, String listLackFonts)
         {
-            EmbedKernelInfoForMultiPDF(strFinalPath);
-
             int count = listPDFPages.Count;
             if (result == 0)
             {
@@ -133,6 +131,8 @@ namespace Beldevo.Brabetra.JTP.Norm
                 {
                     File.Move(_fakePath, strFinalPath);
                 }
+
+                EmbedKernelInfoForMultiPDF(strFinalPath);
 
                 bool bHasColorant = false;
                 if (listPDFPages.Count > 0)
@@ -581,14 +581,18 @@ namespace Beldevo.Brabetra.JTP.Norm
                     {
                         _PageInfo.Open(destFile);
                         IPageInfoObj pageinfo = _PageInfo.GetPageInfo(1);
-                        FinishAPage(destPageNo, pageinfo);
+                        FinishAPage(destPageNo, destFile, pageinfo);
                         _PageInfo.Close();
                     });
             }
 
             public void FinishAPage(int pageNumber, IPageInfoObj infoobj)
             {
-                string path = GenPDFPath(pageNumber);
+                FinishAPage(pageNumber, GenPDFPath(pageNumber), infoobj);
+            }
+
+            private void FinishAPage(int pageNumber, string path, IPageInfoObj infoobj)
+            {
                 PDFPage pagePDF = new PDFPage(_pdlPath, path, 1, pageNumber, PageFileType.SeparatedPDF, infoobj);
 
                 #region
@@ -804,7 +808,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                     nVersionCount++;
                     path = string.Format("{0}_V{1:D2}.pdf", strTmpPath, nVersionCount);
                 }
-                System.IO.File.Move(strFake, path);
+                if (File.Exists(strFake)) System.IO.File.Move(strFake, path);
             }
 
             return path;
