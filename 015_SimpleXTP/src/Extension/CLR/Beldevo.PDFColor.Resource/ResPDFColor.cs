@@ -60,7 +60,7 @@ namespace Beldevo.Workflow.Resource.PDFColor
 			{
 				InnerResourcePDFColor = this;
 
-				IComHost host;
+				IComHost host = null;
 				IPDFColorFace face;
 
 				try
@@ -87,6 +87,21 @@ namespace Beldevo.Workflow.Resource.PDFColor
 				}
 				catch (Exception)
 				{
+					if (host != null)
+					{
+						try
+						{
+							host.Shutdown();
+						}
+						catch (Exception e)
+						{
+							this.CatchException(e);
+						}
+						finally
+						{
+							Marshal.ReleaseComObject(host);
+						}
+					}
 					this.SetLastError(PDFColorErrCode.FailLoad);
 					return false;
 				}
