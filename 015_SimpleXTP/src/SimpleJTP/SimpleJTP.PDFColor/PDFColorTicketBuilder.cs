@@ -21,20 +21,21 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
 
         public static PDFColorTicketBuilder BuildTicketFromXML(XmlDocument doc)
         {
-            ticketBuilder = new PDFColorTicketBuilder();
-            ticketBuilder.Initialize();
-            ticketBuilder.BuildTicket(doc);
-            return ticketBuilder;
+            PDFColorTicketBuilder builder = new PDFColorTicketBuilder();
+            builder.Initialize();
+            builder.BuildTicket(doc);
+            ticketBuilder = builder;
+            return builder;
         }
 
         public string GetTicket()
         {
-            return ticketBuilder.strTicket.ToString();
+            return strTicket.ToString();
         }
 
         public SoptColorParam[] GetSoptColorParam()
         {
-            return ticketBuilder.pdfcolorparams.SpotColorParams.Params;
+            return pdfcolorparams.SpotColorParams.Params;
         }
 
         public void BuildTicket(XmlDocument doc)
