@@ -287,7 +287,14 @@ int IProcessItem.Priority
 public void AddSlot(object key, object val)
 {
 	Enter();
-	(_inner as IMapLike).AddSlot(key, val);
+	try
+	{
+		(_inner as IMapLike).AddSlot(key, val);
+	}
+	finally
+	{
+		Leave();
+	}
 }
 
 public object GetSlot(object key)
@@ -306,7 +313,14 @@ public object GetSlot(object key)
 public void SetSlot(object key, object val)
 {
 	Enter();
-	(_inner as IMapLike).SetSlot(key, val);
+	try
+	{
+		(_inner as IMapLike).SetSlot(key, val);
+	}
+	finally
+	{
+		Leave();
+	}
 }
 	
 public bool FindSlot(object key, out object val)
