@@ -199,6 +199,8 @@ public void Remove(int proc)
 	{
 		if (_nodes.ContainsKey(proc))
 		 {
+			foreach (int p in _pred[proc]) _succ[p].Remove(proc);
+			foreach (int s in _succ[proc]) _pred[s].Remove(proc);
 			_pred.Remove(proc);
 			_succ.Remove(proc);
 			_nodes.Remove(proc);
