@@ -272,7 +272,7 @@ namespace Beldevo.Brabetra.JTP
                     case 3:
                         PageFile pf = (PageFile)item;
                         PagePDFInfo pInfo = pf.CopyInfo();
-                        foreach (KeyValuePair<string, float[]> kvp in pInfo.Spots)
+                        foreach (KeyValuePair<string, float[]> kvp in pInfo.Spots ?? new Dictionary<string, float[]>())
                         {
                             jobSpotDictionary[kvp.Key] = kvp.Value;
                         }
