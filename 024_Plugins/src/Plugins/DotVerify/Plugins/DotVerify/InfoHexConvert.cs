@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Globalization;
@@ -28,12 +29,43 @@ namespace Beldevo.Brabetra.JTP.DotVerify
         {
             byte[] infoarray = ConvertHex2Hash(HexStr);
             System.Runtime.Serialization.IFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VerifyInfoBinder();
             MemoryStream RIPDictStream = new MemoryStream();
             RIPDictStream.Write(infoarray, 0, infoarray.Length);
             RIPDictStream.Seek(0, SeekOrigin.Begin);
             VerifyInfo info = (VerifyInfo)formatter.Deserialize(RIPDictStream);
             RIPDictStream.Close();
             return info;
+        }
+
+        private sealed class VerifyInfoBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsAllowed(type))
+                    throw new System.Runtime.Serialization.SerializationException("Unexpected type in verify info: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                            return false;
+                    }
+                }
+                if (type.Assembly == typeof(VerifyInfo).Assembly)
+                    return true;
+                if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid))
+                    return true;
+                return (type.IsGenericType && type.Namespace == "System.Collections.Generic" || type.Namespace == "System.Collections") && type.Assembly == typeof(System.Collections.Generic.List<int>).Assembly;
+            }
         }
 
         public static string ConvertHash2Hex(byte[] Hashs)
