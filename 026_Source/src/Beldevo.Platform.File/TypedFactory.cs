@@ -243,9 +243,9 @@ namespace Beldevo.Collections
 			get
 			{
 				IEnumerable<Type> keys;
-				lock (this._map)
+				lock (this)
 				{
-					keys = this._map.Keys.Concat(this.Inner.Keys).Distinct();
+					keys = this._map.Keys.Concat(this.Inner.Keys).Distinct().ToList();
 				}
 				return keys;
 			}
