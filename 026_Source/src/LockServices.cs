@@ -60,7 +60,7 @@ namespace Beldevo.Threading {
 
         public void Register(Type keyType, ILockRW lockInst) {
             lock (_locks) {
-                _locks.Add(keyType, new LockRef() { Lock = lockInst, Refs=int.MaxValue });
+                _creator.Add(keyType, key => lockInst);
             }
         }
 
