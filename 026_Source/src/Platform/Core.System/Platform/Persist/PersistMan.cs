@@ -71,7 +71,11 @@ namespace Beldevo.PlatformServices
                 }
             }
             if (wait != null) {
-                wait.WaitOne();
+                try {
+                    wait.WaitOne();
+                } catch (ObjectDisposedException) {
+                    // the loader closes the handle only after setting it
+                }
                 return FindObject(id).Host;
             }
             IPersistable pb = DoLoad(id, proxy);
@@ -244,8 +248,13 @@ namespace Beldevo.PlatformServices
         private void RemoveDead(ArrayList dead)
         {
             lock (_map) {
-                foreach (Object key in dead)
-                    _map.Remove(key);
+                for (int i = dead.Count - 1; i >= 0; i --) {
+                    WeakReference wr;
+                    if (_map.TryGetValue(dead[i], out wr) && wr.IsAlive)
+                        dead.RemoveAt(i);
+                    else
+                        _map.Remove(dead[i]);
+                }
             }
             Storage.Delete(dead);
         }
