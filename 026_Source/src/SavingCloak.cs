@@ -25,7 +25,7 @@ namespace Beldevo.Ghost.Persist
         protected void Enter() {
             if (Saving != Thread.CurrentThread) {
                 lock (this) {
-                    if (Saving != null)
+                    while (Saving != null)
                         Monitor.Wait(this);
                 }
             }
