@@ -55,7 +55,7 @@ namespace Beldevo.Contexting
 
         public static WaitCallback WrapEx(object host,Delegate call, params object[] param)
         {
-            return Wrap((IContextProvider)host,call,param);
+            return Wrap(HostHelper.InContext(host),call,param);
         }
 
 
