@@ -394,7 +394,8 @@ namespace Beldevo.Text
             {
                 return defaultValue;
             }
-            return int.Parse(valStr);
+            int val;
+            return int.TryParse(valStr, out val) ? val : defaultValue;
         }
         
         /// <summary>
