@@ -64,22 +64,19 @@ namespace Beldevo.Threading
         {
             lock (SyncRoot)
             {
-                if (_lockOwner != null)
+                while (_lockOwner != null)
                 {
                     Monitor.Wait(SyncRoot);
                 }
-                else if (_reside.Count == 0)
+                if (_reside.Count == 0)
                 {
-                    if (_locking == 0)
-                    {
-                        _lock.Reset();
-                    }
-                    else
+                    while (_locking != 0)
                     {
                         // 拿不到 _lock 不能标注 _locked 表明自己也是锁定的线程。
                         // 避免重入误入，不到 _lock 就不该是 _locked
                         Monitor.Wait(SyncRoot);
                     }
+                    _lock.Reset();
                 }
                 _reside[cur] = 1;
             }
