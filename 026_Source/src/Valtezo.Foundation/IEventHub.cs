@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace Beldevo.Reflection
 {
@@ -86,13 +87,14 @@ namespace Beldevo.Reflection
             where T : EventArgs
         {
             public WeakReference _call;
+            public MethodInfo _method;
             public Action<EventHandler<T>> _defuse;
 
             public void OnEvent(object src, T args)
             {
-                EventHandler<T> call = (EventHandler<T>)_call.Target;
+                object target = _call == null ? null : _call.Target;
 
-                if (call == null)
+                if (_call != null && target == null)
                 {
                     if (_defuse != null)
                     {
@@ -100,6 +102,7 @@ namespace Beldevo.Reflection
                     }
                     return;
                 }
+                EventHandler<T> call = (EventHandler<T>)Delegate.CreateDelegate(typeof(EventHandler<T>), target, _method);
                 call(src, args);
             }
         }
@@ -107,13 +110,14 @@ namespace Beldevo.Reflection
         private class WeakEvent
         {
             public WeakReference _call;
+            public MethodInfo _method;
             public Action<EventHandler> _defuse;
 
             public void OnEvent(object src, EventArgs args)
             {
-                EventHandler call = (EventHandler)_call.Target;
+                object target = _call == null ? null : _call.Target;
 
-                if (call == null)
+                if (_call != null && target == null)
                 {
                     if (_defuse != null)
                     {
@@ -122,6 +126,7 @@ namespace Beldevo.Reflection
                     return;
                 }
 
+                EventHandler call = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), target, _method);
                 call(src, args);
             }
         }
@@ -130,7 +135,8 @@ namespace Beldevo.Reflection
             where T : EventArgs
         {
             WeakEvent<T> closure = new WeakEvent<T>();
-            closure._call = new WeakReference(handler);
+            closure._call = handler.Target == null ? null : new WeakReference(handler.Target);
+            closure._method = handler.Method;
             closure._defuse = defuse;
             return closure.OnEvent;
         }
@@ -138,7 +144,8 @@ namespace Beldevo.Reflection
         public static EventHandler Weak(this EventHandler handler, Action<EventHandler> defuse)
         {
             WeakEvent closure = new WeakEvent();
-            closure._call = new WeakReference(handler);
+            closure._call = handler.Target == null ? null : new WeakReference(handler.Target);
+            closure._method = handler.Method;
             closure._defuse = defuse;
             return closure.OnEvent;
         }
