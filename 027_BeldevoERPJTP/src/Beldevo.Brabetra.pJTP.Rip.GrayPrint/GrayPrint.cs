@@ -237,6 +237,7 @@ namespace Beldevo.Brabetra.JTP.Print
                 ResIJPMean ijpFace = new ResIJPMean()
                 {
                     Host = master.Host,
+                    ModuleName = master.ModuleName,
                     IdleTime = master.IdleTime,
                 };
                 if (!ijpFace.Load())
