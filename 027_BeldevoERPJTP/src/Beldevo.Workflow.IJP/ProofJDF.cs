@@ -571,11 +571,11 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF
             strValue = xe.GetAttribute("FZ_Unidirection").ToLower();
             if (string.Compare(strValue, "true", true) == 0)
             {
-                param.BiDirection = true;
+                param.BiDirection = false;
             }
             else
             {
-                param.BiDirection = false;
+                param.BiDirection = true;
             }
 
             return param;
@@ -824,7 +824,7 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF
                        where !string.IsNullOrEmpty(e.Curve)
                        select e;
 
-            var dict = anti.ToDictionary(
+            var dict = anti.GroupBy(e => e.File).Select(g => g.First()).ToDictionary(
                                             e => e.File,
                                             e =>
                                             {
