@@ -222,7 +222,9 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF {
                     fVal[i] = (float)Convert.ToDouble(ss[i]);
                 }
             }
-            catch { }
+            catch {
+                return false;
+            }
             finally {
                 fs.Close();
                 br.Close();
@@ -263,7 +265,8 @@ namespace Beldevo.Brabetra.JTP.Proof.JDF {
             for (int i = 0; i < strVal.Length; i++) {
                 string[] strxy = strVal[i].Split(',');
                 Single.TryParse(strxy[0], NumberStyles.Any, CultureInfo.InvariantCulture, out x[i]);
-                Single.TryParse(strxy[1], NumberStyles.Any, CultureInfo.InvariantCulture, out y[i]);
+                if (strxy.Length > 1)
+                    Single.TryParse(strxy[1], NumberStyles.Any, CultureInfo.InvariantCulture, out y[i]);
             }
         }
 
