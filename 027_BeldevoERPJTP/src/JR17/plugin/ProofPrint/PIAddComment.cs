@@ -191,7 +191,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
                 if (!string.IsNullOrEmpty(param.strPrintAttachedInfo))
                 {
                     strComment += param.strPrintAttachedInfo + "\r";
-                    nCount++;
+                    nCount += param.strPrintAttachedInfo.Split('\r').Count(s => !string.IsNullOrEmpty(s));
                 }
                 return strComment;
             }
