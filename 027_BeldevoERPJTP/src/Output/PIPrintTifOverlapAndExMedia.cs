@@ -39,7 +39,7 @@ namespace Beldevo.Brabetra.JTP.Print.Print
 			if (!ov.bEnable && pdp.DisableOutPaper)//拼版不可输出
 				return null;
 
-			return ComputePage(item, tiff, dict, pdp.DisableOutPaper);
+			return ComputePage(item, tiff, dict, ov.bEnable);
 		}
 
 		IDividedInput ComputePage(IWorkItem item, ITiffPage tiff
