@@ -40,7 +40,7 @@ namespace Beldevo.Brabetra.JTP.Print.JDF {
                     string strName = faces[i].FaceName;
                     int lenlast = lastFaceName.Length - 6;
                     int len = strName.Length - 6;
-                    if (i != 0 && lenlast == len && string.Compare(lastFaceName.Substring(0, lenlast), strName.Substring(0, len)) == 0) {
+                    if (i != 0 && lenlast == len && len >= 0 && string.Compare(lastFaceName.Substring(0, lenlast), strName.Substring(0, len)) == 0) {
                         prints[i].IsFirst = false;
                         prints[i - 1].IsLast = false;
                     }
