@@ -312,7 +312,7 @@ namespace Beldevo.Brabetra.JTP.Print.Print
                 ParseWorkItem(item, ref faceIndex, ref ScreenIndex, ref overlapIndex, ref spotIndex);
 
                 faceIndex = SuccessFaceInxList[faceIndex];
-                if (faceIndex == AllCount - 1 && ScreenIndex == Faces[faceIndex].CopyNum - 1 && overlapIndex == Faces[faceIndex].DivPageNum - 1 && spotIndex == Faces[faceIndex].DivSpotNum - 1)
+                if (faceIndex == SuccessFaceInxList.Last() && ScreenIndex == Faces[faceIndex].CopyNum - 1 && overlapIndex == Faces[faceIndex].DivPageNum - 1 && spotIndex == Faces[faceIndex].DivSpotNum - 1)
                 {
                     IsPrintEnd = true;
                     return true;
