@@ -90,6 +90,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
             }
             catch
             {
+                WriteColorantDetails = new Dictionary<string, ColorantDetail>(ColorantDetails);
                 return;
             }
             finally
@@ -202,7 +203,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
             UseAreaParamInJob = XE.GetAttribute("FZ_AreaTrapping");
             UseInkSetParamInJob = XE.GetAttribute("FZ_InkSet");
             AutoSpotPolicy = XE.GetAttribute("FZ_AutoSpotPolicy");
-            if (AutoSpotPolicy == null)
+            if (string.IsNullOrEmpty(AutoSpotPolicy))
             {
                 AutoSpotPolicy = "Keep";
             }
@@ -227,9 +228,9 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Trap
             ImageToImageTrapping = XE_Rule.GetAttribute("FZ_ImageToImage");
             ImageMaskTrapping = XE_Rule.GetAttribute("FZ_Trap1Bit");
             FineBitmapTrapping = XE_Rule.GetAttribute("FZ_FineBitmapTrapping");
-            if (FineBitmapTrapping == null) { FineBitmapTrapping = "false"; }
+            if (string.IsNullOrEmpty(FineBitmapTrapping)) { FineBitmapTrapping = "false"; }
             ImageInternTrapping = XE_Rule.GetAttribute("FZ_ImageInternTrapping");
-            if (ImageInternTrapping == null) { ImageInternTrapping = "false"; }
+            if (string.IsNullOrEmpty(ImageInternTrapping)) { ImageInternTrapping = "false"; }
             ImageResolution = "150";
 
             DefaultStepLimit = JDFExtension.JDFFloat(XE_Rule, "FZ_DefaultStepLimit");
