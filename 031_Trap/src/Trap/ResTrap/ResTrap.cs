@@ -92,7 +92,7 @@ namespace Beldevo.Workflow.Resource.Trap
 			if (Available)
 				return true;
 
-			IComHost comhost;
+			IComHost comhost = null;
 			ITrapface trapface;
 			lock (this)
 			{
@@ -110,6 +110,11 @@ namespace Beldevo.Workflow.Resource.Trap
 				}
 				catch (Exception)
 				{
+					if (comhost != null)
+					{
+						try { comhost.Shutdown(); } catch (Exception) { }
+						Marshal.ReleaseComObject(comhost);
+					}
 					SetLastError(TrapErrCode.FailLoad);
 					return false;
 				}
