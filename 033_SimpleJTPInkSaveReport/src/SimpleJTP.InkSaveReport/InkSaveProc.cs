@@ -863,7 +863,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
                     }
 
                     //计算每个节墨块墨量
-                    float _t = 1 - (float)m / (float)((xEnd - xStart + 1) * img.Height * 255);
+                    float _t = 1 - (float)m / (float)((long)(xEnd - xStart + 1) * img.Height * 255);
                     ret[k] = _t;
                     ret1 = _t;
                 }
@@ -934,7 +934,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
                     string srcTemp = SrcPath + "_" + spotName;
                     if (nThumbRes == 0)
                     {
-                        string desPath = Path.GetDirectoryName(DesPath) + "\\" + Path.GetFileNameWithoutExtension(DesPath) + "_Thum.jpg";
+                        string desPath = Path.GetDirectoryName(DesPath) + "\\" + Path.GetFileNameWithoutExtension(DesPath) + "_" + spotName + "_Thum.jpg";
 
                         sepList = sepList + desPath + ";"//单个jpg缩略图路径
                         + spotName + ";"//单个颜色名称
