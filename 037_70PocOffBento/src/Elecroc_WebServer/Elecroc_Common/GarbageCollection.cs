@@ -116,6 +116,9 @@ namespace Beldevo.Brabetra.Util
 
 				string strNewPath = strRecyclePath+"\\"+strFileName;
 
+				if (File.Exists(strNewPath))
+					strNewPath = GetUniqueRecyclePath()+"\\"+strFileName;
+
 				try
 				{
 					File.Move(item, strNewPath);
