@@ -241,9 +241,12 @@ namespace Beldevo.Brabetra.Ext {
             return Random(minValue, maxValue);
         }
 
+        private static readonly System.Random rd = new System.Random();
+
         private static Int32 Random(Int32 minValue, Int32 maxValue) {
-            System.Random rd = new System.Random(DateTime.Now.Millisecond);
-            return rd.Next(minValue, maxValue);
+            lock (rd) {
+                return rd.Next(minValue, maxValue);
+            }
         }
 
         /// <summary>
