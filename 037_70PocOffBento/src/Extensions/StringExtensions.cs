@@ -427,7 +427,7 @@ namespace Beldevo.Brabetra.Ext {
                 return null;
             }
             str = str.TryTrim(separator);
-            if (str.IndexOf(separator) < 0) {
+            if (!Regex.IsMatch(str, Regex.Escape(separator), option)) {
                 return new string[] { str };
             }
             return Regex.Split(str, Regex.Escape(separator), option);
