@@ -90,6 +90,7 @@ namespace Beldevo.Workflow.Resource.ProofColor
                 if (ccmap == null)
                     return;
                 _host = null;
+                _tif = null;
                 host.TimedKill(6713);
                 try
                 {
