@@ -288,8 +288,8 @@ namespace Beldevo.Brabetra
                 if (FileName.StartsWith(LeftString) && FileName.EndsWith(RightString))
                 {
                     int s = LeftString.Length;
-                    int e = FileName.IndexOf(RightString);
-                    string spot = FileName.Substring(s, e - s);
+                    int e = FileName.Length - RightString.Length;
+                    string spot = FileName.Substring(s, Math.Max(0, e - s));
                     JobName += "S";
                     PlatesNames.Add(FileList[i]);
                     //正则表达式抽取Spot部分
