@@ -115,7 +115,7 @@ namespace Beldevo.Brabetra
                         if (fileToGen.Count == 0)
                             return new List<int>(0);
 
-                        var newFiles = files.Select(s =>
+                        var newFiles = fileToGen.Select(s =>
                         {
                             var nameFile = DotFile.BuildName(s.strPlatePath, s.strColor);
                             var outPath = db.LoadOrCreate<DotFile>(StockTypes.DotChannelFile, nameFile);
