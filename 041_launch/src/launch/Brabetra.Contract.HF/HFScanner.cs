@@ -235,6 +235,12 @@ namespace Beldevo.Brabetra.Process
 		public void Stop()
 		{
 			ExtPoint.Services.Disconnect<NodeHFChanged>(OnNodeHFChanged);
+			_task.QueueItem(state =>
+				{
+					foreach (var p in _watch)
+						p.Watcher.Dispose();
+					_watch.Clear();
+				});
 		}
 
 		struct FolderPair
