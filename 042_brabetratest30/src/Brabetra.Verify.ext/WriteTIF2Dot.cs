@@ -108,7 +108,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                 Dictionary<string, Dictionary<int, Dictionary<int, HashResultArgs>>> dict = _hashStore.GetHashDict();
                 if (dict.ContainsKey(strPathName))
                 {
-                    dict[strPathName].Remove(pageNo);
+                    dict[strPathName].Remove(pageNo + 1);
                     if (dict[strPathName].Count == 0)
                     {
                         dict.Remove(strPathName);
@@ -583,7 +583,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                     }
                     if (haveExist)
                     {
-                        break;
+                        continue;
                     }
                 }
 
