@@ -41,7 +41,7 @@ namespace Beldevo.Workflow.Resource
             var me = Thread.CurrentThread;
             IAcquire[] list; lock (SyncRoot)
             {
-                if (_polling != null)
+                while (_polling != null)
                 {
                     if (_polling == me)
                     {
