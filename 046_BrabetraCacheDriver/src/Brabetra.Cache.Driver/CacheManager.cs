@@ -17,7 +17,7 @@ namespace Brabetra.Cache
         {
             get
             {
-                if (_currentInst == null) _currentInst = new CacheManager();
+                if (_currentInst == null) Interlocked.CompareExchange(ref _currentInst, new CacheManager(), null);
                 return _currentInst;
             }
         }
