@@ -39,6 +39,8 @@ namespace Beldevo.Brabetra.JTP.Screen
 		public bool Control(float[] xvalue, float[] yvalue)
 		{
 			m_nCount	= xvalue.Length;
+			x.Clear();
+			y.Clear();
 			x.AddRange( xvalue );
 			y.AddRange( yvalue );
 			return true;
