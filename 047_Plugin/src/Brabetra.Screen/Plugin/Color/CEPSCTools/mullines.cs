@@ -43,6 +43,11 @@ namespace Beldevo.Brabetra.JTP.Screen
 				}
 				else
 				{
+					if (xa < x[0])
+					{
+						yb	= y[0];
+						break;
+					}
 					if (xa >= x[i] && xa <= x[i + 1])
 					{
 						yb	= a[i] * xa + b[i];
