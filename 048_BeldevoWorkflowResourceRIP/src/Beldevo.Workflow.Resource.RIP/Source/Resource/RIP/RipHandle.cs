@@ -17,7 +17,6 @@ namespace Beldevo.Workflow.Resource.RIP
 			if (Path.IsPathRooted(path))
 			{
 				ripface2.TempDir = path;
-				ripface2.TempDir = null; 
 				return;
 			}
 			path = Path.Combine(ripface2.TempDir, path);
@@ -151,7 +150,7 @@ namespace Beldevo.Workflow.Resource.RIP
 			}
 			catch
 			{
-				return false;
+				return true;
 			}
 		}
 		
