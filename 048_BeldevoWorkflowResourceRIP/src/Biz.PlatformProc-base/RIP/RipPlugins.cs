@@ -685,7 +685,7 @@ namespace Beldevo.Workflow.Process.RIP {
 
 			public override void BuildContext(ContextDict context) {
 				var path = (string)context[SaveTIFPlugin.ParamKey()];
-				var param = (ChangeTIFParam)context[PrintSaveTIFPlugin.ParamKey()];
+				var param = context[PrintSaveTIFPlugin.ParamKey()] as ChangeTIFParam? ?? new ChangeTIFParam();
 				if (path == null) {
 					base.BuildContext(context);
 					return;
