@@ -63,9 +63,9 @@ namespace Beldevo.Workflow.Resource.Normalizer
 		protected bool InternalLoad()
 		{
 			InnerResourceNorm = this;
-			Beldevo.Interop.IComHost			host;
-			Beldevo.PDF.Creator.IPDFCreatorFace	nrm;
-			Beldevo.PDF.IEmbedFont emf;
+			Beldevo.Interop.IComHost			host = null;
+			Beldevo.PDF.Creator.IPDFCreatorFace	nrm = null;
+			Beldevo.PDF.IEmbedFont emf = null;
 			try
 			{
 				host = Interop.COMActivator.CreateExeHost( Host );
@@ -83,6 +83,7 @@ namespace Beldevo.Workflow.Resource.Normalizer
 				uint ret = nrm.Load();
 				if( ret != 0 )
 				{
+					ReleaseLoaded( host, nrm, emf );
 					return false;
 				}
 				//加载字库
@@ -90,6 +91,7 @@ namespace Beldevo.Workflow.Resource.Normalizer
 			}
 			catch( Exception  )
 			{
+				ReleaseLoaded( host, nrm, emf );
 				return false;
 			}
 			m_host = host;
@@ -102,6 +104,20 @@ namespace Beldevo.Workflow.Resource.Normalizer
 			return true;
 		}
 
+		private static void ReleaseLoaded( Beldevo.Interop.IComHost host, Beldevo.PDF.Creator.IPDFCreatorFace nrm, Beldevo.PDF.IEmbedFont emf )
+		{
+			try
+			{
+				if( host != null )
+					host.Shutdown();
+			}
+			catch( Exception )
+			{
+			}
+			if( nrm != null && Marshal.IsComObject(nrm) ) Marshal.ReleaseComObject(nrm);
+			if( emf != null && Marshal.IsComObject(emf) ) Marshal.ReleaseComObject(emf);
+		}
+
 
         [Beldevo.Updating()]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -109,6 +125,7 @@ namespace Beldevo.Workflow.Resource.Normalizer
         {
             if (Alive() )
                 return true;
+            Unload();
             return InternalLoad();
         }
 
