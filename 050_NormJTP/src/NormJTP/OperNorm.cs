@@ -19,6 +19,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         static Guid ColorModeClassID = new Guid("F3EC686B-F08B-44E9-8877-8AE415ED9617");
         Beldevo.Brabetra.IOper m_Oper;
         WeakReference _docRef;
+        XmlDocument _docHold;
         uint m_Code;
         string m_Jdf;
         XmlDocument m_Doc
@@ -37,6 +38,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                     doc = new XmlDocument();
                     doc.Load(m_Jdf);
                     _docRef = new WeakReference(doc);
+                    _docHold = doc;
                     return doc;
                 }
                
