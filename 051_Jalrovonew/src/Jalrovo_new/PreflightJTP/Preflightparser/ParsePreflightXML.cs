@@ -216,7 +216,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
             re_node = (XmlElement)doc.SelectSingleNode(des);
             if (root != null)
             {
-                foreach (object m in root.SelectNodes("PreflightDetail"))
+                foreach (object m in root.SelectNodes("PreflightDetail").Cast<object>().ToList())
                 {
                     node = (XmlElement)m;
                     inx = Convert.ToUInt32(node.GetAttribute("ID"), 16);
