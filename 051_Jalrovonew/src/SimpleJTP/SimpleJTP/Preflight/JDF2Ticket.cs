@@ -982,7 +982,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
             string strRet = strTicket.ToString();
             using (RegistryKey regJTP = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Beldevo\\Elecroc"))
             {
-                bool isGenPreflightTicket = bool.Parse((string)regJTP.GetValue("GenPreflightTicket", "false"));
+                bool isGenPreflightTicket = regJTP != null && bool.Parse((string)regJTP.GetValue("GenPreflightTicket", "false"));
                 if (isGenPreflightTicket)
                 {
                     SaveTicket(strRet);
