@@ -176,6 +176,14 @@ namespace Beldevo.Workflow.Resource.Preflight {
                     SetTempDir(PreflightFace);
                     PreflightFace.Load(ModuleName, DongleID);
                 } catch {
+                    if (host != null) {
+                        try {
+                            host.Shutdown();
+                        } catch {
+                        } finally {
+                            Marshal.ReleaseComObject(host);
+                        }
+                    }
                     return false;
                 }
                 this.m_host = host;
@@ -211,7 +219,10 @@ namespace Beldevo.Workflow.Resource.Preflight {
             try {
                 return 0 == this.COM_PreflightFace.Broken;
             } catch (COMException) {
-                this.Unload();
+                try {
+                    this.Unload();
+                } catch {
+                }
                 return false;
             }
         }
