@@ -121,7 +121,7 @@ namespace Beldevo.PDFMark
             strBuilder.AppendLine(line);
             line = string.Format(CultureInfo.InvariantCulture, "1 0 0 1 {0:f2} {1:f2} Tm", ClipRc.X, ClipRc.Y);
             strBuilder.AppendLine(line);
-            line = string.Format("({0}) Tj", str);
+            line = string.Format("({0}) Tj", (str ?? string.Empty).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)"));
             strBuilder.AppendLine(line);
             strBuilder.AppendLine("ET");
             _page.WriteContent(strBuilder.ToString());
