@@ -82,6 +82,7 @@ namespace Beldevo.PDFMark
                     m_pDrawer.SetBrushSpot(spotname);
                     rec = new RectangleF(m_fXPos + x * m_nFontSize, m_fYPos, spotname.Length * m_nFontSize, m_nFontSize);
                     m_pDrawer.DrawTxt(rec, m_nFontSize, spotname);
+                    x += spotname.Length;
                 }
             }
             m_pDrawer.RestoreTransForm();
