@@ -31,6 +31,7 @@ namespace Beldevo.PDFMark
 
                     rec = new RectangleF(m_fXPos + x, m_fYPos, subInfo.Length * m_nFontSize*2, m_nFontSize);
                     m_pDrawer.DrawTxt(rec, m_nFontSize, subInfo);
+                    x += 0.5f * subInfo.Length * m_nFontSize;
                 }
             }
             else if (m_DeviceMode == GlobalData.DEVICECOLORMODE.DeviceColorMode_CMYK)
@@ -50,6 +51,7 @@ namespace Beldevo.PDFMark
                     string subInfo = string.Join(":", splitinfo, 3, 2);
                     rec = new RectangleF(m_fXPos + x, m_fYPos, subInfo.Length * m_nFontSize*2, m_nFontSize);
                     m_pDrawer.DrawTxt(rec, m_nFontSize, subInfo);
+                    x += 0.5f * subInfo.Length * m_nFontSize;
                 }
             }
             m_pDrawer.RestoreTransForm();
