@@ -7,6 +7,7 @@ namespace Beldevo.PDFMark
     {
         private CSepPDFPage[] _seppages;
         private CSepPDFPage _curpage;
+        private CSepPDFPage _curpenpage;
 
         private int _obj_font;
         private int _obj_pages;
@@ -85,7 +86,7 @@ namespace Beldevo.PDFMark
             sb.AppendLine(strfmt);
             strfmt = string.Format(System.Globalization.CultureInfo.InvariantCulture, "1 0 0 1 {0:f2} {1:f2} Tm", ClipRc.X, ClipRc.Y);
             sb.AppendLine(strfmt);
-            strfmt = string.Format("({0}) Tj", str);
+            strfmt = string.Format("({0}) Tj", (str ?? string.Empty).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)"));
             sb.AppendLine(strfmt);
             sb.AppendLine("ET");
 
@@ -115,7 +116,7 @@ namespace Beldevo.PDFMark
 
             if (2 == m_nPen)
             {
-                _curpage.WriteContent(sb.ToString());
+                _curpenpage.WriteContent(sb.ToString());
                 return true;
             }
             for (int i = 0; i < _sepcount; i++)
@@ -185,7 +186,7 @@ namespace Beldevo.PDFMark
 
             if (2 == m_nPen)
             {
-                _curpage.WriteContent(sb.ToString());
+                _curpenpage.WriteContent(sb.ToString());
                 return true;
             }
             for (int i = 0; i < _sepcount; i++)
@@ -255,7 +256,7 @@ namespace Beldevo.PDFMark
 
             if (2 == m_nPen)
             {
-                _curpage.WriteContent(sb.ToString());
+                _curpenpage.WriteContent(sb.ToString());
                 return true;
             }
             for (int i = 0; i < _sepcount; i++)
@@ -278,7 +279,7 @@ namespace Beldevo.PDFMark
 
             if (2 == m_nPen)
             {
-                _curpage.WriteContent(strfmt);
+                _curpenpage.WriteContent(strfmt);
             }
 
             for (int i = 0; i < _sepcount; i++)
@@ -440,12 +441,12 @@ namespace Beldevo.PDFMark
             {
                 if (_seppages[i].SepName == name)
                 {
-                    _curpage = _seppages[i];
+                    _curpenpage = _seppages[i];
                     break;
                 }
             }
-            if (_curpage == null) _curpage = _seppages[0];
-            _curpage.WriteContent("/CS1 CS 0.000 SC\r\n");
+            if (_curpenpage == null) _curpenpage = _seppages[0];
+            _curpenpage.WriteContent("/CS1 CS 0.000 SC\r\n");
         }
     }
 }
