@@ -30,7 +30,7 @@ namespace Beldevo.Brabetra.Stock
 			float h = BBox[3] - BBox[1];
 			foreach (string condition in conditions) {
 				if (condition.StartsWith("([ColorMode]", StringComparison.CurrentCultureIgnoreCase)) {
-					sb.Append(condition.Replace("CMYK", "1").Replace("GRAY", "0").Replace("[COLORMODE]", colorMode.ToString()));
+					sb.Append(Regex.Replace(condition.Replace("CMYK", "1").Replace("GRAY", "0"), @"\[ColorMode\]", colorMode.ToString(), RegexOptions.IgnoreCase));
 				} else if (condition.StartsWith("([PageSize]", StringComparison.CurrentCultureIgnoreCase)) {
 					var c = (from o in Regex.Split(condition, " ") select o.TrimStart().TrimEnd().Replace("(", "").Replace(")", "")).ToArray();
 					SizeEnum se = SizeEnum.getSizeByName(c[2]);
