@@ -25,8 +25,8 @@ namespace Beldevo.Brabetra
 
         public string Name
         {
-            get;
-            set;
+            get { return base.Name; }
+            set { base.Name = value; }
         }
         public string Label
         {
