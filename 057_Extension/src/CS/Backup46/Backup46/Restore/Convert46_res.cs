@@ -274,6 +274,8 @@ namespace Beldevo.Brabetra.Backup.Restore46
 				if (!char.IsDigit(str[i - 1]))
 					return int.Parse(str.Substring(i));
 			}
+			if (str.Length > 0)
+				return int.Parse(str);
 			throw new ArgumentException("no digit");
 		}
 	}
