@@ -116,6 +116,8 @@ namespace Beldevo.Brabetra.Backup.Template
             });
             var jobPath = ExtPoint.Services.Find<ISystemPath>().JobPath(jobID) + @"imposetpl\";
             var newPath = path + @"imposetpl\";
+            if (Directory.Exists(newPath) && !Directory.Exists(jobPath))
+                Directory.CreateDirectory(jobPath);
             CopyTemplate(newPath, jobPath);
         }
 
