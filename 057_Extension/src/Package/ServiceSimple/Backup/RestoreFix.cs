@@ -229,9 +229,10 @@ namespace Beldevo.Brabetra.Stock.Fixup
                             && db.TryLoadByName(docName2) == null)
                             dotFile.Name = DotFile.BuildName(sysRoot, dotFile.Color);
                         docName2 = DotFile.BuildPageName(sysRoot, dotFile.Color);
-                        if (!IsContainSameName(docName2, res.ToList(), i++))
+                        if (!IsContainSameName(docName2, res.ToList(), i))
                             r.Name = DotFile.BuildPageName(sysRoot, dotFile.Color);
                     }
+                    i++;
                     db.SubmitChanges();
                 }
                 db.SubmitChanges();
