@@ -192,21 +192,21 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFTools
         //从XML中构建大赢家Ticket
         public static PDFColorTicketBuilder BuildTicketFromXML(XmlDocument doc)
         {
-            ticketBuilder = new PDFColorTicketBuilder();
-            ticketBuilder.Initialize();
-            ticketBuilder.BuildTicket(doc);
-            return ticketBuilder;
+            PDFColorTicketBuilder builder = new PDFColorTicketBuilder();
+            builder.Initialize();
+            builder.BuildTicket(doc);
+            return builder;
         }
 
         //根据构建过程中的参数构建大赢家Ticket
         public string GetTicket()
         {
-            return ticketBuilder.strTicket.ToString();
+            return strTicket.ToString();
         }
 
         public SoptColorParam[] GetSoptColorParam()
         {
-            return ticketBuilder.pdfcolorparams.SpotColorParams.Params;
+            return pdfcolorparams.SpotColorParams.Params;
         }
 
         #endregion
