@@ -50,7 +50,7 @@ namespace FileZip
             strPath = strOutputFile.Substring(0, nPos);
             strFileName = ExtractFileName(strOutputFile);
             int nFileNamePos = strFileName.LastIndexOf('.');
-            strZipFilePath = Path.Combine(strPath, (strFileName.Remove(nFileNamePos) + m_strFileformat));
+            strZipFilePath = Path.Combine(strPath, ((nFileNamePos >= 0 ? strFileName.Remove(nFileNamePos) : strFileName) + m_strFileformat));
 
             try
             {
