@@ -182,6 +182,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.JDF
 
         private IEnumerable<MergedData> GetPerSig(XmlNode runNode, XmlNodeList pages, XmlNodeList marks)
         {
+            int resInx = 0;
             var data = runNode.SelectNodes(".//Signature").Cast<XmlElement>()
                             .Select(e =>
                             {
@@ -191,7 +192,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.JDF
                                     SigName = e.GetAttribute("Name"),
                                     Faces = e.SelectNodes(".//Sheet/Surface").Cast<XmlElement>().Select((f, index) =>
                                         {
-                                            merged.AddRes(index);
+                                            merged.AddRes(resInx++);
                                             return GetMergeFace(f, pages, marks);
                                         })
                                         .ToArray()
