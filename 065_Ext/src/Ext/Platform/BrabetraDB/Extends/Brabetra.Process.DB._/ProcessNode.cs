@@ -18,7 +18,7 @@ namespace Beldevo.Brabetra.Process
             switch (param.ManualProcessMode)
             {
                 case DBParam.ManualMode.UseAutoRule:
-                    return DBFlowIn(DBRow, res, prior).ToArray()[0];
+                    return DBFlowIn(DBRow, res, prior).DefaultIfEmpty(-1).ToArray()[0];
             }
 
             var queries = DBCommit(DBRow, res, prior).ToArray();
@@ -27,7 +27,7 @@ namespace Beldevo.Brabetra.Process
 
         public override int FlowIn(IEnumerable<IResource> res, int prior)
         {
-            return DBFlowIn(DBRow, res, prior).ToArray()[0];
+            return DBFlowIn(DBRow, res, prior).DefaultIfEmpty(-1).ToArray()[0];
         }
 
         public IEnumerable<int> DBCommit(Beldevo.Brabetra.DB.Node row, IEnumerable<IResource> res, int prior)
