@@ -74,8 +74,9 @@ namespace MivaTix.Monitor.GetPCInformation
         public static WebProxy SetProxyServerInfo(string m_Server, string m_Port, string m_UserName, string m_Password)
         {
             WebProxy m_Proxy = new WebProxy(m_Server, int.Parse(m_Port));
-            m_Proxy.Credentials = new NetworkCredential(m_UserName, m_Password);
-            m_Proxy.UseDefaultCredentials = true;
+            m_Proxy.UseDefaultCredentials = string.IsNullOrEmpty(m_UserName);
+            if (!m_Proxy.UseDefaultCredentials)
+                m_Proxy.Credentials = new NetworkCredential(m_UserName, m_Password);
 
             return m_Proxy;
         }
