@@ -131,6 +131,7 @@ namespace MivaTix.Print.Forms
                 if (string.IsNullOrEmpty(antiPdfSvc.PrinterCheckValue(pCode)))
                 {
                     MsgBoxEx.ShowDialog("打印机不符合要求", new MsgBoxEx());
+                    return;
                 }
                 else
                 {
