@@ -75,7 +75,7 @@ namespace MivaTix.Print.Forms
                 sb.AppendLine(line);
                 index++;
             }
-            if (index < rowIndex)
+            if (index <= rowIndex)
                 sb.AppendLine(txt);
             sdr.Close();                                     //关闭读流  
 
@@ -85,7 +85,7 @@ namespace MivaTix.Print.Forms
         public void AppendTxtFile(string fileName, string txt)
         {
             string path = sFilePath + fileName; 
-            StreamWriter sw = File.AppendText(path);   //追加      
+            StreamWriter sw = new StreamWriter(path, true, Encoding.GetEncoding("gb2312"));   //追加      
             sw.WriteLine(txt);                       //写入数据 
             sw.Flush();                              //从缓冲区写入流            
             sw.Close();
