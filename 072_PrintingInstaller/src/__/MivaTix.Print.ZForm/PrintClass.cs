@@ -523,16 +523,18 @@ namespace MivaTix.Print.Forms
                         LogOperate.WriteLog("下载远程XML数据失败！" + e.Message);
                         if (e.Message.IndexOf("正由另一进程使用") != -1)
                         {
-                            System.Diagnostics.Process[] prcs = System.Diagnostics.Process.GetProcessesByName("MivaTix.Print.ZForm.exe");
+                            System.Diagnostics.Process[] prcs = System.Diagnostics.Process.GetProcessesByName("MivaTix.Print.ZForm");
                             if (prcs.Length > 0)
                             {
                                 if (prcs.Length>1)
                                 {
-                                    prcs[0].Kill();
+                                    System.Diagnostics.Process other = prcs[0].Id == System.Diagnostics.Process.GetCurrentProcess().Id ? prcs[1] : prcs[0];
+                                    other.Kill();
+                                    other.WaitForExit();
+                                    continue;
                                 }
                                 
                             }
-                            continue;
                             
                         }
                         
