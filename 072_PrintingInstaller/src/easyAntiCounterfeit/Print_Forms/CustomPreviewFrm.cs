@@ -59,7 +59,7 @@ namespace MivaTix.Print.Forms
                         && PrintClass.pNextID != null
                         && PrintClass.pNextID.ToLower() != "false")
                         this.tb_NextOne.Enabled = true;
-                    else if (PrintClass.pNextID.ToLower() == "false")
+                    else if (PrintClass.pNextID != null && PrintClass.pNextID.ToLower() == "false")
                         this.tb_NextOne.Visible = false;
                     else
                         this.tb_NextOne.Enabled = false;
@@ -94,7 +94,7 @@ namespace MivaTix.Print.Forms
                         && (PrintClass.pNextID != "0" && PrintClass.pNextID != "" && PrintClass.pNextID != null)
                         && PrintClass.pNextID.ToLower() != "false")
                         this.tb_NextOne.Enabled = true;
-                    else if (PrintClass.pNextID.ToLower() == "false")
+                    else if (PrintClass.pNextID != null && PrintClass.pNextID.ToLower() == "false")
                         this.tb_NextOne.Visible = false;
                     else
                         this.tb_NextOne.Enabled = false;
@@ -889,6 +889,7 @@ namespace MivaTix.Print.Forms
                                         if (!string.IsNullOrEmpty(AntiSvc.GetPrintNo_FX(PrintClass.RecipientID, PrintClass.FCompCode, int.Parse(PrintClass.DocID))))
                                             isReisRevoke = true;
                                         STT = new System.Timers.Timer(1500);
+                                        STT.SynchronizingObject = this;
                                         STT.Elapsed += new System.Timers.ElapsedEventHandler(STT_Elapsed);
                                         STT.AutoReset = false;
                                         STT.Start();
@@ -943,6 +944,7 @@ namespace MivaTix.Print.Forms
                                     if (FPP.FXAllowPrint)
                                     {
                                         STT = new System.Timers.Timer(1500);
+                                        STT.SynchronizingObject = this;
                                         STT.Elapsed += new System.Timers.ElapsedEventHandler(STT_Elapsed);
                                         STT.AutoReset = false;
                                         STT.Start();
