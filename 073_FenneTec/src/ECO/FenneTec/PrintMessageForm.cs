@@ -240,10 +240,11 @@ namespace FenneTec
                     #endregion
                     break;
                 case "PDFC":
+                    System.IO.FileStream inStream = null;
                     try
                     {
                         String TDocName = Path.GetFileName(mergeFilePath).Split('.')[0];
-                        System.IO.FileStream inStream = new System.IO.FileStream(mergeFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        inStream = new System.IO.FileStream(mergeFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         System.IO.BinaryReader r = new System.IO.BinaryReader(inStream);
                         TallComponents.PDF.Document tdoc = new TallComponents.PDF.Document(r, String.Format("ZOOM{0}", TDocName.Substring(TDocName.Length - 6)));
                         TallComponents.PDF.Printing.PrintSettings ps = new TallComponents.PDF.Printing.PrintSettings();
@@ -284,6 +285,7 @@ namespace FenneTec
                         if (totalPageCount == -1)
                         {
                             perOwnerPages = tdoc.Pages.Count / 3;
+                            totalPageCount = tdoc.Pages.Count;
                         }
                         else
                         {
@@ -343,6 +345,10 @@ namespace FenneTec
                     catch (Exception ex)
                     {
                         LogOperate.WriteLog("PDFC Mode Error:" + ex.InnerException + "\r\n" + ex.Message);
+                    }
+                    finally
+                    {
+                        if (inStream != null) inStream.Close();
                     }
                     break;
             }
@@ -1158,8 +1164,8 @@ namespace FenneTec
                     }
                     DictEnumerator = DictDamagedFilesSelected.GetEnumerator();
                     DictDamagedFiles.Clear();
-                    DictEnumerator.MoveNext();
-                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), DictEnumerator.Current.Key,
+                    MoveDictEnumerator();
+                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
                         string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
@@ -1173,6 +1179,13 @@ namespace FenneTec
             {
                 LogOperate.WriteLog(ex.Message + "\r\n" + ex.StackTrace);
             }
+        }
+        private bool MoveDictEnumerator()
+        {
+            Dictionary<String, String>.Enumerator en = DictEnumerator;
+            bool moved = en.MoveNext();
+            DictEnumerator = en;
+            return moved;
         }
         void WC_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
@@ -1188,7 +1201,7 @@ namespace FenneTec
                     {
                         Retry += 1;
                         DownloadChange(string.Format("文件损坏,重试下载({0})", Retry), 0);
-                        WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), DictEnumerator.Current.Key,
+                        WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
                         string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
@@ -1201,9 +1214,9 @@ namespace FenneTec
                     DownloadChange((e.UserState as DownloadPdfAction.DownloadFileInfo).FileName, 100);
                 }
                 Retry = 0;
-                if (DictEnumerator.MoveNext())
+                if (MoveDictEnumerator())
                 {
-                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), DictEnumerator.Current.Key,
+                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
                         string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
