@@ -23,6 +23,7 @@ namespace FenneTec.Actions
         public event EventHandlerDelegate_DownloadFail EventHandler_DownloadFail;
         ExWebClient WC = null;
         string url;
+        string currentUrl;
         List<string> DamagedFiles = null;//下载损坏的文件
         public class DownloadFileInfo 
         {
@@ -239,7 +240,7 @@ namespace FenneTec.Actions
                     if (count > 5)
                     {
                         Program.CurBill.BILL.IsError = "true";
-                        return null;
+                        throw;
                     }
                     LogOperate.WriteLog("第" + count + "次下载报错：" + e.Message );
                     Thread.Sleep(500);
@@ -298,8 +299,9 @@ namespace FenneTec.Actions
                     WC.DownloadProgressChanged += new System.Net.DownloadProgressChangedEventHandler(WC_DownloadProgressChanged);
                     WC.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(WC_DownloadFileCompleted);
                     DownloadComplete = false;
+                    currentUrl = url;
                     LogOperate.WriteLog("开始下载：" + url);
-                    WC.DownloadFileAsync(new Uri(url), pdfPath, new DownloadFileInfo(m_PDFFileName, string.Format("{0}{1}.pdf", path, m_PDFFileName), WC.DownloadData(new Uri(url)).Length));
+                    WC.DownloadFileAsync(new Uri(url), pdfPath, new DownloadFileInfo(m_PDFFileName, pdfPath, WC.DownloadData(new Uri(url)).Length));
                     LogOperate.WriteLog("结束下载：" + m_PDFFileName);
                     while (!DownloadComplete)
                     {
@@ -334,7 +336,7 @@ namespace FenneTec.Actions
                     {
                         Retry++;
                         EventHandler_Download("文件损坏,重试下载(" + Retry.ToString() + ")", 0);
-                        DownloadPdf("http://" + url + "/" + (e.UserState as Anti).Ftp.AntiPdf, (e.UserState as DownloadFileInfo).FilePath, (e.UserState as DownloadFileInfo).FileName);
+                        DownloadPdf(currentUrl, (e.UserState as DownloadFileInfo).FilePath, (e.UserState as DownloadFileInfo).FileName);
                         return;
                     }
                     else
@@ -353,6 +355,7 @@ namespace FenneTec.Actions
             catch (Exception ex)
             {
                 LogOperate.WriteLog("ex:" + ex.Message + "\r\n" + ex.StackTrace);
+                DownloadComplete = true;
             }
         }
         /// <summary>
