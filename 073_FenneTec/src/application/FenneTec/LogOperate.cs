@@ -43,7 +43,7 @@ namespace FenneTec
             }
             catch (Exception ex)
             {
-                LogOperate.WriteLog(ex.Message);
+                System.Diagnostics.Trace.WriteLine(ex.Message);
             }
 
             oldFilePath = pLogPath + "eCO" + DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd-HH") + ".log";
