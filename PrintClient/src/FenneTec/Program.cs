@@ -161,10 +161,19 @@ namespace FenneTec
                 {
                     continue;
                 }
-                _loadedFiles.Add(item.Path);
                 object billDocXml;
                 new CheckBillDocXmlAction().Execute(File.ReadAllText(item.Path, Encoding.UTF8), out billDocXml);
-                BillDoc billDoc = (BillDoc)new XmlSerializer(typeof(BillDoc)).Deserialize(new StringReader(billDocXml.ToString()));
+                BillDoc billDoc;
+                try
+                {
+                    billDoc = (BillDoc)new XmlSerializer(typeof(BillDoc)).Deserialize(new StringReader(billDocXml.ToString()));
+                }
+                catch (Exception ex)
+                {
+                    LogOperate.WriteLog("LoadBills " + item.Path + ":" + ex.Message);
+                    continue;
+                }
+                _loadedFiles.Add(item.Path);
                 foreach (Bill bill in billDoc.BillList)
                 {
                     BillPoolItem poolItem = new BillPoolItem(bill, null);
@@ -209,6 +218,11 @@ namespace FenneTec
                                 break;
                             }
                         }
+                        if (next == null)
+                        {
+                            _printing = false;
+                            return;
+                        }
                     }
                     if (next == null)
                     {
@@ -221,12 +235,13 @@ namespace FenneTec
                     PrintBill(next);
                 }
             }
-            finally
+            catch
             {
                 lock (_queueLock)
                 {
                     _printing = false;
                 }
+                throw;
             }
         }
 
@@ -314,7 +329,16 @@ namespace FenneTec
             {
                 File.Delete(rule.Output.Name);
             }
-            int contentPages = new iTextSharp.text.pdf.PdfReader(anti.Ftp.AntiPdf, Encoding.ASCII.GetBytes("PDF_PASSWORD_PLACEHOLDER")).NumberOfPages;
+            iTextSharp.text.pdf.PdfReader contentReader = new iTextSharp.text.pdf.PdfReader(anti.Ftp.AntiPdf, Encoding.ASCII.GetBytes("PDF_PASSWORD_PLACEHOLDER"));
+            int contentPages;
+            try
+            {
+                contentPages = contentReader.NumberOfPages;
+            }
+            finally
+            {
+                contentReader.Close();
+            }
             for (int set = 0; set < 3; set++)
             {
                 for (int page = 1; page <= contentPages; page++)
