@@ -259,7 +259,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
             return new Step
             {
                 Order = -120,
-                Fail = (ctx, e) => work.Oper.Report("RIP", string.Format("{0}: {1}", work.Face.FaceName, e.Message), 2),
+                Fail = (ctx, e) => work.Oper.Report("RIP", string.Format("{0}: {1}", work.Face == null ? null : work.Face.FaceName, e.Message), 2),
             };
         }
     }
@@ -305,7 +305,8 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 
             public void ReportMsg(uint code, string param)
             {
-                Work.Oper.Report("RIP", string.Format("{0}: [{1:x8}] {2}", Work.Face.FaceName, code, param), 2);
+                if (Work != null)
+                    Work.Oper.Report("RIP", string.Format("{0}: [{1:x8}] {2}", Work.Face == null ? null : Work.Face.FaceName, code, param), 2);
             }
         }
 
@@ -322,8 +323,8 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
                 },
                 Post = (ctx, result) =>
                 {
-                    if (result > 1)
-                        work.Oper.Report("RIP", string.Format("{0}: RIP failed [{1:x8}]", work.Face.FaceName, result), 2);
+                    if (result > 1 && work != null)
+                        work.Oper.Report("RIP", string.Format("{0}: RIP failed [{1:x8}]", work.Face == null ? null : work.Face.FaceName, result), 2);
                 },
             };
         }
