@@ -28,7 +28,7 @@ namespace Beldevo.RIP.Local
             public int Init(ref DotInfo info)
             {
                 _md5 = MD5.Create();
-                _pitch = (int)(info.Width * info.BitPC / 8);
+                _pitch = (int)((info.Width * info.BitPC + 7) / 8);
                 return 0;
             }
 
