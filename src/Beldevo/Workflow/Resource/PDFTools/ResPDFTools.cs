@@ -73,9 +73,10 @@ namespace Beldevo.Workflow.Resource.PDFTools
             lock (this)
             {
                 InnerResourcePDFTools = this;
+                IComHost host = null;
                 try
                 {
-                    IComHost host = COMActivator.CreateExeHost(Host);
+                    host = COMActivator.CreateExeHost(Host);
                     var face = (IPDFColorFace)COMActivator.HostCOM(host, typeof(IPDFColorFace).FullName, typeof(PDFColorFaceClass));
                     face.TempDir = Path.Combine(face.TempDir, Guid.NewGuid().ToString());
                     face.Load2(ModuleName, DongleID, 0x10);
@@ -84,6 +85,17 @@ namespace Beldevo.Workflow.Resource.PDFTools
                 }
                 catch (Exception)
                 {
+                    if (host != null)
+                    {
+                        try
+                        {
+                            host.Shutdown();
+                        }
+                        catch (Exception e)
+                        {
+                            CatchException(e);
+                        }
+                    }
                     SetLastError(PDFToolsErrCode.FailLoad);
                     return false;
                 }
