@@ -256,7 +256,8 @@ namespace Beldevo.Brabetra.Jdf {
                 item = base.CreateChildNode(listNode, "AutoNumber_NumberValue");
                 item.SetAttribute("NumberParams", "");
             } else {
-                foreach (string p in table.Values) {
+                for (int i = 0; i < table.Count; i++) {
+                    string p = (string)table[string.Format("NumberParams{0}", i)];
                     item = base.CreateChildNode(listNode, "AutoNumber_NumberValue");
                     item.SetAttribute("NumberParams", p);
                 }
