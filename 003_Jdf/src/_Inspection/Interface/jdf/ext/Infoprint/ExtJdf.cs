@@ -340,8 +340,9 @@ namespace Beldevo.Brabetra.Jdf
             }
             else
             {
-                foreach (string number in table.Values)
+                for (int i = 0; i < table.Count; i++)
                 {
+                    string number = (string)table[string.Format("NumberParams{0}", i)];
                     node = CreateChildNode(listNode, "AutoNumber_NumberValue");
                     node.SetAttribute("NumberParams", number);
                 }
