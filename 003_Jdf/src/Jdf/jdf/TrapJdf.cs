@@ -297,8 +297,9 @@ namespace Beldevo.Brabetra.Jdf
                 xmlNode.SetAttribute("NumberParams", "");
                 return;
             }
-            foreach (string str in table.Values)
+            for (int i = 0; i < table.Count; i++)
             {
+                string str = (string)table[string.Format("NumberParams{0}", i)];
                 xmlNode = CreateChildNode(listNode, "AutoNumber_NumberValue");
                 xmlNode.SetAttribute("NumberParams", str);
             }
