@@ -82,6 +82,9 @@ namespace Beldevo.Brabetra.Jdf
                 Table = (Hashtable)iniAccessor.GetSection(Section);
                 SaveAttributes(SpotColorNode, Table);
                 int i = int.Parse(iniAccessor.GetValue("PCSpotColorParams", "SpotColorCount"));
+                XmlNodeList oldList = SpotColorNode.SelectNodes("PCSpotColor");
+                for (int j = oldList.Count - 1; j >= 0; j--)
+                    SpotColorNode.RemoveChild(oldList[j]);
                 for (int j = 0; j < i; j++)
                 {
                     XmlElement child = SpotColorNode.OwnerDocument.CreateElement("PCSpotColor");
@@ -95,6 +98,9 @@ namespace Beldevo.Brabetra.Jdf
                 Table = (Hashtable)iniAccessor.GetSection(Section);
                 SaveAttributes(GraphicsNode, Table);
                 i = int.Parse(iniAccessor.GetValue("PCSpotColorGraphicsParams", "SpotColorCCount"));
+                oldList = GraphicsNode.SelectNodes("PCSpotColorGraphics");
+                for (int j = oldList.Count - 1; j >= 0; j--)
+                    GraphicsNode.RemoveChild(oldList[j]);
                 for (int j = 0; j < i; j++)
                 {
                     XmlElement child = SpotColorNode.OwnerDocument.CreateElement("PCSpotColorGraphics");
