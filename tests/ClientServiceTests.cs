@@ -214,6 +214,17 @@ namespace Brabetra.Tests
                 var stores = client.Send<RetStoreListInfo>(new GetStoreListReq { JobID = job }).Infos;
                 Assert.Equal(new[] { "Films", "Proofs" }, stores.Select(o => o.Name).OrderBy(o => o));
                 Assert.True(Directory.Exists(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "Stores", "Films")));
+                // a page whose file is gone is not stored
+                int gone = AddPage(server, "gone", 2), films = stores.Single(o => o.Name == "Films").StoreID;
+                using (var db = server.Database())
+                {
+                    db.AddDepend(pdfs[0], gone, DateTime.Now);
+                    db.SubmitChanges();
+                }
+                File.Delete(Path.Combine(server.Dir, "gone.pdf"));
+                Assert.NotNull(server.Fault(new AddStoreRes { JobID = job, StoreID = films, ResID = new[] { gone }, StoredUser = "me" }));
+                using (var db = server.Database())
+                    Assert.False(db.Context.StoreResources.Any(o => o.StoreID == films));
 
                 int mark = client.Send<RetResID>(new AddMark { ResID = AddPage(server, "logo", 2), MarkName = "logo" }).ResID;
                 Assert.Equal(mark, client.Send<RetResID>(new GetMarkID { MarkFileName = "logo.PDF" }).ResID);
