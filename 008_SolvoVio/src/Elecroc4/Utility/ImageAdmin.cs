@@ -114,7 +114,7 @@ namespace Beldevo.Brabetra.Util
 		/// <param name="intHeight">目标高度</param>
 		public static void SmallPicFitHeight(string strOldPic, string strNewPic, int intHeight)
 		{
-			System.Drawing.Bitmap objPic, objNewPic;
+			System.Drawing.Bitmap objPic = null, objNewPic = null;
 			try
 			{
 				objPic = new System.Drawing.Bitmap(strOldPic);
@@ -128,6 +128,8 @@ namespace Beldevo.Brabetra.Util
 			}
 			finally 
 			{
+				if (objNewPic != null) objNewPic.Dispose();
+				if (objPic != null) objPic.Dispose();
 				objPic = null;
 				objNewPic = null;
 
