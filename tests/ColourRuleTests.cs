@@ -64,6 +64,10 @@ namespace Brabetra.Tests
             Assert.Contains("/SpecifiedSpotTable <<\n(A) (B)\n(C) 1\n(D) 3\n>>", ticket);
             Assert.Equal(new[] { SpotOutType.REPLACE, SpotOutType.OUTPUT, SpotOutType.IGNORE }, Array.ConvertAll(builder.GetSoptColorParam(), o => o.OutType));
             Assert.Equal(0.5f, builder.GetSoptColorParam()[0].ColorValue[0]);
+
+            WithServer(() => PDFColorTicketBuilder.BuildTicketFromXML(Jdf("PDFColor.xml")));    // the next job's ticket leaves this one's
+            Assert.Equal(ticket, builder.GetTicket());
+            Assert.Equal(3, builder.GetSoptColorParam().Length);
         }
 
         [Fact]
