@@ -172,7 +172,7 @@ namespace Beldevo.Brabetra.JTP.Print
                 if (string.IsNullOrEmpty(def))
                     break;
 
-                var imi2 = new ResIJPMean() { Host = imi.Host, IdleTime = imi.IdleTime };
+                var imi2 = new ResIJPMean() { Host = imi.Host, ModuleName = imi.ModuleName, IdleTime = imi.IdleTime };
                 if (!imi2.Load())
                     throw new COMException();
 
