@@ -296,6 +296,10 @@ namespace Brabetra.Tests
                 Assert.Equal(1400, widths.Sum());
                 Assert.All(widths, o => Assert.True(o < 210 / 25.4 * 144 + 32));
                 Assert.Equal(13, Printed(server).Length);
+                // where the media may be exceeded too, the split still tiles it
+                server.Server.ProcessService(new SetNodeParam { NodeID = node, Attributes = new[] { ".//ImageSetterParams", "EnableExceedMedia", "true" } });
+                Assert.Equal(0, RipTests.Run(server, node, MakeCMYKPDF(server.Dir, "wider", 1, 700)).ErrorTag);
+                Assert.Equal(1400, new[] { "0004_page_Cyan.tif", "0005_page_Cyan.tif" }.Sum(o => TiffField(server, o, TiffTag.IMAGEWIDTH)));
                 FailsOnUnknownDevice(server, node, 242);
             }
         }
