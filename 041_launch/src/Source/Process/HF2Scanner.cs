@@ -325,6 +325,12 @@ namespace Beldevo.Brabetra
         {
             var sf = ExtPoint.Services;
             sf.Disconnect<NodeHF2Changed>(OnNodeHF2Changed);
+            _task.QueueItem(_ =>
+            {
+                foreach (var p in _watch)
+                    p.Watcher.Dispose();
+                _watch.Clear();
+            });
         }
     }
 }
