@@ -129,6 +129,7 @@ namespace Brabetra.Tests
             var kept = filter.FilterResources(new[] { "([COLORMODE] <> GRAY)", "and", "([PageSize] >= A5)", "and", "([PageNo] <> {1-3})" }, pages);
 
             Assert.Same(pages[0], kept.Single());
+            Assert.Same(pages[0], filter.FilterResources(new[] { "([ColorMode] <> GRAY)" }, pages).Single());
         }
     }
 }
