@@ -97,6 +97,7 @@ namespace Brabetra.Tests
                 Assert.Contains(PrintClientHelpers.OtherQueue, output.Split('\n').First(l => l.StartsWith("printers ")));
                 Assert.Contains("message 打印机设置成功！", output);
                 Assert.True(output.IndexOf("msgboxex") > output.IndexOf("action select:" + PrintClientHelpers.OtherQueue));
+                Assert.True(output.IndexOf("settings open") > output.IndexOf("action select:" + PrintClientHelpers.OtherQueue));
                 Assert.Equal(new[] { "PCV-M251", "" }, service.Calls.Where(c => c.Method == "PrinterCheckValue").Select(c => c.Result));
                 XmlDocument printers = new XmlDocument();
                 printers.Load(Path.Combine(PrintClientHelpers.BinDir, "PS.xml"));
