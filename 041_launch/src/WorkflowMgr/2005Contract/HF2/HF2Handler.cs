@@ -38,7 +38,6 @@ namespace Beldevo.Brabetra.Process
 
         private string ConvertName(string name)
         {
-            string str = name;
             switch (name)
             {
                 case "C":
@@ -53,7 +52,7 @@ namespace Beldevo.Brabetra.Process
                 case "K":
                     return "Black";
             }
-            return str;
+            return name;
         }
 
         public void DealWithCommonTiffs(IEnumerable<string> fileColl)
@@ -68,7 +67,7 @@ namespace Beldevo.Brabetra.Process
             {
                 IEnumerable<int> enumerable = this.m_dictTiffs.Select<KeyValuePair<string, List<HF2TiffData>>, int>((w, inx) =>
                 {
-                    int index = w.Value.FindIndex(o => DateTime.Now.CompareTo(o.CommitTime.AddSeconds((double) this.HF2Detail.TimeOut)) < 0);
+                    int index = w.Value.FindIndex(o => DateTime.Now.CompareTo(o.CommitTime.AddSeconds(this.HF2Detail.TimeOut)) < 0);
                     if (index == -1)
                     {
                         this.m_Scanner.CommitFiles(this.m_nNodeID, this.m_dictTiffs[w.Key]);
@@ -98,14 +97,14 @@ namespace Beldevo.Brabetra.Process
                 iniPath = Path.Combine(iniPath, @"Resources\proof2\NamingRule\BasicRule.ini");
                 NamingRule namingRule = new NamingRule();
                 string strRules = NamingRule.ParseBasicRule(iniPath);
-                string[] strArray3 = strRules.Split(separator);
-                for (int i = 0; i < strArray3.Length; i++)
+                string[] ruleNames = strRules.Split(separator);
+                for (int i = 0; i < ruleNames.Length; i++)
                 {
-                    if (namingRule.LoadRule(strArray3[i], files))
+                    if (namingRule.LoadRule(ruleNames[i], files))
                     {
                         while (namingRule.GetJob())
                         {
-                            int num = 0;
+                            int colorIndex = 0;
                             for (int j = 0; j < namingRule.AllPlates.Count; j++)
                             {
                                 string path = (string) namingRule.AllPlates[j];
@@ -115,41 +114,41 @@ namespace Beldevo.Brabetra.Process
                                     {
                                         files.Remove(path);
                                     }
-                                    string str4 = Path.GetDirectoryName(path);
-                                    str4 = Path.Combine(str4, namingRule.Name);
-                                    if (this.m_dictTiffs.ContainsKey(str4))
+                                    string pageKey = Path.GetDirectoryName(path);
+                                    pageKey = Path.Combine(pageKey, namingRule.Name);
+                                    if (this.m_dictTiffs.ContainsKey(pageKey))
                                     {
-                                        int index = this.m_dictTiffs[str4].FindIndex(o => string.Compare(o.strPlatePath, path) == 0);
+                                        int index = this.m_dictTiffs[pageKey].FindIndex(o => string.Compare(o.strPlatePath, path) == 0);
                                         HF2TiffData item = new HF2TiffData {
                                             strPlatePath = path,
-                                            strColor = this.ConvertName((string) namingRule.Colors[num]),
+                                            strColor = this.ConvertName((string) namingRule.Colors[colorIndex]),
                                             CommitTime = DateTime.Now,
                                             LastTime = File.GetLastWriteTime(path),
-                                            strPageName = BuildPageName(str4)
+                                            strPageName = BuildPageName(pageKey)
                                         };
                                         if (index == -1)
                                         {
-                                            this.m_dictTiffs[str4].Add(item);
-                                            this.CommitTiffsOnEq(str4);
+                                            this.m_dictTiffs[pageKey].Add(item);
+                                            this.CommitTiffsOnEq(pageKey);
                                         }
-                                        else if (!DateTime.Equals(this.m_dictTiffs[str4][index].LastTime, item.LastTime))
+                                        else if (!DateTime.Equals(this.m_dictTiffs[pageKey][index].LastTime, item.LastTime))
                                         {
-                                            this.m_dictTiffs[str4][index] = item;
+                                            this.m_dictTiffs[pageKey][index] = item;
                                         }
                                     }
                                     else
                                     {
-                                        this.m_dictTiffs[str4] = new List<HF2TiffData>();
+                                        this.m_dictTiffs[pageKey] = new List<HF2TiffData>();
                                         HF2TiffData item = new HF2TiffData {
                                             strPlatePath = path,
                                             CommitTime = DateTime.Now,
-                                            strColor = this.ConvertName((string) namingRule.Colors[num]),
-                                            strPageName = BuildPageName(str4)
+                                            strColor = this.ConvertName((string) namingRule.Colors[colorIndex]),
+                                            strPageName = BuildPageName(pageKey)
                                         };
-                                        this.m_dictTiffs[str4].Add(item);
-                                        this.CommitTiffsOnEq(str4);
+                                        this.m_dictTiffs[pageKey].Add(item);
+                                        this.CommitTiffsOnEq(pageKey);
                                     }
-                                    num++;
+                                    colorIndex++;
                                 }
                             }
                         }
@@ -169,50 +168,50 @@ namespace Beldevo.Brabetra.Process
         private void DoDealWithHQTiffs(List<string> files)
         {
             this.ClearUselessPaths();
-            List<string> list = (from o in files select Path.GetDirectoryName(o)).Distinct<string>().ToList<string>();
-            for (int i = 0; i < list.Count; i++)
+            List<string> folders = (from o in files select Path.GetDirectoryName(o)).Distinct<string>().ToList<string>();
+            for (int i = 0; i < folders.Count; i++)
             {
-                string[] strArray = new string[] { "Cyan", "Magenta", "Yellow", "Black" };
-                int num2 = 0;
-                string strTifFile = list[i];
-                ITiffPageInfo info1 = new TiffPageInfoClass();
-                info1.SetTiffFilePath(strTifFile);
-                num2 = info1.GetJobNum;
-                for (int j = 0; j < num2; j++)
+                string[] processColors = new string[] { "Cyan", "Magenta", "Yellow", "Black" };
+                int jobCount = 0;
+                string strTifFile = folders[i];
+                ITiffPageInfo tiffInfo = new TiffPageInfoClass();
+                tiffInfo.SetTiffFilePath(strTifFile);
+                jobCount = tiffInfo.GetJobNum;
+                for (int j = 0; j < jobCount; j++)
                 {
-                    string path = Path.Combine(strTifFile, info1.get_GetJobName(j));
-                    string[] strArray2 = info1.get_GetPlatesName(j).Split(new char[] { ';' });
-                    int num4 = info1.get_GetPlateNum(j);
-                    int nPageNum = info1.get_GetPageNum(j);
-                    List<string> plates = new List<string>(num4);
-                    List<string> second = new List<string>(num4);
-                    for (int k = 0; k < num4; k++)
+                    string path = Path.Combine(strTifFile, tiffInfo.get_GetJobName(j));
+                    string[] plateNames = tiffInfo.get_GetPlatesName(j).Split(new char[] { ';' });
+                    int plateCount = tiffInfo.get_GetPlateNum(j);
+                    int nPageNum = tiffInfo.get_GetPageNum(j);
+                    List<string> plates = new List<string>(plateCount);
+                    List<string> plateColors = new List<string>(plateCount);
+                    for (int k = 0; k < plateCount; k++)
                     {
                         string platePath = "";
                         if (k < 4)
                         {
-                            if (strArray2[k].Length != 0)
+                            if (plateNames[k].Length != 0)
                             {
-                                platePath = Path.Combine(strTifFile, strArray2[k]);
+                                platePath = Path.Combine(strTifFile, plateNames[k]);
                                 if (files.Where(o => string.Compare(o, platePath) == 0).Any<string>())
                                 {
                                     plates.Add(platePath);
-                                    second.Add(strArray[k]);
+                                    plateColors.Add(processColors[k]);
                                 }
                             }
                         }
-                        else if (strArray2[k].Length != 0)
+                        else if (plateNames[k].Length != 0)
                         {
-                            int index = strArray2[k].IndexOf("|");
+                            int index = plateNames[k].IndexOf("|");
                             if (index != -1)
                             {
-                                string name = strArray2[k].Substring(0, index);
+                                string name = plateNames[k].Substring(0, index);
                                 platePath = Path.Combine(strTifFile, name);
-                                string str5 = strArray2[k].Substring(index + 1);
+                                string spotName = plateNames[k].Substring(index + 1);
                                 if (files.Where(o => string.Compare(o, platePath) == 0).Any<string>())
                                 {
                                     plates.Add(platePath);
-                                    second.Add(str5);
+                                    plateColors.Add(spotName);
                                 }
                             }
                         }
@@ -223,23 +222,23 @@ namespace Beldevo.Brabetra.Process
                     {
                         if (this.m_dictTiffs.ContainsKey(path))
                         {
-                            int num7 = this.m_dictTiffs[path].FindIndex(o => string.Compare(o.strPlatePath, plates[l]) == 0);
+                            int plateIndex = this.m_dictTiffs[path].FindIndex(o => string.Compare(o.strPlatePath, plates[l]) == 0);
                             HF2TiffData item = new HF2TiffData {
                                 strPlatePath = plates[l],
-                                strColor = second[l],
+                                strColor = plateColors[l],
                                 LastTime = File.GetLastWriteTime(plates[l]),
                                 strPageName = path
                             };
-                            if (num7 == -1)
+                            if (plateIndex == -1)
                             {
                                 item.CommitTime = DateTime.Now;
                                 this.m_dictTiffs[path].Add(item);
                                 this.CommitTiffsOnEq(path);
                             }
-                            else if (!DateTime.Equals(this.m_dictTiffs[path][num7].LastTime, item.LastTime))
+                            else if (!DateTime.Equals(this.m_dictTiffs[path][plateIndex].LastTime, item.LastTime))
                             {
                                 item.CommitTime = DateTime.Now;
-                                this.m_dictTiffs[path][num7] = item;
+                                this.m_dictTiffs[path][plateIndex] = item;
                             }
                         }
                         else
@@ -247,7 +246,7 @@ namespace Beldevo.Brabetra.Process
                             this.m_dictTiffs[path] = new List<HF2TiffData>();
                             HF2TiffData item = new HF2TiffData {
                                 strPlatePath = plates[l],
-                                strColor = second[l],
+                                strColor = plateColors[l],
                                 strPageName = path,
                                 CommitTime = DateTime.Now,
                                 LastTime = File.GetLastWriteTime(plates[l])
