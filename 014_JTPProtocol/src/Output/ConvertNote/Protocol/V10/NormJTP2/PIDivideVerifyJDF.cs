@@ -19,9 +19,9 @@ namespace Beldevo.Brabetra.JTP.Norm
         {
             host.Starting += delegate(object o, EventArgs a)
             {
-                IFeatures obj1 = Beldevo.Workflow.Process.PluginHelper.Filters(host);
-                PIDivideVerifyJDF.Layout2FaceList obj2 = new PIDivideVerifyJDF.Layout2FaceList(host);
-                Beldevo.Workflow.Process.PluginHelper.Feature<IDivideOper<IDocItem>>(obj1, (IDivideOper<IDocItem>)obj2);
+                IFeatures filters = Beldevo.Workflow.Process.PluginHelper.Filters(host);
+                PIDivideVerifyJDF.Layout2FaceList faceList = new PIDivideVerifyJDF.Layout2FaceList(host);
+                Beldevo.Workflow.Process.PluginHelper.Feature<IDivideOper<IDocItem>>(filters, faceList);
             };
         }
 
@@ -32,9 +32,9 @@ namespace Beldevo.Brabetra.JTP.Norm
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            IProcessHost obj1 = (IProcessHost)site;
-            DivideOperDoVerify<IDocItem> obj2 = new DivideOperDoVerify<IDocItem>(0);
-            obj1.Install((IPluginInit)obj2);
+            IProcessHost processHost = site;
+            DivideOperDoVerify<IDocItem> verifyDivide = new DivideOperDoVerify<IDocItem>(0);
+            processHost.Install(verifyDivide);
         }
 
         public void Uninstall(IPlugSite site)
@@ -53,75 +53,75 @@ namespace Beldevo.Brabetra.JTP.Norm
             public IEnumerable<IDocItem> Divide(IWorkItem item, OperItem oper)
             {
                 uint operID = oper.OperID;
-                ParseVerifySheet obj1 = new ParseVerifySheet(oper);
-                Dictionary<string, InfoStore> dictionary1 = Beldevo.Brabetra.JTP.Extension.StepDict(item).Find<Dictionary<string, InfoStore>>();
-                Dictionary<string, bool> dictionary2 = Beldevo.Brabetra.JTP.Extension.StepDict(item).Find<Dictionary<string, bool>>();
-                IResCluster cluster1 = Beldevo.Workflow.Process.PluginHelper.Find<IResCluster>(this.Host);
-                bool flag = cluster1.Items.Count != 0;
-                IEnumerable<IDocItem> source = obj1.FaceList().Select<SheetFace, IDocItem>(delegate(SheetFace face, int inx)
+                ParseVerifySheet sheetParser = new ParseVerifySheet(oper);
+                Dictionary<string, InfoStore> infoByFile = Beldevo.Brabetra.JTP.Extension.StepDict(item).Find<Dictionary<string, InfoStore>>();
+                Dictionary<string, bool> verifyByFile = Beldevo.Brabetra.JTP.Extension.StepDict(item).Find<Dictionary<string, bool>>();
+                IResCluster cluster = Beldevo.Workflow.Process.PluginHelper.Find<IResCluster>(this.Host);
+                bool hasVerifier = cluster.Items.Count != 0;
+                IEnumerable<IDocItem> source = sheetParser.FaceList().Select<SheetFace, IDocItem>(delegate(SheetFace face, int inx)
                     {
                         face.FaceName = string.Format("{0}_{1}", operID, face.FaceName);
                         IEnumerable<string> enumerable = from p in face.Pages where p.IsDoc select p.PathName;
                         face.SpotList = new SpotItem[0];
-                        InfoFromPDF info1 = new InfoFromPDF();
+                        InfoFromPDF pdfInfo = new InfoFromPDF();
                         foreach (string str in enumerable)
                         {
-                            if (!dictionary1.ContainsKey(str))
+                            if (!infoByFile.ContainsKey(str))
                             {
-                                InfoStore store1;
+                                InfoStore store;
                                 try
                                 {
-                                    store1 = info1.GenInfo(str);
+                                    store = pdfInfo.GenInfo(str);
                                 }
                                 catch
                                 {
                                     continue;
                                 }
-                                if (store1 != null)
+                                if (store != null)
                                 {
-                                    dictionary1.Add(str, store1);
-                                    if (flag)
+                                    infoByFile.Add(str, store);
+                                    if (hasVerifier)
                                     {
-                                        dictionary2.Add(str, true);
+                                        verifyByFile.Add(str, true);
                                         oper.Report("DotVerify", string.Format(Resource.Verify_Tip, str), 1);
                                     }
                                     else
                                     {
-                                        dictionary2.Add(str, false);
+                                        verifyByFile.Add(str, false);
                                         oper.Report("DotVerify", string.Format(Resource.VerifyCode_NOPEPRIP, str), 2);
                                     }
                                 }
                             }
                         }
-                        bool flag2 = true;
+                        bool allPagesKnown = true;
                         foreach (SheetPage page in face.Pages)
                         {
-                            if (dictionary1.ContainsKey(page.PathName))
+                            if (infoByFile.ContainsKey(page.PathName))
                             {
-                                if (dictionary1[page.PathName].GetPageInfo(page.PageNo + 1) == null)
+                                if (infoByFile[page.PathName].GetPageInfo(page.PageNo + 1) == null)
                                 {
-                                    flag2 = false;
+                                    allPagesKnown = false;
                                 }
                             }
                             else
                             {
-                                flag2 = false;
+                                allPagesKnown = false;
                             }
                         }
-                        if (flag2)
+                        if (allPagesKnown)
                         {
                             return ProductItemAct.Activate(face);
                         }
                         return null;
                     })
                     .Where(o => o != null);
-                List<IDocItem> list1 = source.ToList<IDocItem>();
-                if ((list1.Count == 0) || !flag)
+                List<IDocItem> items = source.ToList<IDocItem>();
+                if ((items.Count == 0) || !hasVerifier)
                 {
-                    list1.Clear();
+                    items.Clear();
                     item.Complete(ItemStatus.CompletedWithError);
                 }
-                return list1;
+                return items;
             }
         }
     }
