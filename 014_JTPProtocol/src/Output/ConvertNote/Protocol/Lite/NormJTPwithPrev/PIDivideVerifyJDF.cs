@@ -95,37 +95,37 @@ namespace Beldevo.Brabetra.JTP.Norm
                                     oper.Report("DotVerify", str, 2);
                                     throw new ApplicationException();
                                 }
-                                bool flag2 = true;
-                                bool flag3 = true;
-                                for (int num4 = 0; num4 < dictionary[key].Colors.Count; num4++)
+                                bool codePresent = true;
+                                bool codeMatches = true;
+                                for (int colorIndex = 0; colorIndex < dictionary[key].Colors.Count; colorIndex++)
                                 {
-                                    byte[] buffer = dictionary[key].HashVals[num4];
+                                    byte[] buffer = dictionary[key].HashVals[colorIndex];
                                     string hex = InfoHexConvert.ConvertHash2Hex(buffer);
-                                    string a = Pageinfo[key].GetColorMD5(dictionary[key].Colors[num4]);
-                                    if (string.IsNullOrEmpty(a))
+                                    string pageMD5 = Pageinfo[key].GetColorMD5(dictionary[key].Colors[colorIndex]);
+                                    if (string.IsNullOrEmpty(pageMD5))
                                     {
-                                        flag2 = false;
+                                        codePresent = false;
                                         str = string.Format(Resource.VerifyCode_Lost, PathName, PageNo, key);
                                         oper.Report("DotVerify", str, 2);
                                         throw new ApplicationException();
                                     }
-                                    if (!string.Equals(a, hex))
+                                    if (!string.Equals(pageMD5, hex))
                                     {
-                                        flag3 = false;
+                                        codeMatches = false;
                                         str = string.Format(Resource.VerifyCode_NotMatch, PathName, PageNo, key);
                                         oper.Report("DotVerify", str, 2);
                                         throw new ApplicationException();
                                     }
                                 }
-                                if (flag2 && flag3)
+                                if (codePresent && codeMatches)
                                 {
-                                    ITiffPage page2 = result[key];
-                                    foreach (string str2 in page2.Colors)
+                                    ITiffPage tiffPage = result[key];
+                                    foreach (string color in tiffPage.Colors)
                                     {
-                                        string str4 = page2[str2].PathName;
-                                        File.Delete(str4);
-                                        str4 = str4.Substring(0, str4.LastIndexOf('.')) + "_Pre.jpg";
-                                        File.Delete(str4);
+                                        string dotFile = tiffPage[color].PathName;
+                                        File.Delete(dotFile);
+                                        dotFile = dotFile.Substring(0, dotFile.LastIndexOf('.')) + "_Pre.jpg";
+                                        File.Delete(dotFile);
                                     }
                                     result.Remove(key);
                                     dictionary.Remove(key);
