@@ -301,22 +301,22 @@ namespace Beldevo.Brabetra.JTP.Norm
 
         bool IsFlowNextAfterPage()
         {
-            bool flag1 = false;
-            bool flag2 = false;
+            bool outputAfterPage = false;
+            bool filePerPage = false;
             XmlElement element = (XmlElement)m_Doc.DocumentElement.SelectSingleNode(".//ThinPDFParams");  
             if (!string.IsNullOrEmpty(element.GetAttribute("FilePerPage")))
             {  
-                flag2 = bool.Parse(element.GetAttribute("FilePerPage")); 
+                filePerPage = bool.Parse(element.GetAttribute("FilePerPage")); 
             }
-            if (flag2)
+            if (filePerPage)
             {
                 XmlElement element2 =  (XmlElement)m_Doc.DocumentElement.SelectSingleNode(".//AdvancedParams");
                 if (!string.IsNullOrEmpty(element2.GetAttribute("FZ_OutputAfterPage")))  
                 {
-                    flag1 = bool.Parse(element2.GetAttribute("FZ_OutputAfterPage"));
+                    outputAfterPage = bool.Parse(element2.GetAttribute("FZ_OutputAfterPage"));
                 }
             }
-            return flag1;
+            return outputAfterPage;
         }
         bool CheckSpot(PDFPage Page)
         {
