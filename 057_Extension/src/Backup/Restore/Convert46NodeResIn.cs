@@ -14,11 +14,11 @@ namespace Beldevo.Brabetra.Backup.Restore46
 
         public override IEnumerable<NodeBK> Convert(IEnumerable<XElement> list)
         {
-            var l = base.Convert(list);
+            var nodes = base.Convert(list);
 
             var map = Context.Find<ResMap46>();
 
-            var aa = list.SelectMany(e =>
+            var nodeResIns = list.SelectMany(e =>
                 {
                     var id = (int)e.Attribute("NodeID");
                     int inx = 0;
@@ -33,13 +33,13 @@ namespace Beldevo.Brabetra.Backup.Restore46
                            };
                 });
 
-            var list2 = Context.Find<List<IRestoreAction>>();
-            list2.Add(new RestoreNodeResInAction
+            var restoreActions = Context.Find<List<IRestoreAction>>();
+            restoreActions.Add(new RestoreNodeResInAction
             {
-                List = aa.ToList()
+                List = nodeResIns.ToList()
             });
 
-            return l;
+            return nodes;
         }
 
     }
