@@ -87,9 +87,9 @@ namespace Beldevo.Brabetra.JTP.Screen
             if (PackFormat == 2)
             {
                 TiffSave save2 = _imageUtils.CreateTIF(strFmpName + ".tif", CompressMode.LZW);
-                object obj2 = _imageUtils.Scale8b(75f, 75f, 13, save2);
-                obj2 = _imageUtils.Mono2Gray256(obj2, 120);
-                save = new DotBranch(save, (IRipDotSave)obj2);
+                object thumbnail = _imageUtils.Scale8b(75f, 75f, 13, save2);
+                thumbnail = _imageUtils.Mono2Gray256(thumbnail, 120);
+                save = new DotBranch(save, (IRipDotSave)thumbnail);
                 save = (IRipDotSave)_imageUtils.Image32b28b(save);
 
             }
@@ -216,9 +216,9 @@ namespace Beldevo.Brabetra.JTP.Screen
             if (PackFormat == 2)
             {
                 TiffSave save2 = _imageUtils.CreateTIF(strFmpName + ".tif", CompressMode.LZW);
-                object obj2 = _imageUtils.Scale8b(75f, 75f, 13, save2);
-                obj2 = _imageUtils.Mono2Gray256(obj2, 120);
-                save = new DotBranch(save, (IRipDotSave)obj2);
+                object thumbnail = _imageUtils.Scale8b(75f, 75f, 13, save2);
+                thumbnail = _imageUtils.Mono2Gray256(thumbnail, 120);
+                save = new DotBranch(save, (IRipDotSave)thumbnail);
                 save = (IRipDotSave)_imageUtils.Image32b28b(save);
 
             }
