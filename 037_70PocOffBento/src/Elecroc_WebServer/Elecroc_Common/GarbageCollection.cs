@@ -327,16 +327,16 @@ namespace Beldevo.Brabetra.Util
                     {
                         if (file.bDir)
                         {
-                            string str1 = string.Format("Num{0}", dirNum);
-                            string str2 = string.Format("{0}|{1}", file.strFileName, file.lLastWriteTime);
-                            iniAutoTrashFile.Add("DirList", str1, str2);
+                            string key = string.Format("Num{0}", dirNum);
+                            string value = string.Format("{0}|{1}", file.strFileName, file.lLastWriteTime);
+                            iniAutoTrashFile.Add("DirList", key, value);
                             dirNum += 1;
                         }
                         else
                         {
-                            string str1 = string.Format("Num{0}", fileNum);
-                            string str2 = string.Format("{0}|{1}", file.strFileName, file.lLastWriteTime);
-                            iniAutoTrashFile.Add("FileList", str1, str2);
+                            string key = string.Format("Num{0}", fileNum);
+                            string value = string.Format("{0}|{1}", file.strFileName, file.lLastWriteTime);
+                            iniAutoTrashFile.Add("FileList", key, value);
                             fileNum += 1;
                         }
                     }
