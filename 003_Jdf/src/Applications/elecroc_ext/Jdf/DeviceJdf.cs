@@ -270,11 +270,11 @@ namespace Beldevo.Brabetra.Jdf {
                 base.WriteLine(writer, "[AutoNumber_NumberSet]");
                 XmlNodeList nodeList = xmlNode.ChildNodes;
                 int index = 0;
-                string str2;
+                string line;
                 foreach (XmlElement element in nodeList) {
-                    str2 = string.Format("NumberParams{0}=", index);
-                    str2 = str2 + GetAttrString(element, "NumberParams=");
-                    base.WriteLine(writer, str2);
+                    line = string.Format("NumberParams{0}=", index);
+                    line = line + GetAttrString(element, "NumberParams=");
+                    base.WriteLine(writer, line);
                     index++;
                 }
             }
