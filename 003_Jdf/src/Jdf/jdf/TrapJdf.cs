@@ -387,12 +387,12 @@ namespace Beldevo.Brabetra.Jdf
             {
                 writer.WriteLine("[AutoNumber_NumberSet]");
                 int i = 0;
-                string str2;
+                string line;
                 foreach (XmlElement elem in xmlNode.ChildNodes)
                 {
-                    str2 = string.Format("NumberParams{0}=", i);
-                    str2 += GetAttrString(elem, "NumberParams=");
-                    writer.WriteLine(str2);
+                    line = string.Format("NumberParams{0}=", i);
+                    line += GetAttrString(elem, "NumberParams=");
+                    writer.WriteLine(line);
                     i++;
                 }
             }
