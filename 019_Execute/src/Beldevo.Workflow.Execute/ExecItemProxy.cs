@@ -23,9 +23,9 @@ public ExecItem_persist(IExecItem next)
 
 public ExecItem_persist(System.IO.Stream s, System.Runtime.Serialization.IFormatter f)
 {
-	ExecItem_load bloak = new ExecItem_load(this, s, f);
-	_inner = bloak;
-	InitLoad(bloak);
+	ExecItem_load loader = new ExecItem_load(this, s, f);
+	_inner = loader;
+	InitLoad(loader);
 	Saving = new ExecItem_save(null);
 }
 
