@@ -24,9 +24,9 @@ public Execution_persist(IExecution next)
 
 public Execution_persist(System.IO.Stream s, System.Runtime.Serialization.IFormatter f)
 {
-	Execution_load bloak = new Execution_load(this, s, f);
-	_inner = bloak;
-	InitLoad(bloak);
+	Execution_load loader = new Execution_load(this, s, f);
+	_inner = loader;
+	InitLoad(loader);
 	Saving = new Execution_save(null);
 }
 
