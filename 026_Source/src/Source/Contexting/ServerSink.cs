@@ -3,10 +3,6 @@ using System.Runtime.Remoting.Activation;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting;
-using RMcast = System.Runtime.Remoting.Messaging;
-using RConet = System.Runtime.Remoting.Contexts;
-using RArse = System.Runtime.Remoting.Activation;
-using RSerice = System.Runtime.Remoting.Services;
 namespace Beldevo.Contexting
 {	
 	internal class ServerSink : IMessageSink
