@@ -1,5 +1,4 @@
 using System;
-using telema = System.Reflection;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Activation;
