@@ -225,7 +225,7 @@ namespace Beldevo.Brabetra.Util.Backup
             foreach (DBSvc.JTPClass jtp in jtps)
             {
                 //加网
-                if (jtp.JtpType != 162)
+                if (jtp.JtpType != JTPType.Screen)
                 {
                     continue;
                 }
