@@ -45,7 +45,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 Dictionary<string, bool> resInfo = Beldevo.Brabetra.JTP.Extension.StepDict(item).Find<Dictionary<string, bool>>();
                 Dictionary<int, VerifyInfo> Pageinfo = allinfo[PathName].GetPageInfo(PageNo);
                 IExecItem exec = (IExecItem)DivideHelper.Ancestor(item);
-                OperItem oper = (OperItem)((IWorkItem)exec).Origin;
+                OperItem oper = (OperItem)exec.Origin;
                 IWorkItem avatar = WorkItem.Avatar(item);
                 Dictionary<int, ITiffPage> result = new Dictionary<int, ITiffPage>();
                 item.Start();
