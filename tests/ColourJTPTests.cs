@@ -75,7 +75,7 @@ namespace Brabetra.Tests
         public double Ink_C, Ink_K, NoInk_C, NoInk_K;
     }
 
-    // Issue 11's JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 15, ink-saving report 240
+    // The colour, ink, trapping and preflight JTPs: PDF Color 54, PDF Ink 34, DropResolution 64, Trap 18, Preflight 15, ink-saving report 240
     public class ColourJTPTests
     {
         // commits PDF files to a node and waits for the process

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    // The rules under issue 11's JTPs: their tickets, the message types of the engines' codes, preflight's worst result
+    // The rules under the colour, ink, trapping and preflight JTPs: their tickets, the message types of the engines' codes, preflight's worst result
     public class ColourRuleTests
     {
         // a node's parameters: the JTP's parameter file (as the start registered it) with changes

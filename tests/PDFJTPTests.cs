@@ -55,7 +55,7 @@ namespace Brabetra.Tests
         }
     }
 
-    // Issue 10's JTPs: MergePDF 42, PDFTools 19, PDFModify 22, Pdf2Eps 43, DoubleBurn 20, imposition 9
+    // The PDF JTPs: MergePDF 42, PDFTools 19, PDFModify 22, Pdf2Eps 43, DoubleBurn 20, imposition 9
     public class PDFJTPTests
     {
         internal static Beldevo.Brabetra.DB.Process RunPages(ServerProcess server, int node, params string[] files)

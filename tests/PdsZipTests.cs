@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    public class Part059Tests
+    public class PdsZipTests
     {
         [Fact]
         public void Pds_RoundTripsWithPassword_WrongPasswordReturnsMinusOne()

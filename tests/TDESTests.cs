@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    public class Part069Tests
+    public class TDESTests
     {
         [Fact]
         public void TDES_RoundTrips_AndLeavesNonCipherTextAsItIs()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    public class Part047Tests
+    public class TransferCurveTests
     {
         [Theory]
         [InlineData(0, true, new float[] { 0, 50, 100 }, new float[] { 0, 75, 100 }, new float[] { 20, 50 }, new float[] { 36, 75 })]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    public class Part066Tests
+    public class NamingRuleTests
     {
         [Fact]
         public void NamingRuleSpi_ParsesThroughConfiguredRule_AndAnswersNullWithoutOne()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Brabetra.Tests
 {
-    public class Part053Tests
+    public class PDFMarkTests
     {
         [Theory]
         [InlineData("", 1)]
