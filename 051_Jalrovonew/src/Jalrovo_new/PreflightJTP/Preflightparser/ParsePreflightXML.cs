@@ -15,101 +15,101 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
             if (Value.Equals(string.Empty)) return Resource.XML_NONE;
             switch (ID)
             {
-                case (uint)PreflightParameter.PF_INFO_BLANKPAGE:
+                case PreflightParameter.PF_INFO_BLANKPAGE:
                     return Resource.XML_CONTAIN_BLANK;
-                case (uint)PreflightParameter.PF_INFO_MULTILAYER:
+                case PreflightParameter.PF_INFO_MULTILAYER:
                     return Resource.XML_CONTAIN_LAYERS;
-                case (uint)PreflightParameter.PF_INFO_DOCENCODETYPE:
+                case PreflightParameter.PF_INFO_DOCENCODETYPE:
                     return TranslateEncodeType(Value);
-                case (uint)PreflightParameter.PF_INFO_LINELESSTHAN:
+                case PreflightParameter.PF_INFO_LINELESSTHAN:
                     return Value.Replace("Minimal line weight=", Resource.XML_MINLINEWEIGHT) + Resource.XML_POINT;
-                case (uint)PreflightParameter.PF_INFO_LINELTSEPEMT:
+                case PreflightParameter.PF_INFO_LINELTSEPEMT:
                     return TranslateSepNum(Value).Replace("Line weight=", Resource.XML_LINEWEIGHT);
-                case (uint)PreflightParameter.PF_INFO_NODESMORETHAN:
+                case PreflightParameter.PF_INFO_NODESMORETHAN:
                     return Value.Replace("Max nodes=", Resource.XML_MAXNODES);
-                case (uint)PreflightParameter.PF_INFO_PAGESIZE:
+                case PreflightParameter.PF_INFO_PAGESIZE:
                     return TranslatePageSize(Value);
-                case (uint)PreflightParameter.PF_INFO_INDEXEDUSED:
+                case PreflightParameter.PF_INFO_INDEXEDUSED:
                     return TranslateIndexINFO(Value);
-                case (uint)PreflightParameter.PF_INFO_INKCOVERAGEHT:
+                case PreflightParameter.PF_INFO_INKCOVERAGEHT:
                     return Value.Replace("Max ink coverage=", Resource.XML_MAXINKCOVERAGE);
-                case (uint)PreflightParameter.PF_INFO_TOTALSEPMT:
+                case PreflightParameter.PF_INFO_TOTALSEPMT:
                     return Value.Replace("Actual separation number=", Resource.XML_ACTUALSEPNUM);
 
-                case (uint)PreflightParameter.PF_INFO_RGBUSED:
-                case (uint)PreflightParameter.PF_INFO_CALGRAYRGBUSED:
-                case (uint)PreflightParameter.PF_INFO_LABUSED:
-                case (uint)PreflightParameter.PF_INFO_ICCBASEDUSED:
-                case (uint)PreflightParameter.PF_INFO_NCHANNELUSED:
+                case PreflightParameter.PF_INFO_RGBUSED:
+                case PreflightParameter.PF_INFO_CALGRAYRGBUSED:
+                case PreflightParameter.PF_INFO_LABUSED:
+                case PreflightParameter.PF_INFO_ICCBASEDUSED:
+                case PreflightParameter.PF_INFO_NCHANNELUSED:
                     return TranslateToF(Value);
-                case (uint)PreflightParameter.PF_INFO_TEXTCHARUSEICC:
+                case PreflightParameter.PF_INFO_TEXTCHARUSEICC:
                     return TranslateToTag(Value);
-                case (uint)PreflightParameter.PF_INFO_SPOTCOLORUSED:
-                case (uint)PreflightParameter.PF_INFO_SPOTALTNOTGCMYK:
-                case (uint)PreflightParameter.PF_INFO_PANTONESUFXNOT:
+                case PreflightParameter.PF_INFO_SPOTCOLORUSED:
+                case PreflightParameter.PF_INFO_SPOTALTNOTGCMYK:
+                case PreflightParameter.PF_INFO_PANTONESUFXNOT:
                     return TranslateSpot(Value, false);
-                case (uint)PreflightParameter.PF_INFO_EXISTAMBSPOT:
+                case PreflightParameter.PF_INFO_EXISTAMBSPOT:
                     return TranslateSpot(Value, true);
-                case (uint)PreflightParameter.PF_INFO_PATTERNUSED:
+                case PreflightParameter.PF_INFO_PATTERNUSED:
                     return Resource.XML_CONTAIN_PATTERNFILL;
-                case (uint)PreflightParameter.PF_INFO_ROTATEDNOT90T:
-                case (uint)PreflightParameter.PF_INFO_SKEWED:
-                case (uint)PreflightParameter.PF_INFO_FLIPPED:
-                case (uint)PreflightParameter.PF_INFO_XYSCALEDSAME:
+                case PreflightParameter.PF_INFO_ROTATEDNOT90T:
+                case PreflightParameter.PF_INFO_SKEWED:
+                case PreflightParameter.PF_INFO_FLIPPED:
+                case PreflightParameter.PF_INFO_XYSCALEDSAME:
 
-                case (uint)PreflightParameter.PF_INFO_CONTONERESBELOW:
-                case (uint)PreflightParameter.PF_INFO_CONTONERESABOVE:
-                case (uint)PreflightParameter.PF_INFO_MONORESBELOW:
-                case (uint)PreflightParameter.PF_INFO_MONORESABOVE:
-                case (uint)PreflightParameter.PF_INFO_USE16BITS:
-                case (uint)PreflightParameter.PF_INFO_USEOPI:
-                case (uint)PreflightParameter.PF_INFO_CONTONECOMRESS:
-                case (uint)PreflightParameter.PF_INFO_MONOCOMPRESS:
-                case (uint)PreflightParameter.PF_INFO_JPEGQFHT:
-                case (uint)PreflightParameter.PF_INFO_USEICCBASED:
+                case PreflightParameter.PF_INFO_CONTONERESBELOW:
+                case PreflightParameter.PF_INFO_CONTONERESABOVE:
+                case PreflightParameter.PF_INFO_MONORESBELOW:
+                case PreflightParameter.PF_INFO_MONORESABOVE:
+                case PreflightParameter.PF_INFO_USE16BITS:
+                case PreflightParameter.PF_INFO_USEOPI:
+                case PreflightParameter.PF_INFO_CONTONECOMRESS:
+                case PreflightParameter.PF_INFO_MONOCOMPRESS:
+                case PreflightParameter.PF_INFO_JPEGQFHT:
+                case PreflightParameter.PF_INFO_USEICCBASED:
                     return TranslateImageINFO(Value);
-                case (uint)PreflightParameter.PF_INFO_EXISTSHADING:
+                case PreflightParameter.PF_INFO_EXISTSHADING:
                     return Resource.XML_CONTAIN_SMOOTHSHADING;
 
-                case (uint)PreflightParameter.PF_INFO_TRUETYPEUSED:
-                case (uint)PreflightParameter.PF_INFO_TYPE1USED:
-                case (uint)PreflightParameter.PF_INFO_TYPE3USED:
-                case (uint)PreflightParameter.PF_INFO_DBYTEFONTUSED:
-                case (uint)PreflightParameter.PF_INFO_MMFONTUSED:
-                case (uint)PreflightParameter.PF_INFO_FONTNOTEMBEDDED:
-                case (uint)PreflightParameter.PF_INFO_EMBEDSUBSET:
+                case PreflightParameter.PF_INFO_TRUETYPEUSED:
+                case PreflightParameter.PF_INFO_TYPE1USED:
+                case PreflightParameter.PF_INFO_TYPE3USED:
+                case PreflightParameter.PF_INFO_DBYTEFONTUSED:
+                case PreflightParameter.PF_INFO_MMFONTUSED:
+                case PreflightParameter.PF_INFO_FONTNOTEMBEDDED:
+                case PreflightParameter.PF_INFO_EMBEDSUBSET:
                     return Value.Replace("Font name=", Resource.XML_FONTNAME);
 
-                case (uint)PreflightParameter.PF_INFO_TEXTSMALLER:
+                case PreflightParameter.PF_INFO_TEXTSMALLER:
                     return Value.Replace("Minimal text size=", Resource.XML_MINTEXTSIZE) + Resource.XML_POINT;
-                case (uint)PreflightParameter.PF_INFO_TEXTSTSEPEMT:
+                case PreflightParameter.PF_INFO_TEXTSTSEPEMT:
                     return TranslateSepNum(Value).Replace("Text size=", Resource.XML_TEXTSIZE);
-                case (uint)PreflightParameter.PF_INFO_BLACKCHARNOTOP:
-                case (uint)PreflightParameter.PF_INFO_WHITECHARNOTKT:
-                case (uint)PreflightParameter.PF_INFO_TEXTINVISIBLE:
+                case PreflightParameter.PF_INFO_BLACKCHARNOTOP:
+                case PreflightParameter.PF_INFO_WHITECHARNOTKT:
+                case PreflightParameter.PF_INFO_TEXTINVISIBLE:
 
-                case (uint)PreflightParameter.PF_INFO_HTUSED:
-                case (uint)PreflightParameter.PF_INFO_TRUSED:
-                case (uint)PreflightParameter.PF_INFO_BGUSED:
-                case (uint)PreflightParameter.PF_INFO_UCRUSED:
-                case (uint)PreflightParameter.PF_INFO_SPECIFICRI:
+                case PreflightParameter.PF_INFO_HTUSED:
+                case PreflightParameter.PF_INFO_TRUSED:
+                case PreflightParameter.PF_INFO_BGUSED:
+                case PreflightParameter.PF_INFO_UCRUSED:
+                case PreflightParameter.PF_INFO_SPECIFICRI:
                     return TranslateToF(Value);
-                case (uint)PreflightParameter.PF_INFO_RIUSED:
+                case PreflightParameter.PF_INFO_RIUSED:
                     return Value.Replace("Rendering intent", Resource.XML_RI);
-                case (uint)PreflightParameter.PF_INFO_EXISTTRANS:
+                case PreflightParameter.PF_INFO_EXISTTRANS:
                     return Value.Replace("Transparent elements have been found; Blending Color Space:", Resource.XML_CONTAIN_TRANSPARENTELEMENT);
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS1:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS2:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS3:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS4:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS5:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS6:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS7:
-                case (uint)PreflightParameter.PF_INFO_FONTNAMEIS8:
+                case PreflightParameter.PF_INFO_FONTNAMEIS1:
+                case PreflightParameter.PF_INFO_FONTNAMEIS2:
+                case PreflightParameter.PF_INFO_FONTNAMEIS3:
+                case PreflightParameter.PF_INFO_FONTNAMEIS4:
+                case PreflightParameter.PF_INFO_FONTNAMEIS5:
+                case PreflightParameter.PF_INFO_FONTNAMEIS6:
+                case PreflightParameter.PF_INFO_FONTNAMEIS7:
+                case PreflightParameter.PF_INFO_FONTNAMEIS8:
                     return Value.Replace("used", Resource.XML_USED);
-                case (uint)PreflightParameter.PF_INFO_OVERPRINTEDSPOT:
+                case PreflightParameter.PF_INFO_OVERPRINTEDSPOT:
                     return Resource.XML_OVERPRINTEDSPOTFILLS;
-                case (uint)PreflightParameter.PF_INFO_TRANSPARENTSPOT:
+                case PreflightParameter.PF_INFO_TRANSPARENTSPOT:
                     return Resource.XML_TRANSPARENTSPOTFILLS;
                 default:
                     return Value;
@@ -245,7 +245,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
                     elem.SetAttribute("PDFValue",TranslatePreflightXMLValue(inx,
                         elem.GetAttribute("PDFValue")));
                     //Translate PrelightRule
-                    if (inx >= (uint)PreflightParameter.PF_INFO_FONTNAMEIS1 && inx <= (uint)PreflightParameter.PF_INFO_FONTNAMEIS8)
+                    if (inx >= PreflightParameter.PF_INFO_FONTNAMEIS1 && inx <= PreflightParameter.PF_INFO_FONTNAMEIS8)
                     {
                         elem.SetAttribute("PrelightRule", TranslateFontname(elem.GetAttribute("PrelightRule")));
                     }
@@ -254,8 +254,8 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
                         elem.SetAttribute("PrelightRule", param.TicketDict.GetErrorInfoFromErrorID(inx));
                     }
                 }
-                ShiftPreflihtXMLNode(doc, xmlColor, xmlPage, new uint[]{(uint)PreflightParameter.PF_INFO_OVERPRINTEDSPOT,
-                (uint)PreflightParameter.PF_INFO_TRANSPARENTSPOT });
+                ShiftPreflihtXMLNode(doc, xmlColor, xmlPage, new uint[]{PreflightParameter.PF_INFO_OVERPRINTEDSPOT,
+                PreflightParameter.PF_INFO_TRANSPARENTSPOT });
 
                 XmlElement root = (XmlElement)(doc.SelectSingleNode("./PreflightReport"));
                 XmlElement e = doc.CreateElement("PreflightInfo");
