@@ -14,7 +14,7 @@ namespace Beldevo.Brabetra.Jdf
         {
             ExtPoint.InitCall(() =>
             {
-                var keyedPackager = (Beldevo.Collections.IKeyedPackager<int, JdfWrapper>)hub.Find<Collections.IKeyedPackager<int, JdfWrapper>>();
+                var keyedPackager = hub.Find<Collections.IKeyedPackager<int, JdfWrapper>>();
                 if (keyedPackager == null) return false;
                 keyedPackager.Register(40, new DataExportJdf());
                 return true;

@@ -11,7 +11,7 @@ namespace Beldevo.Brabetra.Jdf {
     class PDFMarginClipJdf : JdfWrapper {
         static void ExtMain(Collections.IKeyedFactory<Type, object> hub) {
             ExtPoint.InitCall(() => {
-                var keyedPackager = (Beldevo.Collections.IKeyedPackager<int, JdfWrapper>)hub.Find<Collections.IKeyedPackager<int, JdfWrapper>>();
+                var keyedPackager = hub.Find<Collections.IKeyedPackager<int, JdfWrapper>>();
                 if (keyedPackager == null) return false;
                 keyedPackager.Register(22, new PDFMarginClipJdf());
                 return true;

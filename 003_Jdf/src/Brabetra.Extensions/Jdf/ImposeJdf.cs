@@ -87,10 +87,10 @@ namespace Beldevo.Brabetra.Jdf
             INIFileAccessor iniReader = new INIFileAccessor(reader);
             try
             {
-                var pool = (XmlElement)GetChildNode(root, "ResourcePool");
+                var pool = GetChildNode(root, "ResourcePool");
                 Hashtable table = null;
 
-                var paramNode = (XmlElement)GetChildNode(pool, "FZ_AutoImpositionParams");
+                var paramNode = GetChildNode(pool, "FZ_AutoImpositionParams");
                 table = iniReader.GetSection("FZ_AutoImposition");
                 SaveAttributes(paramNode, table);
                 paramNode.SetAttribute("FZ_ImpositionLengthUnit", "mm");
@@ -98,32 +98,32 @@ namespace Beldevo.Brabetra.Jdf
                 paramNode.SetAttribute("FZ_CustomMarkPath", getCustomMarksPath());
 
                 //模板列表
-                var tmplist = (XmlElement)GetChildNode(paramNode, "FZ_TemplateList");
+                var tmplist = GetChildNode(paramNode, "FZ_TemplateList");
                 table = iniReader.GetSection("FZ_Template");
                 SaveTemplateList(tmplist, table);
 
                 //出血量
-                var creep = (XmlElement)GetChildNode(paramNode, "FZ_Bleed");
+                var creep = GetChildNode(paramNode, "FZ_Bleed");
                 table = iniReader.GetSection("FZ_Bleed");
                 SaveAttributes(creep, table);
 
                 //拖稍量
-                var dragTail = (XmlElement)GetChildNode(paramNode, "FZ_Creep");
+                var dragTail = GetChildNode(paramNode, "FZ_Creep");
                 table = iniReader.GetSection("FZ_Creep");
                 SaveAttributes(dragTail, table);
 
                 //拉版区
-                var locate = (XmlElement)GetChildNode(paramNode, "FZ_Location");
+                var locate = GetChildNode(paramNode, "FZ_Location");
                 table = iniReader.GetSection("FZ_Location");
                 SaveAttributes(locate, table);
 
                 //定制标记池
-                var customPool = (XmlElement)GetChildNode(paramNode, "FZ_CustomMarkPool");
+                var customPool = GetChildNode(paramNode, "FZ_CustomMarkPool");
                 table = iniReader.GetSection("FZ_CustomMark");
                 SaveAttributes(customPool, table);
 
                 //命名规则
-                var naming = (XmlElement)GetChildNode(paramNode, "FZ_Naming");
+                var naming = GetChildNode(paramNode, "FZ_Naming");
                 table = iniReader.GetSection("FZ_Naming");
                 SaveAttributes(naming, table);
 
@@ -241,7 +241,7 @@ namespace Beldevo.Brabetra.Jdf
             {
                 foreach (PageFile mk in ResourceExtension.LoadByType(ctx, ResourceKind.InsPlugScene))
                 {
-                    var m = ((ConcreteRes<PagePDFInfo>)mk).CopyInfo();
+                    var m = mk.CopyInfo();
                     var doc = root.OwnerDocument;
 
                     var mark = doc.CreateElement("Mark");

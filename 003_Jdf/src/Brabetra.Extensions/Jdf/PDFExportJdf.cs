@@ -77,10 +77,10 @@ namespace Beldevo.Brabetra.Jdf
             INIFileAccessor iniReader = new INIFileAccessor(reader);
             try
             {
-                var pool = (XmlElement)GetChildNode(root, "ResourcePool");
+                var pool = GetChildNode(root, "ResourcePool");
                 Hashtable table = null;
 
-                var paramNode = (XmlElement)GetChildNode(pool, "ExportRealmParams");
+                var paramNode = GetChildNode(pool, "ExportRealmParams");
                 table = iniReader.GetSection("ExportRealm");
                 SaveAttributes(paramNode, table);
             }

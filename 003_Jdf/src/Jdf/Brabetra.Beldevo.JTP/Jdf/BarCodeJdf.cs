@@ -149,22 +149,22 @@ namespace Beldevo.Brabetra.Jdf
             XmlElement output = jdfDoc.CreateRunlist("out_Page", "unavailable", "output");
             output.SetAttribute("ProcessUsage", "Document");
             output.SetAttribute("CombinedProcessType", "Ripping");
-            IResourceJDFHandler pdfHandler = handlers.Make((int)ResType.PDFFile);
+            IResourceJDFHandler pdfHandler = handlers.Make(ResType.PDFFile);
             foreach (var item in res)
             {
                 switch (item.ResType)
                 {
-                    case (int)ResType.Surface:
+                    case ResType.Surface:
                         this.PrepareSurfaceJdf(jdfDoc.Root, item);
                         break;
-                    case (int)ResType.PagePDF:
+                    case ResType.PagePDF:
                         {
                             var allPagePdfInfos = item.DependBy();
                             this.PrepareJdf(jdfDoc.Root, allPagePdfInfos, item.ID);
                             break;
                         }
-                    case (int)ResType.PDFFile:
-                    case (int)ResType.PaperFile:
+                    case ResType.PDFFile:
+                    case ResType.PaperFile:
                         pdfHandler.WriteJDF(jdfDoc.Root, new List<IResource>(){item});
                         break;
                     default:

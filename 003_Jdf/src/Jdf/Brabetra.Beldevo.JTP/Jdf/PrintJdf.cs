@@ -216,7 +216,7 @@ namespace Beldevo.Brabetra.Jdf
 
             for (int i = 0; i < num; ++i)
             {
-                XmlElement child = (XmlElement)parentNode.OwnerDocument.CreateElement("SeparationSpec");
+                XmlElement child = parentNode.OwnerDocument.CreateElement("SeparationSpec");
                 string SeparationSpecStr = (string)table["SeparationSpec" + i];
                 child.SetAttribute("SeparationName", SeparationSpecStr);
                 parentNode.AppendChild(child);

@@ -67,7 +67,7 @@ public class InxAccessor
 			}
 			foreach (InxFile inx in res)
 			{
-				CreateElement(runList, inx as InxFile, pageRange, spitPage, Fz_StartNum);
+				CreateElement(runList, inx, pageRange, spitPage, Fz_StartNum);
 			}
 		}
 

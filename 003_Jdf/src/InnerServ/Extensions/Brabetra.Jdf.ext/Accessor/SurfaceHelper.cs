@@ -59,8 +59,8 @@ namespace Beldevo.Brabetra.Jdf.Accessor
 
         private static PageFile CreateProcessMark(string name, XmlElement e, XmlElement layElem, DBContext ctx)
         {
-            PageFile page = ctx.LoadOrCreate<PageFile>((byte)ResType.JDFCorpID, name);
-            if (page.ResType != (byte)ResType.JDFCorpID)
+            PageFile page = ctx.LoadOrCreate<PageFile>(ResType.JDFCorpID, name);
+            if (page.ResType != ResType.JDFCorpID)
                 return page;
 
             XmlNodeList sepList = layElem.SelectNodes("SeparationSpec");
@@ -133,7 +133,7 @@ namespace Beldevo.Brabetra.Jdf.Accessor
                     { }
                 }
                 string name = Surface.BuildName(resNodeID, nodeID, sigNo, sheetNo, bBack);
-                var surface = ctx.LoadOrCreate<Surface>((byte)ResType.Sheet, name);
+                var surface = ctx.LoadOrCreate<Surface>(ResType.Sheet, name);
                 string fileName = GenDisplayName(NameFormat, GetFristFileName(jdf, ctx), jobID, nodeID, sigNo, sheetNo, side, bBack);
                 if (fileName.Length == 0)
                 {

@@ -92,50 +92,50 @@ namespace Beldevo.Brabetra.Jdf
                 XmlElement resRoot = GetChildNode(root, "ResourcePool");
                 Hashtable Table = null;
                 XmlElement jdfRoot = GetChildNode(root, "JDF");
-                Table = (Hashtable)iniAccessor.GetSection("JDF");
+                Table = iniAccessor.GetSection("JDF");
                 //基本参数
                 XmlElement BasicSetNode = GetCurrentChildNode(root, "JTPParams_BasicSet");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_BasicSet");
+                Table = iniAccessor.GetSection("JTPParams_BasicSet");
                 SaveAttributes(BasicSetNode, Table);
                 //光栅化参数
                 XmlElement RipNode = GetCurrentChildNode(root, "JTPParams_Rip");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_Rip");
+                Table = iniAccessor.GetSection("JTPParams_Rip");
                 SaveAttributes(RipNode, Table);
                 //图像处理参数
                 XmlElement ImageNode = GetCurrentChildNode(root, "JTPParams_Image");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_Image");
+                Table = iniAccessor.GetSection("JTPParams_Image");
                 SaveAttributes(ImageNode, Table);
                 //封面参数
                 XmlElement CoverNode = GetCurrentChildNode(root, "Konica_Covers");
-                Table = (Hashtable)iniAccessor.GetSection("Konica_Covers");
+                Table = iniAccessor.GetSection("Konica_Covers");
                 SaveAttributes(CoverNode, Table);
-                Table = (Hashtable)iniAccessor.GetSection("Konica_SubCovers");
+                Table = iniAccessor.GetSection("Konica_SubCovers");
                 SaveCoverListAttributes(CoverNode, Table);
                 //高级参数
                 XmlElement AdvancedNode = GetCurrentChildNode(root, "JTPParams_Advanced");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_Advanced");
+                Table = iniAccessor.GetSection("JTPParams_Advanced");
                 SaveAttributes(AdvancedNode, Table);
-                Table = (Hashtable)iniAccessor.GetSection("ADVANCED_SubSection"); 
+                Table = iniAccessor.GetSection("ADVANCED_SubSection"); 
                 SaveOutputMarkListAttributes(AdvancedNode, Table);
 
                 //自动编号
                 XmlElement AutoNumberNode = GetCurrentChildNode(root, "JTPParams_AutoNumber");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_AutoNumber");
+                Table = iniAccessor.GetSection("JTPParams_AutoNumber");
                 SaveAttributes(AutoNumberNode, Table);
                 XmlElement NumberListNode = GetChildNode(AutoNumberNode, "AutoNumber_NumberSet");
-                Table = (Hashtable)iniAccessor.GetSection("AutoNumber_NumberSet");
+                Table = iniAccessor.GetSection("AutoNumber_NumberSet");
                 SaveNumberListAttributes(NumberListNode, Table);
                //颜色修正
                 XmlElement ColorCorrectNode = GetCurrentChildNode(root, "JTPParams_ColorCorrection");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_ColorCorrection");
+                Table = iniAccessor.GetSection("JTPParams_ColorCorrection");
                 SaveAttributes(ColorCorrectNode, Table);
                 //拼版方案
                 XmlElement LayoutplanNode = GetCurrentChildNode(root, "JTPParams_LayoutPlan");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_LayoutPlan");
+                Table = iniAccessor.GetSection("JTPParams_LayoutPlan");
                 SaveAttributes(LayoutplanNode, Table);
                 //设备选择
                 XmlElement DeviceSetNode = GetCurrentChildNode(root, "JTPParams_DeviceSelect");
-                Table = (Hashtable)iniAccessor.GetSection("JTPParams_DeviceSelect");
+                Table = iniAccessor.GetSection("JTPParams_DeviceSelect");
                 SaveAttributes(DeviceSetNode, Table);
             }
             finally

@@ -73,13 +73,13 @@ namespace Beldevo.Brabetra.Jdf
                 Hashtable Table = null;
 
                 XmlElement ParamNode = GetChildNode(resRoot, "PDFToolsParams");
-                Table = (Hashtable)iniAccessor.GetSection("PDFTools");
+                Table = iniAccessor.GetSection("PDFTools");
                 SaveAttributes(ParamNode, Table);
 
                 Section = "PCSpotColorParams";
                 XmlElement SpotColorNode = GetChildNode(ParamNode, Section);
 
-                Table = (Hashtable)iniAccessor.GetSection(Section);
+                Table = iniAccessor.GetSection(Section);
                 SaveAttributes(SpotColorNode, Table);
                 int i = int.Parse(iniAccessor.GetValue("PCSpotColorParams", "SpotColorCount"));
                 XmlNodeList oldList = SpotColorNode.SelectNodes("PCSpotColor");
@@ -89,13 +89,13 @@ namespace Beldevo.Brabetra.Jdf
                 {
                     XmlElement child = SpotColorNode.OwnerDocument.CreateElement("PCSpotColor");
                     SpotColorNode.AppendChild(child);
-                    Table = (Hashtable)iniAccessor.GetSection("PCSpotColor" + j);
+                    Table = iniAccessor.GetSection("PCSpotColor" + j);
                     SaveAttributes(child, Table);
                 }
 
                 Section = "PCSpotColorGraphicsParams";
                 XmlElement GraphicsNode = GetChildNode(ParamNode, Section);
-                Table = (Hashtable)iniAccessor.GetSection(Section);
+                Table = iniAccessor.GetSection(Section);
                 SaveAttributes(GraphicsNode, Table);
                 i = int.Parse(iniAccessor.GetValue("PCSpotColorGraphicsParams", "SpotColorCCount"));
                 oldList = GraphicsNode.SelectNodes("PCSpotColorGraphics");
@@ -105,7 +105,7 @@ namespace Beldevo.Brabetra.Jdf
                 {
                     XmlElement child = SpotColorNode.OwnerDocument.CreateElement("PCSpotColorGraphics");
                     GraphicsNode.AppendChild(child);
-                    Table = (Hashtable)iniAccessor.GetSection("PCSpotColorGraphics" + j);
+                    Table = iniAccessor.GetSection("PCSpotColorGraphics" + j);
                     SaveAttributes(child, Table);
                 }
 
