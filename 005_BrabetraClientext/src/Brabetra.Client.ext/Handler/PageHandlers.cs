@@ -18,9 +18,9 @@ namespace Beldevo.Brabetra.Client.ResHandlers
                 var hander = ExtPoint.Services.Find<IKeyedPackager<int, IResourceInfoHandler>>();
                 if (hander == null) return false;
                 var h = new InfoHandler();
-                hander.Register((int)ResType.PageFile, h);
-                hander.Register((int)ResType.TrapFile, h);
-                hander.Register((int)ResType.PageFileAux, new InfoHandler2());
+                hander.Register(ResType.PageFile, h);
+                hander.Register(ResType.TrapFile, h);
+                hander.Register(ResType.PageFileAux, new InfoHandler2());
                 return true;
             });
         }

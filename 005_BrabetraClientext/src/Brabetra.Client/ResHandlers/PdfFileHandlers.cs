@@ -13,7 +13,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers {
 				var find = ExtPoint.Services.Find<Beldevo.Collections.IKeyedPackager<int, IResourceInfoHandler>>();
 				if (find == null)
 					return false;
-				find.Register((int)ResType.PDFFile, new PdfFileInfoHandler());
+				find.Register(ResType.PDFFile, new PdfFileInfoHandler());
 				return true;
 			});
 		}
@@ -33,7 +33,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers {
 
 			public IEnumerable<IResource> Children(IResource res) {
 				var pdf = (PDFFile)res;
-				return ((System.Collections.IEnumerable)pdf.Pages).Cast<IResource>();
+				return pdf.Pages.Cast<IResource>();
 			}
 
 			public IEnumerable<T> Sort<T>(IEnumerable<T> res, ResSortType type, bool descent) where T : IResSortBox {

@@ -93,14 +93,14 @@ namespace Beldevo.Brabetra.JTP
         public static void LoadXml(this JTPClass obj, Stream s)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             jdf.XMLLoc = obj.XMLLoc;
             jdf.ReadJdf(s, LoadParamFile(obj.XmlPathName));
         }
         public static void SaveXml(this JTPClass obj, Stream s)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             XmlElement doc = jdf.CreateMinimal();
             jdf.WriteJdf(s, doc);
             doc.OwnerDocument.Save(obj.XmlPathName);
@@ -108,14 +108,14 @@ namespace Beldevo.Brabetra.JTP
         public static string LoadXml(this JTPClass obj)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             jdf.XMLLoc = obj.XmlPathName;
             return jdf.ReadJdf(LoadParamFile(obj.XmlPathName));
         }
         public static void SaveXml(this JTPClass obj, string s)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             XmlElement doc = jdf.CreateMinimal();
             jdf.WriteJdf(s, doc);
             doc.OwnerDocument.Save(obj.XmlPathName);
@@ -145,7 +145,7 @@ namespace Beldevo.Brabetra.JTP
         public static void LoadTplXml(this JTPClass obj, Stream s, string tplName)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             if (tplName == "initial")
             {
                 jdf.ReadJdf(s, LoadParamFile(obj.InitialTPLXmlPathName()));
@@ -158,7 +158,7 @@ namespace Beldevo.Brabetra.JTP
         public static string LoadTplXml(this JTPClass obj, string tplName)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             if (tplName == "initial")
             {
                 return jdf.ReadJdf(LoadParamFile(obj.InitialTPLXmlPathName()));
@@ -172,7 +172,7 @@ namespace Beldevo.Brabetra.JTP
         public static void SaveTplXml(this JTPClass obj, Stream s, string tplName)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             XmlElement xmlDoc = jdf.CreateMinimal();
             jdf.WriteJdf(s, xmlDoc);
             xmlDoc.OwnerDocument.Save(TplXmlPathName(obj, tplName));
@@ -181,7 +181,7 @@ namespace Beldevo.Brabetra.JTP
         public static void SaveTplXml(this JTPClass obj, string s, string tplName)
         {
             IKeyedPackager<int, JdfWrapper> packager = ExtPoint.Services.Find<IKeyedPackager<int, JdfWrapper>>();
-            JdfWrapper jdf = packager.Make((int)obj.JTPType);
+            JdfWrapper jdf = packager.Make(obj.JTPType);
             XmlElement xmlDoc = jdf.CreateMinimal();
             jdf.WriteJdf(s, xmlDoc);
             string path = TplXmlPathName(obj, tplName);

@@ -16,7 +16,7 @@ namespace Beldevo.Brabetra.Client.Handler
             {
                 ID = msg.ID,
                 Progress = (int)op.Progress,
-                Result = (int?)op.Result
+                Result = op.Result
             };
         }
     }

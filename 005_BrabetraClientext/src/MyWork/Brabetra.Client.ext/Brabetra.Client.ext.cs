@@ -43,7 +43,7 @@ namespace Beldevo.Brabetra.Client.Handler
             DBExtension.AutoSubmit(DBTrans.Snapshot(), msg, (db, arg) =>
             {
                 var n = (IJTPNode)db.LoadNode(arg.NodeID);
-                if (((INode)n).NodeType != jtp.JTPType) throw new InvalidOperationException();
+                if (n.NodeType != jtp.JTPType) throw new InvalidOperationException();
                 var row = new System.Data.Linq.EntitySet<DB.Node>(jtp.DBRow.attach_Nodes, jtp.DBRow.detach_Nodes);
                 row.Load();
                 db.Context.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, row);

@@ -30,7 +30,7 @@ namespace Beldevo.Brabetra.Client.ResHandlers
                 var id = sur.ParseName();
                 var pagename = id.PrevImgName();
                 string rpname = null;
-                var infos = ((ConcreteRes<SurfaceInfo>)sur).CopyInfo().ExtInfos;
+                var infos = sur.CopyInfo().ExtInfos;
                 if (infos.ContainsKey(ExtInfoKey.ReplacedByName.ToString()))
                     rpname = infos[ExtInfoKey.ReplacedByName.ToString()].ToString();
                 pagename = pagename.Substring(0, pagename.LastIndexOf('_'));

@@ -55,7 +55,7 @@ namespace Beldevo.Brabetra.Client.Handler
         {
             if (page.PDFFile != null)
             {
-                var file = (PDFFile)page.PDFFile;
+                var file = page.PDFFile;
                 return file.Pages;
             }
             if (page.PdlFile != null)

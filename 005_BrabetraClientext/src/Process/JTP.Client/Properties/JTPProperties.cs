@@ -49,22 +49,22 @@ namespace Beldevo.Brabetra.Jdf.Properties
 
             switch (type)
             {
-                case (int)JTPType.SCREEN:
-                case (int)JTPType.DIFF_SCREEN:
-                case (int)JTPType.SCREEN_2:
-                case (int)JTPType.DIFF_SCREEN_2:
+                case JTPType.SCREEN:
+                case JTPType.DIFF_SCREEN:
+                case JTPType.SCREEN_2:
+                case JTPType.DIFF_SCREEN_2:
                     o = new ScreenProperties();
                     break;
-                case (int)JTPType.HOTFOLDER_2:
+                case JTPType.HOTFOLDER_2:
                     o = new HotFolder2Properties();
                     break;
-                case (int)JTPType.TIFF_BASE_CHECK:
+                case JTPType.TIFF_BASE_CHECK:
                     o = new Tiff8bitProperties();
                     break;
-                case (int)JTPType.LAYOUT_PROOF_FORM:
+                case JTPType.LAYOUT_PROOF_FORM:
                     o = new NewProofProperties();
                     break;
-                case (int)JTPType.NEW_PROOF_FORM:
+                case JTPType.NEW_PROOF_FORM:
                     o = new Proof2Properties();
                     break;
 

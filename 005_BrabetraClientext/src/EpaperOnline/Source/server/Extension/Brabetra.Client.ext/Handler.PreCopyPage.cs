@@ -94,7 +94,7 @@ namespace Beldevo.Brabetra.Client.Handler
                                                                       var path = sysPath.JobPagePath(node.JobID);
 
                                                                       var res = from e1 in g
-                                                                                select (IResource)db.Load(e1.id);
+                                                                                select db.Load(e1.id);
                                                                       return res.Select(p =>
                                                                                             {
                                                                                                 if (p is PageFile)
@@ -146,7 +146,7 @@ namespace Beldevo.Brabetra.Client.Handler
                                                                                                     node.UpdateOutput(storedPDFFile);
 
                                                                                                     //copy child of pdf file
-                                                                                                    var pages = (IEnumerable<PageFile>)srcFile.Pages;
+                                                                                                    var pages = srcFile.Pages;
                                                                                                     foreach (var srcPageFile in pages)
                                                                                                     {
                                                                                                         byte resType = srcPageFile.ResType;
