@@ -65,13 +65,13 @@ namespace Beldevo.Workflow.Process
         public static IProcessor Feature(IPlugSite site, string name,Type type)
         {
             IProcessor proc= ProcessorAct.Activate(name, type);
-            PluginHelper.Feature<IProcessor>(((IProcessHost)site).Plugins, proc);
+            PluginHelper.Feature<IProcessor>(site.Plugins, proc);
             return proc;
         }
 
         public static IProcessor Find(IPlugSite site)
         {
-            return Find(((IProcessHost)site).Plugins);
+            return Find(site.Plugins);
         }
 
         public static IProcessor Find(IFeatures feat)

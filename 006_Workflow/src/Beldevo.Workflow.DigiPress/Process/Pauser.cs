@@ -39,12 +39,12 @@ namespace Beldevo.Workflow.Process
         public static bool Resume(IWorkItem item)
         {
             var work = (IExecItem)item;
-            ((IWorkItem)work).Complete(ItemStatus.Initialized);
+            work.Complete(ItemStatus.Initialized);
             if (!WorkItem.IsAbort(work))
             {
                 var exec = work.Step.Parent;
                 int[] succ = ExecHelper.Successor(work);
-                foreach (var inx in succ) exec[inx].Submit(((IWorkItem)work).Origin);
+                foreach (var inx in succ) exec[inx].Submit(work.Origin);
                 return true;
             }
             return false;
