@@ -47,7 +47,7 @@ namespace Beldevo.RIP.Local
             }
 
             tiffSave.PathName = String.Format("{0}.{1:D4}.{2:D2}", _path, _pageNo, curPane);
-            IRipDotSave ripDotSave = tiffSave as IRipDotSave;
+            IRipDotSave ripDotSave = tiffSave;
             if (_next == null) return ripDotSave;
 
             return new DotBranch(ripDotSave, _next.CreatePane(name));
@@ -103,7 +103,7 @@ namespace Beldevo.RIP.Local
             }
 
             tiffSave.PathName = String.Format("{0}.{1:D4}.{2:D2}", _path, _pageNo, curPane);
-            IRipDotSave ripDotSave = tiffSave as IRipDotSave;
+            IRipDotSave ripDotSave = tiffSave;
             
             ImageUtilsClass  imageUtils = new ImageUtilsClass();
             if (_mirror)
