@@ -123,7 +123,7 @@ namespace Beldevo.Brabetra.JobSvc
 
             int nodeID = new DBTrans().AutoCommit(db =>
             {
-                var node = db.CreateNode((int)jtp.JTPType, jtp.JTPName);
+                var node = db.CreateNode(jtp.JTPType, jtp.JTPName);
                 node.DBRow.JtpID = jtp.JTPID;
                 node.JobID = this.JobID;
                 node.BoundBox = new float[4];

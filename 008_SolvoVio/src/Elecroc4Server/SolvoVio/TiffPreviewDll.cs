@@ -552,10 +552,10 @@ namespace Beldevo.Brabetra.Preview
                     GetSpotColor(filePath,
                         spotColorName, INIFilePath,
                         ref c, ref m, ref y, ref k);
-                    c = (int)(((double)c) / 255.0 * 100);
-                    m = (int)(((double)m) / 255.0 * 100);
-                    y = (int)(((double)y) / 255.0 * 100);
-                    k = (int)(((double)k) / 255.0 * 100);
+                    c = (int)(c / 255.0 * 100);
+                    m = (int)(m / 255.0 * 100);
+                    y = (int)(y / 255.0 * 100);
+                    k = (int)(k / 255.0 * 100);
                 }
 				return c + "," + m + "," + y + "," + k;
 			}				

@@ -766,7 +766,7 @@ namespace Beldevo.Brabetra
                     return;
 
                 //文件确实存在于后处理目录重，进行后处理
-                OutputHFParam scanEle = (OutputHFParam)_dirTable[Folder];
+                OutputHFParam scanEle = _dirTable[Folder];
 
                 FileElement fileEle = (FileElement)JobTable[FileName];
 

@@ -39,7 +39,7 @@ namespace Beldevo.Brabetra.Util
 
             try
             {
-                Beldevo.Color.IJP.IPrintMan printMan = (Beldevo.Color.IJP.IPrintMan)Beldevo.Interop.COMActivator.
+                Beldevo.Color.IJP.IPrintMan printMan = Beldevo.Interop.COMActivator.
                     HostCOM<Beldevo.Color.IJP.PrintManClass>(comHost);
 
                 printMan.Load("PrintManager.dll");
