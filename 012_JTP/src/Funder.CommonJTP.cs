@@ -121,7 +121,7 @@ namespace Beldevo.Brabetra.JTP
 	{
 		public void Initiate(Workflow.Process.IProcessHost host)
 		{
-			IResProvider<T> resProvider = ((Beldevo.Collections.IKeyedFactory<Type, object>)ExtPoint.Services).ResProvider<T>();
+			IResProvider<T> resProvider = ExtPoint.Services.ResProvider<T>();
 			if (resProvider == null)
 			{
 				return;

@@ -23,7 +23,7 @@ namespace Beldevo.Brabetra.JTP
                 if(dictSpot.TryGetValue(Path.Combine(spotPath, name),out ret))
                     return ret;
 
-                IFun cmfInfo = (IFun)COMActivator.HostCOM<FunClass>(host);
+                IFun cmfInfo = COMActivator.HostCOM<FunClass>(host);
                 cmfInfo.Init(tempPath);
                 object spot = cmfInfo.ColorDecode_GetSpotColor_Name(Path.Combine(spotPath, name));
                 ret = spot.ToString().Split(',');

@@ -45,7 +45,7 @@ namespace Beldevo.Brabetra.JTP.Progress
                         return;
                     }
                     //Fill
-                    Branch.AddRange(Enumerable.Repeat((Func<float>) (() => 0.0f), inx - Branch.Count));
+                    Branch.AddRange(Enumerable.Repeat(() => 0.0f, inx - Branch.Count));
                     Branch.Add(value);
                 }
             }
