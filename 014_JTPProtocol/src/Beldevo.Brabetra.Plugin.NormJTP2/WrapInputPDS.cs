@@ -33,7 +33,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                 return false;
             }
             PdlFile file1 = item2.ItemData as PdlFile;
-            if (!file1.PathName.EndsWith(".pds", true, (CultureInfo)null))
+            if (!file1.PathName.EndsWith(".pds", true, null))
             {
                 return false;
             }
