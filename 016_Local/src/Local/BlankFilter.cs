@@ -181,7 +181,7 @@ namespace Beldevo.RIP.Local
 
 		unsafe int WriteBlock(ref PageBmpBlock block)
 		{
-			block.Buffer = (byte*)(IntPtr)VirtualAlloc(
+			block.Buffer = (byte*)VirtualAlloc(
 				IntPtr.Zero, block.Lines * _pitch, MEM_COMMIT, PAGE_READWRITE);
 
 			try
