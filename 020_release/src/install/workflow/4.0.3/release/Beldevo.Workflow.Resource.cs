@@ -884,7 +884,7 @@ namespace Beldevo.Workflow.Resource
 		public ResCOMHost()
 		{
 			COMHostHandle h = new COMHostHandle();
-			h.Outer = (IResInst)this;
+			h.Outer = this;
 			h.IdleTime = TimeSpan.FromSeconds(20);
 			this.Resource = new ResHoldSync(h);
 		}
@@ -907,7 +907,7 @@ namespace Beldevo.Workflow.Resource
 		protected override IResource CreateResource()
 		{
 			COMHostHandle h = new COMHostHandle();
-			h.Outer = (IResInst)base.Skin;
+			h.Outer = base.Skin;
 			h.IdleTime = this.IdleTime;
 			IResource res = new ResHoldSync(h);
 			return res;
@@ -950,7 +950,7 @@ namespace Beldevo.Workflow.Resource
 				{
 					//Double Lock Check
 					if (this._res == null)
-						this._res = new ResHoldSync((IResourceImp)this);
+						this._res = new ResHoldSync(this);
 					return _res;
 				}
 			}
