@@ -201,8 +201,8 @@ namespace Beldevo.Brabetra.DB
 
 		public DateTime? SourceStamp
 		{
-			get { return SourceRefStamp.HasValue ? (DateTime?)DateTime.FromBinary(SourceRefStamp.Value) : null; }
-			set { SourceRefStamp = value.HasValue ? (long?)value.Value.ToBinary() : null; }
+			get { return SourceRefStamp.HasValue ? DateTime.FromBinary(SourceRefStamp.Value) : null; }
+			set { SourceRefStamp = value.HasValue ? value.Value.ToBinary() : null; }
 		}
 	}
 }
