@@ -67,8 +67,8 @@ namespace Beldevo.Brabetra.Process.Resolver
 
         public Beldevo.Brabetra.DB.Node DBRow
         {
-            get { return ((INodeService)Next).DBRow; }
-            set { ((INodeService)Next).DBRow = value; }
+            get { return Next.DBRow; }
+            set { Next.DBRow = value; }
         }
     }
 

@@ -90,11 +90,11 @@ namespace Beldevo.Brabetra.Process.Resolver
         {
             get
             {
-                return ((INodeService)Next).DBRow;
+                return Next.DBRow;
             }
             set
             {
-                ((INodeService)Next).DBRow = value;
+                Next.DBRow = value;
             }
         }
 
