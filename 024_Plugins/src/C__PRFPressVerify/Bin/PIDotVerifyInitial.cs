@@ -26,7 +26,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new PIBrokenWatch());
+            site.Install(new PIBrokenWatch());
         }
 
         public void Uninstall(IPlugSite site)
@@ -84,7 +84,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             {
                 RIPDictIndex idx = (RIPDictIndex)(((IDividedWorkItem)item).DivideIndex);
                 ISheetFace face = item.FindOrigin<IDocItem>().ItemData as ISheetFace;
-                SheetPage page = face.Contents().First() as SheetPage;
+                SheetPage page = face.Contents().First();
                 String strPathName = page.PathName;
 
                 Dictionary<String, InfoStore> InfoDict = (Dictionary<String, InfoStore>)(item.StepDict()[typeof(Dictionary<String, InfoStore>)]);

@@ -47,7 +47,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             {
                 //文档对象为SheetFace;第一页.
                 ISheetFace face = Item.FindOrigin<IDocItem>().ItemData as ISheetFace;
-                SheetPage page = face.Contents().First() as SheetPage;
+                SheetPage page = face.Contents().First();
                 int PageNo = page.PageNo;
                 String PathName = page.PathName;
 

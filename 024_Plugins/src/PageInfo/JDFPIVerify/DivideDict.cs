@@ -42,7 +42,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 
             var ii = (IExecItem)item.Ancestor();
 
-            var oper = (OperItem)((IWorkItem)ii).Origin;
+            var oper = (OperItem)ii.Origin;
 
             var avatar = WorkItem.Avatar(item);
           

@@ -26,7 +26,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new DivideOperDoVerify<IDocItem>(0));
+            site.Install(new DivideOperDoVerify<IDocItem>(0));
         }
 
         public void Uninstall(IPlugSite site)

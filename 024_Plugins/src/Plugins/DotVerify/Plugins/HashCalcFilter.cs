@@ -19,7 +19,7 @@ namespace Beldevo.Workflow.Process.RIP
         {
             Beldevo.RIP.Local.IPageDotPolicy origPolicy = context.Find<Beldevo.RIP.Local.IPageDotPolicy>();
             RipHold rh = context.Find<RipHold>();
-            _calc = (ICollection)COMActivator.Create<Beldevo.RIP.Local.CalcHashPolicy>(rh.CLRHost, origPolicy);
+            _calc = COMActivator.Create<Beldevo.RIP.Local.CalcHashPolicy>(rh.CLRHost, origPolicy);
             context[typeof(Beldevo.RIP.Local.IPageDotPolicy)] = _calc;
             //关键在于通过事件屏蔽的处理过程得到结果
             context[typeof(HashCalcFilter)] = this;

@@ -97,7 +97,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
             IComHost pInHost = null;
             pInHost = COMActivator.CreateExeHost();
 
-            IDoPageInfo GetPageInfo = (IDoPageInfo)
+            IDoPageInfo GetPageInfo =
                         COMActivator.HostCOM<DoPageInfoClass>(pInHost);
             Int32 Pagecount = 0;
             try
