@@ -28,7 +28,7 @@ namespace Beldevo.Collections
 
 		public static T MakeTry<T>(this ITypedPackager obj)
 		{
-			var func = ((ITypedFactory)obj).Find<T>();
+			var func = obj.Find<T>();
 
 			if (func != null)
 				return func(obj);
@@ -38,7 +38,7 @@ namespace Beldevo.Collections
 
 		public static T Make<T>(this ITypedPackager obj)
 		{
-			return ((ITypedFactory)obj).Find<T>()(obj);
+			return obj.Find<T>()(obj);
 		}
 
 		public static TypedCachedMake CacheMake(this ITypedPackager obj)

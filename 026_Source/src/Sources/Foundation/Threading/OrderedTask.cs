@@ -65,7 +65,7 @@ namespace Beldevo.Threading
 
         public void QueueItemEx(WaitCallback call, params object[] param)
         {
-            QueueItem(call, (object)param);
+            QueueItem(call, param);
         }
 
 
@@ -86,7 +86,7 @@ namespace Beldevo.Threading
 
         public void CallItemEx(WaitCallback call, params object[] param)
         {
-            CallItem(call, (object)param);
+            CallItem(call, param);
         }
 
         /// <summary>

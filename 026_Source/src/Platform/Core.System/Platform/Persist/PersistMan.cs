@@ -89,7 +89,7 @@ namespace Beldevo.PlatformServices
                     _loading[id] = null;
             }
             wait.Close();
-            return (Object)pb;
+            return pb;
         }
         public void Loaded(IPersist obj)
         {
