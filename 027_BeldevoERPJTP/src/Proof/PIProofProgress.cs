@@ -33,7 +33,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
 
 		public void Install(IPlugSite site)
 		{
-			FilterChain.InstallFilter<IWrapInputV, WrapProgress>((IProcessHost)site);
+			FilterChain.InstallFilter<IWrapInputV, WrapProgress>(site);
 		}
 
 		public void Uninstall(IPlugSite site)

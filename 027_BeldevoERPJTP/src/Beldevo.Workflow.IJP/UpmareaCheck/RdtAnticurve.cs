@@ -30,7 +30,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
             site.RegisterActSink(this);
 
             // 设置过滤器链条前端的滤镜
-            FilterChain.InstallFilter<IWrapInputV, WrapAntiCurve>((IProcessHost)site);
+            FilterChain.InstallFilter<IWrapInputV, WrapAntiCurve>(site);
         }
 
         public void Uninstall(IPlugSite site)

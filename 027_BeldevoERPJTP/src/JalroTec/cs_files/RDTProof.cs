@@ -340,7 +340,7 @@ namespace Beldevo.Brabetra.JTP.Proof
         public static void ReportRunOn(IOper iOper, string machineName)
         {
             string msg = string.Format(Resource.Running_On, machineName);
-            iOper.ReportOpInfo(Resource.Proof, msg, (byte)0);
+            iOper.ReportOpInfo(Resource.Proof, msg, 0);
         }
     }
 }

@@ -54,8 +54,8 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
                 if (param.iRotateAngle == -1)
                 {
                     param.iRotateAngle = 0;
-                    float width = (float)param.SrcWidth;
-                    float height = (float)param.SrcHeight;
+                    float width = param.SrcWidth;
+                    float height = param.SrcHeight;
                     float imageWidth = deviceParam.MediaInfo[0];
                     float imageHeight = deviceParam.MediaInfo[1];
                     width *= param.iZoomInY;
@@ -75,8 +75,8 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
 
                 if (deviceParam.FitToPage)
                 {
-                    float width = (float)param.SrcWidth / param.SrcResX * 25.4f;
-                    float heigth = (float)param.SrcHeight / param.SrcResY * 25.4f;
+                    float width = param.SrcWidth / param.SrcResX * 25.4f;
+                    float heigth = param.SrcHeight / param.SrcResY * 25.4f;
                     float imageWidth = deviceParam.MediaInfo[0];
                     float imageHeight = deviceParam.MediaInfo[1];
                     if (param.iRotateAngle % 180 != 0)

@@ -29,7 +29,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
 
             ContextDict dict = item.StepDict();
 
-            OperItem oper = (OperItem)(item as IWorkItem).Origin;
+            OperItem oper = (OperItem)item.Origin;
 
             var curves = PostProofJDF.AntiCurve(oper.Jdf);
 

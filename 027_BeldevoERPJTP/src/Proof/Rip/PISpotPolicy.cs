@@ -22,7 +22,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Rip
             IExecItem item = input as IExecItem;
             if (item == null)
                 return false;
-            OperItem oper = (OperItem)(item as IWorkItem).Origin;
+            OperItem oper = (OperItem)item.Origin;
             
             //检查角线是否存在
             bool bExist = PreProofJDF.CheckLineExist(oper.Jdf);//check line 就是制版打印的camark round画的角线

@@ -22,7 +22,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Rip
             if (item == null)
                 return false;
 
-            OperItem oper = (OperItem)(item as IWorkItem).Origin;
+            OperItem oper = (OperItem)item.Origin;
             XmlDocument xmlDoc = oper.Jdf;
 
             Hashtable rip = new Hashtable();

@@ -26,7 +26,7 @@ namespace Beldevo.Brabetra.JTP.Proof.ProofColor
             
             if (item.Origin is Beldevo.Workflow.Document.IDocItem)
             {
-                var index = (int)(object)(item.DivideIndex);
+                var index = (int)item.DivideIndex;
                 var dict = item.StepDict();
                 var weight = dict.Find<AverageWeight>();
                 item.StatusChanged += (o, a) =>

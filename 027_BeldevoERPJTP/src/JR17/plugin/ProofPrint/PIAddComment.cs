@@ -101,9 +101,9 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
 
             public override void Init0(IWorkItem item, ContextDict ctx)
             {
-                var stepparam = (item as IWorkItem).StepDict();//找SystemTask传的参数列表
+                var stepparam = item.StepDict();//找SystemTask传的参数列表
 
-                OperItem oper = stepparam.Find<OperItem>() as OperItem;
+                OperItem oper = stepparam.Find<OperItem>();
                 CommentParam param = stepparam.Find<CommentParam>();
 
                 int nComentNum = 0;

@@ -21,7 +21,7 @@ namespace Beldevo.Brabetra.JTP.Print.Rip
             if (item == null)
                 return false;
 
-            OperItem oper = (OperItem)(item as IWorkItem).Origin;
+            OperItem oper = (OperItem)item.Origin;
             XmlDocument xmlDoc = oper.Jdf;
 
             Hashtable rip = new Hashtable();

@@ -38,7 +38,7 @@ namespace Beldevo.Brabetra.JTP.Proof.Print
             }
             if (string.Compare(param.ColorPackPath, "None", true) != 0)
             {
-                param.ColorPackPath = GetColorCorrectionPath((uint)ope.JtpID) + param.ColorPackPath;
+                param.ColorPackPath = GetColorCorrectionPath(ope.JtpID) + param.ColorPackPath;
             }
 
             // 网点补偿

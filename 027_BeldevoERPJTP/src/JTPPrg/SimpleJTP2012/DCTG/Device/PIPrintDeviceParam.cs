@@ -109,7 +109,7 @@ namespace Beldevo.Brabetra.JTP.Print.Print
                 // 2012 / 5 / 29
                 // 必须重新设置此项。装纸默认为不进行纸张匹配。
                 param.param.SetInt32((ParamIndex)IjpInt.JobMatchingOption,
-                    (int)dparam.nPaperSizeIndex);
+                    dparam.nPaperSizeIndex);
                 param.param.SetInt32((ParamIndex)IjpInt.DisableOutPaper,
                     dparam.DisableOutPaper ? 1 : 0);
                 param.param.SetInt32((ParamIndex)IjpInt.FMResolution, dparam.nBitFM);
@@ -136,8 +136,8 @@ namespace Beldevo.Brabetra.JTP.Print.Print
                 var isSpecial = false;
                 if (string.Compare(centerAcrossFlag, "Both", true) == 0)
                 {
-                    blankLeft = ((float)dparam.MeidaInfo[0] - JDFExtension.Pixel2MM(page.Width, dparam.ResInfo[0])) / 2;
-                    blankTop = ((float)dparam.MeidaInfo[1] - JDFExtension.Pixel2MM(page.Height, dparam.ResInfo[1])) / 2;
+                    blankLeft = (dparam.MeidaInfo[0] - JDFExtension.Pixel2MM(page.Width, dparam.ResInfo[0])) / 2;
+                    blankTop = (dparam.MeidaInfo[1] - JDFExtension.Pixel2MM(page.Height, dparam.ResInfo[1])) / 2;
                     isSpecial = true;
                 }
                 var sep = item as IDividedWorkItem;

@@ -36,7 +36,7 @@ namespace Beldevo.Brabetra.JTP.Print.Rip
             site.RegisterActSink(this);
 
             //安装RIP游离后的插件
-            ((IProcessHost)site).Install(new PIBrokenWatch());
+            site.Install(new PIBrokenWatch());
         }
 
         public void Uninstall(IPlugSite site)

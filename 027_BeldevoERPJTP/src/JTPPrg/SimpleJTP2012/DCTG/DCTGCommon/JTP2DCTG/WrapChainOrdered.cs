@@ -34,9 +34,9 @@ namespace Beldevo.Brabetra.JTP
         {
             var item = input as IExecItem;
             if (item == null)
-                return ((IWrapInput)Next).Wrap(input, call);
+                return Next.Wrap(input, call);
 
-            if (((IWrapInput)Next).Wrap(input, call))
+            if (Next.Wrap(input, call))
             {
                 var org = DefaultDocAdapter.Activate(string.Empty);
                 var doc = (IDocAdapter)ExecHelper.Product(item);

@@ -28,7 +28,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
         public bool Wrap(object input, IEnqueue call)
         {
             var item = input as IDividedWorkItem;
-            if (item == null) return ((IWrapInput)Next).Wrap(input, call);
+            if (item == null) return Next.Wrap(input, call);
             if (item.Origin is IDocItem)
             {
                 var i = (int)item.DivideIndex;
@@ -57,7 +57,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
                     }
                 };
             }
-            return ((IWrapInput)Next).Wrap(input, call);
+            return Next.Wrap(input, call);
         }
 
         #endregion
