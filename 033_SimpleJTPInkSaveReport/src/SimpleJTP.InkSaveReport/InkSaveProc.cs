@@ -863,7 +863,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
                     }
 
                     //计算每个节墨块墨量
-                    float _t = 1 - (float)m / (float)((long)(xEnd - xStart + 1) * img.Height * 255);
+                    float _t = 1 - m / (float)((long)(xEnd - xStart + 1) * img.Height * 255);
                     ret[k] = _t;
                     ret1 = _t;
                 }
@@ -923,7 +923,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
                 string sepList = string.Empty;
 
                 var utils = comHostWithUnload.Host.FindOrCreate<IImageUtils>(o =>
-                    (IImageUtils)COMActivator.HostCOM<ImageUtilsClass>(o));
+                    COMActivator.HostCOM<ImageUtilsClass>(o));
 
 
                 SortOrderColor(colors);
@@ -1001,7 +1001,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.InkSaveReport
             try
             {
                 var jpegsave = utils.CreateJPG(SepList, ColorTable, 0, quality);
-                ((IJpegSave)jpegsave).save(desFilePath);
+                jpegsave.save(desFilePath);
 
                 return true;
             }
