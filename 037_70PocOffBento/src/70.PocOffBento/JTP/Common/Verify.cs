@@ -44,7 +44,7 @@ namespace Beldevo.Brabetra.Util
                 exists = System.IO.Directory.Exists(path);
             });
             t.Start();
-            bool isNotTimeOut = t.Join((int)1000 / 2);//超时时间0.5秒，单位毫秒
+            bool isNotTimeOut = t.Join(1000 / 2);//超时时间0.5秒，单位毫秒
             if (!isNotTimeOut)
             {
                 exists = false;
