@@ -32,7 +32,7 @@ namespace Beldevo.Workflow.Process.RDT
 
         public void Install(IPlugSite site)
         {
-            IProcessHost host = (IProcessHost)site;
+            IProcessHost host = site;
             PluginHelper.Feature<IComputing>(host.Plugins, this);
         }
 

@@ -68,7 +68,7 @@ namespace Beldevo.Workflow.Process.IJP
                     }
                     object colored = inject.Colored(feedIJP);
 
-                    FeedDot.IFeedUtils u = ((FeedDot.IFeedUtils)COMActivator.HostCOM<FeedDot.FeedUtilsClass>(hold.COMHost));
+                    FeedDot.IFeedUtils u = COMActivator.HostCOM<FeedDot.FeedUtilsClass>(hold.COMHost);
                     IColorFeedHub hub = u.ColorHub(colored);
 
                     object[] feeds = sepList.Select((color, inx) =>
@@ -197,7 +197,7 @@ namespace Beldevo.Workflow.Process.IJP
                     }
                     object colored = inject.Colored(feedIJP);
 
-                    FeedDot.IFeedUtils u = ((FeedDot.IFeedUtils)COMActivator.HostCOM<FeedDot.FeedUtilsClass>(hold.COMHost));
+                    FeedDot.IFeedUtils u = COMActivator.HostCOM<FeedDot.FeedUtilsClass>(hold.COMHost);
                     IColorFeedHub hub = u.ColorHub(colored);
 
                     object[] feeds = sepList.Select((color, inx) =>

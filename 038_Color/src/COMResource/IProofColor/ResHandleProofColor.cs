@@ -71,7 +71,7 @@ namespace Beldevo.Workflow.Resource.ProofColor
                 catch (Exception)
                 {
                     if (issued != null)
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject((object)issued);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(issued);
                     return false;
                 }
                 _host = issued;
@@ -107,7 +107,7 @@ namespace Beldevo.Workflow.Resource.ProofColor
                 finally
                 {
                     host.TimedNow();
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(ccmap)) System.Runtime.InteropServices.Marshal.ReleaseComObject((object)ccmap);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(ccmap)) System.Runtime.InteropServices.Marshal.ReleaseComObject(ccmap);
                 }
             }
         }
@@ -178,8 +178,8 @@ namespace Beldevo.Workflow.Resource.ProofColor
                     IComHostRun r = (IComHostRun)host;
                     r.ForceExit(0);
 
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object)ccmap);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object)host);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ccmap);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(host);
                 }
                 catch
                 {

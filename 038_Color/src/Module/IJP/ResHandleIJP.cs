@@ -21,7 +21,7 @@ namespace Beldevo.Workflow.Resource.IJP
                 try
                 {
                     host = COMActivator.CreateExeHost(Host);
-                    print = (IPrintMan)COMActivator.HostCOM<PrintManClass>(host, typeof(IPrintMan).FullName);
+                    print = COMActivator.HostCOM<PrintManClass>(host, typeof(IPrintMan).FullName);
                     string mod = ModuleName;
                     if (string.IsNullOrEmpty(mod)) mod = "PrintManager.dll";
                     print.Load(mod);

@@ -39,7 +39,7 @@ namespace Beldevo.Workflow.Resource.RDT
                 try
                 {
                     host = COMActivator.CreateExeHost(Host);
-                    rdt = (IRDT128)COMActivator.HostCOM<RDT128Class>(host, ResType);
+                    rdt = COMActivator.HostCOM<RDT128Class>(host, ResType);
                     string temp = Path.Combine(rdt.TempPath, Guid.NewGuid().ToString());
 
                     string mod = ModuleName;
