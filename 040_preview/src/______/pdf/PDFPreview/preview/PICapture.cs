@@ -18,7 +18,7 @@ namespace Beldevo.Brabetra.PDF.Preview
 	{
 		public void Install(IProcessHost2 host)
 		{
-			((IKeyedPackager<Type, object>)host.Services).Wrap<IRipFilter2>(32, (o, next) => new Filter { Next = (IRipFilter2)next(o) });
+			host.Services.Wrap<IRipFilter2>(32, (o, next) => new Filter { Next = (IRipFilter2)next(o) });
 		}
 		class Filter : RipFilter2
 		{
@@ -176,7 +176,7 @@ namespace Beldevo.Brabetra.PDF.Preview
 	{
 		public void Install(IProcessHost2 host)
 		{
-			((IKeyedPackager<Type, object>)host.Services).Wrap<IRipFilter2>(32, (o, next) => new Filter { Next = (IRipFilter2)next(o) });
+			host.Services.Wrap<IRipFilter2>(32, (o, next) => new Filter { Next = (IRipFilter2)next(o) });
 		}
 		class Filter : RipFilter2
 		{
