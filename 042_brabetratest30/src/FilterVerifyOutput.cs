@@ -44,7 +44,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 					r.Services.Wrap<INodeProcess>( NodeFlagID.Output, ( o, next ) => new FilterInput( )
 					{
 						Next = ( INodeProcess )next( o ),
-						Call = e => ( e.ResType == ( int )ResType.FileAccess || e.ResType == ( int )ResType.Bitmap )//13:ResType.FileAccess
+						Call = e => ( e.ResType == ResType.FileAccess || e.ResType == ResType.Bitmap )//13:ResType.FileAccess
 					} );
 					break;
 				case 28:
@@ -55,7 +55,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 					r.Services.Wrap<INodeProcess>( NodeFlagID.Output, ( o, next ) => new FilterInput( )
 					{
 						Next = ( INodeProcess )next( o ),
-						Call = e => ( e.ResType == ( int )ResType.FileAccess ) //13:ResType.FileAccess
+						Call = e => ( e.ResType == ResType.FileAccess ) //13:ResType.FileAccess
 					} );
 					break;
 				case 45:
@@ -63,14 +63,14 @@ namespace Beldevo.Brabetra.JTP.DotVerify
 					r.Services.Wrap<INodeProcess>( NodeFlagID.Output, ( o, next ) => new FilterInput( )
 					{
 						Next = ( INodeProcess )next( o ),
-						Call = e => ( e.ResType == ( int )ResType.WorkFlow || e.ResType == ( int )ResType.Ticket )//4:ResType.WorkFlow 3:ResType.Ticket
+						Call = e => ( e.ResType == ResType.WorkFlow || e.ResType == ResType.Ticket )//4:ResType.WorkFlow 3:ResType.Ticket
 					} );
 					break;
 				default:
 					r.Services.Wrap<INodeProcess>( NodeFlagID.Output, ( o, next ) => new FilterInput( )
 					{
 						Next = ( INodeProcess )next( o ),
-						Call = e => (( e.ResType != ( int )ResType.FileAccess ))
+						Call = e => (( e.ResType != ResType.FileAccess ))
 					} );
 					break;
 			}			

@@ -425,7 +425,7 @@ namespace Beldevo.Brabetra.JTP.DotVerify
                         }
 
                         int resID;
-                        IResourceService servlet = (IResourceService)ExtPoint.Services.Find<IResourceService>();          // 给页面生成资源索引
+                        IResourceService servlet = ExtPoint.Services.Find<IResourceService>();          // 给页面生成资源索引
                         if (servlet.IsMultiPagePDF(strPathName))
                         {
                             Dictionary<int, int> colorMode = new Dictionary<int, int>();
