@@ -16,7 +16,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 
 		public bool Wrap(object input, IEnqueue call)
 		{
-			var wraped = ((IWrapInput)Next).Wrap(input, call);
+			var wraped = Next.Wrap(input, call);
 			var exec = input as IExecItem;
 			if (exec != null)
 			{

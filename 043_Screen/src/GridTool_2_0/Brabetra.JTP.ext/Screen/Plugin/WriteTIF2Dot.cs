@@ -121,7 +121,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 					var pathName = colorant.PathName;
 
 					var name = DotFile.BuildName(pathName, color);
-					var res = db.LoadOrCreate<DotFile>((byte)ResType.DotFile, name);
+					var res = db.LoadOrCreate<DotFile>(ResType.DotFile, name);
 					res.SetInfo(dotInfo[i]);
 					db.SubmitChanges();
 
