@@ -107,8 +107,8 @@ namespace Beldevo.Brabetra.Client.PreviewSession
                     iRes = (Int32)(srcResX / nThumbRes + 0.5);
                 }
             }
-            dwPixelsInXL = (Int32)(dwDotX / iRes);
-            dwPixelsInYL = (Int32)((dwStripHeight / iRes * i + k / iRes));
+            dwPixelsInXL = dwDotX / iRes;
+            dwPixelsInYL = (dwStripHeight / iRes * i + k / iRes);
         }
 
         static IOrderedEnumerable<string> OrderColor(this IEnumerable<string> obj)
@@ -244,7 +244,7 @@ namespace Beldevo.Brabetra.Client.PreviewSession
                 }
                 else
                 {
-                    oTiff = utils.Mono2Gray((float)nThumbRes, (float)nThumbRes, 0, nbit, oTiff); //生成8位灰度图
+                    oTiff = utils.Mono2Gray(nThumbRes, nThumbRes, 0, nbit, oTiff); //生成8位灰度图
                     f.RectOut(oTiff, new int[] { dwLeft, dwTop, dwLeft + dwWidth, dwTop + dwHeight });
                 }
                 return true;
@@ -259,7 +259,7 @@ namespace Beldevo.Brabetra.Client.PreviewSession
             try
             {
                 JpegSave JpegSave = utils.CreateJPG(SepList, ColorTable, 0, quality);
-                ((IJpegSave)JpegSave).save(desFilePath);
+                JpegSave.save(desFilePath);
                 return true;
             }
             catch
@@ -274,7 +274,7 @@ namespace Beldevo.Brabetra.Client.PreviewSession
             {
                 var JpegSave = utils.CreateJPG(SepList, ColorTable, 0, 0);
                 var TiffSave = utils.CreateTIF(desFilePath, CompressMode.None);
-                ((IJpegSave)JpegSave).SaveTo(TiffSave);
+                JpegSave.SaveTo(TiffSave);
                 return true;
             }
             catch
