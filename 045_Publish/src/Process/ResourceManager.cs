@@ -86,11 +86,11 @@ namespace Beldevo.Workflow.Process
         {
             var feat = new ResourceAllocator2 { Host = host };
             EventHandler<ItemEnqueuedArgs> call = delegate(object o, ItemEnqueuedArgs a) { feat.PollIfActive(); };
-            host.Signal.Connect((EventHandler<Host2StartedArgs>)delegate(object o, Host2StartedArgs a)
+            host.Signal.Connect(delegate(object o, Host2StartedArgs a)
             {
                 a.Host.Signal.Connect(call); feat.Register();
             });
-            host.Signal.Connect((EventHandler<Host2PreStopArgs>)delegate(object o, Host2PreStopArgs a)
+            host.Signal.Connect(delegate(object o, Host2PreStopArgs a)
             {
                 feat.Unregister();
                 a.Host.Signal.Disconnect(call);

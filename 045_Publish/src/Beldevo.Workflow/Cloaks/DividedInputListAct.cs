@@ -28,7 +28,7 @@ namespace Beldevo.Workflow.Process
 		public static IDividedInput Activate(System.IO.Stream s, System.Runtime.Serialization.IFormatter f)
 		{
 			IDividedInput wrapped = new DividedInputList_persist(s, f);
-			ProxyInit.Init((object)null, (IProxy)wrapped);
+			ProxyInit.Init(null, (IProxy)wrapped);
 			return wrapped;
 		}
 

@@ -27,7 +27,7 @@ namespace Beldevo.Workflow.Process
 		public static IProcessQueue Activate(System.IO.Stream s, System.Runtime.Serialization.IFormatter f)
 		{
 			IProcessQueue wrapped = new ProcessQueue_persist(s, f);
-			ProxyInit.Init((object)null, (IProxy)wrapped);
+			ProxyInit.Init(null, (IProxy)wrapped);
 			return wrapped;
 		}
 
