@@ -54,7 +54,7 @@ namespace Beldevo.Workflow.Process.Normalizer
 
         public void Install(IPlugSite site)
         {
-            ((IProcessHost)site).Plugins.Feature(typeof(IComputing),this);
+            site.Plugins.Feature(typeof(IComputing),this);
         }
 
         public void Uninstall(IPlugSite site)
