@@ -18,7 +18,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight {
         public void Initiate(IProcessHost host) {
             host.Starting +=
 (object o, EventArgs a) => {
-    FilterChain.Chain<IFilter>(host.Filters(), (IFilter)new InitialFilter());
+    FilterChain.Chain<IFilter>(host.Filters(), new InitialFilter());
 };
         }
         public void Shutdown(IProcessHost host) {
@@ -377,7 +377,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight {
         public void Initiate(IProcessHost host) {
             host.Starting +=
 (object o, EventArgs a) => {
-    FilterChain.Chain<IFilter>(host.Filters(), (IFilter)new ParamFilter());
+    FilterChain.Chain<IFilter>(host.Filters(), new ParamFilter());
 };
         }
         public void Shutdown(IProcessHost host) {

@@ -165,7 +165,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Preflight
             if (isEnable)
             {
                 string strBoxType;
-                string strPageBox = (string)elemSizes.GetAttribute("FZ_PageBox");
+                string strPageBox = elemSizes.GetAttribute("FZ_PageBox");
                 switch (strPageBox)
                 {
                     case "0":
