@@ -410,7 +410,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFModify
             {
                 return 1.0f;
             }
-            float scale = (float)height / (jpgHeight * 1000);
+            float scale = height / (jpgHeight * 1000);
             if (scale < 1.1 && scale > 0.9)
             {
                 scale = 1.0f;
