@@ -69,7 +69,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         public void Install(IPlugSite site)
         {
             //put it to the secondly position
-            var wrapins = WrapInput.Find((IProcessHost)site);
+            var wrapins = WrapInput.Find(site);
             wrapins.Add(this, -10);
         }
 

@@ -28,7 +28,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         /// <param name="total">总个数</param>
         public void Progress(int finish, int total)
         {
-            _val = (float)finish;
+            _val = finish;
             _val /= total;
             FireUpdated();
         }

@@ -48,7 +48,7 @@ namespace Beldevo.Brabetra.JTP.Norm
         public void FillParam(RipHold rip, IWorkItem item, out RipItem param)
         {
             IDividedWorkItem wrap = (IDividedWorkItem)item;
-            IExecItem ei = (IExecItem)(IWorkItem)wrap.Ancestor();
+            IExecItem ei = (IExecItem)wrap.Ancestor();
             _param = (PreviewParam)ei.Step.Parameter;
             PDFPage page = (PDFPage)item.Origin;//括扩前所处理的页
 
