@@ -14,7 +14,7 @@ namespace Beldevo.Brabetra.Stock {
         }
 
         public static int CreatePDF(string pathName, int nodeID) {
-            return PDFFileExtension.CreatePDFFile(pathName, nodeID,(int)ColorMode.DeviceRGB);
+            return PDFFileExtension.CreatePDFFile(pathName, nodeID,ColorMode.DeviceRGB);
         }
 
         public static int CreatePDF(string pathName, int nodeID, int colorMode) {
