@@ -77,7 +77,7 @@ namespace Beldevo.Brabetra.Backup.Restore46
             return (node, e) =>
             {
                 node = next(node, e);
-                if (node.NodeType == (int)NodeTypeID.HotFolder)
+                if (node.NodeType == NodeTypeID.HotFolder)
                 {
                     var r = new NodeHFDetail();
                     var filters = (string)e.Attribute("Filters"); //原始数据取出来的数据
