@@ -49,7 +49,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
 
         public void Install(IPlugSite site)
         {
-            PluginHelper.Feature<IComputing>(((IProcessHost)site).Plugins, this);
+            PluginHelper.Feature<IComputing>(site.Plugins, this);
         }
 
         public void Uninstall(IPlugSite site)

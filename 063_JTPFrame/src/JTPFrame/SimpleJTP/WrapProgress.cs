@@ -14,7 +14,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         bool CallNext(object input, IEnqueue call)
         {
             if (Next != null)
-                return ((IWrapInput)Next).Wrap(input, call);
+                return Next.Wrap(input, call);
             return false;
         }
 
@@ -45,7 +45,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
                     }
                 };
             foreach (IDividedWorkItem i in divided.Divided)
-                ((IWorkItem)i).StatusChanged += call2;
+                i.StatusChanged += call2;
 
             return true;
         }
@@ -53,7 +53,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
         public bool Acceptable(Type inputType)
         {
             if (Next != null)
-                return ((IWrapInput)Next).Acceptable(inputType);
+                return Next.Acceptable(inputType);
             return false;
         }
 

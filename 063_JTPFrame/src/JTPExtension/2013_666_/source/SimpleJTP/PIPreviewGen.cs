@@ -74,7 +74,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
             private bool CallNext(object input, IEnqueue call) 
             {
                 if (Next != null)
-                    return ((IWrapInput)Next).Wrap(input, call);
+                    return Next.Wrap(input, call);
 
                 return false;
             }
