@@ -118,7 +118,7 @@ namespace Beldevo.Brabetra
 
         public int GetPageCount()
         {
-            return (int)_info.GetTotalPages();
+            return _info.GetTotalPages();
         }
 
         public void SetCurPage(int nPageNo)
