@@ -83,7 +83,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.Pdf2Eps
 
                 PageResInfo pgInfo = default(PageResInfo);
 
-                ExtPoint.Services.Find<IResourceService>().GetOriginName(((PdlFile)Source).PathName, out pgInfo);
+                ExtPoint.Services.Find<IResourceService>().GetOriginName(Source.PathName, out pgInfo);
                 
                 string strFileName = Path.ChangeExtension(pgInfo.strOriginName, null);
                 strFileName = strFileName.Replace('.', '_');
