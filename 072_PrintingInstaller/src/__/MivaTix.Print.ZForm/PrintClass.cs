@@ -1068,7 +1068,7 @@ namespace MivaTix.Print.Forms
             int HORZSIZE = GetDeviceCaps(hPanelForm, 4);
             int HORZRES = GetDeviceCaps(hPanelForm, 8);
             g.ReleaseHdc(hPanelForm);
-            return ((float)HORZRES / (float)HORZSIZE) * length;
+            return (HORZRES / (float)HORZSIZE) * length;
         }
 
         /// <summary>
@@ -1084,7 +1084,7 @@ namespace MivaTix.Print.Forms
             int HORZSIZE = GetDeviceCaps(hPanelForm, 4);
             int HORZRES = GetDeviceCaps(hPanelForm, 8);
             g.ReleaseHdc(hPanelForm);
-            return length / ((float)HORZRES / (float)HORZSIZE);
+            return length / (HORZRES / (float)HORZSIZE);
         }
         /// <summary>
         /// 根据指定字体和文本内容获取文本在指定字体下所占用的宽度。
@@ -1095,7 +1095,7 @@ namespace MivaTix.Print.Forms
         public static decimal GetTextWidth(string aText, Font aFont)
         {
             if (aFont == null)
-                aFont = new Font("Arial", 8, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
+                aFont = new Font("Arial", 8, FontStyle.Regular, GraphicsUnit.Point, 134);
             TextBox textBox = new TextBox();
             Graphics g = textBox.CreateGraphics();
             try
@@ -1132,7 +1132,7 @@ namespace MivaTix.Print.Forms
         /// <returns>字宽度。</returns>
         public static SizeF GetTextSizeF(string aText)
         {
-            Font font = new Font("Arial", 8, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
+            Font font = new Font("Arial", 8, FontStyle.Regular, GraphicsUnit.Point, 134);
             TextBox textBox = new TextBox();
             Graphics g = textBox.CreateGraphics();
             try
