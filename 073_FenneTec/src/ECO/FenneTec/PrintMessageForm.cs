@@ -366,7 +366,7 @@ namespace FenneTec
                 switch (Program.PrintEngine)
                 {
                     case "PDFC":
-                        PN = ((XmlAttribute)Program.printMsgForm.XN_ECO.Attributes["PN"]).Value.ToString();
+                        PN = Program.printMsgForm.XN_ECO.Attributes["PN"].Value.ToString();
                         break;
                     default:
                         PN = new PrintDocument().PrinterSettings.PrinterName;
@@ -695,7 +695,7 @@ namespace FenneTec
             try
             {
                 this.DialogResult = SetPrinter();
-                if (((XmlNode)Program.printMsgForm.XN_ECO.Attributes["PD"]).Value.ToString().Contains("C1810"))
+                if (Program.printMsgForm.XN_ECO.Attributes["PD"].Value.ToString().Contains("C1810"))
                 {
                     try
                     {
@@ -720,7 +720,7 @@ namespace FenneTec
             switch (Program.PrintEngine)
             {
                 case "PDFC":
-                    NowPritnerDiverName = ((XmlAttribute)Program.printMsgForm.XN_ECO.Attributes["PN"]).Value;
+                    NowPritnerDiverName = Program.printMsgForm.XN_ECO.Attributes["PN"].Value;
                     break;
                 default:
                     NowPritnerDiverName = PrinterAPI.GetPrinterDriverName(new PrintDocument().PrinterSettings.PrinterName);
@@ -1011,12 +1011,12 @@ namespace FenneTec
                 }
                 else
                 {
-                    Program.eCOPrinterName = ((XmlAttribute)XN_ECO.Attributes["PN"]).Value.ToString();
-                    Program.eCOPrinterDrive = ((XmlAttribute)XN_ECO.Attributes["PD"]).Value.ToString();
+                    Program.eCOPrinterName = XN_ECO.Attributes["PN"].Value.ToString();
+                    Program.eCOPrinterDrive = XN_ECO.Attributes["PD"].Value.ToString();
                     LogOperate.WriteLog("打印机驱动：" + Program.eCOPrinterDrive);
                     if (Program.PrintEngine != "PDFC")
                     {
-                        SetDefaultPrinter(((XmlAttribute)XN_ECO.Attributes["PN"]).Value.ToString());
+                        SetDefaultPrinter(XN_ECO.Attributes["PN"].Value.ToString());
                     }
                 }
             }
@@ -1045,7 +1045,7 @@ namespace FenneTec
                     {
                         if (Program.PrintEngine != "PDFC")
                         {
-                            SetDefaultPrinter(((XmlAttribute)XN_Default.Attributes["PN"]).Value.ToString());
+                            SetDefaultPrinter(XN_Default.Attributes["PN"].Value.ToString());
                         }
                     }
                     catch { }
