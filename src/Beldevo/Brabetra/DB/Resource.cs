@@ -392,8 +392,8 @@ namespace Beldevo.Brabetra.DB
 
         public DateTime? LastUpdate
         {
-            get { return UpdateStamp.HasValue ? (DateTime?)DateTime.FromBinary(UpdateStamp.Value) : null; }
-            set { UpdateStamp = value.HasValue ? (long?)value.Value.ToBinary() : null; }
+            get { return UpdateStamp.HasValue ? DateTime.FromBinary(UpdateStamp.Value) : null; }
+            set { UpdateStamp = value.HasValue ? value.Value.ToBinary() : null; }
         }
     }
 }

@@ -202,7 +202,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP
             PageInfo.Open(path);
             try
             {
-                return (int)PageInfo.GetTotalPages();
+                return PageInfo.GetTotalPages();
             }
             finally
             {

@@ -63,7 +63,7 @@ namespace Beldevo.Brabetra.JTP.Proof.RDT
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new DivideOper121<IDocItem>(0));
+            site.Install(new DivideOper121<IDocItem>(0));
         }
 
         public void Uninstall(IPlugSite site)

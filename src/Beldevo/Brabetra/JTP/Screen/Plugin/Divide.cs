@@ -128,7 +128,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new DivideOper121<IDocItem>(WrapOrder.DivLayout));
+            site.Install(new DivideOper121<IDocItem>(WrapOrder.DivLayout));
         }
 
         public void Uninstall(IPlugSite site)

@@ -11,7 +11,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
     {
         public void Install(IPlugSite site)
         {
-            FilterChain.InstallFilter<IWrapInputV, WrapDotParam>((IProcessHost)site);
+            FilterChain.InstallFilter<IWrapInputV, WrapDotParam>(site);
         }
 
         public void Uninstall(IPlugSite site)

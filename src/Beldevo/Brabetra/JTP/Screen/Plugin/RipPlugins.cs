@@ -37,7 +37,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public RipWorkInfo(IWorkItem item)
         {
             Work = item;
-            Oper = (OperItem)((IWorkItem)item.Ancestor()).Origin;
+            Oper = (OperItem)item.Ancestor().Origin;
             var doc = item.FindOrigin<IDocItem>();
             Face = doc == null ? null : doc.ItemData as ISheetFace;
         }
@@ -186,7 +186,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new PIBrokenWatch());
+            site.Install(new PIBrokenWatch());
         }
 
         public void Uninstall(IPlugSite site)
@@ -206,7 +206,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
                 context[typeof(IRipWorkInfo)] = new RipWorkInfo(item);
                 context[typeof(Guid)] = Guid.NewGuid();
                 context[typeof(RipDict)] = DictString.CloneDict(item.RipParam().RawDict);
-                return FilterChain.Chain(base.Init(rip, item, context), (IRipParticipant)new Participant(item) { Rip = rip });
+                return FilterChain.Chain(base.Init(rip, item, context), new Participant(item) { Rip = rip });
             }
         }
 

@@ -168,7 +168,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 
         bool CallNext(object input, IEnqueue call)
         {
-            return Next != null && ((IWrapInput)Next).Wrap(input, call);
+            return Next != null && Next.Wrap(input, call);
         }
 
         public bool Wrap(object input, IEnqueue call)
@@ -195,7 +195,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
 
         public bool Acceptable(Type inputType)
         {
-            return Next != null && ((IWrapInput)Next).Acceptable(inputType);
+            return Next != null && Next.Acceptable(inputType);
         }
     }
 
@@ -216,7 +216,7 @@ namespace Beldevo.Brabetra.JTP.Screen.Plugin
             ISheetFace face;
             if (item == null || !item.DocItemData(out face) || !face.IsSep())
                 return false;
-            var oper = (OperItem)((IWorkItem)item.Ancestor()).Origin;
+            var oper = (OperItem)item.Ancestor().Origin;
             oper.Report("Screen", string.Format("{0}: pre-separated page", face.FaceName), 2);
             item.Complete(ItemStatus.Faulted);
             return true;

@@ -51,7 +51,7 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.JDF
         public void Install(IPlugSite site)
         {
             site.RegisterActSink(this);
-            ((IProcessHost)site).Install(new DivideOper121<IDocItem>(0));
+            site.Install(new DivideOper121<IDocItem>(0));
         }
 
         public void Uninstall(IPlugSite site)
