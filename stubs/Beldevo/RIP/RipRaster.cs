@@ -97,7 +97,7 @@ namespace Beldevo.RIP
             double number;
             if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                 return number == Math.Floor(number) && token.IndexOf('.') < 0 ? (object)(int)number : (float)number;
-            return token == "true" ? (object)true : token == "false" ? (object)false : null;
+            return token == "true" ? true : token == "false" ? false : null;
         }
 
         private string ReadString()

@@ -130,8 +130,8 @@ namespace Beldevo.Color
                             case 270: ux = outW - 1 - y; uy = x; break;
                             default: ux = x; uy = y; break;
                         }
-                        int value = Ink(rows, item, ux * (long)item.SrcWidth / outW, (ux + 1) * (long)item.SrcWidth / outW,
-                            uy * (long)item.SrcHeight / outH, (uy + 1) * (long)item.SrcHeight / outH);
+                        int value = Ink(rows, item, ux * item.SrcWidth / outW, (ux + 1) * item.SrcWidth / outW,
+                            uy * item.SrcHeight / outH, (uy + 1) * item.SrcHeight / outH);
                         row[x] = (byte)(item.iNegtive != 0 ? 255 - value : value);
                     }
                     r = dst.Write(p, 1);
