@@ -19,15 +19,16 @@ namespace Beldevo.Brabetra.JTP
                 string machine = @"\\" + Environment.MachineName;
                 string spotPath = machine + @"\Elecroc\Resources\Proof2\ColorCorrection\" + jtpID;
                 string tempPath = machine + @"\Elecroc\Resources\TEMP\";
+                string spotFile = Path.Combine(spotPath, name);
 
-                if(dictSpot.TryGetValue(Path.Combine(spotPath, name),out ret))
+                if(dictSpot.TryGetValue(spotFile,out ret))
                     return ret;
 
                 IFun cmfInfo = COMActivator.HostCOM<FunClass>(host);
                 cmfInfo.Init(tempPath);
-                object spot = cmfInfo.ColorDecode_GetSpotColor_Name(Path.Combine(spotPath, name));
+                object spot = cmfInfo.ColorDecode_GetSpotColor_Name(spotFile);
                 ret = spot.ToString().Split(',');
-                dictSpot.Add(Path.Combine(spotPath, name), ret);
+                dictSpot.Add(spotFile, ret);
                 return ret;
             }
             catch { return new string[0]; }
