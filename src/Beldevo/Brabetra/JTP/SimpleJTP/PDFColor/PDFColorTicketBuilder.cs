@@ -24,7 +24,6 @@ namespace Beldevo.Brabetra.JTP.SimpleJTP.PDFColor
             PDFColorTicketBuilder builder = new PDFColorTicketBuilder();
             builder.Initialize();
             builder.BuildTicket(doc);
-            ticketBuilder = builder;
             return builder;
         }
 
