@@ -224,10 +224,6 @@ namespace FenneTec
                             return;
                         }
                     }
-                    if (next == null)
-                    {
-                        return;
-                    }
                     while (PrintMessageForm.PausePrint)
                     {
                         Thread.Sleep(500);
