@@ -1165,9 +1165,10 @@ namespace FenneTec
                     DictEnumerator = DictDamagedFilesSelected.GetEnumerator();
                     DictDamagedFiles.Clear();
                     MoveDictEnumerator();
-                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                    string pdfPath = string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key);
+                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), pdfPath,
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
-                        string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                        pdfPath,
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
                 }
                 else
@@ -1201,9 +1202,10 @@ namespace FenneTec
                     {
                         Retry += 1;
                         DownloadChange(string.Format("文件损坏,重试下载({0})", Retry), 0);
-                        WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                        string pdfPath = string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key);
+                        WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), pdfPath,
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
-                        string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                        pdfPath,
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
                         return;
                     }
@@ -1216,9 +1218,10 @@ namespace FenneTec
                 Retry = 0;
                 if (MoveDictEnumerator())
                 {
-                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                    string pdfPath = string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key);
+                    WC.DownloadFileAsync(new Uri(DictEnumerator.Current.Value), pdfPath,
                         new DownloadPdfAction.DownloadFileInfo(DictEnumerator.Current.Key,
-                        string.Format("{0}{1}.pdf", SystemVar.TempPath + "CryptoPDF2\\", DictEnumerator.Current.Key),
+                        pdfPath,
                         WC.DownloadData(new Uri(DictEnumerator.Current.Value)).Length));
                 }
             }
