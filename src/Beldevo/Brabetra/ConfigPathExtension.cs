@@ -19,5 +19,11 @@ namespace Beldevo.Brabetra
         {
             return obj.JobSubPath(jobID, "Surfaces");
         }
+        /// <summary>path 是否在文件夹 folder 之内</summary>
+        public static bool LiesIn(this string path, string folder)
+        {
+            folder = Path.GetFullPath(folder.TrimEnd('\\', '/') + Path.DirectorySeparatorChar);
+            return Path.GetFullPath(path).StartsWith(folder, System.StringComparison.OrdinalIgnoreCase);
+        }
     }
 }

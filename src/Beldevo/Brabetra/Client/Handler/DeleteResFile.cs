@@ -12,7 +12,9 @@ namespace Beldevo.Brabetra.Client.Handler
     {
         public override BackupRet Process(NodeResInfo job)
         {
-            //删除相应的文件
+            //删除相应的文件(须在作业目录之内)
+            if (!job.ResFilePath.LiesIn(SolvoVio.JobPath(job.JobID)))
+                return new BackupRet { Sucessed = false };
             File.Delete(job.ResFilePath);
             return new BackupRet { Sucessed = true };
         }

@@ -36,6 +36,8 @@ namespace Beldevo.Brabetra.Client.Handler
             foreach (string getFile in strSource)
             {
                 toFile = getFile.Substring(getFile.LastIndexOf('\\') + 1);
+                if (!(strNew + toFile).LiesIn(SolvoVio.Instance.ServerRoot))
+                    return 1;   //1操作失败: 目的路径须在服务器的共享目录之内
                 try
                 {
                     System.IO.File.Copy(getFile, strNew + toFile, true);  //覆盖已有文件

@@ -207,6 +207,8 @@ namespace Beldevo.Brabetra.Client.PreviewSession {
                             TiffPreviewExtension.getParseString(msg.ThumbName));
             try
             {
+                if (!msg.DestPath.LiesIn(SolvoVio.Instance.ServerRoot))
+                    throw new ArgumentException("The thumbnail's folder must be on the server's share");
                 Directory.CreateDirectory(msg.DestPath);
                 using(DBContext db = DBContext.Default()) {
                 DotFilePage page = db.LoadByName<DotFilePage>(msg.TiffPathName);
