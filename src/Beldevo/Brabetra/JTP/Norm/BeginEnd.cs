@@ -73,7 +73,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                                 {
                                     foreach (var step in next)
                                     {
-                                        step.Slave.Signal.Raise(
+                                        step.Slave.Signal.Raise(doc.Step.Parent,
                                             new DoVerifyEndArgs(res: resInfo,
                                             isAbort: WorkItem.IsAbort(workItem)));
                                     }
@@ -85,7 +85,7 @@ namespace Beldevo.Brabetra.JTP.Norm
                     {
                         foreach (var step in next)
                         {
-                            step.Slave.Signal.Raise(
+                            step.Slave.Signal.Raise(doc.Step.Parent,
                                 new DoVerifyEndArgs(
                                     new Dictionary<string, bool>(),
                                     WorkItem.IsAbort(workItem)));

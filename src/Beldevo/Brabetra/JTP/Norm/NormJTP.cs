@@ -303,10 +303,12 @@ namespace Beldevo.Brabetra.JTP.Norm
             bool nornSubmited = false;
             if (pepfilelist.Count > 0)
             {
-                this._slave.Signal.Connect<DoVerifyEndArgs>((o, a) => {
-                    if (!nornSubmited)
+                EventHandler<DoVerifyEndArgs> verifyEnd = null;
+                this._slave.Signal.Connect<DoVerifyEndArgs>(verifyEnd = (o, a) => {
+                    if (!nornSubmited && o == exec)
                     {
                         nornSubmited = true;
+                        this._slave.Signal.Disconnect<DoVerifyEndArgs>(verifyEnd);
                         IDocAdapter pdlist = GetPdlList(doc, a._VerifyRes);
                         if (pdlist.Count > 0 && !a._IsAbort)
                         {
