@@ -106,7 +106,19 @@ namespace Brabetra.Tests
         [Fact]
         public void NodesAreChainedRenamedAndBrokenAndAMissingNodeIsAFault()
         {
-            using (var server = new ServerProcess())
+            int other = 0;
+            // another machine's JTP of the decrypt type, as its installer registered it
+            Action<string> register = dir =>
+            {
+                using (var db = new Beldevo.Brabetra.DBContext("Data Source=" + Path.Combine(dir, "Elecroc.db")))
+                {
+                    var row = new Beldevo.Brabetra.DB.JTP { JTPName = "Decrypt2", JTPType = (byte)JtpType.PDFDECRYPT, JTPVersion = "1", MachineName = "other", XMLLoc = "", XMLName = "", UnitDes = "", Users = "", ErrDes = "" };
+                    db.Context.JTPs.InsertOnSubmit(row);
+                    db.Context.SubmitChanges();
+                    other = row.JTPID;
+                }
+            };
+            using (var server = new ServerProcess(register))
             {
                 int job = server.Server.CreateJob("Chain", 1, "", "");
                 int jtp = JTPRuntimeTests.JTPOf(server, (byte)JtpType.PDFDECRYPT);
@@ -119,6 +131,10 @@ namespace Brabetra.Tests
                 Assert.Equal(new[] { a }, info.Parents);
                 Assert.Equal("second", info.Alias);
                 Assert.True(File.Exists(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "LineCondition1_2.xml")));
+                // another JTP of the node's type takes the node
+                client.Send<ServerReturn>(new SetNodeJTP { NodeID = b, JTPID = other });
+                using (var db = server.Database())
+                    Assert.Equal(other, db.Context.Nodes.Single(o => o.ID == b).JtpID);
 
                 client.Send<ServerReturn>(new NodeChainBreak { JobID = job, ParentID = a, ChildID = b, Head = 2, Tail = 1 });
                 Assert.Empty(client.Send<RetNodeInfo>(new GetNodeInfo { NodeID = b }).Info.Parents);
@@ -247,7 +263,7 @@ namespace Brabetra.Tests
         {
             using (var server = new ServerProcess())
             {
-                int node = RipTests.Node(server, server.Server.CreateJob("Sources", 1, "", ""), 100);
+                int job = server.Server.CreateJob("Sources", 1, "", ""), node = RipTests.Node(server, job, 100);
                 var files = new[] { "c2x", "c2y" }.Select(o => JTPRuntimeTests.MakePDF(server.Dir, o, 1, null)).ToArray();
                 var client = server.Connect();
                 var ids = client.Send<RetResInfo>(new AddSrcFile { PathName = files }).Info.Select(o => o.ResID).ToArray();
@@ -256,6 +272,13 @@ namespace Brabetra.Tests
 
                 client.Send<ServerReturn>(new SetNodeInput { NodeID = node, Input = ids });
                 Assert.Equal(ids, client.Send<RetResInfo>(new GetNodeInput { NodeID = node }).Info.Select(o => o.ResID));
+
+                // a listed file that is gone is left out; an index file without entries is kept
+                var listed = client.Send<RetListFileItems>(new ListFileItems { PathName = new[] { files[0], Path.Combine(server.Dir, "gone.pdf") } }).FileInfos;
+                Assert.Equal(new[] { "c2x.pdf" }, listed.Select(o => o.FileName));
+                string inx = Directory.CreateDirectory(Path.Combine(server.Share, "Jobs", job.ToString("x8"), "INX")).FullName;
+                File.WriteAllText(Path.Combine(inx, "empty.inx"), "<Inx><FileAttribute Num=\"0\" TotalPages=\"0\" TimeStamp=\"1\" /></Inx>");
+                Assert.True(client.Send<RetInt>(new AddInxFile { jobID = job, path = "", name = "empty.inx" }).Value > 0);
             }
         }
 
@@ -264,12 +287,29 @@ namespace Brabetra.Tests
         {
             using (var server = new ServerProcess())
             {
-                int node = RipTests.Node(server, server.Server.CreateJob("Props", 1, "", ""), 9);
+                int job = server.Server.CreateJob("Props", 1, "", ""), node = RipTests.Node(server, job, 9);
                 var client = server.Connect();
                 client.Send<ServerReturn>(new SetNodeProp { NodeID = node, Name = "Sheet", Value = "A3" });
                 client.Send<ServerReturn>(new SetNodeProp { NodeID = node, Name = "Sides", Value = "2" });
                 Assert.Equal("A3", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sheet" }).Value);
                 Assert.Equal("2", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sides" }).Value);
+
+                // the marks of a proofing or printing node's parameters are read back as the client set them
+                foreach (byte type in new byte[] { 164, 241, 242 })
+                {
+                    int output = RipTests.Node(server, job, type);
+                    var param = client.Send<RetJTPParam>(new GetJTPParam { NodeID = output }).Content.Where(o => o.Length > 0).ToList();
+                    foreach (var mark in new[] { "StandardMark0=crop,1", "CustomMark0=logo,2" })
+                    {
+                        int section = param.IndexOf("[" + mark.Substring(0, mark.IndexOf('0')) + "]");
+                        param[section + 1] = "Number=1";
+                        param.Insert(section + 2, mark);
+                    }
+                    client.Send<ServerReturn>(new SetJTPParam { NodeID = output, Content = param.ToArray() });
+                    param = client.Send<RetJTPParam>(new GetJTPParam { NodeID = output }).Content.Where(o => o.Length > 0).ToList();
+                    Assert.Equal(new[] { "[StandardMark]", "Number=1", "StandardMark0=crop,1", "[CustomMark]", "Number=1", "CustomMark0=logo,2" },
+                        param.Skip(param.IndexOf("[StandardMark]")).Take(6));
+                }
             }
         }
 

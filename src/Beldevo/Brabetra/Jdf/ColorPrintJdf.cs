@@ -323,7 +323,7 @@ namespace Beldevo.Brabetra.Jdf
                     //9.1标准页标
                     {
                         sw.WriteLine(@"[StandardMark]");
-                        XmlNodeList nodeList = markPare.SelectNodes("FZ_Mark");
+                        XmlNodeList nodeList = markPare.SelectNodes("FZ_Mark[not(@FZ_CustomMark0)]");
                         sw.WriteLine("Number=" + nodeList.Count);
                         for (int i = 0; i < nodeList.Count; i++)
                         {
@@ -332,8 +332,16 @@ namespace Beldevo.Brabetra.Jdf
                         }
                     }
                     //9.2自定义页标
-                    sw.WriteLine(@"[CustomMark]");
-                    sw.WriteLine("Number=0");
+                    {
+                        sw.WriteLine(@"[CustomMark]");
+                        XmlNodeList nodeList = markPare.SelectNodes("FZ_Mark[@FZ_CustomMark0]");
+                        sw.WriteLine("Number=" + nodeList.Count);
+                        for (int i = 0; i < nodeList.Count; i++)
+                        {
+                            XmlElement node = (XmlElement)nodeList.Item(i);
+                            sw.WriteLine("CustomMark" + i + "=" + base.GetAttrString(node, ','));
+                        }
+                    }
                 }
                 return sw.ToString();
             }

@@ -296,7 +296,7 @@ namespace Beldevo.Brabetra.Jdf
             WriteAttributes(writer, xlMarks);
 
             writer.WriteLine("[StandardMark]");
-            XmlNodeList stdMarks = xlMarks.SelectNodes("FZ_Mark");
+            XmlNodeList stdMarks = xlMarks.SelectNodes("FZ_Mark[not(@FZ_CustomMark0)]");
             writer.WriteLine("Number=" + stdMarks.Count);
             for (int i = 0; i < stdMarks.Count; i++)
             {
@@ -305,7 +305,13 @@ namespace Beldevo.Brabetra.Jdf
             }
 
             writer.WriteLine("[CustomMark]");
-            writer.WriteLine("Number=0");
+            XmlNodeList customMarks = xlMarks.SelectNodes("FZ_Mark[@FZ_CustomMark0]");
+            writer.WriteLine("Number=" + customMarks.Count);
+            for (int i = 0; i < customMarks.Count; i++)
+            {
+                XmlElement xl = (XmlElement)customMarks.Item(i);
+                writer.WriteLine("CustomMark" + i + "=" + GetAttrString(xl, ','));
+            }
         }
         #endregion
 

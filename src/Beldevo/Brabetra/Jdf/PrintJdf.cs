@@ -189,7 +189,7 @@ namespace Beldevo.Brabetra.Jdf
                 WriteAttributes(writer, markNode);
                 //Mark
                 writer.WriteLine("[StandardMark]");
-                XmlNodeList markList = markNode.SelectNodes("FZ_Mark");
+                XmlNodeList markList = markNode.SelectNodes("FZ_Mark[not(@FZ_CustomMark0)]");
                 writer.WriteLine("Number=" + markList.Count);
                 for (int i = 0; i < markList.Count; ++i)
                 {
@@ -197,7 +197,13 @@ namespace Beldevo.Brabetra.Jdf
                     writer.WriteLine("StandardMark" + i + "=" + GetAttrString(item, ','));
                 }
                 writer.WriteLine("[CustomMark]");
-                writer.WriteLine("Number=" + 0);
+                markList = markNode.SelectNodes("FZ_Mark[@FZ_CustomMark0]");
+                writer.WriteLine("Number=" + markList.Count);
+                for (int i = 0; i < markList.Count; ++i)
+                {
+                    XmlElement item = (XmlElement)markList.Item(i);
+                    writer.WriteLine("CustomMark" + i + "=" + GetAttrString(item, ','));
+                }
 
                 return writer.ToString();
             }

@@ -94,32 +94,32 @@ namespace Beldevo.Brabetra.Client.Handler
                         list.Add(subInfo);
 
                     }
-
-                    #region 使用BDD+Info进行inx结点信息的数据库保存
-                    var info = new InxResInfo()
-                    {
-                        totalCount = nTotalPage,
-                        formReuseType = nFormReuseType,
-                        baseTemplatePage = nBaseTemplatePage,
-                        encrypted = nEncrypt,
-                        createTime = createTime,
-                        fileSize = strPageSize,
-                        subInxFiles = list.ToArray(),
-                    };
-
-                    DBTrans.Snapshot().AutoCommit(db =>
-                    {
-                        var res = db.LoadOrCreate<InxFile>(ResType.InxFile, inx);
-                        res.Name = inx;
-                        res.Label = Path.GetFileName(inx);
-                        res.RelativePath = relPath;
-                        res.SetJobID(jobID);
-                        res.SetInfo(info);
-                        db.SubmitChanges();
-                        ret = res.ID;
-                    });
-                    #endregion
                 }
+
+                #region 使用BDD+Info进行inx结点信息的数据库保存
+                var info = new InxResInfo()
+                {
+                    totalCount = nTotalPage,
+                    formReuseType = nFormReuseType,
+                    baseTemplatePage = nBaseTemplatePage,
+                    encrypted = nEncrypt,
+                    createTime = createTime,
+                    fileSize = strPageSize,
+                    subInxFiles = list.ToArray(),
+                };
+
+                DBTrans.Snapshot().AutoCommit(db =>
+                {
+                    var res = db.LoadOrCreate<InxFile>(ResType.InxFile, inx);
+                    res.Name = inx;
+                    res.Label = Path.GetFileName(inx);
+                    res.RelativePath = relPath;
+                    res.SetJobID(jobID);
+                    res.SetInfo(info);
+                    db.SubmitChanges();
+                    ret = res.ID;
+                });
+                #endregion
                 #endregion
 
             }

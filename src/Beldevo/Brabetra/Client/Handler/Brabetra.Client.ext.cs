@@ -44,6 +44,7 @@ namespace Beldevo.Brabetra.Client.Handler
             {
                 var n = (IJTPNode)db.LoadNode(arg.NodeID);
                 if (n.NodeType != jtp.JTPType) throw new InvalidOperationException();
+                n.DBRow.JtpID = jtp.JTPID;
                 var row = new System.Data.Linq.EntitySet<DB.Node>(jtp.DBRow.attach_Nodes, jtp.DBRow.detach_Nodes);
                 row.Load();
                 db.Context.Refresh(System.Data.Linq.RefreshMode.OverwriteCurrentValues, row);

@@ -8,7 +8,8 @@ namespace Beldevo.Brabetra.Client.Handler {
 	class ListFileItemsHandler : RequestHandler<ListFileItems, RetListFileItems> {
 		System.IO.FileInfo ProcSpecPath(string path) {
 			try {
-				return new System.IO.FileInfo(path);
+				var info = new System.IO.FileInfo(path);
+				return info.Exists ? info : null;
 			}
 			catch (Exception) {
 				return null;
