@@ -104,6 +104,21 @@ namespace Brabetra.Tests
                 XmlNode eco = printers.SelectSingleNode("/PSConfig/ECO");
                 Assert.Equal(PrintClientHelpers.WhitelistedQueue, eco.Attributes["PN"].Value);
                 Assert.Equal(PrintClientHelpers.WhitelistedDriver, eco.Attributes["PD"].Value);
+
+                // settings that can't be written (PS.xml a folder): the form says why and closes, nothing is set
+                string settings = Path.Combine(PrintClientHelpers.BinDir, "PS.xml");
+                File.Delete(settings);
+                Directory.CreateDirectory(settings);
+                try
+                {
+                    output = PrintClientHelpers.Drive(PrintClientHelpers.NewTempDir(), PrintClientHelpers.Commands(service, "CO", "07", "300", true), "select:" + PrintClientHelpers.WhitelistedQueue, "OK");
+                    Assert.Contains("message ", output.Substring(output.IndexOf("action select:")));
+                    Assert.DoesNotContain("打印机设置成功", output);
+                }
+                finally
+                {
+                    Directory.Delete(settings);
+                }
             }
         }
 

@@ -258,9 +258,12 @@ namespace MivaTix.Print.Forms
                 XN_CO = XDOC.SelectSingleNode("/PSConfig/CO");
                 XN_ECO = XDOC.SelectSingleNode("/PSConfig/ECO");
             }
-            catch
+            catch (Exception ex)
             {
-                ;
+                // 设置文件不能读写: 没有可保存的打印机设置
+                Close();
+                MsgBox.Show(ex.Message);
+                return;
             }
 
             //获取系统默认打印机
