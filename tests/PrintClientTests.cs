@@ -54,6 +54,22 @@ namespace Brabetra.Tests
                 Assert.Contains("您的功能组件不是最新版本", output);
                 Assert.DoesNotContain("preview", output);
                 Assert.DoesNotContain(service.Calls, c => c.Service == "document" && c.Args[1] == "124");
+
+                // a second template of the type: the one the user chooses is previewed
+                string chosen = Path.Combine(PrintClientHelpers.BinDir, "Data", "CO01b.frx");
+                File.WriteAllText(chosen, "<Report><ReportPage Name=\"Chosen\" /></Report>");
+                PrintClient::MivaTix.Print.Forms.SQLiteDB.GetDataSet("INSERT INTO FastReportFormat (RptID, RptName) VALUES ('CO01', 'CO01b.frx')");
+                try
+                {
+                    output = PrintClientHelpers.Drive(temp, PrintClientHelpers.Commands(service, "CO", "01", "125", false), "", "OK");
+                    Assert.Contains("templates CO01.frx;CO01b.frx", output);
+                    Assert.Contains("template <Report><ReportPage Name=\"Chosen\" /></Report>", output);
+                }
+                finally
+                {
+                    PrintClient::MivaTix.Print.Forms.SQLiteDB.GetDataSet("DELETE FROM FastReportFormat WHERE RptName = 'CO01b.frx'");
+                    File.Delete(chosen);
+                }
             }
         }
 

@@ -69,6 +69,7 @@ namespace PrintDriver
             {
                 _previewSeen = true;
                 Say("preview " + preview.sRptID);
+                Say("template " + preview.report.ReportResourceString);
                 foreach (string table in new[] { "dtDocument", "dtCommodity", "dtMark" })
                 {
                     FastReport.Data.DataSourceBase source = preview.report.GetDataSource(table);
@@ -135,6 +136,13 @@ namespace PrintDriver
                         form.Close();
                     }
                 });
+            }
+            else if (form is ReportTemplateFrm)
+            {
+                ListBox templates = Field<ListBox>(form, "_list");
+                Say("templates " + string.Join(";", templates.Items.Cast<object>()));
+                templates.SelectedIndex = templates.Items.Count - 1;
+                Later(form, form.Controls.OfType<Button>().First().PerformClick);
             }
             else if (form is MsgBoxEx)
             {

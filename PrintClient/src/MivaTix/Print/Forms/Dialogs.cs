@@ -51,7 +51,9 @@ namespace MivaTix.Print.Forms
                 return;
             }
             Close();
+            ReportFastReport.TemplateName = _list.SelectedItem.ToString();
             PrintClass.PreviewReport(_rptID);
+            ReportFastReport.TemplateName = null;
         }
     }
 

@@ -23,6 +23,11 @@ namespace MivaTix.Print.Forms
         /// </summary>
         public static XmlDocument XDOC_Report = new XmlDocument { XmlResolver = null };
 
+        /// <summary>
+        /// The template the user chose among those of the report's type (ReportTemplateFrm); else the type's first
+        /// </summary>
+        public static string TemplateName;
+
         public static void CustomPreview(string pRptID, DataSet ds, Hashtable aParam)
         {
             ShowReport(pRptID, ds, aParam, false);
@@ -75,7 +80,7 @@ namespace MivaTix.Print.Forms
             DataSet tmpDataSet = SQLiteDB.GetDataSet(string.Format("Select RptName From FastReportFormat Where RptID = '{0}'", pRptID.Replace("'", "''")));
             if (tmpDataSet.Tables[0].Rows.Count > 0)
             {
-                string template = Path.Combine(SysVar.AppPath, "Data", tmpDataSet.Tables[0].Rows[0]["RptName"].ToString());
+                string template = Path.Combine(SysVar.AppPath, "Data", TemplateName ?? tmpDataSet.Tables[0].Rows[0]["RptName"].ToString());
                 if (File.Exists(template))
                 {
                     frm.report.Load(template);
