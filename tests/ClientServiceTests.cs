@@ -294,8 +294,8 @@ namespace Brabetra.Tests
                 Assert.Equal("A3", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sheet" }).Value);
                 Assert.Equal("2", client.Send<RetString>(new GetNodeProp { NodeID = node, Name = "Sides" }).Value);
 
-                // the marks of a proofing or printing node's parameters are read back as the client set them
-                foreach (byte type in new byte[] { 164, 241, 242 })
+                // the marks of a screening, proofing or printing node's parameters are read back as the client set them
+                foreach (byte type in new byte[] { 162, 164, 241, 242 })
                 {
                     int output = RipTests.Node(server, job, type);
                     var param = client.Send<RetJTPParam>(new GetJTPParam { NodeID = output }).Content.Where(o => o.Length > 0).ToList();

@@ -260,6 +260,8 @@ namespace Beldevo.Brabetra.Jdf
                 XmlNodeList xlList = xlColorOrder.SelectNodes("SeparationSpec");
                 WriteNodeList(writer, xlList);
             }
+            else
+                writer.WriteLine("Number=0");
         }
         protected void ReadMediaParam(XmlNode resPool, TextWriter writer)
         {
